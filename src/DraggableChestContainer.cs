@@ -1,0 +1,249 @@
+using com.torvinex.wolf.config;
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Shows one stack of stored chests as a single draggable item plus a count label; opening happens
+/// by tap or by dropping the item on a collector.
+/// </summary>
+public class DraggableChestContainer : MonoBehaviour
+{
+	[SerializeField]
+	private DraggableChestItem draggableItemPrefab;
+
+	[SerializeField]
+	private PortraitPanelSymbol inactiveDisplay;
+
+	[SerializeField]
+	private UILabel quantityLabel;
+
+	[SerializeField]
+	private GameObject emptyContainer;
+
+	[SerializeField]
+	private GameObject fullContainer;
+
+	public Action<DraggableChestItem> OnConfirmed;
+
+	public Func<bool> CanOpen;
+
+	private int quantity;
+
+	private ChestReward chest;
+
+	public DraggableChestItem DraggableItem
+	{
+		get;
+		private set;
+	}
+
+	/// <summary>
+	/// A null or non-chest reward shows the empty container and builds no item. The old item is
+	/// destroyed only while it still sits under the full container, so one that Reclaim reparented
+	/// to this transform is left in place.
+	/// </summary>
+	public void Setup(BaseReward chestReward, int quantity)
+	{
+		this.chest = null;
+		bool flag = chestReward != null && chestReward is ChestReward;
+		if (flag)
+		{
+			this.chest = (chestReward as ChestReward);
+		}
+		{
+			bool flag2 = this.emptyContainer != null;
+			if (flag2)
+			{
+				this.emptyContainer.SetActive(this.chest == null);
+			}
+		}
+		{
+			bool flag3 = this.fullContainer != null;
+			if (flag3)
+			{
+				this.fullContainer.SetActive(this.chest != null);
+			}
+		}
+		bool flag4 = this.chest != null;
+		if (flag4)
+		{
+			// The count is stored only for chests; with no chest the previous count stays.
+			this.quantity = quantity;
+			bool flag5 = this.fullContainer != null;
+			if (flag5)
+			{
+				bool flag6 = this.DraggableItem != null && this.DraggableItem.transform.parent == this.fullContainer.transform;
+				if (flag6)
+				{
+					UnityEngine.Object.Destroy(this.DraggableItem.gameObject);
+				}
+				GameObject gameObject = this.draggableItemPrefab.gameObject;
+				GameObject gameObject2 = NGUITools.AddChild(this.fullContainer, gameObject);
+				this.DraggableItem = gameObject2.GetComponent<DraggableChestItem>();
+				this.DraggableItem.Setup(chestReward, quantity);
+				this.DraggableItem.OnClicked += new Action<DraggableChestItem>(this.ItemClicked);
+				this.DraggableItem.OnDragStarted += new Action<DraggableChestItem>(this.ItemDragStarted);
+				this.DraggableItem.OnDragReleased += new Action<DraggableChestItem, bool>(this.ItemDragReleased);
+				// Unity object truthiness: a destroyed symbol counts as missing as well as a null
+				// one.
+				bool flag7 = this.inactiveDisplay;
+				if (flag7)
+				{
+					this.inactiveDisplay.SetTemplate(chestReward, quantity, true);
+				}
+				bool flag8 = this.chest != null;
+				if (flag8)
+				{
+					// Highlights are keyed by the chest id so a highlight for that chest type
+					// lands on the new item.
+					HighlightsManager.SetHighlightKeyForObject(gameObject2, this.chest.chestId_id);
+				}
+				this.UpdateInactiveDisplay();
+				PopulateUtil.Populate(this.quantityLabel, quantity);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The label drops by one while the item is held; Reclaim adds it back if the drop misses a
+	/// collector.
+	/// </summary>
+	private void ItemDragStarted(DraggableChestItem obj)
+	{
+		int num = this.quantity;
+		this.quantity = num - 1;
+		PopulateUtil.Populate(this.quantityLabel, this.quantity);
+	}
+
+	/// <summary>
+	/// A drop on a collector takes one more from the count after the drag-start decrement, so one
+	/// successful drag lowers the stored count by two in total; a miss restores it.
+	/// </summary>
+	private void ItemDragReleased(DraggableChestItem item, bool collected)
+	{
+		bool flag = collected;
+		if (flag)
+		{
+			bool flag2 = this.OnConfirmed != null;
+			if (flag2)
+			{
+				this.OnConfirmed(item);
+			}
+			// The item is destroyed after OnConfirmed has read it, so handlers must not keep the
+			// reference past this frame.
+			UnityEngine.Object.Destroy(this.DraggableItem.gameObject);
+			this.UpdateInactiveDisplay();
+			this.SetAvailable(false);
+			int num = this.quantity;
+			this.quantity = num - 1;
+			PopulateUtil.Populate(this.quantityLabel, this.quantity);
+		}
+		else
+		{
+			this.Reclaim();
+		}
+	}
+
+	private void ItemClicked(DraggableChestItem item)
+	{
+		// With no CanOpen callback, a tap opens only while no blocking dialog is on screen.
+		bool flag = ((this.CanOpen != null) ? this.CanOpen() : (!RootUI.Instance.HasBlockingDialog()));
+		if (flag)
+		{
+			bool flag2 = this.OnConfirmed != null;
+			if (flag2)
+			{
+				this.OnConfirmed(item);
+			}
+			int num = this.quantity;
+			this.quantity = num - 1;
+			PopulateUtil.Populate(this.quantityLabel, this.quantity);
+		}
+	}
+
+	/// <summary>
+	/// Toggles the placeholder only when its state differs; with IsDraggableActive always false,
+	/// the placeholder is always shown.
+	/// </summary>
+	private void UpdateInactiveDisplay()
+	{
+		bool flag = this.inactiveDisplay;
+		if (flag)
+		{
+			bool flag2 = !this.IsDraggableActive();
+			bool flag3 = flag2 != this.inactiveDisplay.gameObject.activeSelf;
+			if (flag3)
+			{
+				this.inactiveDisplay.gameObject.SetActive(flag2);
+			}
+		}
+	}
+
+	private bool IsDraggableActive()
+	{
+		return false;
+	}
+
+	public void SetAvailable(bool available)
+	{
+		this.inactiveDisplay.SetActiveIfExists(!available);
+		this.DraggableItem.SetActiveIfExists(available);
+	}
+
+	/// <summary>
+	/// Reparents the item back to this transform and tweens it to the local origin over 0.25
+	/// seconds.
+	/// </summary>
+	private void Reclaim()
+	{
+		int num = this.quantity;
+		this.quantity = num + 1;
+		PopulateUtil.Populate(this.quantityLabel, this.quantity);
+		this.DraggableItem.gameObject.SetActive(true);
+		this.DraggableItem.transform.parent = base.transform;
+		TweenPosition.Begin(this.DraggableItem.gameObject, 0.25f, Vector3.zero);
+	}
+
+	/// <summary>
+	/// Looks up the client chest by id first, then falls back to the first template whose chest
+	/// field equals the id. Chests with promoted troops open the contents dialog; others show a
+	/// plain name and description box.
+	/// </summary>
+	public void InfoClicked()
+	{
+		bool flag = this.chest != null;
+		if (flag)
+		{
+			ClientChestTemplate clientChestById = Config.Shared.GetClientChestById(this.chest.chestId_id);
+			bool flag2 = clientChestById == null;
+			if (flag2)
+			{
+				ClientChestTemplate[] clientChests = Config.Shared.clientChests;
+				for (int i = 0; i < clientChests.Length; i++)
+				{
+					ClientChestTemplate clientChestTemplate = clientChests[i];
+					bool flag3 = clientChestTemplate.chest == this.chest.chestId_id;
+					if (flag3)
+					{
+						clientChestById = clientChestTemplate;
+						break;
+					}
+				}
+			}
+			bool flag4 = clientChestById != null;
+			if (flag4)
+			{
+				bool flag5 = clientChestById.promotedTroopUpgradePaths != null && clientChestById.promotedTroopUpgradePaths.Length > 0;
+				if (flag5)
+				{
+					CrystalContentsDialog.Show(clientChestById);
+				}
+				else
+				{
+					ChestFactionOverrides faction = FactionUtils.CreateChestDetailsForFaction(clientChestById);
+					BasicDialog.Show(Lang.Tran(faction.name, null) + "\n\n" + Lang.Tran(faction.descr, null), null);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using com.torvinex.wolf.config;
+using firstpassv2;
+using Fabric.Traversal;
+
+public class EliteModeInviteDialog : BaseDialog
+{
+	public void JoinClicked()
+	{
+		Session.Instance.Contests.EliteMode.ShowMainDialog();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour with no members, used only as a marker component.
+/// </summary>
+public class SAUISceneLoadPersisted : MonoBehaviour
+{
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using whitecore.fsm.triggers;
+using com.torvinex.helpers;
+using comms;
+using SA.Foundation.Templates;
+
+/// <summary>
+/// Opens the alliance search dialog; returns null when the prefab fails to load.
+/// </summary>
+[RequireComponent(typeof(SearchAllianceUI))]
+public class SearchAllianceDialog : BaseDialog
+{
+    public static SearchAllianceDialog Show()
+    {
+        var prefab = ResourceLoader.Instance.Load(Config.UIConfig.searchAllianceDialog);
+        if(prefab)
+        {
+            return RootUI.AddDialogPrefab<SearchAllianceDialog>(prefab);
+        }
+        return null;
+    }
+}

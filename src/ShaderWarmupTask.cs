@@ -1,0 +1,18 @@
+using System.Collections;
+using UnityEngine;
+using TorviNex;
+
+public class ShaderWarmupTask : LoadingTask
+{
+    protected override IEnumerable Load()
+    {
+        SetText(Lang.Tran("loading-warmupshaders", "Warming up Shaders"));
+
+        yield return null;
+
+        // A single blocking call. The yield above lets the new text draw first.
+        Shader.WarmupAllShaders();
+
+        SetText(null);
+    }
+}

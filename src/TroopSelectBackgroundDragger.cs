@@ -1,0 +1,29 @@
+using UnityEngine;
+
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.dispatch;
+using com.torvinex.wolf.span.network;
+using com.torvinex.wolf.managers.server;
+
+public class TroopSelectBackgroundDragger : MonoBehaviour
+{
+	void Start()
+	{
+		var listener = UIEventListener.Get(gameObject);
+		listener.onDrag += HandleDrag;
+		listener.onClick += HandleTap;
+	}
+	
+	private void HandleDrag(GameObject go, Vector2 drag)
+	{
+	}
+
+	private void HandleTap(GameObject go)
+	{
+		// Taps go to the active troop select scene; drags do nothing.
+		if (DialogBackgroundSceneView<TroopSelectView>.Instance)
+		{
+			DialogBackgroundSceneView<TroopSelectView>.Instance.HandleTap();
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using comms;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.liveconfig;
+using com.torvinex.wolf.model;
+using com.torvinex.logging;
+using com.torvinex.debugconsole;
+using UnityEngine;
+
+namespace comms {
+    /// <summary>
+    /// Personal tournament contest start. It fills startPersonalTournament and reads the status and
+    /// contest from the matching response field.
+    /// </summary>
+    public class StartPersonalTournamentCommand : StartContestCommand {
+        public StartPersonalTournamentCommand() {
+        }
+
+        protected override void Execute(WolfServiceReq req) {
+            req.startPersonalTournament = new ReqStartPersonalTournament {
+                contestTemplateId = this.contest.id
+            };
+        }
+
+        /// <summary>
+        /// Hides the inherited StartCoroutine. The contest is set before the coroutine builds the
+        /// request.
+        /// </summary>
+        public static new Coroutine StartCoroutine(ContestTemplate contest) {
+            var command = new StartPersonalTournamentCommand();
+            command.contest = contest;
+            return Session.Instance.StartCoroutine(command.StartContestCoroutine());
+        }
+
+        protected override StartStatus getStatus(WolfServiceResp resp) {
+            return resp.startPersonalTournament.status;
+        }
+
+        protected override ContestTO getContest(WolfServiceResp resp) {
+            return resp.startPersonalTournament.contest;
+        }
+    }
+}
