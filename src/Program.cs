@@ -34,6 +34,8 @@ public static class BattleValidator
 
     static Options options = new Options();
     
+    public static void Main(string[] args) => Run(args);
+
     public static void Run(string[] args)
     {
         Session.InitHeadless();
