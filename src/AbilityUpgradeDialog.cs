@@ -1,7 +1,6 @@
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using comms.command;
 using System.Collections.Generic;
 using UnityEngine;
 

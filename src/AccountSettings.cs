@@ -2,7 +2,6 @@ using com.torvinex.wolf;
 using UnityEngine;
 using System.Collections;
 using com.torvinex.wolf.config;
-using com.torvinex.portal;
 using com.torvinex.rpc.userservice;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using comms;
-using com.torvinex.rpc.battleservice;
 using com.torvinex.wolf.config;
 using UnityEngine;
 using KeyValuePair = com.torvinex.wolf.config.KeyValuePair;

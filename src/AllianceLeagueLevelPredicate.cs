@@ -1,5 +1,4 @@
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.utils;
 
 public class AllianceLeagueLevelPredicate : Predicate<AllianceLeagueLevelRequirement> {
 

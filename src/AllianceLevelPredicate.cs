@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.utils;
 
 public class AllianceLevelPredicate : Predicate<AllianceLevelRequirement> {
 

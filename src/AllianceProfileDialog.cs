@@ -1,7 +1,6 @@
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using UnityEngine;
-using config;
 
 /// <summary>
 /// Dialog showing one alliance's profile, with an info tab and a members tab; opened through Show,

@@ -1,6 +1,5 @@
 using com.torvinex.wolf.config;
 using UnityEngine;
-using config;
 
 /// <summary>
 /// Edits the player's alliance motto, message of the day, type and flag, reading values from an

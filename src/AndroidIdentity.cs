@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using com.torvinex.log;
-using TorviNex;
 
 /// <summary>
 /// The private Recieve methods have no C# callers. They receive messages from native code addressed

@@ -4,11 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
 
-using com.torvinex.torvinexlib;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.plugins;
 
-using Constants;
 using com.torvinex.wolf;
 
 public class App : MonoBehaviour {

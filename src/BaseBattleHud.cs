@@ -2,7 +2,6 @@ using UnityEngine;
 using Logger = Fabric.Logger;
 
 using System.Collections.Generic;
-using com.torvinex.net;
 using com.torvinex.wolf.config;
 
 /// <summary>

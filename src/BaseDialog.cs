@@ -1,10 +1,7 @@
-using labs.sa.core;
 using SA.Config;
-using SocialPlatforms.SaApiClient;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.torvinex.wolf.authentication;
 using com.torvinex.wolf.config;
 
 public class BaseDialog : SABaseDialog, IUIActionHandler

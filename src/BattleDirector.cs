@@ -6,8 +6,6 @@ using System.Linq;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.wolf.unserialize;
-using com.torvinex.wolf.syncable;
 
 using Random = UnityEngine.Random;
 

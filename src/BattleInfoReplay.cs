@@ -1,7 +1,6 @@
 using System.Collections;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using jsl.util;
 using UnityEngine;
 
 public class BattleInfoReplay : BaseBattleLogInfo

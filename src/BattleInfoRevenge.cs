@@ -1,6 +1,5 @@
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using jsl.net.message;
 using UnityEngine;
 
 public class BattleInfoRevenge : BaseBattleLogInfo

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.util;
-using com.torvinex.wolf.utils;
 
 /// <summary>
 /// Mana bar: one child object per mana point, a matching usage layer for previewed spending, and

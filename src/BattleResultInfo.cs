@@ -1,4 +1,3 @@
-using spaceshift;
 using UnityEngine;
 
 /// <summary>

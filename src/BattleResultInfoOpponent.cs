@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using spaceshift;
 using UnityEngine;
 
 public class BattleResultInfoOpponent : BattleResultInfo

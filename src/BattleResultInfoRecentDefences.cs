@@ -1,5 +1,4 @@
 using com.torvinex.wolf.model;
-using spaceshift;
 using UnityEngine;
 
 public class BattleResultInfoRecentDefences : BattleResultInfo

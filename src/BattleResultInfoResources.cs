@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using spaceshift;
 using UnityEngine;
 
 public class BattleResultInfoResources : BattleResultInfo

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using spaceshift;
 using UnityEngine;
 
 public class BattleResultInfoTroopXP : BattleResultInfo

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.torvinex.net;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
-using com.torvinex.astar;
 
 /// <summary>
 /// Session for campaign battles; deployment actions are reported to analytics under the campaign

@@ -6,7 +6,6 @@ using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
-using com.torvinex.net;
 using Fabric;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Constants = com.torvinex.wolf.config.Constants;
 using TorviNex.Raksha;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using SANetwork;
 
 /// <summary>
 /// View for a building entity: owns its subview models, overlay effects, shake state and event

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.log;
-using TorviNex;
 
 public class BundleLoadingTask : LoadingTask
 {

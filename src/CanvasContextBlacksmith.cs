@@ -1,9 +1,6 @@
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.wolf.client;
-using com.torvinex.wolf.requirement;
-using com.torvinex.wolf.client.validation;
 
 public class CanvasContextBlacksmith : CanvasContextBase {
 

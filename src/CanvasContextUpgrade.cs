@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.wolf.client;
-using JR.Payments;
 using JsonFx.Json;
-using WSA.Asset;
 
 /// <summary>
 /// Shared upgrade panel: level, description, stats, upgrade time, requirements and the upgrade,

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-using com.valtalin.pixelines.ai;
-using com.torvinex.gameplay;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.defines;
 
 public class CanvasIntroCamera : SpecialCamera
 {

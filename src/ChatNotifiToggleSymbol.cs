@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// Shows the chat notification bubble setting as on/off objects and flips it on click.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using comms;
 using Fabric;
-using torvinex.analytics;
 using UnityEngine;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;

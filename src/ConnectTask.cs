@@ -1,6 +1,5 @@
 using System.Collections;
 using comms;
-using TorviNex;
 
 /// <summary>
 /// Brings the network online, runs social startup, then authenticates. The task ends once the

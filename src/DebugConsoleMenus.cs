@@ -6,8 +6,6 @@ using System.Text;
 using System.Linq;
 using System.Text.RegularExpressions;
 using comms;
-using comms.analytics;
-using comms.notification;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;

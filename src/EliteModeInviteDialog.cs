@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.torvinex.wolf.config;
-using firstpassv2;
 using Fabric.Traversal;
 
 public class EliteModeInviteDialog : BaseDialog

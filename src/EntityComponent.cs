@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.torvinex.tilegame.config;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.tilegame.config;
 
 /// <summary>
 /// Holds an entity's active effects in priority order and folds them into attacks and resistances.

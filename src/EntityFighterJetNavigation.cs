@@ -1,5 +1,4 @@
 using com.torvinex.wolf.config;
-using ClientAPI;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,3 @@
-using ClientAPI;
-using com.torvinex.wolf.navigation;
 using UnityEngine;
 
 /// <summary>

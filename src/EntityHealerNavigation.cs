@@ -1,6 +1,4 @@
 using com.torvinex.wolf.config;
-using ClientAPI;
-using ClientAPI.Generated;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using System;
-using TorviNex.Config;
 using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;

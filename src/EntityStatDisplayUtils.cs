@@ -1,7 +1,6 @@
 using raksha.config;
 using System.Linq;
 using com.torvinex.wolf.config;
-using com.torvinex.json;
 using System.Collections.Generic;
 using System;
 

@@ -1,5 +1,4 @@
 using com.torvinex.wolf.config;
-using torvinex.wolf;
 using UnityEngine;
 
 /// <summary>

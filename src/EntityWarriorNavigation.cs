@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using torvinex.wolf;
 
 /// <summary>
 /// Charge toward a target that damages each wall segment it crosses and each building it passes

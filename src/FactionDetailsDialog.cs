@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.comms;
 
 /// <summary>
 /// Shows one faction and lets the player pick it. Closes both itself and the faction select dialog

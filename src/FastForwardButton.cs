@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityModule;
 using com.torvinex.wolf.config;
 
 public class FastForwardButton : MonoBehaviour, Symbolic

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using wvm_uws_client;
 
 /// <summary>
 /// Asks for confirmation, logs the feedback, then opens a mailto link with the filled-in subject

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.torvinex.liveops;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.wolf.util;
 using UnityEngine;
 
 public class FullscreenBundleDialog : BaseDialog

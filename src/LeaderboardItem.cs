@@ -1,8 +1,6 @@
 using UnityEngine;
 using comms;
 using System.Collections.Generic;
-using com.zenvebex.c3commands;
-using com.torvinex.common;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;

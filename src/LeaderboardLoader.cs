@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.services.liveconfig;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.commands;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Fabric.Core;
 using raksha;
-using com.torvinex.communications;
 
 
 using com.torvinex.wolf.config;

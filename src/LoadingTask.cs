@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.log;
-using TorviNex;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using TorviNex.Language;
 using System;
 
 public class MessageEntryDialog : BaseDialog

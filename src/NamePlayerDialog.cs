@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using com.torvinex.config;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
 

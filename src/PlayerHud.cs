@@ -1,9 +1,7 @@
-using com.torvinex.rpc.chatservice;
 using com.torvinex.wolf.config;
 using Holoville.HOTween;
 using JsonFx.Json;
 using raksha.services;
-using FenteFen.Scripts;
 using System;
 using System.Collections;
 using System.Collections.Generic;

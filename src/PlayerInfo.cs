@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using comms;
-using SharedAssets;
 using UnityEngine;
 
 /// <summary>

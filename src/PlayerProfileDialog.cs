@@ -1,4 +1,3 @@
-using com.torvinex.entityData;
 using com.torvinex.wolf.config;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.dialog;
 using com.torvinex.wolf.model;
 
 public class PlayerTroops : PlayerComponent

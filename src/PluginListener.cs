@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using JsonFx.Json;
 
-using caesar.sessionserver.model;
 
 using com.torvinex.wolf.config;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.wolf.socialpartner;
 using com.torvinex.wolf.config;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using comms;
-using com.torvinex.helpers;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;

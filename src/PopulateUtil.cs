@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.torvinex.service.gameservice;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.langconfig;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.wolf.liveconfig.requester;
 
 /// <summary>
 /// Shows the event points a won battle gives.

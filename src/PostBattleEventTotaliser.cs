@@ -1,7 +1,6 @@
 using System.Collections;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.wolf.liveconfig.requester;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using com.torvinex.log;
 using comms;
-using TorviNex;
 
 /// <summary>
 /// Asks the server for the player's faction and troop upgrade paths, then gives the bundles they

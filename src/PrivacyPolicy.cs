@@ -1,6 +1,4 @@
-using caesar.sessionserver.model;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.config.assets;
 using JsonFx.Json;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using UnityEngine;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.fearthwars;
 
 /// <summary>
 /// Applies a server report on an alliance project to the local alliance, refreshing perks and

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.sim;
 
 public class ProjectilePathRocket : ProjectilePath
 {

@@ -1,8 +1,6 @@
 using System;
 using com.torvinex.wolf.commands;
-using com.torvinex.wolf.service;
 using UnityEngine;
-using SymbolLib.controllers;
 
 /// <summary>
 /// Dialog for typing a promo code; shows a spinner while the server answers and opens an error

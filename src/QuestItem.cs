@@ -1,7 +1,6 @@
 using System;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using SymbolLib.controllers;
 
 /// <summary>
 /// One quest row: title, icon, progress, rewards and the buttons for claiming or jumping to the

@@ -1,9 +1,6 @@
-using com.torvinex.rpc;
-using com.torvinex.rpc.chatdataservice;
 using com.torvinex.rpc.userservice;
 using com.torvinex.wolf.config;
 
-using Dana.Auth;
 
 using UnityEngine;
 
@@ -12,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using raksha.services;
-using com.torvinex.tos;
 
 public class RecoveryCodeDialog : BaseDialog {
 	public UIInput input;

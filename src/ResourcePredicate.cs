@@ -1,5 +1,4 @@
 using com.torvinex.wolf.config;
-using com.torvinex.wwconfig;
 using System;
 using System.Collections.Generic;
 using System.Linq;

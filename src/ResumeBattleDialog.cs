@@ -1,4 +1,3 @@
-using com.torvinex.unity.spawn;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
-using com.torvinex.fearthwars;
 
 /// <summary>
 /// Records each reward once and either claims it silently or queues a dialog, unless an override

@@ -1,4 +1,3 @@
-using TorviNex.Language;
 using System.Collections.Generic;
 using UnityEngine;
 

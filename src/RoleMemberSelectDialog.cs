@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TorviNex.Language;
 using System;
 using UnityEngine;
 using com.torvinex.wolf.config;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.model;
-using TorviNex.Language;
 
 public class RoleSetDialog : BaseDialog
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Torvinex.Caching;
 using com.torvinex.apelink;
 
 public class ScreenManualTraverser : MonoBehaviour {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using whitecore.fsm.triggers;
-using com.torvinex.helpers;
 using comms;
 using SA.Foundation.Templates;
 

@@ -4,7 +4,6 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using TorviNex.Language;
 using com.torvinex.wolf;
 
 public class SearchAllianceUI : MonoBehaviour

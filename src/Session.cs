@@ -6,7 +6,6 @@ using UnityEngine;
 
 using com.torvinex.rpc.userservice;
 using com.torvinex.wolf.config;
-using com.torvinex.challenge.config;
 using com.torvinex.profiler;
 using comms;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.challenge.config;
 using comms;
 using System.Linq;
 

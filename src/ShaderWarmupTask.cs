@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using TorviNex;
 
 public class ShaderWarmupTask : LoadingTask
 {

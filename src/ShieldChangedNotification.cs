@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using com.torvinex.wolf.commands;
-using com.torvinex.fearthwars;
 
 public class ShieldChangedNotification : NotificationBase {
 	private ShieldChangeTO to;

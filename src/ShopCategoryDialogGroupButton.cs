@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.enums;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using com.torvinex.wolf.analytics;
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.enums;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.wolf.responses;
-using com.torvinex.wolf.util;
 
 public class ShopCategoryDialogItem : MonoBehaviour
 {

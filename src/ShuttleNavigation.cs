@@ -3,9 +3,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 using JsonFx;
-using com.torvinex.code;
 using com.torvinex.wolf.config;
-using com.torvinex.json;
 
 /// <summary>
 /// Drives a shuttle through timed spline paths, one per State; each state runs for StateDuration

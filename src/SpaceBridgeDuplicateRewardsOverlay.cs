@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.fabric.utils;
 using com.torvinex.wolf.config;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.utils;
 using UnityEngine;
 
 /// <summary>

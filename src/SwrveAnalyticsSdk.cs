@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Swrve;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.external;
-using com.torvinex.wolf.inventory;
 
 /// <summary>
 /// Forwards analytics calls to the Swrve SDK. Until Init succeeds, every forwarding method returns

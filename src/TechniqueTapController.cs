@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpaceCommon;
-using spaceshift;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 

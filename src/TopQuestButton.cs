@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using SymbolLib.controllers;
 
 /// <summary>
 /// Header button that shows one suggested quest through the QuestItem on the same object.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Wolf;
-using com.lorvolin.wolfscourge;
 
 /// <summary>
 /// Full-screen overlay kept open while any Lock is held; once none remain it fades out on the next

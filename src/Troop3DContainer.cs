@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.span.gateway;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

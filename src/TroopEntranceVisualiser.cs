@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameEvent;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.dispatch;
-using com.torvinex.wolf.span.network;
-using com.torvinex.wolf.managers.server;
 
 public class TroopSelectBackgroundDragger : MonoBehaviour
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.config.cmscms;
-using com.torvinex.wolf.config.cmsserializers;
 
 /// <summary>
 /// Drag preview for technique troops: an arrow path from the troop toward the cast point, a

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using GameEvent;
 using UnityEngine;
 
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.config.cmscms;
-using com.torvinex.wolf.config.cmsserializers;
 
 /// <summary>
 /// Base for deploy previews: rebuilds arrows when the deploy point moves, and after deployment

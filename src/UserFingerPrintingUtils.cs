@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using com.torvinex.log;
 using JsonFx.Json;
-using TorviNex;
 
 /// <summary>
 /// Collects device and account identifiers and sends them as one "user_fingerprint" analytics

@@ -1,6 +1,5 @@
 using com.torvinex.wolf.model;
 using UnityEngine;
-using TorviNex.Language;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
 

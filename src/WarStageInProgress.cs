@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using comms;
-using SharedAssets;
 using UnityEngine;
 
 /// <summary>

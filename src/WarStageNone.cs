@@ -2,7 +2,6 @@ using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using comms;
-using SharedAssets;
 using UnityEngine;
 
 public class WarStageNone : WarContestStage

@@ -1,7 +1,6 @@
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using comms;
-using SharedAssets;
 using UnityEngine;
 
 public class WarStageWaiting : WarContestStage

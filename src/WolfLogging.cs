@@ -6,7 +6,6 @@ using comms;
 using UnityEngine;
 using com.torvinex.log;
 using JsonFx.Json;
-using TorviNex;
 
 /// <summary>
 /// Debug key bindings are created once, by StartConsole, alongside the debug console menus.

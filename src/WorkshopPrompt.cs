@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using com.torvinex.net;
-using com.torvinex.physics;
 
 using com.torvinex.wolf.config;
 

@@ -8,9 +8,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using debug;
-using debug.transform;
-using settings.saveLoad.types;
 using StackTrace = System.Diagnostics.StackTrace;
 
 /// <summary>

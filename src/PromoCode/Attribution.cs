@@ -5,7 +5,6 @@ namespace PromoCode
 
     using UnityEngine;
 
-    using com.torvinex.fearthwars;
     using com.torvinex.wolf.commands;
 
     /// <summary>

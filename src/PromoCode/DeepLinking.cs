@@ -7,7 +7,6 @@ namespace PromoCode
 
     using System.Linq;
 
-    using com.torvinex.fearthwars;
     using com.torvinex.wolf.commands;
 
     using Facebook.Unity;

@@ -4,7 +4,6 @@ namespace PromoCode
 
     using UnityEngine;
 
-    using com.torvinex.fearthwars;
     using com.torvinex.wolf.commands;
 
     public class PromoCodes : IPromoCodes

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SA.Foundation.Events;
 using System.Linq;
-using com.torvinex.funai;
 using UnityEngine;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.torvinex.funai;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 

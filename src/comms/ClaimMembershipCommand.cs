@@ -1,7 +1,6 @@
 using UnityEngine;
 using SA.Foundation.Events;
 using System;
-using com.torvinex.funai;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
 using ProtoBuf;

@@ -1,4 +1,3 @@
-using com.torvinex.funai;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using x19.profile;
 
 namespace comms;
 

@@ -3,8 +3,6 @@ using LeaderboardItem = x19.profile.LeaderboardItem;
 
 using System.Collections.Generic;
 using System.Collections;
-using x19.profile;
-using x19;
 
 namespace comms;
 

@@ -1,4 +1,3 @@
-using x19.profile;
 
 namespace comms;
 

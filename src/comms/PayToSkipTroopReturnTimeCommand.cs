@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using x19.profile;
 
 namespace comms;
 

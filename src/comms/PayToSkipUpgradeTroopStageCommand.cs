@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using x19;
-using x19.profile;
 
 namespace comms;
 

@@ -2,7 +2,6 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using comms;
 using System;
-using ClientWorld.TileEntities.Missions;
 using UnityEngine;
 
 namespace comms {

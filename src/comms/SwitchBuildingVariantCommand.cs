@@ -1,7 +1,6 @@
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using ClientWorld.TileEntities.Missions;
 
 namespace comms {
     public class SwitchBuildingVariantCommand : WolfServiceCommand {

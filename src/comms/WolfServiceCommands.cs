@@ -7,7 +7,6 @@ using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using comms.event_handler;
 
 namespace comms
 {

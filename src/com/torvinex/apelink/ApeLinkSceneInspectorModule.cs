@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torvinex.UI;
 
 namespace com.torvinex.apelink {
     public class ApeLinkSceneInspectorModule : IApeLinkModule {

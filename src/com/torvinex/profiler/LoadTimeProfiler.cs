@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
-using SAFoundation;
 
 namespace com.torvinex.profiler
 {
