@@ -1,0 +1,42 @@
+// Stand-in for JsonFx.Json.JsonReader, handed on to Newtonsoft.Json: reads JSON into a given type by
+// the JsonFx stand-in's member rules (see JsonContract.cs).
+using System;
+using System.IO;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace JsonFx.Json
+{
+    public class JsonReader
+    {
+        readonly TextReader reader;
+
+        public JsonReader(string input) : this(new StringReader(input))
+        {
+        }
+
+        public JsonReader(TextReader input)
+        {
+            reader = input;
+        }
+
+        public JsonReader(Stream input) : this(new StreamReader(input, Encoding.UTF8))
+        {
+        }
+
+        public static T Deserialize<T>(string value)
+        {
+            return new JsonReader(value).Deserialize<T>();
+        }
+
+        public T Deserialize<T>()
+        {
+            return (T)Deserialize(typeof(T));
+        }
+
+        public object Deserialize(Type type)
+        {
+            return JsonSerializer.Create(JsonFxContractResolver.Settings(false, false)).Deserialize(reader, type);
+        }
+    }
+}
