@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine.Time (Unity engine): the game clock, advanced by EngineLoop's frames.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+
+        internal static void BeginFrame(float delta)
+        {
+            frameCount++;
+            unscaledDeltaTime = delta;
+            unscaledTime += delta;
+            deltaTime = delta * timeScale;
+            time += deltaTime;
+        }
+
+        internal static void BeginFixedStep() { fixedTime += fixedDeltaTime; }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}
