@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using com.torvinex.raksha.protocol;
 
 public class AbilityState : EntityComponent, ManaDisplayable
 {

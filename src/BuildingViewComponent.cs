@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Constants = com.torvinex.wolf.config.Constants;
-using TorviNex.Raksha;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

@@ -1,4 +1,3 @@
-using raksha.config;
 using System.Linq;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using com.torvinex.wolf.model;
 using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using RakshaClient;
 
 /// <summary>
 /// Base for the component that feeds player inputs into the world each tick; subclasses decide

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.model;
-using RakshaClient;
 
 /// <summary>
 /// Keeps every input applied during the battle and builds the battle result and replay sent to the

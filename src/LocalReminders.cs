@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
-using raksha.decisions;
 using com.torvinex.profiler;
 using raksha;
 using com.torvinex.wolf.liveconfig;

@@ -6,7 +6,6 @@ using UnityEngine;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.profiler;
-using raksha.decisions;
 
 public class LoginSequence {
     /// <summary>

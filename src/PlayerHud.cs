@@ -1,7 +1,6 @@
 using com.torvinex.wolf.config;
 using Holoville.HOTween;
 using JsonFx.Json;
-using raksha.services;
 using System;
 using System.Collections;
 using System.Collections.Generic;

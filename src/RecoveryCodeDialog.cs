@@ -8,7 +8,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using raksha.services;
 
 public class RecoveryCodeDialog : BaseDialog {
 	public UIInput input;

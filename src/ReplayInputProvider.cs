@@ -2,7 +2,6 @@ using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.model;
-using RakshaClient;
 using UnityEngine;
 
 /// <summary>

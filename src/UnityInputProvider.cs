@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.model;
-using RakshaClient;
 
 /// <summary>
 /// Captures live inputs and hands each tick's batch over once.

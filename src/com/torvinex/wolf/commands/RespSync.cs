@@ -4,7 +4,6 @@ using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.langconfig;
 using com.torvinex.wolf.newsconfig;
-using com.torvinex.wolf.config.novocore;
 using com.torvinex.wolf.commands;
 
 namespace com.torvinex.wolf.commands

@@ -20,7 +20,7 @@ namespace com.torvinex.wolf.config
 		public FloatRange effectTime;
 		[DefaultValue("")]
 		public string soundKey = string.Empty;
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		[DefaultValue("")]
 		public string overlay_id = string.Empty;
@@ -230,7 +230,7 @@ namespace com.torvinex.wolf.config
 				case 6: stackKey = _input.ReadString(); break;
 				case 7: resistibleType = _input.ReadString(); break;
 				case 8: soundKey = _input.ReadString(); break;
-				case 10: extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair)); break;
+				case 10: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 	
 				case 20: overlay_id = _input.ReadString(); break;
 				case 100: tickingEffect = (TickingEffect)_input.ReadObject(typeof(TickingEffect)); break;

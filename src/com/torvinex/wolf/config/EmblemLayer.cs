@@ -36,7 +36,7 @@ namespace com.torvinex.wolf.config
 			}
 		}
 		
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public override void Write(raksha.ProtoOutput _output)
 		{
@@ -53,7 +53,7 @@ namespace com.torvinex.wolf.config
 			{
 				case 1: id = _input.ReadString(); break;
 				case 2: image_id = _input.ReadString(); break;
-				case 1000: extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair)); break;
+				case 1000: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 				default: _input.Skip(); break;
 			}
 		}

@@ -80,7 +80,7 @@ namespace com.torvinex.wolf.config
 			}
 		}
 		
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public override void Write(raksha.ProtoOutput _output)
 		{
@@ -108,7 +108,7 @@ namespace com.torvinex.wolf.config
 				case 4: abilitiesOnDestroy_id = _input.ReadStrings(); break;
 				case 5: dodgeChance = _input.ReadFloat(); break;
 				case 6: abilitiesProjectileWithinProximity_id = _input.ReadStrings(); break;
-				case 100: extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair)); break;
+				case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 				default: _input.Skip(); break;
 			}
 		}

@@ -65,7 +65,7 @@ namespace com.torvinex.wolf.config
 		public float targetDistDiff;
 		[DefaultValue(0f)]
 		public float targetDistMod;
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public override void Write(raksha.ProtoOutput _output)
 		{
@@ -102,7 +102,7 @@ namespace com.torvinex.wolf.config
 				case 9: projectileTargetHeight = _input.ReadFloat(); break;
 				case 10: targetDistDiff = _input.ReadFloat(); break;
 				case 11: targetDistMod = _input.ReadFloat(); break;
-				case 100: extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair)); break;
+				case 100: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 				default: _input.Skip(); break;
 			}
 		}

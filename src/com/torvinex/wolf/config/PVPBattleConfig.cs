@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.ComponentModel;
 using JsonFx.Json;
 using raksha;
-using com.torvinex.raksha;
 
 
 namespace com.torvinex.wolf.config

@@ -8,7 +8,7 @@ namespace com.torvinex.wolf.config
     public class RequirementTemplate : raksha.RakshaItem, raksha.DerivedRakshaItem {
         [System.ComponentModel.DefaultValueAttribute("")]
         public string id = string.Empty;
-        public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+        public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
         public RequirementTemplate() {
         }
@@ -26,7 +26,7 @@ namespace com.torvinex.wolf.config
                     id = _input.ReadString();
                     break;
                 case 2:
-                    extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair));
+                    extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair));
                     break;
                 // Every subclass tag that ReadAndCreate maps to a type is listed here. On a plain
                 // RequirementTemplate these nested messages are read into this instance, so their

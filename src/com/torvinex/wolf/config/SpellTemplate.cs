@@ -33,7 +33,7 @@ namespace com.torvinex.wolf.config {
 		[DefaultValue("")]
 		public String detailText = string.Empty; // 9
 
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0]; // 10
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0]; // 10
 
 		public DamageInfo[] displayDamages = new DamageInfo[0]; // 11
 
@@ -123,7 +123,7 @@ namespace com.torvinex.wolf.config {
 					detailText = _input.ReadString();
 					break;
 				case 10: // extensions
-					extensions = (raksha.StringKeyStringValuePair[]) _input.ReadObjects( typeof(raksha.StringKeyStringValuePair) );
+					extensions = (StringKeyStringValuePair[]) _input.ReadObjects( typeof(StringKeyStringValuePair) );
 					break;
 				case 11: // displayDamages
 					displayDamages = (DamageInfo[]) _input.ReadObjects( typeof(DamageInfo) );

@@ -132,7 +132,7 @@ namespace com.torvinex.wolf.config {
 		/// <summary>
 		/// Key 100 keeps extensions clear of the subtype range 80 to 86.
 		/// </summary>
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0]; // 100
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0]; // 100
 
 		public TechniqueTemplate() : base() {
 		}
@@ -286,7 +286,7 @@ namespace com.torvinex.wolf.config {
 					_input.ReadObject(this);
 					break;
 				case 100:
-					extensions = (raksha.StringKeyStringValuePair[]) _input.ReadObjects( typeof(raksha.StringKeyStringValuePair) );
+					extensions = (StringKeyStringValuePair[]) _input.ReadObjects( typeof(StringKeyStringValuePair) );
 					break;
 				default:
 					_input.Skip();

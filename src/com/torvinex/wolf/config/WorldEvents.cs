@@ -1,8 +1,6 @@
 using UnityEngine;
-using com.torvinex.wolf.validation;
 using raksha;
 
-using raksha.rules;
 using JsonFx.Json;
 using System.ComponentModel;
 

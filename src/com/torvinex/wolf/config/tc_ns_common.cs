@@ -10,7 +10,7 @@ public class AudioConfig : raksha.RakshaItem {
   [System.ComponentModel.DefaultValueAttribute("")]
   public string uisfx_id = string.Empty;
   
-  public Raksha::StringKeyStringValuePair[] extensions = new Raksha::StringKeyStringValuePair[0];
+  public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
   
   /// <summary>
   /// Resolved from uisfx_id through the GameConfig database and cached. It is looked up again only
@@ -47,7 +47,7 @@ public class AudioConfig : raksha.RakshaItem {
       this.uisfx_id = _input.ReadString();
       break;
     case 100:
-      this.extensions = ((Raksha::StringKeyStringValuePair[])(_input.ReadObjects(typeof(Raksha::StringKeyStringValuePair))));
+      this.extensions = ((StringKeyStringValuePair[])(_input.ReadObjects(typeof(StringKeyStringValuePair))));
       break;
     default:
       _input.Skip();
@@ -91,7 +91,7 @@ public class AvatarTemplate : raksha.RakshaItem {
   [System.ComponentModel.DefaultValueAttribute("")]
   public string faction_id = string.Empty;
   
-  public Raksha::StringKeyStringValuePair[] extensions = new Raksha::StringKeyStringValuePair[0];
+  public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
   
   [JsonFx.Json.JsonIgnoreAttribute]
   public UnityAsset image {
@@ -145,7 +145,7 @@ public class AvatarTemplate : raksha.RakshaItem {
       this.faction_id = _input.ReadString();
       break;
     case 1000:
-      this.extensions = ((Raksha::StringKeyStringValuePair[])(_input.ReadObjects(typeof(Raksha::StringKeyStringValuePair))));
+      this.extensions = ((StringKeyStringValuePair[])(_input.ReadObjects(typeof(StringKeyStringValuePair))));
       break;
     default:
       _input.Skip();

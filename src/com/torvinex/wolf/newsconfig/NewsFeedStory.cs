@@ -47,7 +47,7 @@ namespace com.torvinex.wolf.newsconfig
 
 		public NewsFeedStoryItem[] items = new NewsFeedStoryItem[0];
 
-		public raksha.StringKeyStringValuePair[] extensions = new raksha.StringKeyStringValuePair[0];
+		public StringKeyStringValuePair[] extensions = new StringKeyStringValuePair[0];
 
 		public NewsFeedStory() : base() {
 		}
@@ -73,7 +73,7 @@ namespace com.torvinex.wolf.newsconfig
 			case 13: notes = _input.ReadString(); break;
 			case 14: items = (NewsFeedStoryItem[])_input.ReadObjects(typeof(NewsFeedStoryItem)); break;
 			// Key 1000 holds the free-form extension pairs, well apart from the regular fields.
-			case 1000: extensions = (raksha.StringKeyStringValuePair[])_input.ReadObjects(typeof(raksha.StringKeyStringValuePair)); break;
+			case 1000: extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair)); break;
 			default:_input.Skip(); break;
 			}
 		}
