@@ -1,6 +1,5 @@
 using System;
 using com.torvinex.wolf.config;
-using Fabric.Traversal;
 using UnityEngine;
 
 public class AllianceLeagueInfoPanel : MonoBehaviour

@@ -1,5 +1,4 @@
 using System;
-using Fabric.Traversal;
 using UnityEngine;
 using System.Linq;
 using com.torvinex.wolf.config;

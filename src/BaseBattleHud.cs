@@ -1,5 +1,5 @@
 using UnityEngine;
-using Logger = Fabric.Logger;
+using Logger = global::Logger;
 
 using System.Collections.Generic;
 using com.torvinex.wolf.config;

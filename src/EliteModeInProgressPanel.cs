@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Fabric.Traversal;
 using com.torvinex.wolf.config;
 
 public class EliteModeInProgressPanel : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.torvinex.wolf.config;
-using Fabric.Traversal;
 
 public class EliteModeInviteDialog : BaseDialog
 {

@@ -1,5 +1,3 @@
-using Fabric.Enum;
-using Fabric.Traversal;
 using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric.Traversal;
 using com.torvinex.wolf.config;
 
 

@@ -2,11 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Fabric.Core;
 using com.torvinex.profiler;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using Logger = Fabric.Core.Logger;
+using Logger = global::Logger;
 
 /// <summary>
 /// Maps Unity asset ids to pool entries. Each phase registers templates and then allocates the

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Fabric.Engine.Utils;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

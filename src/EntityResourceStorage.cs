@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Fabric.Engine.Utils;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

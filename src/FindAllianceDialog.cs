@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SA.Common.Pattern;
 using com.torvinex.wolf;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;

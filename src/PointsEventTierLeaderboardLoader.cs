@@ -7,7 +7,6 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
 using UnityEngine;
-using SA.Foundation.Patterns;
 
 /// <summary>
 /// Fills one pooled table with alliance rows and tier header rows, and keeps a pinned copy of the

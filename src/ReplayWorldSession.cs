@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using Fabric.Claims;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;

@@ -5,7 +5,7 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using comms;
 using UnityEngine;
-using Lang = SA.Internationalization.Lang;
+using Lang = global::SALang;
 
 public class RewardDialog : BasicDialog
 {

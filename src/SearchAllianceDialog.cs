@@ -1,6 +1,5 @@
 using UnityEngine;
 using comms;
-using SA.Foundation.Templates;
 
 /// <summary>
 /// Opens the alliance search dialog; returns null when the prefab fails to load.

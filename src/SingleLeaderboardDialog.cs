@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using SA.Foundation.Templates;
 
 /// <summary>
 /// Tabbed leaderboard dialog; each tab activates one child loader and hides the rest.

@@ -1,7 +1,6 @@
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
-using SA.Foundation.Config;
 using UnityEngine;
 using UnityEngine.Serialization;
 

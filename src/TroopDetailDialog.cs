@@ -1,8 +1,5 @@
 using System;
-using SA.Foundation.Club;
-using SA.Foundation.Templates;
 using System.Collections.Generic;
-using SA.Foundation.Config;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SA.Foundation.Config;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using System.Collections.Generic;

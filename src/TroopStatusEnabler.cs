@@ -1,6 +1,4 @@
-using SA.Foundation.Templates;
 using System.Linq;
-using SA.Foundation.Config;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using UnityEngine;

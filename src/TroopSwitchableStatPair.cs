@@ -1,7 +1,5 @@
-using SA.Foundation.Templates;
 using System.Linq;
 using com.torvinex.wolf.model;
-using SA.Foundation.Config;
 using UnityEngine;
 
 /// <summary>

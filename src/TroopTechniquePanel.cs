@@ -1,4 +1,3 @@
-using SA.Foundation.Templates;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using UnityEngine;

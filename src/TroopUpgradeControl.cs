@@ -1,5 +1,4 @@
 using com.torvinex.wolf.config;
-using SA.Foundation.Config;
 using UnityEngine;
 
 public class TroopUpgradeControl : BaseTroopComponent

@@ -4,7 +4,6 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
-using Fabric.Core;
 using System.Linq;
 
 public class CanvasWorldSetup : WorldSetup

@@ -1,12 +1,9 @@
 using UnityEngine;
-using SA.Foundation.Events;
 using System;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using ProtoBuf;
 using JsonFx.Json;
-using Fabric.Crashlytics;
 
 namespace comms {
     /// <summary>

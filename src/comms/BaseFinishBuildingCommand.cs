@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SA.Foundation.Events;
 using System.Linq;
 using UnityEngine;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using ProtoBuf;
 using JsonFx.Json;
-using Fabric.Crashlytics;
 
 namespace comms {
     /// <summary>

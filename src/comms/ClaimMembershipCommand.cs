@@ -1,11 +1,8 @@
 using UnityEngine;
-using SA.Foundation.Events;
 using System;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using ProtoBuf;
 using JsonFx.Json;
-using Fabric.Crashlytics;
 
 using Object = UnityEngine.Object;
 

@@ -1,4 +1,3 @@
-using Fabric.Core;
 using System;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;

@@ -1,5 +1,4 @@
 using System;
-using Fabric.Core;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;

@@ -2,7 +2,6 @@ using System;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
-using Fabric.Crashlytics;
 using com.torvinex.debugconsole;
 
 namespace comms {
