@@ -1,0 +1,95 @@
+// Stand-in for the Fabric audio middleware's FabricManager and EventManager: posted events and loaded
+// audio assets are recorded, nothing plays. Both managers make themselves on first use.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Fabric
+{
+    public enum EventAction
+    {
+        PlaySound,
+        StopSound,
+        SetSwitch,
+        AddPreset,
+        RemovePreset,
+    }
+
+    public class FabricManager : MonoBehaviour
+    {
+        static FabricManager instance;
+
+        /// <summary>Loaded assets by their unload name: the ident, "_", the object's name.</summary>
+        public readonly Dictionary<string, GameObject> LoadedAssets = new Dictionary<string, GameObject>();
+
+        public static FabricManager Instance
+        {
+            get { return instance != null ? instance : (instance = Make<FabricManager>("FabricManager")); }
+        }
+
+        internal static T Make<T>(string name) where T : MonoBehaviour
+        {
+            T found = FindObjectOfType<T>();
+            if (found != null) return found;
+            var go = new GameObject(name);
+            DontDestroyOnLoad(go);
+            return go.AddComponent<T>();
+        }
+
+        public bool LoadAsset(GameObject prefab, string ident)
+        {
+            LoadedAssets[ident + "_" + prefab.name] = prefab;
+            return true;
+        }
+
+        public bool UnloadAsset(string name)
+        {
+            return LoadedAssets.Remove(name);
+        }
+    }
+
+    public class EventManager : MonoBehaviour
+    {
+        public struct PostedEvent
+        {
+            public string name;
+            public EventAction action;
+            public object parameter;
+            public GameObject parent;
+        }
+
+        static EventManager instance;
+
+        public readonly List<PostedEvent> Posted = new List<PostedEvent>();
+
+        public static EventManager Instance
+        {
+            get { return instance != null ? instance : (instance = FabricManager.Make<EventManager>("EventManager")); }
+        }
+
+        public bool PostEvent(string eventName)
+        {
+            return PostEvent(eventName, EventAction.PlaySound, null, null);
+        }
+
+        public bool PostEvent(string eventName, GameObject parent)
+        {
+            return PostEvent(eventName, EventAction.PlaySound, null, parent);
+        }
+
+        public bool PostEvent(string eventName, EventAction action)
+        {
+            return PostEvent(eventName, action, null, null);
+        }
+
+        public bool PostEvent(string eventName, EventAction action, object parameter)
+        {
+            return PostEvent(eventName, action, parameter, null);
+        }
+
+        public bool PostEvent(string eventName, EventAction action, object parameter, GameObject parent)
+        {
+            Posted.Add(new PostedEvent { name = eventName, action = action, parameter = parameter, parent = parent });
+            return true;
+        }
+    }
+}
