@@ -1,0 +1,54 @@
+// Stand-in for OnePF's Purchase, Inventory and SkuDetails: what the OpenIAB stand-in hands to its events.
+using System.Collections.Generic;
+using JsonFx.Json;
+
+namespace OnePF
+{
+    public class Purchase
+    {
+        public string Sku { get; set; }
+        public string DeveloperPayload { get; set; }
+
+        /// <summary>The purchase as JSON, the receipt the server checks.</summary>
+        public string Serialize()
+        {
+            return JsonWriter.Serialize(this);
+        }
+    }
+
+    public class SkuDetails
+    {
+        public string Sku { get; set; }
+        public string Price { get; set; }
+        public string PriceValue { get; set; }
+        public string CurrencyCode { get; set; }
+    }
+
+    public class Inventory
+    {
+        readonly List<Purchase> purchases;
+        readonly Dictionary<string, SkuDetails> details = new Dictionary<string, SkuDetails>();
+
+        internal Inventory(List<Purchase> purchases)
+        {
+            this.purchases = purchases;
+        }
+
+        public List<Purchase> GetAllPurchases()
+        {
+            return new List<Purchase>(purchases);
+        }
+
+        public bool HasDetails(string sku)
+        {
+            return details.ContainsKey(sku);
+        }
+
+        public SkuDetails GetSkuDetails(string sku)
+        {
+            SkuDetails found;
+            details.TryGetValue(sku, out found);
+            return found;
+        }
+    }
+}
