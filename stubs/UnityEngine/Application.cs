@@ -47,6 +47,13 @@ namespace UnityEngine
             set { s_PersistentDataPath = value; }
         }
 
+        // There are no scene files: loading a level (at the end of the frame) destroys every root object
+        // not kept by DontDestroyOnLoad, then EngineLoop.SceneLoaded lets the host put the scene's objects in.
+        public static int loadedLevel { get; internal set; }
+        public static string loadedLevelName { get; internal set; } = "";
+        public static void LoadLevel(string name) { EngineLoop.QueueLevel(name); }
+        public static AsyncOperation LoadLevelAsync(string levelName) { EngineLoop.QueueLevel(levelName); return new AsyncOperation(); }
+
         public static void Quit() { }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 

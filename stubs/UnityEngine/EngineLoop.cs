@@ -17,6 +17,8 @@ namespace UnityEngine
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<string> s_Levels = new List<string>();
+        static string s_PendingLevel;
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 
         class Invocation
@@ -26,6 +28,9 @@ namespace UnityEngine
             public float due;
             public float repeat;
         }
+
+        // Raised after Application.LoadLevel has cleared the old scene, with the level's name.
+        public static event Action<string> SceneLoaded;
 
         public static void Frame() { Frame(FrameTime); }
 
@@ -50,6 +55,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             ResumeCoroutines(true);
             RunDestroys();
+            if (s_PendingLevel != null) LoadLevel();
         }
 
         public static void Run(int frames)
@@ -109,7 +115,9 @@ namespace UnityEngine
         }
 
         // Awake, Start, Update, ...: a parameterless method of that name, if the script has one.
-        internal static object SendEngineMessage(Behaviour target, string message)
+        internal static object SendEngineMessage(Behaviour target, string message) { return CallMessage(target, message); }
+
+        internal static object CallMessage(Object target, string message)
         {
             var method = FindMethod(target.GetType(), message, 0);
             return method == null ? null : Invoke(method, target, null);
@@ -255,6 +263,25 @@ namespace UnityEngine
             }
         }
 
+        internal static void QueueLevel(string name) { s_PendingLevel = name; }
+
+        static void LoadLevel()
+        {
+            var name = s_PendingLevel;
+            s_PendingLevel = null;
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.transform.parent == null && !go.m_DontDestroyOnLoad) Object.DestroyImmediate(go);
+            if (!s_Levels.Contains(name)) s_Levels.Add(name);
+            Application.loadedLevel = s_Levels.IndexOf(name);
+            Application.loadedLevelName = name;
+            SceneLoaded?.Invoke(name);
+            foreach (var b in s_Behaviours.ToArray())
+            {
+                var method = b.isActiveAndEnabled ? FindMethod(b.GetType(), "OnLevelWasLoaded", 1) : null;
+                if (method != null) Invoke(method, b, new object[] { Application.loadedLevel });
+            }
+        }
+
         // Destroys every game object and clears the loop and the clock (between tests).
         public static void Reset()
         {
@@ -263,6 +290,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_Destroys.Clear();
+            s_PendingLevel = null;
             Time.Reset();
         }
     }

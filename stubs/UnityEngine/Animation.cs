@@ -1,0 +1,286 @@
+// Stand-in for Unity's animation types (Unity engine): Animator, Animation, clips and state machine
+// behaviours hold their parameters and states and animate nothing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        readonly Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public AnimationClip this[string name]
+        {
+            get { AnimationClip clip; return m_Overrides.TryGetValue(name, out clip) ? clip : null; }
+            set { m_Overrides[name] = value; }
+        }
+
+        public AnimationClip this[AnimationClip clip]
+        {
+            get { return this[clip.name]; }
+            set { this[clip.name] = value; }
+        }
+    }
+
+    public enum AnimatorControllerParameterType
+    {
+        Float = 1,
+        Int = 3,
+        Bool = 4,
+        Trigger = 9
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public int nameHash { get { return Animator.StringToHash(name); } }
+        public AnimatorControllerParameterType type { get; set; }
+        public float defaultFloat { get; set; }
+        public int defaultInt { get; set; }
+        public bool defaultBool { get; set; }
+    }
+
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate,
+        CullUpdateTransforms,
+        CullCompletely
+    }
+
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        AnimatePhysics,
+        UnscaledTime
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int m_Hash;
+        internal float m_NormalizedTime;
+        internal float m_Speed;
+
+        public int fullPathHash { get { return m_Hash; } }
+        public int shortNameHash { get { return m_Hash; } }
+        public int nameHash { get { return m_Hash; } }
+        public int tagHash { get { return 0; } }
+        public float normalizedTime { get { return m_NormalizedTime; } }
+        public float length { get { return 0f; } }
+        public float speed { get { return m_Speed; } }
+        public float speedMultiplier { get { return 1f; } }
+        public bool loop { get { return false; } }
+        public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
+        public bool IsTag(string tag) { return false; }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+        public float weight { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<int, AnimatorControllerParameter> m_Parameters = new Dictionary<int, AnimatorControllerParameter>();
+        readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
+        readonly Dictionary<int, AnimatorStateInfo> m_States = new Dictionary<int, AnimatorStateInfo>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public bool isInitialized { get { return runtimeAnimatorController != null; } }
+        public int layerCount { get { return 1; } }
+        public int parameterCount { get { return m_Parameters.Count; } }
+
+        public AnimatorControllerParameter[] parameters
+        {
+            get { var list = new List<AnimatorControllerParameter>(m_Parameters.Values); return list.ToArray(); }
+        }
+
+        // A stable hash of a state or parameter name (CRC-32, as Unity's).
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (var b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return (int)~crc;
+        }
+
+        AnimatorControllerParameter Parameter(int id, AnimatorControllerParameterType type, string name)
+        {
+            AnimatorControllerParameter p;
+            if (!m_Parameters.TryGetValue(id, out p)) m_Parameters[id] = p = new AnimatorControllerParameter { name = name, type = type };
+            return p;
+        }
+
+        public void SetBool(string name, bool value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Bool, name).defaultBool = value; }
+        public void SetBool(int id, bool value) { Parameter(id, AnimatorControllerParameterType.Bool, null).defaultBool = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) && p.defaultBool; }
+        public void SetFloat(string name, float value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Float, name).defaultFloat = value; }
+        public void SetFloat(int id, float value) { Parameter(id, AnimatorControllerParameterType.Float, null).defaultFloat = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) ? p.defaultFloat : 0f; }
+        public void SetInteger(string name, int value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Int, name).defaultInt = value; }
+        public void SetInteger(int id, int value) { Parameter(id, AnimatorControllerParameterType.Int, null).defaultInt = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) ? p.defaultInt : 0; }
+        public void SetTrigger(string name) { Parameter(StringToHash(name), AnimatorControllerParameterType.Trigger, name).defaultBool = true; }
+        public void SetTrigger(int id) { Parameter(id, AnimatorControllerParameterType.Trigger, null).defaultBool = true; }
+        public void ResetTrigger(string name) { Parameter(StringToHash(name), AnimatorControllerParameterType.Trigger, name).defaultBool = false; }
+        public void ResetTrigger(int id) { Parameter(id, AnimatorControllerParameterType.Trigger, null).defaultBool = false; }
+
+        public float GetLayerWeight(int layerIndex) { float w; return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
+        public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            AnimatorStateInfo info;
+            return m_States.TryGetValue(layerIndex, out info) ? info : new AnimatorStateInfo { m_Speed = 1f };
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
+        public bool IsInTransition(int layerIndex) { return false; }
+        public bool HasState(int layerIndex, int stateID) { return false; }
+
+        public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
+        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+        public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
+        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            if (float.IsNegativeInfinity(normalizedTime)) normalizedTime = 0f;
+            m_States[Math.Max(layer, 0)] = new AnimatorStateInfo { m_Hash = stateNameHash, m_NormalizedTime = normalizedTime, m_Speed = 1f };
+        }
+
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
+        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
+
+        public void Rebind()
+        {
+            m_Parameters.Clear();
+            m_States.Clear();
+        }
+
+        public void Update(float deltaTime) { }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+    }
+
+    public enum WrapMode
+    {
+        Once = 1,
+        Loop = 2,
+        PingPong = 4,
+        Default = 0,
+        ClampForever = 8,
+        Clamp = 1
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
+        public float length { get; set; }
+        public float frameRate { get; set; } = 30f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; }
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
+
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public AnimatorStateInfo animatorStateInfo { get; internal set; }
+    }
+
+    public sealed class AnimationState
+    {
+        public string name { get; set; }
+        public AnimationClip clip { get; set; }
+        public bool enabled { get; set; }
+        public float time { get; set; }
+        public float normalizedTime { get; set; }
+        public float speed { get; set; } = 1f;
+        public float weight { get; set; }
+        public float length { get { return clip != null ? clip.length : 0f; } }
+        public WrapMode wrapMode { get; set; }
+        public int layer { get; set; }
+    }
+
+    // Legacy animation: plays nothing, so nothing is ever playing.
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> m_States = new List<AnimationState>();
+
+        public AnimationClip clip { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public bool isPlaying { get { return false; } }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                var state = m_States.Find(s => s.name == name);
+                if (state == null) m_States.Add(state = new AnimationState { name = name });
+                return state;
+            }
+        }
+
+        public int GetClipCount() { return m_States.Count; }
+        public AnimationClip GetClip(string name) { return m_States.Find(s => s.name == name)?.clip; }
+        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; }
+        public bool IsPlaying(string name) { return false; }
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public bool Play(PlayMode mode) { return true; }
+        public bool Play(string animation, PlayMode mode) { return true; }
+        public void CrossFade(string animation) { }
+        public void CrossFade(string animation, float fadeLength) { }
+        public void Stop() { }
+        public void Stop(string name) { }
+        public void Rewind() { }
+        public void Rewind(string name) { }
+        public void Sample() { }
+        public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+    }
+
+    public enum PlayMode
+    {
+        StopSameLayer = 0,
+        StopAll = 4
+    }
+}

@@ -1,0 +1,253 @@
+// Stand-in for the rest of the Unity engine that the game touches: particles, lights, audio components,
+// downloads (WWW: there is no network, every request fails at once), asset bundles and their cache, the
+// Android bridge, IMGUI (draws nothing, no clicks), the profiler and the on-screen keyboard.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool isPaused { get; private set; }
+        public bool isStopped { get { return !isPlaying && !isPaused; } }
+        public int particleCount { get { return 0; } }
+        public bool IsAlive() { return false; }
+        public bool IsAlive(bool withChildren) { return false; }
+        public void Play() { isPlaying = true; isPaused = false; }
+        public void Play(bool withChildren) { Play(); }
+        public void Stop() { isPlaying = false; isPaused = false; }
+        public void Stop(bool withChildren) { Stop(); }
+        public void Pause() { isPlaying = false; isPaused = true; }
+        public void Pause(bool withChildren) { Pause(); }
+        public void Clear() { }
+        public void Clear(bool withChildren) { }
+        public void Emit(int count) { }
+        public void Simulate(float t) { }
+    }
+
+    public class Light : Behaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool isPlaying { get { return false; } }
+        public void Play() { }
+        public void Stop() { }
+        public void PlayOneShot(AudioClip clip) { }
+    }
+
+    public enum ThreadPriority
+    {
+        Low = 0,
+        BelowNormal = 1,
+        Normal = 2,
+        High = 4
+    }
+
+    public sealed class WWW : CustomYieldInstruction, IDisposable
+    {
+        public WWW(string url) { this.url = url; }
+        public WWW(string url, byte[] postData) : this(url) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url) { }
+
+        public string url { get; private set; }
+        public override bool keepWaiting { get { return false; } }
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
+        public string error { get { return "WWW is not available: no network in this build (" + url + ")"; } }
+        public byte[] bytes { get { return new byte[0]; } }
+        public string text { get { return ""; } }
+        public Texture2D texture { get { return new Texture2D(1, 1); } }
+        public AssetBundle assetBundle { get { return null; } }
+        public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
+        public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
+        public void LoadImageIntoTexture(Texture2D texture) { }
+        public void Dispose() { }
+    }
+
+    public class AssetBundle : Object
+    {
+        public Object mainAsset { get { return null; } }
+        public bool Contains(string name) { return false; }
+        public Object LoadAsset(string name) { return null; }
+        public T LoadAsset<T>(string name) where T : Object { return null; }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(); }
+        public Object[] LoadAllAssets() { return new Object[0]; }
+        public string[] GetAllAssetNames() { return new string[0]; }
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get { return null; } }
+    }
+
+    public struct Hash128
+    {
+        string m_Text;
+
+        public static Hash128 Parse(string hashString) { return new Hash128 { m_Text = hashString }; }
+        public bool isValid { get { return !string.IsNullOrEmpty(m_Text); } }
+        public override string ToString() { return m_Text ?? "00000000000000000000000000000000"; }
+    }
+
+    // Nothing is ever cached.
+    public static class Caching
+    {
+        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+        public static long spaceOccupied { get { return 0; } }
+        public static long spaceFree { get { return maximumAvailableDiskSpace; } }
+        public static bool IsVersionCached(string url, int version) { return false; }
+        public static bool IsVersionCached(string url, Hash128 hash) { return false; }
+        public static bool CleanCache() { return true; }
+    }
+
+    // The Android bridge: there is no Java side here, so calls do nothing and return defaults.
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T Get<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public static class Profiler
+    {
+        public static bool enabled { get; set; }
+        public static uint usedHeapSize { get { return (uint)GC.GetTotalMemory(false); } }
+        public static void BeginSample(string name) { }
+        public static void BeginSample(string name, Object targetObject) { }
+        public static void EndSample() { }
+        public static long GetMonoHeapSize() { return GC.GetTotalMemory(false); }
+        public static long GetMonoUsedSize() { return GC.GetTotalMemory(false); }
+        public static long GetTotalAllocatedMemory() { return GC.GetTotalMemory(false); }
+        public static long GetTotalReservedMemory() { return GC.GetTotalMemory(false); }
+    }
+
+    public class TouchScreenKeyboard
+    {
+        public static bool hideInput { get; set; }
+    }
+
+    public enum FontStyle
+    {
+        Normal,
+        Bold,
+        Italic,
+        BoldAndItalic
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor { get; set; }
+        public Texture2D background { get; set; }
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other) { fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment; wordWrap = other.wordWrap; }
+
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public bool wordWrap { get; set; }
+        public bool richText { get; set; }
+        public float fixedWidth { get; set; }
+        public float fixedHeight { get; set; }
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+    }
+
+    public class GUISkin : Object
+    {
+        public GUIStyle label { get; set; } = new GUIStyle();
+        public GUIStyle button { get; set; } = new GUIStyle();
+        public GUIStyle box { get; set; } = new GUIStyle();
+        public GUIStyle textField { get; set; } = new GUIStyle();
+        public GUIStyle toggle { get; set; } = new GUIStyle();
+    }
+
+    public sealed class GUILayoutOption
+    {
+    }
+
+    // Immediate-mode GUI: nothing is drawn and nothing is ever clicked.
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+        public static GUISkin skin { get; set; } = new GUISkin();
+        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text, GUIStyle style) { }
+    }
+
+    public static class GUILayout
+    {
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+        public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
+        public static void BeginArea(Rect screenRect) { }
+        public static void EndArea() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static void EndScrollView() { }
+    }
+
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer { get; set; } = "";
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.PlayerPrefs (Unity engine): preferences kept in memory for the run.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+
+        public static void SetString(string key, string value) { s_Values[key] = value; }
+        public static void SetInt(string key, int value) { s_Values[key] = value; }
+        public static void SetFloat(string key, float value) { s_Values[key] = value; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { s_Values.Remove(key); }
+        public static void DeleteAll() { s_Values.Clear(); }
+        public static void Save() { }
+
+        static T Get<T>(string key, T defaultValue)
+        {
+            object value;
+            return s_Values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+        }
+    }
+}
