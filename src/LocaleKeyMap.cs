@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 /// <summary>
 /// Maps Unity's SystemLanguage to two-letter ISO 639-1 codes. Languages that are not listed have no
 /// code. SerboCroatian maps to "hr".

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// One mana particle. At most one animator owns it at a time, and it may also be linked to a

@@ -3,7 +3,6 @@ using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using SA.Foundation.Config;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Troop detail component.
