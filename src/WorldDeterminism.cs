@@ -34,7 +34,7 @@ public class WorldDeterminism : TileWorldComponent
         // Random draws are allowed while paused; the earlier Allowed flag is put back on resume.
         random.Allowed = true;
 
-        Logger.DebugCh (LoggerCh.TILEWORLD, "PauseAndSaveDeterminism");
+        Logger.DebugCh (LogChannels.TileWorld, "PauseAndSaveDeterminism");
 
         World.WorldSession.RecordInteractionLog ("WDS");
 
@@ -56,7 +56,7 @@ public class WorldDeterminism : TileWorldComponent
                 return "ResumeDeterminism " + savedRandState [0];
             });
 
-            Logger.DebugCh (LoggerCh.TILEWORLD, "ResumeDeterminism");
+            Logger.DebugCh (LogChannels.TileWorld, "ResumeDeterminism");
 
             Paused = false;
             TileRandom random = World.Random;

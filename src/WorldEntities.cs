@@ -188,7 +188,7 @@ public class WorldEntities : TileWorldComponent
                     new TilePosition (Setup.Width / 4, Setup.Height / 4),
                     new Vector2 (position.TileWidth, position.TileHeight));
 
-                Logger.WarnCh (LoggerCh.TILEWORLD, "Found invalid building : " + entity + "... Moved to: " + newPosition);
+                Logger.WarnCh (LogChannels.TileWorld, "Found invalid building : " + entity + "... Moved to: " + newPosition);
                 if (newPosition.x >= 0 && newPosition.y >= 0) {
                     moveBuildingTo.newX = newPosition.x;
                     moveBuildingTo.newY = newPosition.y;
@@ -196,7 +196,7 @@ public class WorldEntities : TileWorldComponent
                     position.SetTopLeftPosition (newPosition.x, newPosition.y);
                 }
             } else {
-                Logger.WarnCh (LoggerCh.TILEWORLD, "Found building in incorrect position : " + entity +
+                Logger.WarnCh (LogChannels.TileWorld, "Found building in incorrect position : " + entity +
                     "... Moved to: [" + correctPosition.Value.x + ", " + correctPosition.Value.y + "]");
                 // Moved by center; the recorded new coordinates are read back as the top-left
                 // corner so they match previousX and previousY.
@@ -272,7 +272,7 @@ public class WorldEntities : TileWorldComponent
         if (Setup.GetValidPosition (entity) != null) {
             EntitySelectable selectable = entity.Selectable;
             if (selectable != null && selectable.HasMovableTag) {
-                Logger.WarnCh (LoggerCh.TILEWORLD, "Found building in with a set position, but is still set to be movable: " + entity);
+                Logger.WarnCh (LogChannels.TileWorld, "Found building in with a set position, but is still set to be movable: " + entity);
             }
         }
     }
