@@ -47,6 +47,7 @@ public static class BattleValidator
 
         if (options.loadConfig != null) {
             Console.WriteLine("Currently at " + Directory.GetCurrentDirectory());
+            defaultConfigHandle.Set(defaultConfigHandle.LoadFromFile(options.loadConfig, defaultConfigHandle.Root));
         }
 
         switch (options.mode)
@@ -68,10 +69,10 @@ public static class BattleValidator
                 }
                 break;
             case "server-local":
-                new BattleValidatorServer(System.Net.IPAddress.Loopback, argList.Any() ? Convert.ToInt32(argList.Dequeue(), DEFAULT_PORT) : DEFAULT_PORT);
+                new BattleValidatorServer(System.Net.IPAddress.Loopback, argList.Any() ? Convert.ToInt32(argList.Dequeue()) : DEFAULT_PORT);
                 break;
             case "server-any":
-                new BattleValidatorServer(System.Net.IPAddress.Any, argList.Any() ? Convert.ToInt32(argList.Dequeue(), DEFAULT_PORT) : DEFAULT_PORT);
+                new BattleValidatorServer(System.Net.IPAddress.Any, argList.Any() ? Convert.ToInt32(argList.Dequeue()) : DEFAULT_PORT);
                 break;
             case "http":
                 string bindHttp = argList.Any() ? argList.Dequeue() : DEFAULT_HTTP;
@@ -117,7 +118,6 @@ public static class BattleValidator
                 case "-c":
                 case "--config":
                     if (!argList.Any()) {
-                        Usage();
                         return;
                     }
                     options.loadConfig = argList.Dequeue();
@@ -140,7 +140,6 @@ public static class BattleValidator
 
                 case "-h":
                 case "--help":
-                    Usage();
                     return;
 
                 default:
@@ -196,7 +195,7 @@ public static class BattleValidator
 			{0} [options] server-local [port]
 			Starts in server mode, listening locally for connections on port (default {1})
 
-			{0} [options] server-all [port]
+			{0} [options] server-any [port]
 			Starts in server mode, listening on all addresses for connections on port (default {1})
 
 			{0} [options] http [uri-prefix]
@@ -343,7 +342,7 @@ public static class BattleValidator
                 serviceSemaphore.Release();
             }
         } else {
-            throw new ValidatorException(429, "All " + options.maxConcurrent + " executors still busy after waiting for " + options.awaitExecutorTimeoutMilliseconds);
+            throw new ValidatorException(429, "All " + options.maxConcurrent + " executors still busy after waiting for " + options.awaitExecutorTimeoutMilliseconds, null);
         }
 
         return respValidateBattle;
