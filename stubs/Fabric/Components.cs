@@ -19,6 +19,7 @@ namespace Fabric
 
     public class AudioComponent : Component
     {
+        public AudioClip AudioClip;
     }
 
     public class VolumeMeter : MonoBehaviour
