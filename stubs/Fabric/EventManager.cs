@@ -86,7 +86,12 @@ namespace Fabric
             return PostEvent(eventName, action, parameter, null);
         }
 
-        public bool PostEvent(string eventName, EventAction action, object parameter, GameObject parent)
+        public bool PostEvent(string eventName, EventAction action, GameObject parent)
+        {
+            return PostEvent(eventName, action, null, parent);
+        }
+
+        bool PostEvent(string eventName, EventAction action, object parameter, GameObject parent)
         {
             Posted.Add(new PostedEvent { name = eventName, action = action, parameter = parameter, parent = parent });
             return true;

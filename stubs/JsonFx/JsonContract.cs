@@ -1,10 +1,9 @@
 // Stand-in for JsonFx.Json's rules of which members go into JSON, handed on to Newtonsoft.Json:
-// public fields and read/write public properties; [JsonIgnore] members left out; [JsonName] renames;
+// public fields and properties; [JsonIgnore] members left out; [JsonName] renames;
 // a member whose value equals its [DefaultValue] left out unless PrintDefaults; enums as their names.
 using System;
 using System.ComponentModel;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
@@ -29,6 +28,7 @@ namespace JsonFx.Json
             {
                 ContractResolver = printDefaults ? WithDefaults : WithoutDefaults,
                 Formatting = prettyPrint ? Formatting.Indented : Formatting.None,
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             };
             settings.Converters.Add(new StringEnumConverter());
             return settings;
@@ -40,11 +40,6 @@ namespace JsonFx.Json
             if (member.IsDefined(typeof(JsonIgnoreAttribute), true))
             {
                 property.Ignored = true;
-            }
-            var prop = member as PropertyInfo;
-            if (prop != null && prop.GetSetMethod() == null && !member.DeclaringType.IsDefined(typeof(CompilerGeneratedAttribute), false))
-            {
-                property.Ignored = true; // read-only properties are left out, except on anonymous objects
             }
             var name = (JsonNameAttribute)Attribute.GetCustomAttribute(member, typeof(JsonNameAttribute), true);
             if (name != null && !string.IsNullOrEmpty(name.Name))
