@@ -353,6 +353,27 @@ public partial class Sound
         }
     }
 
+    /// <summary>
+    /// The Fabric ident of the named T component under the sound engine: the object names from the
+    /// engine object down to it, joined by "_" as Fabric names loaded assets (ident + "_" + name).
+    /// Empty when there is no such component, so AddAudioPrefab refuses to load.
+    /// </summary>
+    private static string BuildComponentIdent<T>(string name) where T : Fabric.Component
+    {
+        T component = FindGeneric<T, Fabric.Component>(name);
+        if (component == null)
+        {
+            return string.Empty;
+        }
+
+        string ident = component.name;
+        for (Transform t = component.transform.parent; t != null && t != soundEngineGO.transform.parent; t = t.parent)
+        {
+            ident = t.name + "_" + ident;
+        }
+        return ident;
+    }
+
     private static GroupComponent FindGroup(string name)
     {
         if (!soundEngineGO)
