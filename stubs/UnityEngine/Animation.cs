@@ -96,6 +96,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
+        public bool logWarnings { get; set; } = true;
+        public bool fireEvents { get; set; } = true;
+        public bool hasTransformHierarchy { get { return true; } }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized { get { return runtimeAnimatorController != null; } }
@@ -234,6 +237,7 @@ namespace UnityEngine
         public float time { get; set; }
         public float normalizedTime { get; set; }
         public float speed { get; set; } = 1f;
+        public float normalizedSpeed { get; set; } = 1f;
         public float weight { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public WrapMode wrapMode { get; set; }
@@ -248,6 +252,7 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool playAutomatically { get; set; } = true;
+        public AnimationCullingType cullingType { get; set; }
         public bool isPlaying { get { return false; } }
 
         public AnimationState this[string name]
@@ -268,6 +273,8 @@ namespace UnityEngine
         public bool Play(string animation) { return true; }
         public bool Play(PlayMode mode) { return true; }
         public bool Play(string animation, PlayMode mode) { return true; }
+        public AnimationState PlayQueued(string animation) { return this[animation]; }
+        public AnimationState PlayQueued(string animation, QueueMode queue) { return this[animation]; }
         public void CrossFade(string animation) { }
         public void CrossFade(string animation, float fadeLength) { }
         public void Stop() { }
@@ -276,6 +283,18 @@ namespace UnityEngine
         public void Rewind(string name) { }
         public void Sample() { }
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+    }
+
+    public enum AnimationCullingType
+    {
+        AlwaysAnimate,
+        BasedOnRenderers
+    }
+
+    public enum QueueMode
+    {
+        CompleteOthers = 0,
+        PlayNow = 2
     }
 
     public enum PlayMode

@@ -74,7 +74,9 @@ namespace UnityEngine
         Android = 11,
         LinuxPlayer = 13,
         LinuxEditor = 16,
-        WebGLPlayer = 17
+        WebGLPlayer = 17,
+        OSXWebPlayer = 3,
+        WindowsWebPlayer = 5
     }
 
     public enum NetworkReachability

@@ -42,6 +42,31 @@ namespace UnityEngine
         public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
     }
 
+    public static class GeometryUtility
+    {
+        // The camera's frustum sides, facing inwards: left, right, bottom, top, near, far.
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            float near = camera.nearClipPlane, far = camera.farClipPlane;
+            Func<float, float, float, Vector3> at = (x, y, z) => camera.ViewportToWorldPoint(new Vector3(x, y, z));
+            var inside = at(0.5f, 0.5f, (near + far) * 0.5f);
+            Func<Vector3, Vector3, Vector3, Plane> side = (a, b, c) =>
+            {
+                var p = new Plane(Vector3.Cross(b - a, c - a), a);
+                return p.GetDistanceToPoint(inside) < 0f ? new Plane(-p.normal, a) : p;
+            };
+            return new[]
+            {
+                side(at(0, 0, near), at(0, 1, near), at(0, 0, far)),
+                side(at(1, 0, near), at(1, 1, near), at(1, 0, far)),
+                side(at(0, 0, near), at(1, 0, near), at(0, 0, far)),
+                side(at(0, 1, near), at(1, 1, near), at(0, 1, far)),
+                side(at(0, 0, near), at(1, 0, near), at(0, 1, near)),
+                side(at(0, 0, far), at(1, 0, far), at(0, 1, far)),
+            };
+        }
+    }
+
     public struct Ray
     {
         Vector3 m_Origin;

@@ -43,6 +43,9 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
+        // Unity's old name: reads activeInHierarchy, sets the active flag.
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
         public bool activeInHierarchy
         {
             get

@@ -20,10 +20,21 @@ namespace UnityEngine
         public void Stop(bool withChildren) { Stop(); }
         public void Pause() { isPlaying = false; isPaused = true; }
         public void Pause(bool withChildren) { Pause(); }
+        public bool enableEmission { get; set; } = true;
+        public float emissionRate { get; set; } = 10f;
         public void Clear() { }
         public void Clear(bool withChildren) { }
         public void Emit(int count) { }
         public void Simulate(float t) { }
+    }
+
+    public class ReflectionProbe : Behaviour
+    {
+    }
+
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject staticBatchRoot) { }
     }
 
     public class Light : Behaviour
@@ -50,6 +61,7 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get { return false; } }
         public void Play() { }
         public void Stop() { }
@@ -141,6 +153,18 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
+    public sealed class AndroidJavaException : Exception
+    {
+        public AndroidJavaException(string message) : base(message) { }
+    }
+
+    public static class AndroidJNI
+    {
+        public static IntPtr ExceptionOccurred() { return IntPtr.Zero; }
+        public static void ExceptionDescribe() { }
+        public static void ExceptionClear() { }
+    }
+
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
@@ -191,6 +215,8 @@ namespace UnityEngine
         public bool richText { get; set; }
         public float fixedWidth { get; set; }
         public float fixedHeight { get; set; }
+
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public enum TextAnchor
@@ -205,6 +231,8 @@ namespace UnityEngine
         public GUIStyle box { get; set; } = new GUIStyle();
         public GUIStyle textField { get; set; } = new GUIStyle();
         public GUIStyle toggle { get; set; } = new GUIStyle();
+        public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
+        public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
     }
 
     public sealed class GUILayoutOption
@@ -234,6 +262,7 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
         public static void BeginArea(Rect screenRect) { }
@@ -243,6 +272,7 @@ namespace UnityEngine
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 

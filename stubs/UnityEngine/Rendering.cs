@@ -42,6 +42,7 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
+        public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -67,6 +68,7 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() { return true; }
         public void Release() { }
+        public void DiscardContents() { }
         public bool IsCreated() { return true; }
     }
 
@@ -110,6 +112,8 @@ namespace UnityEngine
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
         public static void WarmupAllShaders() { }
+        public bool isSupported { get { return true; } }
+        public int maximumLOD { get; set; } = -1;
         public int renderQueue { get; set; } = 2000;
     }
 
@@ -156,6 +160,23 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_Offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_Scale"] = value; }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST_Scale", Vector2.one); }
+        public string[] shaderKeywords
+        {
+            get
+            {
+                var list = new List<string>();
+                foreach (var key in m_Properties.Keys) if (key.StartsWith("keyword:")) list.Add(key.Substring(8));
+                return list.ToArray();
+            }
+            set
+            {
+                foreach (var key in shaderKeywords) DisableKeyword(key);
+                foreach (var key in value) EnableKeyword(key);
+            }
+        }
+
+        public string GetTag(string tag, bool searchFallbacks) { return ""; }
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
         public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
         public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
         public bool IsKeywordEnabled(string keyword) { return m_Properties.ContainsKey("keyword:" + keyword); }
@@ -179,6 +200,7 @@ namespace UnityEngine
         public Material material { get; set; }
         public int fontSize { get; set; }
         public bool dynamic { get; set; }
+        public string[] fontNames { get; set; } = new string[0];
     }
 
     public class Renderer : Component
@@ -192,6 +214,8 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; }
+        public bool useLightProbes { get; set; }
+        public bool isPartOfStaticBatch { get { return false; } }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
 
         public Material sharedMaterial
@@ -228,6 +252,19 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
         public Transform rootBone { get; set; }
+        public SkinQuality quality { get; set; }
+        public Bounds localBounds { get; set; }
+        public bool updateWhenOffscreen { get; set; }
+
+        // Without animation the posed mesh is the shared mesh.
+        public void BakeMesh(Mesh mesh)
+        {
+            if (sharedMesh == null) { mesh.Clear(); return; }
+            mesh.vertices = (Vector3[])sharedMesh.vertices.Clone();
+            mesh.normals = (Vector3[])sharedMesh.normals.Clone();
+            mesh.uv = (Vector2[])sharedMesh.uv.Clone();
+            mesh.triangles = (int[])sharedMesh.triangles.Clone();
+        }
     }
 
     public class SpriteRenderer : Renderer
@@ -255,6 +292,7 @@ namespace UnityEngine
 
     public class ParticleRenderer : Renderer
     {
+        public float maxParticleSize { get; set; } = 0.25f;
     }
 
     public class MeshFilter : Component
@@ -268,7 +306,13 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; }
+        public Vector2[] uv3 { get; set; }
+        public Vector2[] uv4 { get; set; }
+        public Vector4[] tangents { get; set; }
         public Color[] colors { get; set; } = new Color[0];
+        public Color32[] colors32 { get { return Array.ConvertAll(colors, c => (Color32)c); } set { colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); } }
+        public bool isReadable { get { return true; } }
         public int[] triangles { get; set; } = new int[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
@@ -293,6 +337,7 @@ namespace UnityEngine
         }
 
         public void RecalculateNormals() { }
+        public void Optimize() { }
 
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
         {
@@ -318,10 +363,24 @@ namespace UnityEngine
         public Matrix4x4 transform { get; set; }
     }
 
+    public enum SkinQuality
+    {
+        Auto = 0,
+        Bone1 = 1,
+        Bone2 = 2,
+        Bone4 = 4
+    }
+
     public struct BoneWeight
     {
         public int boneIndex0 { get; set; }
+        public int boneIndex1 { get; set; }
+        public int boneIndex2 { get; set; }
+        public int boneIndex3 { get; set; }
         public float weight0 { get; set; }
+        public float weight1 { get; set; }
+        public float weight2 { get; set; }
+        public float weight3 { get; set; }
     }
 
     public static class RenderSettings
@@ -346,6 +405,8 @@ namespace UnityEngine
     {
         public Texture2D lightmapColor { get; set; }
         public Texture2D lightmapDir { get; set; }
+        public Texture2D lightmapFar { get { return lightmapColor; } set { lightmapColor = value; } }
+        public Texture2D lightmapNear { get { return lightmapDir; } set { lightmapDir = value; } }
     }
 
     public sealed class LightProbes : Object

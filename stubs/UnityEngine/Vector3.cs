@@ -61,6 +61,60 @@ namespace UnityEngine
             return current + d / m * maxDistanceDelta;
         }
 
+        // Turns current towards target by at most maxRadiansDelta and changes its length by at most maxMagnitudeDelta.
+        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
+        {
+            float currentMag = current.magnitude, targetMag = target.magnitude;
+            if (currentMag < 1e-05f || targetMag < 1e-05f) return MoveTowards(current, target, maxMagnitudeDelta);
+            Vector3 from = current / currentMag, to = target / targetMag;
+            float dot = Dot(from, to);
+            if (dot > 1f - 1e-06f) return MoveTowards(current, target, maxMagnitudeDelta);
+            Vector3 axis = dot < -1f + 1e-06f ? Cross(from, Mathf.Abs(from.x) < 0.9f ? right : up).normalized : Cross(from, to).normalized;
+            float angle = Mathf.Acos(Mathf.Clamp(dot, -1f, 1f));
+            var turned = Quaternion.AngleAxis(Mathf.Min(maxRadiansDelta, angle) * Mathf.Rad2Deg, axis) * from;
+            return turned * Mathf.MoveTowards(currentMag, targetMag, maxMagnitudeDelta);
+        }
+
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float aMag = a.magnitude, bMag = b.magnitude;
+            if (aMag < 1e-05f || bMag < 1e-05f) return Lerp(a, b, t);
+            float angle = Angle(a, b) * Mathf.Deg2Rad;
+            return RotateTowards(a / aMag, b / bMag, angle * t, 0f) * Mathf.Lerp(aMag, bMag, t);
+        }
+
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
+        }
+
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        }
+
+        // A critically damped spring (Game Programming Gems 4, 1.10), as Mathf.SmoothDamp per vector.
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Mathf.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
+            Vector3 originalTo = target;
+            target = current - change;
+            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            Vector3 output = target + (change + temp) * exp;
+            if (Dot(originalTo - current, output - originalTo) > 0f)
+            {
+                output = originalTo;
+                currentVelocity = deltaTime > 0f ? (output - originalTo) / deltaTime : zero;
+            }
+            return output;
+        }
+
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
             return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
