@@ -1,0 +1,56 @@
+// Stand-in for NGUI's UIInput (NGUI UI library): a text field. It keeps its value and shows it (or the
+// default text when empty) on its label; setting a new value runs onChange. There is no keyboard.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    public delegate char OnValidate(string text, int charIndex, char addedChar);
+
+    public static UIInput current;
+
+    public UILabel label;
+    public int characterLimit;
+    public OnValidate onValidate;
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [SerializeField] string mValue = "";
+    string mDefaultText = "";
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            value = value ?? "";
+            if (mValue == value) return;
+            mValue = value;
+            UpdateLabel();
+            var last = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = last;
+        }
+    }
+
+    public string defaultText
+    {
+        get { return mDefaultText; }
+        set { mDefaultText = value ?? ""; UpdateLabel(); }
+    }
+
+    // Runs onSubmit, as pressing return in the field does.
+    public void Submit()
+    {
+        var last = current;
+        current = this;
+        EventDelegate.Execute(onSubmit);
+        current = last;
+    }
+
+    void UpdateLabel()
+    {
+        if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
+    }
+}
