@@ -39,6 +39,8 @@ public class UIPanel : UIRect
         }
     }
 
+    public float width { get { return finalClipRegion.z; } }
+
     public override Vector3[] worldCorners
     {
         get
