@@ -29,7 +29,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// Sets label.text to content.
 	/// </summary>
-	public static void Populate(UILabel label, string content) {
+	public static void Populate(this UILabel label, string content) {
 		if (label)
 			label.text = content;
 	}
@@ -68,7 +68,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// A null or empty content hides the label and leaves its old text in place.
 	/// </summary>
-	public static void Activate(UILabel label, string content) {
+	public static void Activate(this UILabel label, string content) {
 		if (label) {
 			if (!string.IsNullOrEmpty(content)) {
 				label.text = content;
