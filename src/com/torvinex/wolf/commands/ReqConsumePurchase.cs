@@ -11,7 +11,7 @@ namespace com.torvinex.wolf.commands
 
 	public class ReqConsumePurchase : ProtoItem
 	{
-		public StoreType storeType = StoreType.STType_Unknown;
+		public StoreType storeType = StoreType.GOOGLE_PLAY;
 
 		public string receiptJson = string.Empty;
 

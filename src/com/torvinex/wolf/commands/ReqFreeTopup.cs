@@ -11,7 +11,7 @@ namespace com.torvinex.wolf.commands
 
 	public class ReqFreeTopup : ProtoItem
 	{
-		public ResourceType resource = ResourceType.ResUnknown;
+		public ResourceType resource = ResourceType.NA;
 
 		public int amount = 0;
 

@@ -12,7 +12,7 @@ namespace com.torvinex.wolf.commands
 
 	public class ReqLeaderboard : ProtoItem
 	{
-		public LeaderboardType type = LeaderboardType.LTUnknown;
+		public LeaderboardType type = LeaderboardType.UnknownLeaderboard;
 
 		[DefaultValue(0)]
 		public int offset = 0;
