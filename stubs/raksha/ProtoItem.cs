@@ -22,6 +22,19 @@ namespace raksha
             ReadKey(key, input);
         }
 
+        /// <summary>The item's bytes; capacity is the buffer's starting size.</summary>
+        public byte[] ToBytes(int capacity)
+        {
+            return ProtoOutput.ToBytes(this, capacity);
+        }
+
+        /// <summary>Writes the item's bytes, unframed: a reader takes the stream to its end (see ProtoInput.FromStream).</summary>
+        public void ToStream(Stream stream, int capacity)
+        {
+            byte[] bytes = ToBytes(capacity);
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
         public static T FromStream<T>(Stream stream, RakshaRoot root) where T : ProtoItem
         {
             return ProtoInput.FromStream<T>(stream, root);

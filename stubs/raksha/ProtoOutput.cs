@@ -10,11 +10,21 @@ namespace raksha
     {
         const int Varint = 0, Fixed64 = 1, LengthDelimited = 2, Fixed32 = 5;
 
-        readonly MemoryStream stream = new MemoryStream();
+        readonly MemoryStream stream;
+
+        ProtoOutput(int capacity)
+        {
+            stream = new MemoryStream(capacity);
+        }
 
         public static byte[] ToBytes(ProtoItem item)
         {
-            var output = new ProtoOutput();
+            return ToBytes(item, 0);
+        }
+
+        internal static byte[] ToBytes(ProtoItem item, int capacity)
+        {
+            var output = new ProtoOutput(capacity);
             item.Write(output);
             return output.stream.ToArray();
         }
