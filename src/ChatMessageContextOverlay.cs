@@ -1,5 +1,4 @@
 using UnityEngine;
-using Notification = com.torvinex.wolf.commands.Notification;
 using MembershipOwner = com.torvinex.wolf.commands.AbstractGetPlayerCommand.Callback.MembershipOwner;
 
 public class ChatMessageContextOverlay : BaseContextMenuOverlay {

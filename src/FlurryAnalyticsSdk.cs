@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-using TordeDex.RakshaClient.Common;
 
 /// <summary>
 /// Starts a tracking session in Init and ends it in ApplicationQuit. Every other report is accepted

@@ -1,6 +1,3 @@
-using CanvasHud = Hud.CanvasHud;
-using LeaderboardItem = x19.profile.LeaderboardItem;
-
 using System.Collections.Generic;
 using System.Collections;
 
