@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using com.torvinex.log;
 
 /// <summary>
 /// The private Recieve methods have no C# callers. They receive messages from native code addressed

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.torvinex.util;
 using com.torvinex.wolf.config;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.commands;
-using MembershipOwner = com.torvinex.wolf.commands.AbstractGetPlayerCommand.Callback.MembershipOwner;
 
 public class ChatAllianceRequestItem : MonoBehaviour {
 	[SerializeField]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MembershipOwner = com.torvinex.wolf.commands.AbstractGetPlayerCommand.Callback.MembershipOwner;
 
 public class ChatMessageContextOverlay : BaseContextMenuOverlay {
 	// Clide of the message owner

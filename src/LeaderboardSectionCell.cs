@@ -6,7 +6,6 @@ using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using System.Linq;
 
-using Logger = com.torvinex.logging.Logger;  using LogLevel = com.torvinex.logging.LogLevel;
 
 public class LeaderboardSectionCell : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using com.torvinex.log;
 using comms;
 
 /// <summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using comms;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
-using Logger = com.torvinex.logging.Logger;  using LogLevel = com.torvinex.logging.LogLevel;
 
 public class ProfileConflictDialog : BaseDialog {
     [SerializeField] private ProfileConflictProfile ConflictPrefab;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using comms;
 using com.torvinex.wolf.model;
 
-using ArrayUtils = com.torvinex.utils.ArrayUtils;
 
 /// <summary>
 /// Per-event cache of the alliance contribution leaderboard. Member roster changes clear the cache

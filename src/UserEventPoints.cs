@@ -10,7 +10,6 @@ using comms;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
 
-using ArrayUtils = com.torvinex.utils.ArrayUtils;
 
 /// <summary>
 /// Holds the player's points for the currently visible event, tracks prestige, and queues start and

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using com.torvinex.log;
 using JsonFx.Json;
 
 /// <summary>

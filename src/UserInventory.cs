@@ -7,7 +7,6 @@ using System;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
-using ArrayUtils = com.torvinex.utils.ArrayUtils;
 
 /// <summary>
 /// Player item stacks. Each entry holds a single reward plus a count.

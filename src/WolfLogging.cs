@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using comms;
 using UnityEngine;
-using com.torvinex.log;
 using JsonFx.Json;
 
 /// <summary>

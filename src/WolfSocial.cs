@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using com.torvinex.rpc.userservice;
-using com.torvinex.util;
 using com.torvinex.wolf.config;
 using Facebook.Unity;
 using GooglePlayGames;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using UnityEngine;
-using com.torvinex.debugconsole;
 
 namespace comms {
     /// <summary>

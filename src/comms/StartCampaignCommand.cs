@@ -6,7 +6,6 @@ using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.debugconsole;
 using UnityEngine;
 
 namespace comms {

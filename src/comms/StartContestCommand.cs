@@ -5,8 +5,6 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
-using com.torvinex.logging;
-using com.torvinex.debugconsole;
 using UnityEngine;
 
 namespace comms {

@@ -3,7 +3,6 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
 using Fabric.Crashlytics;
-using com.torvinex.debugconsole;
 
 namespace comms {
     public class SyncCommand : WolfServiceCommand {

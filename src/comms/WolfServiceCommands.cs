@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.torvinex.utils;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
