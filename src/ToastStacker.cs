@@ -40,7 +40,7 @@ public class ToastStacker : MonoBehaviour
 		Restack();
 	}
 
-	public List<Toast> GetActiveOrQueuedToasts(Predicate<Toast> match)
+	public List<Toast> GetActiveOrQueuedToasts(System.Predicate<Toast> match)
 	{
 		return shown.Concat(queued).Where(t => t && match(t)).ToList();
 	}
