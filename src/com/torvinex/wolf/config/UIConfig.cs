@@ -296,6 +296,8 @@ namespace com.torvinex.wolf.config {
 		[DefaultValue("")]
 		public string showQuestRequirement_id = string.Empty;
 		public FactionPrefab[] lockedTroopMaterial = new FactionPrefab[0];
+		[DefaultValue("")]
+		public string spaceBridgeDialog_id = string.Empty;
 
 		public UIConfig() : base() {
 		}
@@ -1459,6 +1461,17 @@ namespace com.torvinex.wolf.config {
 		private UnityAsset _spaceBridgeBackground;
 
 		[JsonIgnore]
+		public UnityAsset spaceBridgeDialog {
+			get {
+				if (_IsPropertyDirty(_spaceBridgeDialog, spaceBridgeDialog_id)) {
+					_spaceBridgeDialog = GetDb<GameConfig>().GetUnityAssetById(spaceBridgeDialog_id);
+				}
+				return _spaceBridgeDialog;
+			}
+		}
+		private UnityAsset _spaceBridgeDialog;
+
+		[JsonIgnore]
 		public UnityAsset spaceBridgeDuplicateRewardsDialog {
 			get {
 				if (_IsPropertyDirty(_spaceBridgeDuplicateRewardsDialog, spaceBridgeDuplicateRewardsDialog_id)) {
@@ -1948,6 +1961,7 @@ namespace com.torvinex.wolf.config {
 				case 145: pvpHardLockRequirement_id = _input.ReadString(); break;
 				case 146: showQuestRequirement_id = _input.ReadString(); break;
 				case 147: lockedTroopMaterial = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab)); break;
+				case 148: spaceBridgeDialog_id = _input.ReadString(); break;
 				default: _input.Skip(); break;
 			}
 		}
@@ -2100,6 +2114,7 @@ namespace com.torvinex.wolf.config {
 			if (!string.IsNullOrEmpty(pvpHardLockRequirement_id)) _output.Write(145, pvpHardLockRequirement_id);
 			if (!string.IsNullOrEmpty(showQuestRequirement_id)) _output.Write(146, showQuestRequirement_id);
 			if (lockedTroopMaterial != null) _output.Write(147, lockedTroopMaterial);
+			if (!string.IsNullOrEmpty(spaceBridgeDialog_id)) _output.Write(148, spaceBridgeDialog_id);
 		}
 	}
 }
