@@ -225,7 +225,7 @@ public class TileMap : TileWorldComponent
     /// top edge. A false from the callback stops the whole search. Reaching a null tile stops only
     /// the current side of the ring.
     /// </summary>
-    public void ForEachEntityInSpiralSearch(UnityEngine.Vector3 center, Predicate<TileEntity> callback)
+    public void ForEachEntityInSpiralSearch(UnityEngine.Vector3 center, System.Predicate<TileEntity> callback)
     {
         int i = 0;
         int minX = (int) center.x;
@@ -307,7 +307,7 @@ public class TileMap : TileWorldComponent
         }
     }
 
-    private bool ForEachEntityInTile(TileContainer tile, Predicate<TileEntity> callback)
+    private bool ForEachEntityInTile(TileContainer tile, System.Predicate<TileEntity> callback)
     {
         var list = tile.EntitiesByBlock;
 
