@@ -2,7 +2,6 @@ using com.torvinex.wolf.model;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Troop detail component.
