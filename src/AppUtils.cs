@@ -104,7 +104,7 @@ public static class AppUtils
 	{}
 
 	//returns the last element before the predicate first fails. Ex. collection = {1,2,3} predicate = (val) => { return val < 3; } return=2;
-	public static T GetElementAtLastPassedPredicate<T>(T[] elements, Predicate<T> predicate)
+	public static T GetElementAtLastPassedPredicate<T>(T[] elements, System.Predicate<T> predicate)
 	{
 		// Throws on an empty array; if the first element already fails, the first element is still
 		// returned.

@@ -17,17 +17,17 @@ public static class ArrayUtils
 		return ((IEnumerable<T>)arr).GetEnumerator();
 	}
 
-	public static bool Exists<T>(this T[] arr, Predicate<T> match)
+	public static bool Exists<T>(this T[] arr, System.Predicate<T> match)
 	{
 		return Array.Exists(arr, match);
 	}
 
-	public static T Find<T>(this T[] arr, Predicate<T> match)
+	public static T Find<T>(this T[] arr, System.Predicate<T> match)
 	{
 		return Array.Find(arr, match);
 	}
 
-	public static T[] FindAll<T>(this T[] arr, Predicate<T> match)
+	public static T[] FindAll<T>(this T[] arr, System.Predicate<T> match)
 	{
 		return Array.FindAll(arr, match);
 	}
@@ -79,7 +79,7 @@ public static class ArrayUtils
 			RemoveIndexFromArray(ref source, index);
 	}
 
-	public static void RemoveFromArrayIf<T>(ref T[] source, Predicate<T> test)
+	public static void RemoveFromArrayIf<T>(ref T[] source, System.Predicate<T> test)
 	{
 		if (source == null)
 		{

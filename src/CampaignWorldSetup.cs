@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using comms;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using UnityEngine;
 
 /// <summary>
