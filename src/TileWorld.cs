@@ -308,6 +308,27 @@ public class TileWorld
 	}
 
 	/// <summary>
+	/// Back home after watching an attack on this village: each building shows the damage the
+	/// attack left (the surviving share of its health; one point for those the attack destroyed)
+	/// until it is repaired.
+	/// </summary>
+	public void NotifyBuildingsOfLastAttack(com.torvinex.wolf.model.BattleReplayTO replay)
+	{
+		if (replay == null || replay.survivingBuildings == null) {
+			return;
+		}
+		Entities.ForEachBuilding(building => {
+			EntityStatus status = building.Status;
+			if (status.MaxHealth > 0) {
+				string id = building.Entity.Id.ToString();
+				var surviving = Array.Find(replay.survivingBuildings, s => s.buildingId == id);
+				status.SetHealth(Mathf.Max(1f, surviving == null ? 0f : status.MaxHealth * surviving.healthPercentage));
+			}
+			return true;
+		});
+	}
+
+	/// <summary>
 	/// A destroyed defensive building takes strongholdDamageRatio of the castle's maximum health
 	/// off the castle, but never brings it below strongholdDamageMinThreshold of its maximum.
 	/// </summary>
