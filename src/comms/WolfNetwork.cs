@@ -8,6 +8,7 @@ using com.torvinex.network.proto;
 using com.torvinex.wolf.commands;
 using JsonFx.Json;
 using UnityEngine;
+using ReqRepType = com.torvinex.wolf.commands.ReqRepType;
 
 namespace comms
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using com.torvinex.network;
 using com.torvinex.network.proto;
-using com.torvinex.wolf.config;
 using comms;
 using raksha;
 

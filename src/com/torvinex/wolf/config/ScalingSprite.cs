@@ -1,24 +1,35 @@
+using System.ComponentModel;
+using JsonFx.Json;
+using raksha;
+
 namespace com.torvinex.wolf.config {
-	using System.ComponentModel;
-	using raksha;
-
 	/// <summary>
-	/// A sprite asset with the part of it that a UIScalingSprite keeps in view (bounds, in the
-	/// sprite's own units); both given by the config.
+	/// Sprite asset with the bounds of its scalable centre; the sprite is given by id and looked up
+	/// lazily.
 	/// </summary>
-	public class ScalingSprite : raksha.RakshaItem {
-
-		[DefaultValue("")]
+	public class ScalingSprite : RakshaItem {
 		public string id = string.Empty;
-
 		[DefaultValue("")]
 		public string sprite_id = string.Empty;
-
 		[DefaultValue(null)]
 		public Bounds bounds;
 
-		public ScalingSprite() {}
-		public ScalingSprite(RakshaRoot root) : base(root) {}
+		public ScalingSprite() : base() {
+		}
+
+		public ScalingSprite(RakshaRoot root) : base(root) {
+		}
+
+		[JsonIgnore]
+		public UnityAsset sprite {
+			get {
+				if (_IsPropertyDirty(_sprite, sprite_id)) {
+					_sprite = GetDb<GameConfig>().GetUnityAssetById(sprite_id);
+				}
+				return _sprite;
+			}
+		}
+		private UnityAsset _sprite;
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
@@ -30,7 +41,7 @@ namespace com.torvinex.wolf.config {
 		}
 
 		public override void Write(ProtoOutput _output) {
-			if (!string.IsNullOrEmpty(id)) _output.Write(1, id);
+			_output.Write(1, id);
 			if (!string.IsNullOrEmpty(sprite_id)) _output.Write(2, sprite_id);
 			if (bounds != null) _output.Write(3, bounds);
 		}
