@@ -16,15 +16,27 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
+        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+
+        // Held for the renderer there is not; the point projections below use fieldOfView and orthographicSize.
+        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
+
         public Rect pixelRect
         {
             get
             {
-                float w = targetTexture != null ? targetTexture.width : Screen.width;
-                float h = targetTexture != null ? targetTexture.height : Screen.height;
+                float w = TargetWidth, h = TargetHeight;
                 return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
             }
+            set
+            {
+                float w = TargetWidth, h = TargetHeight;
+                rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+            }
         }
+
+        float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+        float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
@@ -98,6 +110,15 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
         public void Render() { }
+    }
+
+    public enum RenderingPath
+    {
+        UsePlayerSettings = -1,
+        VertexLit = 0,
+        Forward = 1,
+        DeferredLighting = 2,
+        DeferredShading = 3
     }
 
     public enum CameraClearFlags

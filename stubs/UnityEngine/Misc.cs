@@ -111,6 +111,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(); }
         public Object[] LoadAllAssets() { return new Object[0]; }
         public string[] GetAllAssetNames() { return new string[0]; }
+        public string[] GetAllScenePaths() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 

@@ -44,6 +44,7 @@ namespace UnityEngine
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
         public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
+        public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
