@@ -17,6 +17,13 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
+        internal override Object CloneAsset()
+        {
+            var copy = new AnimatorOverrideController { runtimeAnimatorController = runtimeAnimatorController, animationClips = animationClips };
+            foreach (var pair in m_Overrides) copy.m_Overrides[pair.Key] = pair.Value;
+            return copy;
+        }
+
         public AnimationClip this[string name]
         {
             get { AnimationClip clip; return m_Overrides.TryGetValue(name, out clip) ? clip : null; }

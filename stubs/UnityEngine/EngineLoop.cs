@@ -48,6 +48,7 @@ namespace UnityEngine
             {
                 Time.BeginFixedStep();
                 Broadcast("FixedUpdate");
+                Time.EndFixedStep();
             }
             Broadcast("Update");
             RunInvokes();

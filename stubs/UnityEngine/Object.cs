@@ -42,6 +42,9 @@ namespace UnityEngine
         public override int GetHashCode() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
+        // A copy of an asset (not a game object or component); assets holding collections copy them.
+        internal virtual Object CloneAsset() { return (Object)MemberwiseClone(); }
+
         // Engine side of destruction: components and game objects override it to run OnDisable/OnDestroy.
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
@@ -106,7 +109,7 @@ namespace UnityEngine
             var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
             if (sourceGo == null)
             {
-                var copy = (Object)original.MemberwiseClone();
+                var copy = original.CloneAsset();
                 copy.m_Name = original.name + "(Clone)";
                 typeof(Object).GetField("m_InstanceID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++s_NextInstanceID);
                 return copy;

@@ -133,6 +133,8 @@ namespace UnityEngine
 
         internal Material() { }
 
+        internal override Object CloneAsset() { return new Material(this); }
+
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }

@@ -8,7 +8,11 @@ namespace UnityEngine
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        static float s_DeltaTime;
+        static bool s_InFixedStep;
+
+        // Inside FixedUpdate, the fixed step, as in Unity.
+        public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime { get; private set; }
@@ -20,20 +24,23 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return time; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
 
+        // A frame longer than maximumDeltaTime counts as maximumDeltaTime.
         internal static void BeginFrame(float delta)
         {
             frameCount++;
             unscaledDeltaTime = delta;
             unscaledTime += delta;
-            deltaTime = delta * timeScale;
-            time += deltaTime;
+            s_DeltaTime = Mathf.Min(delta, maximumDeltaTime) * timeScale;
+            time += s_DeltaTime;
         }
 
-        internal static void BeginFixedStep() { fixedTime += fixedDeltaTime; }
+        internal static void BeginFixedStep() { fixedTime += fixedDeltaTime; s_InFixedStep = true; }
+        internal static void EndFixedStep() { s_InFixedStep = false; }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
+            s_InFixedStep = false;
+            time = s_DeltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
