@@ -1,7 +1,5 @@
 // Stand-in for NGUI's BetterList<T> (NGUI UI library): a growable list whose buffer and size are open,
 // used for the vertex, UV and colour lists a widget fills.
-using System.Collections.Generic;
-
 public class BetterList<T>
 {
     public T[] buffer;
@@ -18,19 +16,5 @@ public class BetterList<T>
         if (buffer == null) buffer = new T[32];
         else if (size == buffer.Length) System.Array.Resize(ref buffer, size << 1);
         buffer[size++] = item;
-    }
-
-    public void Clear() { size = 0; }
-
-    public T[] ToArray()
-    {
-        var result = new T[size];
-        if (size > 0) System.Array.Copy(buffer, result, size);
-        return result;
-    }
-
-    public IEnumerator<T> GetEnumerator()
-    {
-        for (int i = 0; i < size; i++) yield return buffer[i];
     }
 }

@@ -8,11 +8,7 @@ public class EventDelegate
 
     Callback mCallback;
 
-    public bool oneShot;
-
     public EventDelegate(Callback call) { mCallback = call; }
-
-    public bool isValid { get { return mCallback != null; } }
 
     public bool Execute()
     {
@@ -21,16 +17,12 @@ public class EventDelegate
         return true;
     }
 
-    // Runs every delegate of the list; one-shot delegates are dropped after they run.
+    // Runs every delegate of the list.
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
         foreach (var del in list.ToArray())
-        {
-            if (del == null) continue;
-            del.Execute();
-            if (del.oneShot) list.Remove(del);
-        }
+            if (del != null) del.Execute();
     }
 
     public static EventDelegate Add(List<EventDelegate> list, Callback callback)

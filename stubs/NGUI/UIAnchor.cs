@@ -18,6 +18,5 @@ public class UIAnchor : MonoBehaviour
     }
 
     public Side side = Side.Center;
-    public Vector2 relativeOffset = Vector2.zero;
     public Vector2 pixelOffset = Vector2.zero;
 }

@@ -25,7 +25,6 @@ public abstract class UIBasicSprite : UIWidget
     [SerializeField] protected Type mType = Type.Simple;
     [SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
     [SerializeField] protected float mFillAmount = 1f;
-    [SerializeField] protected bool mInvert;
     // The part of the widget drawn: left, bottom, right, top as fractions of its size.
     [SerializeField] protected Vector4 mDrawRegion = new Vector4(0f, 0f, 1f, 1f);
 
@@ -34,10 +33,6 @@ public abstract class UIBasicSprite : UIWidget
     public FillDirection fillDirection { get { return mFillDirection; } set { mFillDirection = value; } }
 
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-
-    public bool invert { get { return mInvert; } set { mInvert = value; } }
-
-    public Vector4 drawRegion { get { return mDrawRegion; } set { mDrawRegion = value; } }
 
     // Border sizes: left, bottom, right, top.
     public virtual Vector4 border { get { return Vector4.zero; } }

@@ -17,7 +17,7 @@ public class UIGrid : MonoBehaviour
     public float cellHeight = 200f;
     public bool hideInactive = true;
 
-    public List<Transform> GetChildList()
+    List<Transform> GetChildList()
     {
         var list = new List<Transform>();
         for (int i = 0; i < transform.childCount; i++)

@@ -40,15 +40,6 @@ public class UIInput : MonoBehaviour
         set { mDefaultText = value ?? ""; UpdateLabel(); }
     }
 
-    // Runs onSubmit, as pressing return in the field does.
-    public void Submit()
-    {
-        var last = current;
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = last;
-    }
-
     void UpdateLabel()
     {
         if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;

@@ -18,8 +18,6 @@ public class UILabel : UIWidget
     [SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
     [SerializeField] bool mEncoding = true;
     [SerializeField] Font mTrueTypeFont;
-    [SerializeField] UIFont mFont;
-    [SerializeField] int mSpacingY;
 
     // Set on labels whose text is shown as given rather than looked up as a translation key.
     public bool localisationExempt;
@@ -42,19 +40,13 @@ public class UILabel : UIWidget
 
     public Font trueTypeFont { get { return mTrueTypeFont; } set { mTrueTypeFont = value; } }
 
-    public UIFont bitmapFont { get { return mFont; } set { mFont = value; } }
-
-    public int spacingY { get { return mSpacingY; } set { mSpacingY = value; } }
-
-    // The text as it would print: encoding symbols removed when encoding is on.
-    public string processedText { get { return mEncoding ? NGUIText.StripSymbols(mText) : mText; } }
-
     // Lays the text out again; a label that resizes takes the height of its lines.
     public void ProcessText()
     {
         if (mOverflow != Overflow.ResizeFreely && mOverflow != Overflow.ResizeHeight) return;
-        int lines = processedText.Split('\n').Length;
-        height = lines * (mFontSize + mSpacingY) - mSpacingY;
+        var printed = mEncoding ? NGUIText.StripSymbols(mText) : mText;
+        int lines = printed.Split('\n').Length;
+        height = lines * mFontSize;
     }
 
     // The [url=...] link under the given world position; no glyphs are laid out, so there is none.

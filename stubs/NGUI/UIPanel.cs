@@ -27,8 +27,6 @@ public class UIPanel : UIRect
 
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 
-    public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
-
     // The clip region moved by the clip offset; an unclipped panel covers the screen.
     public Vector4 finalClipRegion
     {

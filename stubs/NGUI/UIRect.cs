@@ -41,7 +41,7 @@ public abstract class UIRect : MonoBehaviour
     // This rect's edges as world-space corners: bottom-left, top-left, top-right, bottom-right.
     public abstract Vector3[] worldCorners { get; }
 
-    public bool isAnchored
+    bool isAnchored
     {
         get { return leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target; }
     }

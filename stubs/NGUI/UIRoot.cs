@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-    public int manualHeight = 720;
     public int minimumHeight = 320;
     public int maximumHeight = 1536;
 

@@ -31,8 +31,6 @@ public class UISprite : UIBasicSprite
         }
     }
 
-    public bool isValid { get { return GetAtlasSprite() != null; } }
-
     public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } }
 
     public override Texture mainTexture { get { return mAtlas != null ? mAtlas.texture : null; } }

@@ -16,8 +16,6 @@ public class UITexture : UIBasicSprite
 
     public override Material material { get { return mMat; } set { mMat = value; } }
 
-    public Rect uvRect { get { return mRect; } set { mRect = value; } }
-
     // Sizes the widget to the texture's pixel size.
     public override void MakePixelPerfect()
     {

@@ -35,10 +35,8 @@ public abstract class UITweener : MonoBehaviour
     float mDirection = 1f;
     float mFactor;
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
     // The factor's change per second, signed by the play direction.
-    public float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; } }
+    float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; } }
 
     protected virtual void Update()
     {
@@ -108,10 +106,6 @@ public abstract class UITweener : MonoBehaviour
         mDirection = forward ? 1f : -1f;
         enabled = true;
     }
-
-    public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
 
     public void ResetToBeginning()
     {

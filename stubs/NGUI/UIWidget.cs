@@ -108,14 +108,10 @@ public class UIWidget : UIRect
         }
     }
 
-    public Bounds CalculateBounds() { return CalculateBounds(null); }
-
-    // The widget's corners as bounds, in the space of relativeParent (or its own local space).
-    public Bounds CalculateBounds(Transform relativeParent)
+    // The widget's corners as bounds in its own space.
+    public Bounds CalculateBounds()
     {
-        var corners = relativeParent == null ? localCorners : worldCorners;
-        if (relativeParent != null)
-            for (int i = 0; i < 4; i++) corners[i] = relativeParent.InverseTransformPoint(corners[i]);
+        var corners = localCorners;
         var b = new Bounds(corners[0], Vector3.zero);
         for (int i = 1; i < 4; i++) b.Encapsulate(corners[i]);
         return b;
@@ -131,13 +127,10 @@ public class UIWidget : UIRect
         box.size = new Vector3(b.size.x, b.size.y, 0f);
     }
 
+    // Anchors all four edges to go's edges.
     public void SetAnchor(GameObject go)
     {
-        SetAnchor(go != null ? go.transform : null);
-    }
-
-    public void SetAnchor(Transform t)
-    {
+        var t = go != null ? go.transform : null;
         leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
         leftAnchor.relative = bottomAnchor.relative = 0f;
         rightAnchor.relative = topAnchor.relative = 1f;
