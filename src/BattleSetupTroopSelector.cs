@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-using comms = com.torvinex.wolf.comms;
 using config = com.torvinex.wolf.config;
 using model = com.torvinex.wolf.model;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Constants = com.torvinex.wolf.config.Constants;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

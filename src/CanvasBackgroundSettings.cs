@@ -10,7 +10,7 @@ public class CanvasBackgroundSettings : MonoBehaviour
 {
 
     public float maxZoom;
-    public Bounds CameraBounds;
+    public UnityEngine.Bounds CameraBounds;
 
 	[SerializeField] private GameObject SpawnPrefab;
     private CanvasConfig canvasConfig;

@@ -424,7 +424,7 @@ public sealed class EntityModelFactory : MonoBehaviour
         Clear(a => a.Key == GetUnityAssetId(template, faction));
     }
 
-    private void Clear(Predicate<KeyValuePair<string, PoolEntry>> predicate)
+    private void Clear(System.Predicate<KeyValuePair<string, PoolEntry>> predicate)
     {
         List<GameObject> modelsToClear = new List<GameObject>();
         HashSet<string> keysToBeRemoved = new HashSet<string>();

@@ -35,11 +35,6 @@ public interface IChatItem
 	AllianceMembershipRequestTO membership { get; }
 }
 
-public interface IGetBundlesVisitor<T>
-{
-	void Visit(T item);
-}
-
 public interface ILoadable
 {
 	ICollection<ResourceHandle> GetRequiredResources();

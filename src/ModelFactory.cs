@@ -171,7 +171,7 @@ public sealed class ModelFactory : MonoBehaviour
     /// Keys are collected first and removed after the loop, because the dictionary cannot be
     /// changed while it is being enumerated.
     /// </summary>
-    private void Clear(Predicate<GameObject> predicate)
+    private void Clear(System.Predicate<GameObject> predicate)
     {
         var keysToRemove = new List<GameObject>();
         foreach (var kvp in templatesToPools)

@@ -127,7 +127,7 @@ public class NotificationsManager {
         }
     }
 
-    public void SupersedPastNotificationsOf(NotificationBase parent, Predicate<NotificationBase> matcher) {
+    public void SupersedPastNotificationsOf(NotificationBase parent, System.Predicate<NotificationBase> matcher) {
         // Count is read once up front, so entries added during the loop are not checked.
         for (int i = 0, count = supersedables.Count; i < count; i++) {
             var supersedable = supersedables[i];

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
+using com.torvinex.wolf.ui;
 
 /// <summary>
 /// Post-battle screen that plays one troop's XP bar after another, lets taps skip ahead, upgrades

@@ -1,6 +1,7 @@
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
+using com.torvinex.wolf.ui;
 
 /// <summary>
 /// special dialog for post-war battles and failures

@@ -4,6 +4,7 @@ using Holoville.HOTween;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
+using com.torvinex.wolf.ui;
 
 /// <summary>
 /// Pre-battle intro: defender details, defender bonuses, possible rewards and the attacker's active

@@ -185,7 +185,7 @@ public class SessionClientContext : ISessionManaged
 		Config.GameHandle.ConfigChanged -= HandleNewConfig;
 	}
 
-	public bool Contains(Predicate<ClientContext> predicate)
+	public bool Contains(System.Predicate<ClientContext> predicate)
 	{
 		return ContextStack.Exists(predicate);
 	}

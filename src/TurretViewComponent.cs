@@ -1,6 +1,7 @@
 using System;
 
 using UnityEngine;
+using com.torvinex.wolf.config;
 
 /// <summary>
 /// Turns a building's turret node toward the current target and plays idle, arm, cast and attack

@@ -59,7 +59,7 @@ public class UserBoosts : PlayerComponent
         }
     }
 
-    public List<OwnedBoost> GetOwnedBoosts(Predicate<BattleBoost> filter = null)
+    public List<OwnedBoost> GetOwnedBoosts(System.Predicate<BattleBoost> filter = null)
     {
         List<OwnedBoost> ownedBoosts = new List<OwnedBoost>();
         // Entries with zero count are skipped, and ids missing from config are dropped.

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using com.torvinex.wolf.config;
 
-public delegate bool IsoCameraDraggable();    
-
 public class WorldEditorUI : WorldDependent {
 
 	public bool Selectable = true;
