@@ -82,7 +82,7 @@ namespace comms
             }
         }
 
-        public void Execute(Action<WolfServiceResp> onResponse, Action onOffline)
+        public void Execute(Action<WolfServiceResp> onResponse, Action onOffline = null)
         {
             this.onResponse = onResponse;
             this.onOffline = onOffline;

@@ -33,6 +33,9 @@ public class WolfServiceReq : ProtoItem {
 	public ReqBuyBuilding buyBuilding = null;
 
 	[DefaultValue(null)]
+	public ReqBuyChest buyChest = null;
+
+	[DefaultValue(null)]
 	public ReqBuyResource buyResource = null;
 
 	[DefaultValue(null)]
@@ -48,6 +51,9 @@ public class WolfServiceReq : ProtoItem {
 	public ReqClaimMembership claimMembership = null;
 
 	[DefaultValue(null)]
+	public ReqClaimReward claimReward = null;
+
+	[DefaultValue(null)]
 	public ReqClaimTutorialGift claimTutorialGift = null;
 
 	[DefaultValue(null)]
@@ -58,6 +64,9 @@ public class WolfServiceReq : ProtoItem {
 
 	[DefaultValue(null)]
 	public ReqConsumeInventory consumeInventory = null;
+
+	[DefaultValue(null)]
+	public ReqConsumeInventoryChest consumeInventoryChest = null;
 
 	[DefaultValue(null)]
 	public ReqConsumePurchase consumePurchase = null;
@@ -228,6 +237,9 @@ public class WolfServiceReq : ProtoItem {
 	public ReqStartPurchase startPurchase = null;
 
 	[DefaultValue(null)]
+	public ReqStashReward stashReward = null;
+
+	[DefaultValue(null)]
 	public ReqSwitchBuildingVariant switchBuildingVariant = null;
 
 	[DefaultValue(null)]
@@ -296,240 +308,252 @@ public class WolfServiceReq : ProtoItem {
 			buyBuilding = (ReqBuyBuilding)_input.ReadObject ( typeof (ReqBuyBuilding) );
 			break;
 		case 9:
-			buyResource = (ReqBuyResource)_input.ReadObject ( typeof (ReqBuyResource) );
+			buyChest = (ReqBuyChest)_input.ReadObject ( typeof (ReqBuyChest) );
 			break;
 		case 10:
-			cancelMembership = (ReqCancelMembership)_input.ReadObject ( typeof (ReqCancelMembership) );
+			buyResource = (ReqBuyResource)_input.ReadObject ( typeof (ReqBuyResource) );
 			break;
 		case 11:
-			changeRole = (ReqChangeRole)_input.ReadObject ( typeof (ReqChangeRole) );
+			cancelMembership = (ReqCancelMembership)_input.ReadObject ( typeof (ReqCancelMembership) );
 			break;
 		case 12:
-			chargeBuilding = (ReqChargeBuilding)_input.ReadObject ( typeof (ReqChargeBuilding) );
+			changeRole = (ReqChangeRole)_input.ReadObject ( typeof (ReqChangeRole) );
 			break;
 		case 13:
-			claimMembership = (ReqClaimMembership)_input.ReadObject ( typeof (ReqClaimMembership) );
+			chargeBuilding = (ReqChargeBuilding)_input.ReadObject ( typeof (ReqChargeBuilding) );
 			break;
 		case 14:
-			claimTutorialGift = (ReqClaimTutorialGift)_input.ReadObject ( typeof (ReqClaimTutorialGift) );
+			claimMembership = (ReqClaimMembership)_input.ReadObject ( typeof (ReqClaimMembership) );
 			break;
 		case 15:
-			completeQuest = (ReqCompleteQuest)_input.ReadObject ( typeof (ReqCompleteQuest) );
+			claimReward = (ReqClaimReward)_input.ReadObject ( typeof (ReqClaimReward) );
 			break;
 		case 16:
-			confirmFaction = (ReqConfirmFaction)_input.ReadObject ( typeof (ReqConfirmFaction) );
+			claimTutorialGift = (ReqClaimTutorialGift)_input.ReadObject ( typeof (ReqClaimTutorialGift) );
 			break;
 		case 17:
-			consumeInventory = (ReqConsumeInventory)_input.ReadObject ( typeof (ReqConsumeInventory) );
+			completeQuest = (ReqCompleteQuest)_input.ReadObject ( typeof (ReqCompleteQuest) );
 			break;
 		case 18:
-			consumePurchase = (ReqConsumePurchase)_input.ReadObject ( typeof (ReqConsumePurchase) );
+			confirmFaction = (ReqConfirmFaction)_input.ReadObject ( typeof (ReqConfirmFaction) );
 			break;
 		case 19:
-			contributeToAllianceProject = (ReqContributeToAllianceProject)_input.ReadObject ( typeof (ReqContributeToAllianceProject) );
+			consumeInventory = (ReqConsumeInventory)_input.ReadObject ( typeof (ReqConsumeInventory) );
 			break;
 		case 20:
-			contributionLeaderboard = (ReqPointsEventContributionLeaderboard)_input.ReadObject ( typeof (ReqPointsEventContributionLeaderboard) );
+			consumeInventoryChest = (ReqConsumeInventoryChest)_input.ReadObject ( typeof (ReqConsumeInventoryChest) );
 			break;
 		case 21:
-			createAlliance = (ReqCreateAlliance)_input.ReadObject ( typeof (ReqCreateAlliance) );
+			consumePurchase = (ReqConsumePurchase)_input.ReadObject ( typeof (ReqConsumePurchase) );
 			break;
 		case 22:
-			editVillage = (ReqEditVillage)_input.ReadObject ( typeof (ReqEditVillage) );
+			contributeToAllianceProject = (ReqContributeToAllianceProject)_input.ReadObject ( typeof (ReqContributeToAllianceProject) );
 			break;
 		case 23:
-			findAlliance = (ReqFindAlliance)_input.ReadObject ( typeof (ReqFindAlliance) );
+			contributionLeaderboard = (ReqPointsEventContributionLeaderboard)_input.ReadObject ( typeof (ReqPointsEventContributionLeaderboard) );
 			break;
 		case 24:
-			findPlayerToAttack = (ReqFindPlayerToAttack)_input.ReadObject ( typeof (ReqFindPlayerToAttack) );
+			createAlliance = (ReqCreateAlliance)_input.ReadObject ( typeof (ReqCreateAlliance) );
 			break;
 		case 25:
-			finishBuilding = (ReqFinishBuilding)_input.ReadObject ( typeof (ReqFinishBuilding) );
+			editVillage = (ReqEditVillage)_input.ReadObject ( typeof (ReqEditVillage) );
 			break;
 		case 26:
-			finishTroopStage = (ReqFinishTroopStage)_input.ReadObject ( typeof (ReqFinishTroopStage) );
+			findAlliance = (ReqFindAlliance)_input.ReadObject ( typeof (ReqFindAlliance) );
 			break;
 		case 27:
-			freeTopup = (ReqFreeTopup)_input.ReadObject ( typeof (ReqFreeTopup) );
+			findPlayerToAttack = (ReqFindPlayerToAttack)_input.ReadObject ( typeof (ReqFindPlayerToAttack) );
 			break;
 		case 28:
-			getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject ( typeof (ReqGetAllianceMembers) );
+			finishBuilding = (ReqFinishBuilding)_input.ReadObject ( typeof (ReqFinishBuilding) );
 			break;
 		case 29:
-			getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject ( typeof (ReqGetAllianceProjects) );
+			finishTroopStage = (ReqFinishTroopStage)_input.ReadObject ( typeof (ReqFinishTroopStage) );
 			break;
 		case 30:
-			getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject ( typeof (ReqGetAllianceRecommendations) );
+			freeTopup = (ReqFreeTopup)_input.ReadObject ( typeof (ReqFreeTopup) );
 			break;
 		case 31:
-			getChat = (ReqGetChat)_input.ReadObject ( typeof (ReqGetChat) );
+			getAllianceMembers = (ReqGetAllianceMembers)_input.ReadObject ( typeof (ReqGetAllianceMembers) );
 			break;
 		case 32:
-			getWarProgress = (ReqGetWarProgress)_input.ReadObject ( typeof (ReqGetWarProgress) );
+			getAllianceProjects = (ReqGetAllianceProjects)_input.ReadObject ( typeof (ReqGetAllianceProjects) );
 			break;
 		case 33:
-			harvestResource = (ReqHarvestResource)_input.ReadObject ( typeof (ReqHarvestResource) );
+			getAllianceRecommendations = (ReqGetAllianceRecommendations)_input.ReadObject ( typeof (ReqGetAllianceRecommendations) );
 			break;
 		case 34:
-			harvestStones = (ReqHarvestStones)_input.ReadObject ( typeof (ReqHarvestStones) );
+			getChat = (ReqGetChat)_input.ReadObject ( typeof (ReqGetChat) );
 			break;
 		case 35:
-			kickMember = (ReqKickMember)_input.ReadObject ( typeof (ReqKickMember) );
+			getWarProgress = (ReqGetWarProgress)_input.ReadObject ( typeof (ReqGetWarProgress) );
 			break;
 		case 36:
-			leaderboard = (ReqLeaderboard)_input.ReadObject ( typeof (ReqLeaderboard) );
+			harvestResource = (ReqHarvestResource)_input.ReadObject ( typeof (ReqHarvestResource) );
 			break;
 		case 37:
-			leaderboardDashboard = (ReqLeaderboardDashboard)_input.ReadObject ( typeof (ReqLeaderboardDashboard) );
+			harvestStones = (ReqHarvestStones)_input.ReadObject ( typeof (ReqHarvestStones) );
 			break;
 		case 38:
-			leaveAlliance = (ReqLeaveAlliance)_input.ReadObject ( typeof (ReqLeaveAlliance) );
+			kickMember = (ReqKickMember)_input.ReadObject ( typeof (ReqKickMember) );
 			break;
 		case 39:
-			nudgeContest = (ReqNudgeContest)_input.ReadObject ( typeof (ReqNudgeContest) );
+			leaderboard = (ReqLeaderboard)_input.ReadObject ( typeof (ReqLeaderboard) );
 			break;
 		case 40:
-			onlineStatus = (ReqOnlineStatus)_input.ReadObject ( typeof (ReqOnlineStatus) );
+			leaderboardDashboard = (ReqLeaderboardDashboard)_input.ReadObject ( typeof (ReqLeaderboardDashboard) );
 			break;
 		case 41:
-			payForBattle = (ReqPayForBattle)_input.ReadObject ( typeof (ReqPayForBattle) );
+			leaveAlliance = (ReqLeaveAlliance)_input.ReadObject ( typeof (ReqLeaveAlliance) );
 			break;
 		case 42:
-			payToSkipBuilding = (ReqPayToSkipBuilding)_input.ReadObject ( typeof (ReqPayToSkipBuilding) );
+			nudgeContest = (ReqNudgeContest)_input.ReadObject ( typeof (ReqNudgeContest) );
 			break;
 		case 43:
-			payToSkipContest = (ReqPayToSkipContest)_input.ReadObject ( typeof (ReqPayToSkipContest) );
+			onlineStatus = (ReqOnlineStatus)_input.ReadObject ( typeof (ReqOnlineStatus) );
 			break;
 		case 44:
-			payToSkipProjectDonation = (ReqPayToSkipProjectDonation)_input.ReadObject ( typeof (ReqPayToSkipProjectDonation) );
+			payForBattle = (ReqPayForBattle)_input.ReadObject ( typeof (ReqPayForBattle) );
 			break;
 		case 45:
-			payToSkipTroopReturnTime = (ReqPayToSkipTroopReturnTime)_input.ReadObject ( typeof (ReqPayToSkipTroopReturnTime) );
+			payToSkipBuilding = (ReqPayToSkipBuilding)_input.ReadObject ( typeof (ReqPayToSkipBuilding) );
 			break;
 		case 46:
-			payToSkipTroopStage = (ReqPayToSkipTroopStage)_input.ReadObject ( typeof (ReqPayToSkipTroopStage) );
+			payToSkipContest = (ReqPayToSkipContest)_input.ReadObject ( typeof (ReqPayToSkipContest) );
 			break;
 		case 47:
-			playerLevelUp = (ReqPlayerLevelUp)_input.ReadObject ( typeof (ReqPlayerLevelUp) );
+			payToSkipProjectDonation = (ReqPayToSkipProjectDonation)_input.ReadObject ( typeof (ReqPayToSkipProjectDonation) );
 			break;
 		case 48:
-			poll = (ReqPoll)_input.ReadObject ( typeof (ReqPoll) );
+			payToSkipTroopReturnTime = (ReqPayToSkipTroopReturnTime)_input.ReadObject ( typeof (ReqPayToSkipTroopReturnTime) );
 			break;
 		case 49:
-			reconcileAttacks = (ReqReconcileAttacks)_input.ReadObject ( typeof (ReqReconcileAttacks) );
+			payToSkipTroopStage = (ReqPayToSkipTroopStage)_input.ReadObject ( typeof (ReqPayToSkipTroopStage) );
 			break;
 		case 50:
-			reconcileEliteStage = (ReqReconcileEliteStage)_input.ReadObject ( typeof (ReqReconcileEliteStage) );
+			playerLevelUp = (ReqPlayerLevelUp)_input.ReadObject ( typeof (ReqPlayerLevelUp) );
 			break;
 		case 51:
-			recordOngoingBattleInput = (ReqRecordOngoingBattleInput)_input.ReadObject ( typeof (ReqRecordOngoingBattleInput) );
+			poll = (ReqPoll)_input.ReadObject ( typeof (ReqPoll) );
 			break;
 		case 52:
-			recordOngoingBattleStart = (ReqRecordOngoingBattleStart)_input.ReadObject ( typeof (ReqRecordOngoingBattleStart) );
+			reconcileAttacks = (ReqReconcileAttacks)_input.ReadObject ( typeof (ReqReconcileAttacks) );
 			break;
 		case 53:
-			redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject ( typeof (ReqRedeemPromoCode) );
+			reconcileEliteStage = (ReqReconcileEliteStage)_input.ReadObject ( typeof (ReqReconcileEliteStage) );
 			break;
 		case 54:
-			registerDevice = (ReqRegisterDevice)_input.ReadObject ( typeof (ReqRegisterDevice) );
+			recordOngoingBattleInput = (ReqRecordOngoingBattleInput)_input.ReadObject ( typeof (ReqRecordOngoingBattleInput) );
 			break;
 		case 55:
-			replay = (ReqReplay)_input.ReadObject ( typeof (ReqReplay) );
+			recordOngoingBattleStart = (ReqRecordOngoingBattleStart)_input.ReadObject ( typeof (ReqRecordOngoingBattleStart) );
 			break;
 		case 56:
-			reportOffence = (ReqReportOffence)_input.ReadObject ( typeof (ReqReportOffence) );
+			redeemPromoCode = (ReqRedeemPromoCode)_input.ReadObject ( typeof (ReqRedeemPromoCode) );
 			break;
 		case 57:
-			reqNameVillage = (ReqNameVillage)_input.ReadObject ( typeof (ReqNameVillage) );
+			registerDevice = (ReqRegisterDevice)_input.ReadObject ( typeof (ReqRegisterDevice) );
 			break;
 		case 58:
-			reqPreSync = (ReqPreSync)_input.ReadObject ( typeof (ReqPreSync) );
+			replay = (ReqReplay)_input.ReadObject ( typeof (ReqReplay) );
 			break;
 		case 59:
-			reqSaveBattle = (ReqSaveBattle)_input.ReadObject ( typeof (ReqSaveBattle) );
+			reportOffence = (ReqReportOffence)_input.ReadObject ( typeof (ReqReportOffence) );
 			break;
 		case 60:
-			reqSync = (ReqSync)_input.ReadObject ( typeof (ReqSync) );
+			reqNameVillage = (ReqNameVillage)_input.ReadObject ( typeof (ReqNameVillage) );
 			break;
 		case 61:
-			requestMembership = (ReqRequestMembership)_input.ReadObject ( typeof (ReqRequestMembership) );
+			reqPreSync = (ReqPreSync)_input.ReadObject ( typeof (ReqPreSync) );
 			break;
 		case 62:
-			saveCampaignBattle = (ReqSaveCampaignBattle)_input.ReadObject ( typeof (ReqSaveCampaignBattle) );
+			reqSaveBattle = (ReqSaveBattle)_input.ReadObject ( typeof (ReqSaveBattle) );
 			break;
 		case 63:
-			scoutWarRival = (ReqScoutWarRival)_input.ReadObject ( typeof (ReqScoutWarRival) );
+			reqSync = (ReqSync)_input.ReadObject ( typeof (ReqSync) );
 			break;
 		case 64:
-			selectFaction = (ReqSelectFaction)_input.ReadObject ( typeof (ReqSelectFaction) );
+			requestMembership = (ReqRequestMembership)_input.ReadObject ( typeof (ReqRequestMembership) );
 			break;
 		case 65:
-			sendChat = (ReqSendChat)_input.ReadObject ( typeof (ReqSendChat) );
+			saveCampaignBattle = (ReqSaveCampaignBattle)_input.ReadObject ( typeof (ReqSaveCampaignBattle) );
 			break;
 		case 66:
-			setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject ( typeof (ReqSetAllianceFlag) );
+			scoutWarRival = (ReqScoutWarRival)_input.ReadObject ( typeof (ReqScoutWarRival) );
 			break;
 		case 67:
-			setInAppPurchaseTimelines = (ReqSetInAppPurchaseTimelines)_input.ReadObject ( typeof (ReqSetInAppPurchaseTimelines) );
+			selectFaction = (ReqSelectFaction)_input.ReadObject ( typeof (ReqSelectFaction) );
 			break;
 		case 68:
-			setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject ( typeof (ReqSetPersonalFlag) );
+			sendChat = (ReqSendChat)_input.ReadObject ( typeof (ReqSendChat) );
 			break;
 		case 69:
-			startCampaignBattle = (ReqStartCampaignBattle)_input.ReadObject ( typeof (ReqStartCampaignBattle) );
+			setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject ( typeof (ReqSetAllianceFlag) );
 			break;
 		case 70:
-			startEliteMode = (ReqStartEliteMode)_input.ReadObject ( typeof (ReqStartEliteMode) );
+			setInAppPurchaseTimelines = (ReqSetInAppPurchaseTimelines)_input.ReadObject ( typeof (ReqSetInAppPurchaseTimelines) );
 			break;
 		case 71:
-			startKingdomLeague = (ReqStartKingdomLeague)_input.ReadObject ( typeof (ReqStartKingdomLeague) );
+			setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject ( typeof (ReqSetPersonalFlag) );
 			break;
 		case 72:
-			startPersonalTournament = (ReqStartPersonalTournament)_input.ReadObject ( typeof (ReqStartPersonalTournament) );
+			startCampaignBattle = (ReqStartCampaignBattle)_input.ReadObject ( typeof (ReqStartCampaignBattle) );
 			break;
 		case 73:
-			startPurchase = (ReqStartPurchase)_input.ReadObject ( typeof (ReqStartPurchase) );
+			startEliteMode = (ReqStartEliteMode)_input.ReadObject ( typeof (ReqStartEliteMode) );
 			break;
 		case 74:
-			switchBuildingVariant = (ReqSwitchBuildingVariant)_input.ReadObject ( typeof (ReqSwitchBuildingVariant) );
+			startKingdomLeague = (ReqStartKingdomLeague)_input.ReadObject ( typeof (ReqStartKingdomLeague) );
 			break;
 		case 75:
-			unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject ( typeof (ReqUnlockWorkshopSlot) );
+			startPersonalTournament = (ReqStartPersonalTournament)_input.ReadObject ( typeof (ReqStartPersonalTournament) );
 			break;
 		case 76:
-			updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject ( typeof (ReqUpdateAllianceSettings) );
+			startPurchase = (ReqStartPurchase)_input.ReadObject ( typeof (ReqStartPurchase) );
 			break;
 		case 77:
-			updateDisabledNotifications = (ReqUpdateDisabledNotifications)_input.ReadObject ( typeof (ReqUpdateDisabledNotifications) );
+			stashReward = (ReqStashReward)_input.ReadObject ( typeof (ReqStashReward) );
 			break;
 		case 78:
-			updatePreviousBattleSetup = (ReqUpdatePreviousBattleSetup)_input.ReadObject ( typeof (ReqUpdatePreviousBattleSetup) );
+			switchBuildingVariant = (ReqSwitchBuildingVariant)_input.ReadObject ( typeof (ReqSwitchBuildingVariant) );
 			break;
 		case 79:
-			updatePushNotificationTimes = (ReqUpdatePushNotificationTimes)_input.ReadObject ( typeof (ReqUpdatePushNotificationTimes) );
+			unlockWorkshopSlot = (ReqUnlockWorkshopSlot)_input.ReadObject ( typeof (ReqUnlockWorkshopSlot) );
 			break;
 		case 80:
-			updateRateGame = (ReqUpdateRateGame)_input.ReadObject ( typeof (ReqUpdateRateGame) );
+			updateAllianceSettings = (ReqUpdateAllianceSettings)_input.ReadObject ( typeof (ReqUpdateAllianceSettings) );
 			break;
 		case 81:
-			updateRoosters = (ReqUpdateRoosters)_input.ReadObject ( typeof (ReqUpdateRoosters) );
+			updateDisabledNotifications = (ReqUpdateDisabledNotifications)_input.ReadObject ( typeof (ReqUpdateDisabledNotifications) );
 			break;
 		case 82:
-			updateSwitches = (ReqUpdateSwitches)_input.ReadObject ( typeof (ReqUpdateSwitches) );
+			updatePreviousBattleSetup = (ReqUpdatePreviousBattleSetup)_input.ReadObject ( typeof (ReqUpdatePreviousBattleSetup) );
 			break;
 		case 83:
-			upgradeBuilding = (ReqUpgradeBuilding)_input.ReadObject ( typeof (ReqUpgradeBuilding) );
+			updatePushNotificationTimes = (ReqUpdatePushNotificationTimes)_input.ReadObject ( typeof (ReqUpdatePushNotificationTimes) );
 			break;
 		case 84:
-			upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject ( typeof (ReqUpgradeTechnique) );
+			updateRateGame = (ReqUpdateRateGame)_input.ReadObject ( typeof (ReqUpdateRateGame) );
 			break;
 		case 85:
-			upgradeTroop = (ReqUpgradeTroop)_input.ReadObject ( typeof (ReqUpgradeTroop) );
+			updateRoosters = (ReqUpdateRoosters)_input.ReadObject ( typeof (ReqUpdateRoosters) );
 			break;
 		case 86:
-			upgradeTroopStage = (ReqUpgradeTroopStage)_input.ReadObject ( typeof (ReqUpgradeTroopStage) );
+			updateSwitches = (ReqUpdateSwitches)_input.ReadObject ( typeof (ReqUpdateSwitches) );
 			break;
 		case 87:
+			upgradeBuilding = (ReqUpgradeBuilding)_input.ReadObject ( typeof (ReqUpgradeBuilding) );
+			break;
+		case 88:
+			upgradeTechnique = (ReqUpgradeTechnique)_input.ReadObject ( typeof (ReqUpgradeTechnique) );
+			break;
+		case 89:
+			upgradeTroop = (ReqUpgradeTroop)_input.ReadObject ( typeof (ReqUpgradeTroop) );
+			break;
+		case 90:
+			upgradeTroopStage = (ReqUpgradeTroopStage)_input.ReadObject ( typeof (ReqUpgradeTroopStage) );
+			break;
+		case 91:
 			visitPlayer = (ReqVisitPlayer)_input.ReadObject ( typeof (ReqVisitPlayer) );
 			break;
 		default:
@@ -562,242 +586,254 @@ public class WolfServiceReq : ProtoItem {
 		if ( buyBuilding != null ) {
 			_output.Write( 8, buyBuilding );
 		}
+		if ( buyChest != null ) {
+			_output.Write( 9, buyChest );
+		}
 		if ( buyResource != null ) {
-			_output.Write( 9, buyResource );
+			_output.Write( 10, buyResource );
 		}
 		if ( cancelMembership != null ) {
-			_output.Write( 10, cancelMembership );
+			_output.Write( 11, cancelMembership );
 		}
 		if ( changeRole != null ) {
-			_output.Write( 11, changeRole );
+			_output.Write( 12, changeRole );
 		}
 		if ( chargeBuilding != null ) {
-			_output.Write( 12, chargeBuilding );
+			_output.Write( 13, chargeBuilding );
 		}
 		if ( claimMembership != null ) {
-			_output.Write( 13, claimMembership );
+			_output.Write( 14, claimMembership );
+		}
+		if ( claimReward != null ) {
+			_output.Write( 15, claimReward );
 		}
 		if ( claimTutorialGift != null ) {
-			_output.Write( 14, claimTutorialGift );
+			_output.Write( 16, claimTutorialGift );
 		}
 		if ( completeQuest != null ) {
-			_output.Write( 15, completeQuest );
+			_output.Write( 17, completeQuest );
 		}
 		if ( confirmFaction != null ) {
-			_output.Write( 16, confirmFaction );
+			_output.Write( 18, confirmFaction );
 		}
 		if ( consumeInventory != null ) {
-			_output.Write( 17, consumeInventory );
+			_output.Write( 19, consumeInventory );
+		}
+		if ( consumeInventoryChest != null ) {
+			_output.Write( 20, consumeInventoryChest );
 		}
 		if ( consumePurchase != null ) {
-			_output.Write( 18, consumePurchase );
+			_output.Write( 21, consumePurchase );
 		}
 		if ( contributeToAllianceProject != null ) {
-			_output.Write( 19, contributeToAllianceProject );
+			_output.Write( 22, contributeToAllianceProject );
 		}
 		if ( contributionLeaderboard != null ) {
-			_output.Write( 20, contributionLeaderboard );
+			_output.Write( 23, contributionLeaderboard );
 		}
 		if ( createAlliance != null ) {
-			_output.Write( 21, createAlliance );
+			_output.Write( 24, createAlliance );
 		}
 		if ( editVillage != null ) {
-			_output.Write( 22, editVillage );
+			_output.Write( 25, editVillage );
 		}
 		if ( findAlliance != null ) {
-			_output.Write( 23, findAlliance );
+			_output.Write( 26, findAlliance );
 		}
 		if ( findPlayerToAttack != null ) {
-			_output.Write( 24, findPlayerToAttack );
+			_output.Write( 27, findPlayerToAttack );
 		}
 		if ( finishBuilding != null ) {
-			_output.Write( 25, finishBuilding );
+			_output.Write( 28, finishBuilding );
 		}
 		if ( finishTroopStage != null ) {
-			_output.Write( 26, finishTroopStage );
+			_output.Write( 29, finishTroopStage );
 		}
 		if ( freeTopup != null ) {
-			_output.Write( 27, freeTopup );
+			_output.Write( 30, freeTopup );
 		}
 		if ( getAllianceMembers != null ) {
-			_output.Write( 28, getAllianceMembers );
+			_output.Write( 31, getAllianceMembers );
 		}
 		if ( getAllianceProjects != null ) {
-			_output.Write( 29, getAllianceProjects );
+			_output.Write( 32, getAllianceProjects );
 		}
 		if ( getAllianceRecommendations != null ) {
-			_output.Write( 30, getAllianceRecommendations );
+			_output.Write( 33, getAllianceRecommendations );
 		}
 		if ( getChat != null ) {
-			_output.Write( 31, getChat );
+			_output.Write( 34, getChat );
 		}
 		if ( getWarProgress != null ) {
-			_output.Write( 32, getWarProgress );
+			_output.Write( 35, getWarProgress );
 		}
 		if ( harvestResource != null ) {
-			_output.Write( 33, harvestResource );
+			_output.Write( 36, harvestResource );
 		}
 		if ( harvestStones != null ) {
-			_output.Write( 34, harvestStones );
+			_output.Write( 37, harvestStones );
 		}
 		if ( kickMember != null ) {
-			_output.Write( 35, kickMember );
+			_output.Write( 38, kickMember );
 		}
 		if ( leaderboard != null ) {
-			_output.Write( 36, leaderboard );
+			_output.Write( 39, leaderboard );
 		}
 		if ( leaderboardDashboard != null ) {
-			_output.Write( 37, leaderboardDashboard );
+			_output.Write( 40, leaderboardDashboard );
 		}
 		if ( leaveAlliance != null ) {
-			_output.Write( 38, leaveAlliance );
+			_output.Write( 41, leaveAlliance );
 		}
 		if ( nudgeContest != null ) {
-			_output.Write( 39, nudgeContest );
+			_output.Write( 42, nudgeContest );
 		}
 		if ( onlineStatus != null ) {
-			_output.Write( 40, onlineStatus );
+			_output.Write( 43, onlineStatus );
 		}
 		if ( payForBattle != null ) {
-			_output.Write( 41, payForBattle );
+			_output.Write( 44, payForBattle );
 		}
 		if ( payToSkipBuilding != null ) {
-			_output.Write( 42, payToSkipBuilding );
+			_output.Write( 45, payToSkipBuilding );
 		}
 		if ( payToSkipContest != null ) {
-			_output.Write( 43, payToSkipContest );
+			_output.Write( 46, payToSkipContest );
 		}
 		if ( payToSkipProjectDonation != null ) {
-			_output.Write( 44, payToSkipProjectDonation );
+			_output.Write( 47, payToSkipProjectDonation );
 		}
 		if ( payToSkipTroopReturnTime != null ) {
-			_output.Write( 45, payToSkipTroopReturnTime );
+			_output.Write( 48, payToSkipTroopReturnTime );
 		}
 		if ( payToSkipTroopStage != null ) {
-			_output.Write( 46, payToSkipTroopStage );
+			_output.Write( 49, payToSkipTroopStage );
 		}
 		if ( playerLevelUp != null ) {
-			_output.Write( 47, playerLevelUp );
+			_output.Write( 50, playerLevelUp );
 		}
 		if ( poll != null ) {
-			_output.Write( 48, poll );
+			_output.Write( 51, poll );
 		}
 		if ( reconcileAttacks != null ) {
-			_output.Write( 49, reconcileAttacks );
+			_output.Write( 52, reconcileAttacks );
 		}
 		if ( reconcileEliteStage != null ) {
-			_output.Write( 50, reconcileEliteStage );
+			_output.Write( 53, reconcileEliteStage );
 		}
 		if ( recordOngoingBattleInput != null ) {
-			_output.Write( 51, recordOngoingBattleInput );
+			_output.Write( 54, recordOngoingBattleInput );
 		}
 		if ( recordOngoingBattleStart != null ) {
-			_output.Write( 52, recordOngoingBattleStart );
+			_output.Write( 55, recordOngoingBattleStart );
 		}
 		if ( redeemPromoCode != null ) {
-			_output.Write( 53, redeemPromoCode );
+			_output.Write( 56, redeemPromoCode );
 		}
 		if ( registerDevice != null ) {
-			_output.Write( 54, registerDevice );
+			_output.Write( 57, registerDevice );
 		}
 		if ( replay != null ) {
-			_output.Write( 55, replay );
+			_output.Write( 58, replay );
 		}
 		if ( reportOffence != null ) {
-			_output.Write( 56, reportOffence );
+			_output.Write( 59, reportOffence );
 		}
 		if ( reqNameVillage != null ) {
-			_output.Write( 57, reqNameVillage );
+			_output.Write( 60, reqNameVillage );
 		}
 		if ( reqPreSync != null ) {
-			_output.Write( 58, reqPreSync );
+			_output.Write( 61, reqPreSync );
 		}
 		if ( reqSaveBattle != null ) {
-			_output.Write( 59, reqSaveBattle );
+			_output.Write( 62, reqSaveBattle );
 		}
 		if ( reqSync != null ) {
-			_output.Write( 60, reqSync );
+			_output.Write( 63, reqSync );
 		}
 		if ( requestMembership != null ) {
-			_output.Write( 61, requestMembership );
+			_output.Write( 64, requestMembership );
 		}
 		if ( saveCampaignBattle != null ) {
-			_output.Write( 62, saveCampaignBattle );
+			_output.Write( 65, saveCampaignBattle );
 		}
 		if ( scoutWarRival != null ) {
-			_output.Write( 63, scoutWarRival );
+			_output.Write( 66, scoutWarRival );
 		}
 		if ( selectFaction != null ) {
-			_output.Write( 64, selectFaction );
+			_output.Write( 67, selectFaction );
 		}
 		if ( sendChat != null ) {
-			_output.Write( 65, sendChat );
+			_output.Write( 68, sendChat );
 		}
 		if ( setAllianceFlag != null ) {
-			_output.Write( 66, setAllianceFlag );
+			_output.Write( 69, setAllianceFlag );
 		}
 		if ( setInAppPurchaseTimelines != null ) {
-			_output.Write( 67, setInAppPurchaseTimelines );
+			_output.Write( 70, setInAppPurchaseTimelines );
 		}
 		if ( setPersonalFlag != null ) {
-			_output.Write( 68, setPersonalFlag );
+			_output.Write( 71, setPersonalFlag );
 		}
 		if ( startCampaignBattle != null ) {
-			_output.Write( 69, startCampaignBattle );
+			_output.Write( 72, startCampaignBattle );
 		}
 		if ( startEliteMode != null ) {
-			_output.Write( 70, startEliteMode );
+			_output.Write( 73, startEliteMode );
 		}
 		if ( startKingdomLeague != null ) {
-			_output.Write( 71, startKingdomLeague );
+			_output.Write( 74, startKingdomLeague );
 		}
 		if ( startPersonalTournament != null ) {
-			_output.Write( 72, startPersonalTournament );
+			_output.Write( 75, startPersonalTournament );
 		}
 		if ( startPurchase != null ) {
-			_output.Write( 73, startPurchase );
+			_output.Write( 76, startPurchase );
+		}
+		if ( stashReward != null ) {
+			_output.Write( 77, stashReward );
 		}
 		if ( switchBuildingVariant != null ) {
-			_output.Write( 74, switchBuildingVariant );
+			_output.Write( 78, switchBuildingVariant );
 		}
 		if ( unlockWorkshopSlot != null ) {
-			_output.Write( 75, unlockWorkshopSlot );
+			_output.Write( 79, unlockWorkshopSlot );
 		}
 		if ( updateAllianceSettings != null ) {
-			_output.Write( 76, updateAllianceSettings );
+			_output.Write( 80, updateAllianceSettings );
 		}
 		if ( updateDisabledNotifications != null ) {
-			_output.Write( 77, updateDisabledNotifications );
+			_output.Write( 81, updateDisabledNotifications );
 		}
 		if ( updatePreviousBattleSetup != null ) {
-			_output.Write( 78, updatePreviousBattleSetup );
+			_output.Write( 82, updatePreviousBattleSetup );
 		}
 		if ( updatePushNotificationTimes != null ) {
-			_output.Write( 79, updatePushNotificationTimes );
+			_output.Write( 83, updatePushNotificationTimes );
 		}
 		if ( updateRateGame != null ) {
-			_output.Write( 80, updateRateGame );
+			_output.Write( 84, updateRateGame );
 		}
 		if ( updateRoosters != null ) {
-			_output.Write( 81, updateRoosters );
+			_output.Write( 85, updateRoosters );
 		}
 		if ( updateSwitches != null ) {
-			_output.Write( 82, updateSwitches );
+			_output.Write( 86, updateSwitches );
 		}
 		if ( upgradeBuilding != null ) {
-			_output.Write( 83, upgradeBuilding );
+			_output.Write( 87, upgradeBuilding );
 		}
 		if ( upgradeTechnique != null ) {
-			_output.Write( 84, upgradeTechnique );
+			_output.Write( 88, upgradeTechnique );
 		}
 		if ( upgradeTroop != null ) {
-			_output.Write( 85, upgradeTroop );
+			_output.Write( 89, upgradeTroop );
 		}
 		if ( upgradeTroopStage != null ) {
-			_output.Write( 86, upgradeTroopStage );
+			_output.Write( 90, upgradeTroopStage );
 		}
 		if ( visitPlayer != null ) {
-			_output.Write( 87, visitPlayer );
+			_output.Write( 91, visitPlayer );
 		}
 	}
 }

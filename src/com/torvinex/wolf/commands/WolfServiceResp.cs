@@ -38,6 +38,9 @@ public class WolfServiceResp : ProtoItem {
 	public RespClaimMembership claimMembership = null;
 
 	[DefaultValue(null)]
+	public RespConsumeInventoryChest consumeInventoryChest = null;
+
+	[DefaultValue(null)]
 	public RespConsumePurchase consumePurchase = null;
 
 	[DefaultValue(null)]
@@ -136,69 +139,72 @@ public class WolfServiceResp : ProtoItem {
 			claimMembership = (RespClaimMembership)_input.ReadObject ( typeof (RespClaimMembership) );
 			break;
 		case 11:
-			consumePurchase = (RespConsumePurchase)_input.ReadObject ( typeof (RespConsumePurchase) );
+			consumeInventoryChest = (RespConsumeInventoryChest)_input.ReadObject ( typeof (RespConsumeInventoryChest) );
 			break;
 		case 12:
-			contributionLeaderboard = (RespPointsEventContributionLeaderboard)_input.ReadObject ( typeof (RespPointsEventContributionLeaderboard) );
+			consumePurchase = (RespConsumePurchase)_input.ReadObject ( typeof (RespConsumePurchase) );
 			break;
 		case 13:
-			createAlliance = (RespCreateAlliance)_input.ReadObject ( typeof (RespCreateAlliance) );
+			contributionLeaderboard = (RespPointsEventContributionLeaderboard)_input.ReadObject ( typeof (RespPointsEventContributionLeaderboard) );
 			break;
 		case 14:
-			findAlliance = (RespFindAlliance)_input.ReadObject ( typeof (RespFindAlliance) );
+			createAlliance = (RespCreateAlliance)_input.ReadObject ( typeof (RespCreateAlliance) );
 			break;
 		case 15:
-			findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject ( typeof (RespFindPlayerToAttack) );
+			findAlliance = (RespFindAlliance)_input.ReadObject ( typeof (RespFindAlliance) );
 			break;
 		case 16:
-			getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject ( typeof (RespGetAllianceMembers) );
+			findPlayerToAttack = (RespFindPlayerToAttack)_input.ReadObject ( typeof (RespFindPlayerToAttack) );
 			break;
 		case 17:
-			getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject ( typeof (RespGetAllianceProjects) );
+			getAllianceMembers = (RespGetAllianceMembers)_input.ReadObject ( typeof (RespGetAllianceMembers) );
 			break;
 		case 18:
-			getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject ( typeof (RespGetAllianceRecommendations) );
+			getAllianceProjects = (RespGetAllianceProjects)_input.ReadObject ( typeof (RespGetAllianceProjects) );
 			break;
 		case 19:
-			kickMember = (RespKickMember)_input.ReadObject ( typeof (RespKickMember) );
+			getAllianceRecommendations = (RespGetAllianceRecommendations)_input.ReadObject ( typeof (RespGetAllianceRecommendations) );
 			break;
 		case 20:
-			leaderboard = (RespLeaderboard)_input.ReadObject ( typeof (RespLeaderboard) );
+			kickMember = (RespKickMember)_input.ReadObject ( typeof (RespKickMember) );
 			break;
 		case 21:
-			leaderboardDashboard = (RespLeaderboardDashboard)_input.ReadObject ( typeof (RespLeaderboardDashboard) );
+			leaderboard = (RespLeaderboard)_input.ReadObject ( typeof (RespLeaderboard) );
 			break;
 		case 22:
-			onlineStatus = (RespOnlineStatus)_input.ReadObject ( typeof (RespOnlineStatus) );
+			leaderboardDashboard = (RespLeaderboardDashboard)_input.ReadObject ( typeof (RespLeaderboardDashboard) );
 			break;
 		case 23:
-			redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject ( typeof (RespRedeemPromoCode) );
+			onlineStatus = (RespOnlineStatus)_input.ReadObject ( typeof (RespOnlineStatus) );
 			break;
 		case 24:
-			replay = (RespReplay)_input.ReadObject ( typeof (RespReplay) );
+			redeemPromoCode = (RespRedeemPromoCode)_input.ReadObject ( typeof (RespRedeemPromoCode) );
 			break;
 		case 25:
-			requestMembership = (RespRequestMembership)_input.ReadObject ( typeof (RespRequestMembership) );
+			replay = (RespReplay)_input.ReadObject ( typeof (RespReplay) );
 			break;
 		case 26:
-			respPreSync = (RespPreSync)_input.ReadObject ( typeof (RespPreSync) );
+			requestMembership = (RespRequestMembership)_input.ReadObject ( typeof (RespRequestMembership) );
 			break;
 		case 27:
-			respSync = (RespSync)_input.ReadObject ( typeof (RespSync) );
+			respPreSync = (RespPreSync)_input.ReadObject ( typeof (RespPreSync) );
 			break;
 		case 28:
-			scoutWarRival = (RespScoutWarRival)_input.ReadObject ( typeof (RespScoutWarRival) );
+			respSync = (RespSync)_input.ReadObject ( typeof (RespSync) );
 			break;
 		case 29:
-			startEliteMode = (RespStartEliteMode)_input.ReadObject ( typeof (RespStartEliteMode) );
+			scoutWarRival = (RespScoutWarRival)_input.ReadObject ( typeof (RespScoutWarRival) );
 			break;
 		case 30:
-			startKingdomLeague = (RespStartKingdomLeague)_input.ReadObject ( typeof (RespStartKingdomLeague) );
+			startEliteMode = (RespStartEliteMode)_input.ReadObject ( typeof (RespStartEliteMode) );
 			break;
 		case 31:
-			startPersonalTournament = (RespStartPersonalTournament)_input.ReadObject ( typeof (RespStartPersonalTournament) );
+			startKingdomLeague = (RespStartKingdomLeague)_input.ReadObject ( typeof (RespStartKingdomLeague) );
 			break;
 		case 32:
+			startPersonalTournament = (RespStartPersonalTournament)_input.ReadObject ( typeof (RespStartPersonalTournament) );
+			break;
+		case 33:
 			visitPlayer = (RespVisitPlayer)_input.ReadObject ( typeof (RespVisitPlayer) );
 			break;
 		default:
@@ -235,71 +241,74 @@ public class WolfServiceResp : ProtoItem {
 		if ( claimMembership != null ) {
 			_output.Write( 10, claimMembership );
 		}
+		if ( consumeInventoryChest != null ) {
+			_output.Write( 11, consumeInventoryChest );
+		}
 		if ( consumePurchase != null ) {
-			_output.Write( 11, consumePurchase );
+			_output.Write( 12, consumePurchase );
 		}
 		if ( contributionLeaderboard != null ) {
-			_output.Write( 12, contributionLeaderboard );
+			_output.Write( 13, contributionLeaderboard );
 		}
 		if ( createAlliance != null ) {
-			_output.Write( 13, createAlliance );
+			_output.Write( 14, createAlliance );
 		}
 		if ( findAlliance != null ) {
-			_output.Write( 14, findAlliance );
+			_output.Write( 15, findAlliance );
 		}
 		if ( findPlayerToAttack != null ) {
-			_output.Write( 15, findPlayerToAttack );
+			_output.Write( 16, findPlayerToAttack );
 		}
 		if ( getAllianceMembers != null ) {
-			_output.Write( 16, getAllianceMembers );
+			_output.Write( 17, getAllianceMembers );
 		}
 		if ( getAllianceProjects != null ) {
-			_output.Write( 17, getAllianceProjects );
+			_output.Write( 18, getAllianceProjects );
 		}
 		if ( getAllianceRecommendations != null ) {
-			_output.Write( 18, getAllianceRecommendations );
+			_output.Write( 19, getAllianceRecommendations );
 		}
 		if ( kickMember != null ) {
-			_output.Write( 19, kickMember );
+			_output.Write( 20, kickMember );
 		}
 		if ( leaderboard != null ) {
-			_output.Write( 20, leaderboard );
+			_output.Write( 21, leaderboard );
 		}
 		if ( leaderboardDashboard != null ) {
-			_output.Write( 21, leaderboardDashboard );
+			_output.Write( 22, leaderboardDashboard );
 		}
 		if ( onlineStatus != null ) {
-			_output.Write( 22, onlineStatus );
+			_output.Write( 23, onlineStatus );
 		}
 		if ( redeemPromoCode != null ) {
-			_output.Write( 23, redeemPromoCode );
+			_output.Write( 24, redeemPromoCode );
 		}
 		if ( replay != null ) {
-			_output.Write( 24, replay );
+			_output.Write( 25, replay );
 		}
 		if ( requestMembership != null ) {
-			_output.Write( 25, requestMembership );
+			_output.Write( 26, requestMembership );
 		}
 		if ( respPreSync != null ) {
-			_output.Write( 26, respPreSync );
+			_output.Write( 27, respPreSync );
 		}
 		if ( respSync != null ) {
-			_output.Write( 27, respSync );
+			_output.Write( 28, respSync );
 		}
 		if ( scoutWarRival != null ) {
-			_output.Write( 28, scoutWarRival );
+			_output.Write( 29, scoutWarRival );
 		}
 		if ( startEliteMode != null ) {
-			_output.Write( 29, startEliteMode );
+			_output.Write( 30, startEliteMode );
 		}
 		if ( startKingdomLeague != null ) {
-			_output.Write( 30, startKingdomLeague );
+			_output.Write( 31, startKingdomLeague );
 		}
 		if ( startPersonalTournament != null ) {
-			_output.Write( 31, startPersonalTournament );
+			_output.Write( 32, startPersonalTournament );
 		}
 		if ( visitPlayer != null ) {
-			_output.Write( 32, visitPlayer );
+			_output.Write( 33, visitPlayer );
 		}
 	}
 }
