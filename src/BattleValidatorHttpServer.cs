@@ -120,8 +120,8 @@ public class BattleValidatorHttpServer
         {
             using (var jw = new JsonWriter(ctx.Response.OutputStream))
             {
-                jw.Write(responder());
                 ctx.Response.StatusCode = 200;
+                jw.Write(responder());
             }
         };
     }

@@ -1,0 +1,83 @@
+// Writes the battle validator's shipped data into src/Data with the project's own classes and
+// writer (ProtoOutput): the default gameconfig.bytes (a castle, a defence tower, one troop, its
+// shuttle, the battle canvas and the globals and battle sections the simulation reads), a sample
+// replay (RespReplay) and the same battle as a ReqValidateBattle (binary, and JSON for
+// /validate.json). In the sample the troop lands and the battle is ended two seconds later, before
+// anything is destroyed, so the recorded result is a defender win with no destruction.
+using System.IO;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using com.torvinex.wolf.validator;
+using JsonFx.Json;
+using raksha;
+
+static class ValidatorData
+{
+    static void Main(string[] args)
+    {
+        string dir = args.Length > 0 ? args[0] : Path.Combine("src", "Data");
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(Path.Combine(dir, "gameconfig.bytes"), ProtoOutput.ToBytes(MakeConfig()));
+
+        var layout = new VillageLayout {
+            entities = new[] {
+                new LayoutEntity { type = LayoutEntityType.Building, entityId = "castle-1", x = 20, y = 20, id = 1 },
+                new LayoutEntity { type = LayoutEntityType.Building, entityId = "tower-1", x = 14, y = 21, id = 2 },
+            }
+        };
+        var troops = new TroopLevelsTO();
+        var result = new BattleResultTO {
+            battleId = "sample",
+            attackerClide = "attacker",
+            defenderClide = "defender",
+            finished = true,
+            replay = new BattleReplayTO {
+                troops = new[] { new BattleTroopTO { troopConfigId = "trooper-1", shuttleId = "shuttle" } },
+                inputs = new[] {
+                    new PlayerInputTO { type = PlayerInputTO.Type.DeployTroop, tickNumber = 40,
+                        deployTroop = new PlayerInputDeployTroopTO { troopId = "trooper-1", x = 4, y = 20 } },
+                    new PlayerInputTO { type = PlayerInputTO.Type.Ended, tickNumber = 60 },
+                },
+            },
+        };
+        var req = new ReqValidateBattle { battleResult = result, villageLayout = layout, troopLevels = troops };
+
+        File.WriteAllBytes(Path.Combine(dir, "sample-replay.bytes"),
+            ProtoOutput.ToBytes(new RespReplay { battleResult = result, villageLayout = layout, troopLevels = troops }));
+        File.WriteAllBytes(Path.Combine(dir, "sample-request.bytes"), ProtoOutput.ToBytes(req));
+        File.WriteAllText(Path.Combine(dir, "sample-request.json"), JsonWriter.Serialize(req));
+    }
+
+    static GameConfig MakeConfig()
+    {
+        return new GameConfig {
+            version = "validator-sample",
+            entityCommonTemplates = new[] {
+                new EntityCommonTemplate { id = "castle", name = "Castle", tags = new[] { "castle" }, physicalRadius = 2 },
+                new EntityCommonTemplate { id = "tower", name = "Tower", tags = new[] { "defence" }, physicalRadius = 1 },
+                new EntityCommonTemplate { id = "trooper", name = "Trooper", physicalRadius = 0.5f },
+            },
+            buildingUpgradePaths = new[] {
+                new BuildingUpgradePath { id = "castle", entityCommon_id = "castle" },
+                new BuildingUpgradePath { id = "tower", entityCommon_id = "tower" },
+            },
+            buildings = new[] {
+                new BuildingTemplate { id = "castle-1", level = 1, hp = 2000, width = 4, height = 4, mana = 10, buildingUpgradePath_id = "castle" },
+                new BuildingTemplate { id = "tower-1", level = 1, hp = 800, width = 2, height = 2, mana = 5, buildingUpgradePath_id = "tower" },
+            },
+            troopIdentities = new[] { new TroopIdentityTemplate { id = "trooper", entityCommon_id = "trooper" } },
+            troopUpgradePaths = new[] { new TroopUpgradePath { id = "trooper", troopIdentity_id = "trooper", speed = 2 } },
+            troops = new[] { new TroopTemplate { id = "trooper-1", level = 1, hp = 300, troopUpgradePath_id = "trooper" } },
+            shuttleTemplates = new[] { new ShuttleTemplate { id = "shuttle", numSlots = 4 } },
+            canvasLayouts = new[] {
+                new CanvasLayoutConfig { id = "battle", width = 40, height = 40,
+                    landingZones = new[] { new LandingPadTemplate { bounds = new Bounds {
+                        min = new Vector2f { x = 2, y = 18 }, size = new Vector2f { x = 4, y = 4 } } } } },
+            },
+            globals = new Globals { defaultCanvasLayout_id = "battle" },
+            battleConfig = new BattleConfig { battleSecondsGiven = 180, stagedDestructionInterval = 0.1f },
+            feature = new FeatureConfig(),
+        };
+    }
+}
