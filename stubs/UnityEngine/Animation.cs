@@ -62,30 +62,19 @@ namespace UnityEngine
         CullCompletely
     }
 
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
-    }
-
     public struct AnimatorStateInfo
     {
         internal int m_Hash;
         internal float m_NormalizedTime;
         internal float m_Speed;
 
-        public int fullPathHash { get { return m_Hash; } }
         public int shortNameHash { get { return m_Hash; } }
         public int nameHash { get { return m_Hash; } }
-        public int tagHash { get { return 0; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return 0f; } }
         public float speed { get { return m_Speed; } }
         public float speedMultiplier { get { return 1f; } }
         public bool loop { get { return false; } }
-        public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
-        public bool IsTag(string tag) { return false; }
     }
 
     public struct AnimatorClipInfo
@@ -102,12 +91,10 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public bool logWarnings { get; set; } = true;
         public bool fireEvents { get; set; } = true;
         public bool hasTransformHierarchy { get { return true; } }
         public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized { get { return runtimeAnimatorController != null; } }
         public int layerCount { get { return 1; } }
         public int parameterCount { get { return m_Parameters.Count; } }
@@ -150,10 +137,7 @@ namespace UnityEngine
         public int GetInteger(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) ? p.defaultInt : 0; }
         public void SetTrigger(string name) { Parameter(StringToHash(name), AnimatorControllerParameterType.Trigger, name).defaultBool = true; }
         public void SetTrigger(int id) { Parameter(id, AnimatorControllerParameterType.Trigger, null).defaultBool = true; }
-        public void ResetTrigger(string name) { Parameter(StringToHash(name), AnimatorControllerParameterType.Trigger, name).defaultBool = false; }
-        public void ResetTrigger(int id) { Parameter(id, AnimatorControllerParameterType.Trigger, null).defaultBool = false; }
 
-        public float GetLayerWeight(int layerIndex) { float w; return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
         public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -216,23 +200,16 @@ namespace UnityEngine
         readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
         public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
 
-        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public sealed class AnimationEvent
     {
-        public string functionName { get; set; }
         public float time { get; set; }
         public string stringParameter { get; set; }
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
         public AnimatorStateInfo animatorStateInfo { get; internal set; }
     }
 
@@ -272,9 +249,7 @@ namespace UnityEngine
             }
         }
 
-        public int GetClipCount() { return m_States.Count; }
         public AnimationClip GetClip(string name) { return m_States.Find(s => s.name == name)?.clip; }
-        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; }
         public bool IsPlaying(string name) { return false; }
         public bool Play() { return true; }
         public bool Play(string animation) { return true; }

@@ -12,25 +12,16 @@ namespace UnityEngine
         static string s_PersistentDataPath;
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "";
-        public static string identifier { get { return bundleIdentifier; } }
-        public static string productName { get; set; } = "";
-        public static string companyName { get; set; } = "";
         public static string unityVersion { get { return "5.6.0f1"; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
         public static string persistentDataPath
         {
@@ -60,7 +51,6 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the host program or a test calls EngineLoop.Frame() (or
-// Run/RunUntil) to run one frame: Start once, FixedUpdate at Time.fixedDeltaTime, Update, Invoke,
+// Run/RunUntil) to run one frame: Start once, FixedUpdate at Time.fixedDeltaTime, Update,
 // coroutines, LateUpdate, end-of-frame coroutines, then pending Destroy calls; Time advances each frame.
 using System;
 using System.Collections;
@@ -15,19 +15,10 @@ namespace UnityEngine
 
         static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<string> s_Levels = new List<string>();
         static string s_PendingLevel;
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
-
-        class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float due;
-            public float repeat;
-        }
 
         // Raised after Application.LoadLevel has cleared the old scene, with the level's name.
         public static event Action<string> SceneLoaded;
@@ -51,7 +42,6 @@ namespace UnityEngine
                 Time.EndFixedStep();
             }
             Broadcast("Update");
-            RunInvokes();
             ResumeCoroutines(false);
             Broadcast("LateUpdate");
             ResumeCoroutines(true);
@@ -87,7 +77,6 @@ namespace UnityEngine
         {
             s_Behaviours.Remove(b);
             StopCoroutines(b as MonoBehaviour);
-            s_Invokes.RemoveAll(i => i.owner == (object)b);
         }
 
         static MethodInfo FindMethod(Type type, string name, int parameters)
@@ -224,31 +213,6 @@ namespace UnityEngine
             s_Coroutines.Remove(c);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in s_Invokes.ToArray())
-            {
-                if (i.due > Time.time || !s_Invokes.Contains(i)) continue;
-                if (i.repeat > 0f) i.due += i.repeat; else s_Invokes.Remove(i);
-                CallMethod(i.owner, i.method, null);
-            }
-        }
-
         internal static void QueueDestroy(Object obj, float delay)
         {
             s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
@@ -289,7 +253,6 @@ namespace UnityEngine
             foreach (var go in GameObject.s_All.ToArray()) Object.DestroyImmediate(go);
             s_Behaviours.Clear();
             s_Coroutines.Clear();
-            s_Invokes.Clear();
             s_Destroys.Clear();
             s_PendingLevel = null;
             Time.Reset();

@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
-        public int particleCount { get { return 0; } }
         public bool IsAlive() { return false; }
         public bool IsAlive(bool withChildren) { return false; }
         public void Play() { isPlaying = true; isPaused = false; }
@@ -24,7 +22,6 @@ namespace UnityEngine
         public float emissionRate { get; set; } = 10f;
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
         public void Simulate(float t) { }
     }
 
@@ -60,12 +57,10 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get { return false; } }
         public void Play() { }
         public void Stop() { }
-        public void PlayOneShot(AudioClip clip) { }
     }
 
     public enum ThreadPriority
@@ -92,25 +87,19 @@ namespace UnityEngine
         public Texture2D texture { get { return new Texture2D(1, 1); } }
         public AssetBundle assetBundle { get { return null; } }
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
-        public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
-        public void LoadImageIntoTexture(Texture2D texture) { }
         public void Dispose() { }
     }
 
     public class AssetBundle : Object
     {
-        public Object mainAsset { get { return null; } }
         public bool Contains(string name) { return false; }
         public Object LoadAsset(string name) { return null; }
         public T LoadAsset<T>(string name) where T : Object { return null; }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(); }
-        public Object[] LoadAllAssets() { return new Object[0]; }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public string[] GetAllScenePaths() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
@@ -213,9 +202,7 @@ namespace UnityEngine
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public bool wordWrap { get; set; }
-        public bool richText { get; set; }
         public float fixedWidth { get; set; }
-        public float fixedHeight { get; set; }
 
         public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
@@ -229,9 +216,6 @@ namespace UnityEngine
     {
         public GUIStyle label { get; set; } = new GUIStyle();
         public GUIStyle button { get; set; } = new GUIStyle();
-        public GUIStyle box { get; set; } = new GUIStyle();
-        public GUIStyle textField { get; set; } = new GUIStyle();
-        public GUIStyle toggle { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
     }
@@ -270,7 +254,6 @@ namespace UnityEngine
         public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return scrollPosition; }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -39,7 +38,6 @@ namespace UnityEngine
             return true;
         }
 
-        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
         public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
@@ -51,8 +49,6 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public bool LoadImage(byte[] data) { return false; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
-        public byte[] EncodeToJPG() { return new byte[0]; }
     }
 
     public class RenderTexture : Texture
@@ -70,7 +66,6 @@ namespace UnityEngine
         public bool Create() { return true; }
         public void Release() { }
         public void DiscardContents() { }
-        public bool IsCreated() { return true; }
     }
 
     public enum RenderTextureFormat
@@ -111,7 +106,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
         public static void WarmupAllShaders() { }
         public bool isSupported { get { return true; } }
         public int maximumLOD { get; set; } = -1;
@@ -139,7 +133,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = -1;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string name, T defaultValue)
@@ -156,7 +149,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_Offset"] = value; }
@@ -182,8 +174,6 @@ namespace UnityEngine
         public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
         public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
         public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Properties.ContainsKey("keyword:" + keyword); }
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var pair in mat.m_Properties) m_Properties[pair.Key] = pair.Value; }
     }
 
     public class Sprite : Object
@@ -214,7 +204,6 @@ namespace UnityEngine
         public bool isVisible { get { return false; } }
         public Bounds bounds { get; set; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; }
         public bool useLightProbes { get; set; }
@@ -254,7 +243,6 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
         public SkinQuality quality { get; set; }
         public Bounds localBounds { get; set; }
         public bool updateWhenOffscreen { get; set; }
@@ -274,8 +262,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -285,12 +271,8 @@ namespace UnityEngine
         public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
 
-        public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
     public class ParticleRenderer : Renderer
@@ -321,7 +303,6 @@ namespace UnityEngine
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public Bounds bounds { get; set; }
         public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get; set; } = 1;
 
         public void Clear()
         {
@@ -339,7 +320,6 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals() { }
         public void Optimize() { }
 
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
@@ -362,7 +342,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -380,10 +359,6 @@ namespace UnityEngine
         public int boneIndex1 { get; set; }
         public int boneIndex2 { get; set; }
         public int boneIndex3 { get; set; }
-        public float weight0 { get; set; }
-        public float weight1 { get; set; }
-        public float weight2 { get; set; }
-        public float weight3 { get; set; }
     }
 
     public static class RenderSettings
@@ -395,7 +370,6 @@ namespace UnityEngine
         public static Color ambientGroundColor { get; set; }
         public static float ambientIntensity { get; set; } = 1f;
         public static Material skybox { get; set; }
-        public static bool fog { get; set; }
     }
 
     public enum LightmapsMode
@@ -426,7 +400,6 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float shadowDistance { get; set; } = 40f;
-        public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { s_Level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
         static int s_Level;

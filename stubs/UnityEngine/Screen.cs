@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -17,7 +16,7 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
         public static float dpi { get; set; } = 160f;
         public static int sleepTimeout { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -29,7 +28,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum TouchPhase
@@ -57,14 +55,11 @@ namespace UnityEngine
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool multiTouchEnabled { get; set; }
 
-        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }
