@@ -23,7 +23,7 @@ namespace UnityEngine
         {
             var text = message == null ? "Null" : message.ToString();
             if (type == LogType.Log) Console.WriteLine(text); else Console.Error.WriteLine(type + ": " + text);
-            Application.RaiseLog(text, type == LogType.Exception ? message.ToString() : "", type);
+            Application.RaiseLog(text, type == LogType.Exception ? text : "", type);
         }
     }
 

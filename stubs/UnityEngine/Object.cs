@@ -78,12 +78,14 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type) { return FindObjects(type, false); }
+
+        internal static Object[] FindObjects(Type type, bool includeInactive)
         {
             var found = new List<Object>();
             foreach (var go in GameObject.s_All)
             {
-                if (!go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (var c in go.m_Components)
                     if (type.IsInstanceOfType(c)) found.Add(c);

@@ -60,7 +60,7 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Array.ConvertAll(Object.FindObjects(typeof(T), true), o => (T)o); }
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
