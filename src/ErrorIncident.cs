@@ -4,7 +4,7 @@
 /// </summary>
 public class ErrorIncident
 {
-	public const int WOLF_ERROR_NOT_ENOUGH_FREESPACE = 32;
+	public const int WOLF_ERROR_NOT_ENOUGH_FREESPACE = ErrorCodes.NotEnoughDiskSpaceForAssetBundles;
 
 	public int ErrorCode { get; private set; }
 	public string LocalisedString { get; private set; }

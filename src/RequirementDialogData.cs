@@ -14,5 +14,9 @@ public class RequirementDialogData
 	public Resource ResourceCost;
 	public bool FreeTopup;
 	public UnityAsset Dialog;
+	/// <summary>
+	/// The building the requirement is about, for dialogs that show or point at it.
+	/// </summary>
+	public BuildingTemplate buildingTemplate;
 	public Action<bool> Callback;
 }

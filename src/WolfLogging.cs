@@ -347,11 +347,11 @@ public class WolfLogging
 
                 if ( IsEglError ( logString ) )
                 {
-                    Logger.Error ( ( int ) ErrorCodes.Graphics, "Egl Error: " + logString );
+                    Logger.Error ( ErrorCodes.EGL_Error, "Egl Error: " + logString );
                 }
                 else if ( IsFabricError ( logString ) )
                 {
-                    Logger.Error (  ( int ) ErrorCodes.Network, logString );
+                    Logger.Error ( ErrorCodes.Net, logString );
                 }
                 else if ( Config.Shared == null || Config.Globals == null || !Config.Globals.passableUnityErrorCodes.Contains ( errorCode ) ) // If config has not been load, or this error code is not in white list, then throw
                 {
