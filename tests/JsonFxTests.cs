@@ -6,17 +6,24 @@ using Xunit;
 public class JsonFxTests
 {
     [Fact]
-    public void RequestIsWrittenAndReadBackWithDefaultsLeftOutUnlessPrintDefaults()
+    public void RequestIsWrittenWithoutIgnoredMembersOrDefaultsUnlessPrintDefaultsAndReadBack()
     {
-        var req = new ReqFindPlayerToAttack { battleZoneId = "zone-3", battleType = BattleType.BTPvP };
+        var req = new ReqSetAllianceFlag { flag = new AllianceFlag { background_id = "flag-red" } };
 
         string json = JsonWriter.Serialize(req);
-        Assert.DoesNotContain("battleStage", json);
-        Assert.Contains("\"battleType\":\"BTPvP\"", json);
-        Assert.Contains("\"battleStage\":0", JsonWriter.Serialize(req, new JsonWriterSettings { PrintDefaults = true }));
+        Assert.DoesNotContain("\"background\"", json);
+        Assert.DoesNotContain("emblem_id", json);
+        Assert.Contains("\"emblem_id\":\"\"", JsonWriter.Serialize(req, new JsonWriterSettings { PrintDefaults = true }));
 
-        var back = JsonReader.Deserialize<ReqFindPlayerToAttack>(json);
-        Assert.Equal("zone-3", back.battleZoneId);
-        Assert.Equal(BattleType.BTPvP, back.battleType);
+        Assert.Equal("flag-red", JsonReader.Deserialize<ReqSetAllianceFlag>(json).flag.background_id);
+    }
+
+    [Fact]
+    public void EnumsTravelAsTheirNames()
+    {
+        var req = JsonReader.Deserialize<ReqFindPlayerToAttack>("{\"battleType\":\"BTPvP\"}");
+
+        Assert.Equal(BattleType.BTPvP, req.battleType);
+        Assert.Contains("\"battleType\":\"BTPvP\"", JsonWriter.Serialize(req));
     }
 }
