@@ -68,13 +68,17 @@ namespace Holoville.HOTween
 
         void SetEndValue(TweenParms.PropValue prop)
         {
-            var type = target.GetType();
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            PropertyInfo property = type.GetProperty(prop.name, flags);
-            FieldInfo field = property == null ? type.GetField(prop.name, flags) : null;
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            PropertyInfo property = null;
+            FieldInfo field = null;
+            for (var type = target.GetType(); type != null && property == null && field == null; type = type.BaseType)
+            {
+                property = type.GetProperty(prop.name, flags);
+                field = property == null ? type.GetField(prop.name, flags) : null;
+            }
             if (property == null && field == null)
             {
-                Debug.LogWarning("HOTween: " + type.Name + " has no member " + prop.name);
+                Debug.LogWarning("HOTween: " + target.GetType().Name + " has no member " + prop.name);
                 return;
             }
             Type memberType = property != null ? property.PropertyType : field.FieldType;
