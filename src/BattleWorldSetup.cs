@@ -109,7 +109,7 @@ public class BattleWorldSetup : WorldSetup
     /// </summary>
     public void SetPrototype(PrototypeConfig proto)
     {
-		Logger.InfoCh(LogChannels.config, "Using prototype config: ", proto);
+		Logger.InfoCh(LogChannels.Config, "Using prototype config: ", proto);
 		if (proto.troops.Length > 0)
 		{
 			TroopsAvailable = new List<TroopTemplate>();

@@ -209,7 +209,7 @@ public class CampaignWorldSetup : BattleWorldSetup
 				// The node multiplier is applied after base XP and rounded down; 15 XP times 1.5
 				// gives 22.
 				xp.xpEarned = Mathf.FloorToInt(xp.xpEarned * PlayerNode.NodeTemplate.troopXpMultiplier);
-				Logger.LogCh(LogChannels.troops, "After battlezone multiplier, " + xp.troopId + " earns " + xp.xpEarned);
+				Logger.LogCh(LogChannels.Troops, "After battlezone multiplier, " + xp.troopId + " earns " + xp.xpEarned);
 			}
 		}
 	}

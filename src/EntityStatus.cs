@@ -160,6 +160,14 @@ public class EntityStatus : EntityComponent
 		Entity.Remove();
 	}
 
+	/// <summary>
+	/// Told when an ability starts its cast at this entity, before any damage lands; the status
+	/// itself changes only once the attack is received.
+	/// </summary>
+	public void ReactToAttackStart(CastData castData, AbilityTemplate ability)
+	{
+	}
+
 	public void ProduceAttack(AttackData attack)
 	{
 		Effects.ModifyProduceAttack(attack);
@@ -177,6 +185,7 @@ public class EntityStatus : EntityComponent
 		if (ReceivedAttack != null) {
 			ReceivedAttack(this, attack);
 		}
+		Owner.OnOwnedEntityReceivedAttack(attack);
 		if (attack.Damage != 0 && MaxHealth > 0) {
 			SetHealth(Health - attack.Damage);
 		}

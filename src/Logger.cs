@@ -188,6 +188,14 @@ public static class Logger
 		}
 	}
 
+	/// <summary>
+	/// An error with no error code of its own; it is logged with code 0.
+	/// </summary>
+	public static void ErrorCh(string channel, params object[] objects)
+	{
+		ErrorCh(channel, ErrorCodes.NotError, objects);
+	}
+
 	static void HandleUnityLog (string logString, string stackTrace, UnityEngine.LogType type)
 	{
 		if (UnityLogsToLogger)

@@ -112,11 +112,11 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup>
                 }
                 else if (string.IsNullOrEmpty(battleResult.debugInfo))
                 {
-                    Logger.InfoCh(LogChannels.tileworld, "There was no debug info in source, so we are not too sure if replay exactly matched.");
+                    Logger.InfoCh(LogChannels.TileWorld, "There was no debug info in source, so we are not too sure if replay exactly matched.");
                 }
                 else
                 {
-                    Logger.InfoCh(LogChannels.tileworld, "Replay matched up to source! WELL DONE!");
+                    Logger.InfoCh(LogChannels.TileWorld, "Replay matched up to source! WELL DONE!");
                 }
             }
         }

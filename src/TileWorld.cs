@@ -250,6 +250,16 @@ public class TileWorld
 		TickNumber++;
 	}
 
+	/// <summary>
+	/// The asset bundles the world's setup and entities need.
+	/// </summary>
+	public IEnumerable<string> GetBundlesToLoad()
+	{
+		var visitor = new GetBundlesVisitor(Setup.GetWorldFaction(), Setup.IsPeaceful ? GetBundlesVisitor.Context.Canvas : GetBundlesVisitor.Context.Battle);
+		visitor.Visit(this);
+		return visitor.GetAssetBundleNames();
+	}
+
 	public void OnPromotedToPrimaryWorld()
 	{
 		ForEachComponent<TileWorldComponent>(c => c.OnPromotedToPrimaryWorld());

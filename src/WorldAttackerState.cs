@@ -173,7 +173,7 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
         get {
             if (_shuttle == null) {
                 if (!World.Setup.GetTroopsFromUser) {
-                    Logger.ErrorCh (LogChannels.TileWorld, ErrorCode.General_Default, "Squad given is blank because GetSquadsFromUser is not set. Are you not populating the BattleReplayTO ?");
+                    Logger.ErrorCh (LogChannels.TileWorld, ErrorCodes.TileWorld, "Squad given is blank because GetSquadsFromUser is not set. Are you not populating the BattleReplayTO ?");
                     return null;
                 }
 

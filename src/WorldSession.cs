@@ -305,7 +305,7 @@ public class WorldSession : TileWorldComponent
 			FlushStack();
 			debugLog.AppendLine(res);
 		}
-		Logger.InfoCh(LogChannels.batval, res);
+		Logger.InfoCh(LogChannels.BattleValidator, res);
 	}
 
 	public string GetDebugLog()

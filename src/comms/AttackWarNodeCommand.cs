@@ -46,7 +46,7 @@ namespace comms {
         }
 
 	    private static void DoPayForBattle(PVPWorldSetup setup) {
-	        Config config = Config.Shared;
+	        GameConfig config = Config.Shared;
 		    
 		    // Battle stones are charged when no feature flags are loaded or when the battleStones
 		    // flag is on.
