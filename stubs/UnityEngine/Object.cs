@@ -22,10 +22,11 @@ namespace UnityEngine
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
+        // Only a comparison with null looks at destruction; two objects compare by identity.
         public static bool operator ==(Object x, Object y)
         {
-            bool xNull = IsNull(x), yNull = IsNull(y);
-            if (xNull || yNull) return xNull && yNull;
+            if (ReferenceEquals(y, null)) return IsNull(x);
+            if (ReferenceEquals(x, null)) return IsNull(y);
             return ReferenceEquals(x, y);
         }
 
@@ -35,8 +36,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             if (other == null) return IsNull(this);
-            var o = other as Object;
-            return !ReferenceEquals(o, null) && this == o;
+            return other is Object && this == (Object)other;
         }
 
         public override int GetHashCode() { return m_InstanceID; }
