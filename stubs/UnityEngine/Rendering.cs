@@ -105,7 +105,14 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
+        static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+
+        public static Shader Find(string name)
+        {
+            Shader shader;
+            if (!s_Shaders.TryGetValue(name, out shader)) s_Shaders[name] = shader = new Shader { name = name };
+            return shader;
+        }
         public static void WarmupAllShaders() { }
         public bool isSupported { get { return true; } }
         public int maximumLOD { get; set; } = -1;
