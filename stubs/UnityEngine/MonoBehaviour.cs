@@ -1,4 +1,5 @@
-// EngineLoop's frames.
+// Stand-in for UnityEngine.MonoBehaviour (Unity engine): script components; coroutines run on EngineLoop's
+// frames.
 using System.Collections;
 
 namespace UnityEngine

@@ -14,6 +14,5 @@ namespace UnityEngine
 
         // min inclusive, max exclusive (min when max <= min).
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
-
     }
 }
