@@ -135,7 +135,16 @@ namespace com.torvinex.network
                 header = new ServerClientMessageHeader { tokenid = header.tokenid, status = 200 },
                 payload = GameServer.Answer(header, payload),
             };
-            listener.OnNetworkResponse(reply);
+            // As from the library's own dispatch: a listener that throws is logged, and the
+            // caller of Send goes on.
+            try
+            {
+                listener.OnNetworkResponse(reply);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
         }
 
         public void Dispose()
