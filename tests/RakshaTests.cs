@@ -76,6 +76,8 @@ public class RakshaTests
         Assert.Null(ability.effects[1]);
         Assert.Same(read.unityAssets[0], ability.castOverlay);
         Assert.Same(read, root.GetDb<GameConfig>());
+        // An item made by hand has no root and resolves through the database registered last.
+        Assert.Same(read.unityAssets[0], new AbilityTemplate { castOverlay_id = "flash" }.castOverlay);
     }
 
     class WithUnknownKeys : ProtoItem

@@ -26,10 +26,13 @@ namespace raksha
             _root = root;
         }
 
-        /// <summary>The database of type T registered in this item's root, or null.</summary>
+        /// <summary>
+        /// The database of type T registered in this item's root. An item made by hand (no root),
+        /// or read into a root that holds no such database, uses the one registered last anywhere.
+        /// </summary>
         public T GetDb<T>() where T : RakshaDatabase
         {
-            return _root == null ? null : _root.GetDb<T>();
+            return (_root == null ? null : _root.GetDb<T>()) ?? RakshaRoot.LastRegistered<T>();
         }
 
         /// <summary>
@@ -98,6 +101,8 @@ namespace raksha
     /// <summary>Holds one database per type; items resolve their `*_id` links through it.</summary>
     public class RakshaRoot
     {
+        static readonly Dictionary<Type, RakshaDatabase> lastRegistered = new Dictionary<Type, RakshaDatabase>();
+
         readonly Dictionary<Type, RakshaDatabase> databases = new Dictionary<Type, RakshaDatabase>();
 
         public void Register(RakshaDatabase db)
@@ -105,6 +110,19 @@ namespace raksha
             if (db != null)
             {
                 databases[db.GetType()] = db;
+                lock (lastRegistered)
+                {
+                    lastRegistered[db.GetType()] = db;
+                }
+            }
+        }
+
+        internal static T LastRegistered<T>() where T : RakshaDatabase
+        {
+            lock (lastRegistered)
+            {
+                RakshaDatabase db;
+                return lastRegistered.TryGetValue(typeof(T), out db) ? (T)db : null;
             }
         }
 
