@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logger = global::Logger;
 
 using System.Collections.Generic;
 using com.torvinex.wolf.config;

@@ -5,7 +5,6 @@ using System.Linq;
 using com.torvinex.profiler;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using Logger = global::Logger;
 
 /// <summary>
 /// Maps Unity asset ids to pool entries. Each phase registers templates and then allocates the

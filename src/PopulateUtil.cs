@@ -13,7 +13,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// Sets label.text to the result of the content function.
 	/// </summary>
-	public static void Populate(UILabel label, Func<string> content) {
+	public static void Populate(this UILabel label, Func<string> content) {
 		if (label)
 			label.text = content();
 	}
@@ -29,7 +29,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// Sets label.text to content.
 	/// </summary>
-	public static void Populate(UILabel label, string content) {
+	public static void Populate(this UILabel label, string content) {
 		if (label)
 			label.text = content;
 	}
@@ -37,12 +37,12 @@ public static class PopulateUtil
 	/// <summary>
 	/// Sets label.text to a comma-delineated representation of num.
 	/// </summary>
-	public static void Populate(UILabel label, int num) {
+	public static void Populate(this UILabel label, int num) {
 		if (label)
 			label.text = StringUtils.AddCommasToNumber(num);
 	}
 
-	public static void Populate(UILabel label, TimeSpan timeSpan) {
+	public static void Populate(this UILabel label, TimeSpan timeSpan) {
 		if (label)
 			label.text = DateUtils.CreateFriendlyTimeSpanString(timeSpan, string.Empty, false);
 	}
@@ -50,7 +50,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// Sets the label.text to the translation.
 	/// </summary>
-	public static void Populate(UILabel label, Translation content) {
+	public static void Populate(this UILabel label, Translation content) {
 		Populate(label, Lang.Tran(content));
 	}
 
@@ -68,7 +68,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// A null or empty content hides the label and leaves its old text in place.
 	/// </summary>
-	public static void Activate(UILabel label, string content) {
+	public static void Activate(this UILabel label, string content) {
 		if (label) {
 			if (!string.IsNullOrEmpty(content)) {
 				label.text = content;
@@ -79,7 +79,7 @@ public static class PopulateUtil
 		}
 	}
 	
-	public static void Activate(UISprite sprite, string content) {
+	public static void Activate(this UISprite sprite, string content) {
 		if (sprite) {
 			if (!string.IsNullOrEmpty(content)) {
 				ResourceLoader.Instance.LoadInto(sprite, content, true);
@@ -93,7 +93,7 @@ public static class PopulateUtil
 	/// <summary>
 	/// The content function is not called when the sprite is missing.
 	/// </summary>
-	public static void Activate(UISprite sprite, Func<string> content) {
+	public static void Activate(this UISprite sprite, Func<string> content) {
 		if (sprite) {
 			Activate(sprite, content());
 		}

@@ -4,7 +4,6 @@ using UnityEngine;
 using Holoville.HOTween;
 using com.torvinex.wolf.config;
 
-using Logger = global::Logger;
 
 /// <summary>
 /// Stat bar driven by plain labels: the main value, a secondary (next or current) value and an

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using Holoville.HOTween;
 using UnityEngine;
-using Logger = global::Logger;
 
 /// <summary>
 /// BarSymbol-based stat bar that can also animate from the current value to the next upgrade value.

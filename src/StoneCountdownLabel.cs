@@ -3,7 +3,6 @@ using UnityEngine;
 using JsonFx.Json;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
-using Logger = global::Logger;
 
 /// <summary>
 /// Shows the time left until the next stone recharge, or the localised full text once stones reach
