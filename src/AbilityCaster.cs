@@ -27,7 +27,7 @@ public class AbilityCaster : TileWorldComponent
 		}
 
 		Dictionary<TileEntity, float> distanceByEntity = null;
-		var maxTargets = ability.maxTargets;
+		var maxTargets = (int)ability.maxTargets;
 		// Distances are recorded only when a cap exists, since they are needed solely to sort for
 		// trimming.
 		if (maxTargets > 0)

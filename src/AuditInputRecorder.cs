@@ -73,7 +73,7 @@ public class AuditInputRecorder : BaseInputRecorder
                 if (!this.director.IsRestoring)
                 {
                     // Inputs before the battle starts or after it finishes are not sent.
-                    if (director.Stage != BattleDirectorStage.Finished && director.Stage != BattleDirectorStage.None)
+                    if (director.Stage != BattleDirectorStage.Finished && director.Stage != BattleDirectorStage.NotStarted)
                     {
 
                         // The filter is lazy and is enumerated again by Any and by the enqueue

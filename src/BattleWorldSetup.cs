@@ -122,12 +122,12 @@ public class BattleWorldSetup : WorldSetup
 			if (proto.shuttles.Length > 0)
 			{
 				ShuttleTemplate template = proto.shuttles[0];
-				TroopShuttle shuttle = new TroopShuttle(template);
+				TroopShuttle shuttle = new TroopShuttle(template, 0);
 				var random = new System.Random();
 				for (int i = 0; i < shuttle.template.numSlots && trt.Count > 0; i++)
 				{
 					int removeAt = random.Next(0, trt.Count);
-					shuttle.AddTroop(trt[removeAt]);
+					shuttle.AddTroop(trt[removeAt], 1);
 					trt.RemoveAt(removeAt);
 				}
 				Shuttle = shuttle;

@@ -23,7 +23,7 @@ public static class ConfigUtils
   /// <summary>
   /// Other templates fall back to their string form, and a null template gives an empty string.
   /// </summary>
-  public static string GetId(EntityTemplate template)
+  public static string GetId(this EntityTemplate template)
   {
     if (template is BuildingTemplate)
       return (template as BuildingTemplate).id;
@@ -75,7 +75,7 @@ public static class ConfigUtils
     return range != null && (range.min != 0 || range.max != 0);
   }
 
-  public static bool HasRange(FloatRange range)
+  public static bool HasRange(this FloatRange range)
   {
     return range != null && (range.min != 0 || range.max != 0f);
   }
@@ -102,7 +102,7 @@ public static class ConfigUtils
   /// <summary>
   /// Any requirement other than DontCare and True is treated as False.
   /// </summary>
-  public static bool MatchesBooleanOrDontCare(bool value, BooleanOrDontCare requirement)
+  public static bool MatchesBooleanOrDontCare(this bool value, BooleanOrDontCare requirement)
   {
     if (requirement == BooleanOrDontCare.DontCare)
       return true;

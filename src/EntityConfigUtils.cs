@@ -10,7 +10,7 @@ public static class EntityConfigUtils
 	/// Only building and troop templates have upgrade levels. Any other type returns null, and so
 	/// does a result that is not of type T.
 	/// </summary>
-	public static T FindNextLevel<T>(T entityTemplate, bool showHidden = false) where T : EntityTemplate
+	public static T FindNextLevel<T>(this T entityTemplate, bool showHidden = false) where T : EntityTemplate
 	{
 		if (entityTemplate is BuildingTemplate)
 			return FindNextBuildingLevel(entityTemplate as BuildingTemplate, showHidden) as T;
@@ -165,7 +165,7 @@ public static class EntityConfigUtils
 		var type = template.type;
 		// An explicit type always wins. Otherwise the checks run in priority order, so a castle
 		// tag beats charges, charges beat production, and production beats storage.
-		if (type == BuildingType.None)
+		if (type == BuildingType.UndefinedBuildingType)
 		{
 			if (template.GetTags().Contains(BuildingTags.Castle))
 			{
@@ -175,7 +175,7 @@ public static class EntityConfigUtils
 			{
 				type = BuildingType.Chargable;
 			}
-			else if (template.productionResource != GameResource.Nothing
+			else if (template.productionResource != ResourceType.NA
 				&& template.productionResourcePerSec > 0)
 			{
 				type = BuildingType.Production;
@@ -200,7 +200,7 @@ public static class EntityConfigUtils
 	public static BuildingInfoTemplate FindInfoTemplate(BuildingType type)
 	{
 		// None has no info template of its own and is looked up as Default.
-		if (type == BuildingType.None)
+		if (type == BuildingType.UndefinedBuildingType)
 		{
 			type = BuildingType.Default;
 		}
@@ -237,7 +237,7 @@ public static class EntityConfigUtils
 		}
 	}
 
-	public static int GetMaxBuildingCountAtCastle(BuildingTemplate template, int targetCastleLevel)
+	public static int GetMaxBuildingCountAtCastle(this BuildingTemplate template, int targetCastleLevel)
 	{
 		return GetMaxBuildingCountAtCastle(template.buildingUpgradePath, targetCastleLevel);
 	}

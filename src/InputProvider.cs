@@ -25,7 +25,7 @@ public abstract class InputProvider : TileWorldComponent
 		{
 			// The trigger only fires for a non-null troop, but the lines below read troop.id
 			// without a check.
-			World.Triggers.TriggerDeployEvent(false, troop.id);
+			World.Triggers.TriggerDeployEvent(false, troop.id, true);
 		}
 	
 		PlayerInputTO input = new PlayerInputTO();
@@ -41,7 +41,7 @@ public abstract class InputProvider : TileWorldComponent
 
 	public void AddBoostDeploy(int x, int y, BattleBoost boost)
 	{
-		World.Triggers.TriggerDeployEvent(true, boost.id);
+		World.Triggers.TriggerDeployEvent(true, boost.id, true);
 		
 		PlayerInputTO input = new PlayerInputTO();
 		input.type = PlayerInputTO.Type.DeployBoost;
@@ -55,7 +55,7 @@ public abstract class InputProvider : TileWorldComponent
 
 	public void AddTechnique(string troopId, float x, float y)
 	{
-		World.Triggers.TriggerDeployEvent(true, troopId);
+		World.Triggers.TriggerDeployEvent(true, troopId, true);
 
 		PlayerInputTO input = new PlayerInputTO();
 		input.type = PlayerInputTO.Type.UnitTechnique;

@@ -231,7 +231,7 @@ using com.torvinex.wolf.config;
         if ( template.numSlots <= newTemplate.numSlots ) {
             template = newTemplate;
         } else {
-            Logger.ErrorCh(LogCategory.Troops, "Error updating shuttle template, less troops that previous");
+            Logger.ErrorCh(LogChannels.Troops, "Error updating shuttle template, less troops that previous");
         }
     }
 }

@@ -203,7 +203,7 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
         }
 
         if (World.BattleDirector == null ||
-            World.BattleDirector.Stage == Stage.Prebattle ||
+            World.BattleDirector.Stage == BattleDirectorStage.NotStarted ||
             World.Setup.HasTutorialScript ()) {
 
             _shuttle = null;
