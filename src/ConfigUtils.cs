@@ -23,7 +23,7 @@ public static class ConfigUtils
   /// <summary>
   /// Other templates fall back to their string form, and a null template gives an empty string.
   /// </summary>
-  public static string GetId(EntityTemplate template)
+  public static string GetId(this EntityTemplate template)
   {
     if (template is BuildingTemplate)
       return (template as BuildingTemplate).id;
@@ -34,7 +34,7 @@ public static class ConfigUtils
     return template + string.Empty;
   }
 
-  public static string GetId(RequirementContext context)
+  public static string GetId(this RequirementContext context)
   {
     // A chest context without a chest item yields an empty string rather than falling back to
     // Target.

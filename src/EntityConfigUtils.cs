@@ -165,7 +165,7 @@ public static class EntityConfigUtils
 		var type = template.type;
 		// An explicit type always wins. Otherwise the checks run in priority order, so a castle
 		// tag beats charges, charges beat production, and production beats storage.
-		if (type == BuildingType.None)
+		if (type == BuildingType.UndefinedBuildingType)
 		{
 			if (template.GetTags().Contains(BuildingTags.Castle))
 			{
@@ -175,7 +175,7 @@ public static class EntityConfigUtils
 			{
 				type = BuildingType.Chargable;
 			}
-			else if (template.productionResource != GameResource.Nothing
+			else if (template.productionResource != ResourceType.NA
 				&& template.productionResourcePerSec > 0)
 			{
 				type = BuildingType.Production;
@@ -200,7 +200,7 @@ public static class EntityConfigUtils
 	public static BuildingInfoTemplate FindInfoTemplate(BuildingType type)
 	{
 		// None has no info template of its own and is looked up as Default.
-		if (type == BuildingType.None)
+		if (type == BuildingType.UndefinedBuildingType)
 		{
 			type = BuildingType.Default;
 		}
