@@ -11,7 +11,7 @@ namespace com.torvinex.wolf.liveconfig {
 		public string id = string.Empty;
 		[DefaultValue(LiveStatus.UnknownLiveStatus)]
 		public LiveStatus liveStatus;
-		[DefaultValue(PointsEventType.Individual)]
+		[DefaultValue((PointsEventType)0)]
 		public PointsEventType eventType;
 		[DefaultValue(0uL)]
 		public ulong visibleStartTime;
