@@ -5,7 +5,6 @@ using System.Linq;
 using com.torvinex.profiler;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using Logger = global::Logger;
 
 /// <summary>
 /// Maps Unity asset ids to pool entries. Each phase registers templates and then allocates the
@@ -424,7 +423,7 @@ public sealed class EntityModelFactory : MonoBehaviour
         Clear(a => a.Key == GetUnityAssetId(template, faction));
     }
 
-    private void Clear(Predicate<KeyValuePair<string, PoolEntry>> predicate)
+    private void Clear(System.Predicate<KeyValuePair<string, PoolEntry>> predicate)
     {
         List<GameObject> modelsToClear = new List<GameObject>();
         HashSet<string> keysToBeRemoved = new HashSet<string>();
