@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
         public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
         public bool Contains(Vector3 point)
         {
@@ -34,12 +32,32 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
 
-        public bool Intersects(Bounds other)
-        {
-            return min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y && min.z <= other.max.z && max.z >= other.min.z;
-        }
-
         public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
+    }
+
+    public static class GeometryUtility
+    {
+        // The camera's frustum sides, facing inwards: left, right, bottom, top, near, far.
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            float near = camera.nearClipPlane, far = camera.farClipPlane;
+            Func<float, float, float, Vector3> at = (x, y, z) => camera.ViewportToWorldPoint(new Vector3(x, y, z));
+            var inside = at(0.5f, 0.5f, (near + far) * 0.5f);
+            Func<Vector3, Vector3, Vector3, Plane> side = (a, b, c) =>
+            {
+                var p = new Plane(Vector3.Cross(b - a, c - a), a);
+                return p.GetDistanceToPoint(inside) < 0f ? new Plane(-p.normal, a) : p;
+            };
+            return new[]
+            {
+                side(at(0, 0, near), at(0, 1, near), at(0, 0, far)),
+                side(at(1, 0, near), at(1, 1, near), at(1, 0, far)),
+                side(at(0, 0, near), at(1, 0, near), at(0, 0, far)),
+                side(at(0, 1, near), at(1, 1, near), at(0, 1, far)),
+                side(at(0, 0, near), at(1, 0, near), at(0, 1, near)),
+                side(at(0, 0, far), at(1, 0, far), at(0, 1, far)),
+            };
+        }
     }
 
     public struct Ray
@@ -71,7 +89,6 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
 
         public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-        public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
 
         public bool Raycast(Ray ray, out float enter)
         {

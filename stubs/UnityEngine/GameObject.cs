@@ -43,6 +43,9 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
+        // Unity's old name: reads activeInHierarchy, sets the active flag.
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
         public bool activeInHierarchy
         {
             get
@@ -259,8 +262,6 @@ namespace UnityEngine
             foreach (var go in s_All) if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject FindGameObjectWithTag(string tag)
         {

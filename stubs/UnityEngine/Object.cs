@@ -22,10 +22,11 @@ namespace UnityEngine
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
+        // Only a comparison with null looks at destruction; two objects compare by identity.
         public static bool operator ==(Object x, Object y)
         {
-            bool xNull = IsNull(x), yNull = IsNull(y);
-            if (xNull || yNull) return xNull && yNull;
+            if (ReferenceEquals(y, null)) return IsNull(x);
+            if (ReferenceEquals(x, null)) return IsNull(y);
             return ReferenceEquals(x, y);
         }
 
@@ -35,12 +36,14 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             if (other == null) return IsNull(this);
-            var o = other as Object;
-            return !ReferenceEquals(o, null) && this == o;
+            return other is Object && this == (Object)other;
         }
 
         public override int GetHashCode() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        // A copy of an asset (not a game object or component); assets holding collections copy them.
+        internal virtual Object CloneAsset() { return (Object)MemberwiseClone(); }
 
         // Engine side of destruction: components and game objects override it to run OnDisable/OnDestroy.
         internal virtual void DestroyNow() { m_Destroyed = true; }
@@ -75,12 +78,14 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type) { return FindObjects(type, false); }
+
+        internal static Object[] FindObjects(Type type, bool includeInactive)
         {
             var found = new List<Object>();
             foreach (var go in GameObject.s_All)
             {
-                if (!go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (var c in go.m_Components)
                     if (type.IsInstanceOfType(c)) found.Add(c);
@@ -106,7 +111,7 @@ namespace UnityEngine
             var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
             if (sourceGo == null)
             {
-                var copy = (Object)original.MemberwiseClone();
+                var copy = original.CloneAsset();
                 copy.m_Name = original.name + "(Clone)";
                 typeof(Object).GetField("m_InstanceID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++s_NextInstanceID);
                 return copy;

@@ -11,7 +11,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -39,18 +38,17 @@ namespace UnityEngine
             return true;
         }
 
-        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
+        public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
+        public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public bool LoadImage(byte[] data) { return false; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
-        public byte[] EncodeToJPG() { return new byte[0]; }
     }
 
     public class RenderTexture : Texture
@@ -67,7 +65,7 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() { return true; }
         public void Release() { }
-        public bool IsCreated() { return true; }
+        public void DiscardContents() { }
     }
 
     public enum RenderTextureFormat
@@ -107,9 +105,17 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
+        static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+
+        public static Shader Find(string name)
+        {
+            Shader shader;
+            if (!s_Shaders.TryGetValue(name, out shader)) s_Shaders[name] = shader = new Shader { name = name };
+            return shader;
+        }
         public static void WarmupAllShaders() { }
+        public bool isSupported { get { return true; } }
+        public int maximumLOD { get; set; } = -1;
         public int renderQueue { get; set; } = 2000;
     }
 
@@ -128,11 +134,12 @@ namespace UnityEngine
 
         internal Material() { }
 
+        internal override Object CloneAsset() { return new Material(this); }
+
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string name, T defaultValue)
@@ -149,17 +156,31 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_Offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_Offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_Scale"] = value; }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST_Scale", Vector2.one); }
+        public string[] shaderKeywords
+        {
+            get
+            {
+                var list = new List<string>();
+                foreach (var key in m_Properties.Keys) if (key.StartsWith("keyword:")) list.Add(key.Substring(8));
+                return list.ToArray();
+            }
+            set
+            {
+                foreach (var key in shaderKeywords) DisableKeyword(key);
+                foreach (var key in value) EnableKeyword(key);
+            }
+        }
+
+        public string GetTag(string tag, bool searchFallbacks) { return ""; }
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
         public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
         public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Properties.ContainsKey("keyword:" + keyword); }
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var pair in mat.m_Properties) m_Properties[pair.Key] = pair.Value; }
     }
 
     public class Sprite : Object
@@ -179,6 +200,7 @@ namespace UnityEngine
         public Material material { get; set; }
         public int fontSize { get; set; }
         public bool dynamic { get; set; }
+        public string[] fontNames { get; set; } = new string[0];
     }
 
     public class Renderer : Component
@@ -189,9 +211,10 @@ namespace UnityEngine
         public bool isVisible { get { return false; } }
         public Bounds bounds { get; set; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; }
+        public bool useLightProbes { get; set; }
+        public bool isPartOfStaticBatch { get { return false; } }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
 
         public Material sharedMaterial
@@ -227,15 +250,25 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
+        public SkinQuality quality { get; set; }
+        public Bounds localBounds { get; set; }
+        public bool updateWhenOffscreen { get; set; }
+
+        // Without animation the posed mesh is the shared mesh.
+        public void BakeMesh(Mesh mesh)
+        {
+            if (sharedMesh == null) { mesh.Clear(); return; }
+            mesh.vertices = (Vector3[])sharedMesh.vertices.Clone();
+            mesh.normals = (Vector3[])sharedMesh.normals.Clone();
+            mesh.uv = (Vector2[])sharedMesh.uv.Clone();
+            mesh.triangles = (int[])sharedMesh.triangles.Clone();
+        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -245,16 +278,13 @@ namespace UnityEngine
         public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
 
-        public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
     public class ParticleRenderer : Renderer
     {
+        public float maxParticleSize { get; set; } = 0.25f;
     }
 
     public class MeshFilter : Component
@@ -268,13 +298,18 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; }
+        public Vector2[] uv3 { get; set; }
+        public Vector2[] uv4 { get; set; }
+        public Vector4[] tangents { get; set; }
         public Color[] colors { get; set; } = new Color[0];
+        public Color32[] colors32 { get { return Array.ConvertAll(colors, c => (Color32)c); } set { colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); } }
+        public bool isReadable { get { return true; } }
         public int[] triangles { get; set; } = new int[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public Bounds bounds { get; set; }
         public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get; set; } = 1;
 
         public void Clear()
         {
@@ -292,7 +327,7 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals() { }
+        public void Optimize() { }
 
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
         {
@@ -314,14 +349,23 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
+    }
+
+    public enum SkinQuality
+    {
+        Auto = 0,
+        Bone1 = 1,
+        Bone2 = 2,
+        Bone4 = 4
     }
 
     public struct BoneWeight
     {
         public int boneIndex0 { get; set; }
-        public float weight0 { get; set; }
+        public int boneIndex1 { get; set; }
+        public int boneIndex2 { get; set; }
+        public int boneIndex3 { get; set; }
     }
 
     public static class RenderSettings
@@ -333,7 +377,6 @@ namespace UnityEngine
         public static Color ambientGroundColor { get; set; }
         public static float ambientIntensity { get; set; } = 1f;
         public static Material skybox { get; set; }
-        public static bool fog { get; set; }
     }
 
     public enum LightmapsMode
@@ -346,6 +389,8 @@ namespace UnityEngine
     {
         public Texture2D lightmapColor { get; set; }
         public Texture2D lightmapDir { get; set; }
+        public Texture2D lightmapFar { get { return lightmapColor; } set { lightmapColor = value; } }
+        public Texture2D lightmapNear { get { return lightmapDir; } set { lightmapDir = value; } }
     }
 
     public sealed class LightProbes : Object
@@ -362,7 +407,6 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float shadowDistance { get; set; } = 40f;
-        public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { s_Level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
         static int s_Level;
