@@ -244,6 +244,15 @@ public class EntityAbilities: EntityComponent
 		return state != null && !state.Casting && state.cooldownLeft <= 0;
 	}
 
+	/// <summary>
+	/// No wall on the straight line to the target; the cast then aims at the target's centre.
+	/// </summary>
+	private bool HasLineOfSight(TileEntity target, out Vector3 offset)
+	{
+		offset = Vector3.zero;
+		return TileWorldUtils.IsPathBlocked(CenterPosition, target.CenterPosition, World, target) == null;
+	}
+
     public bool IsTargetInRangeForAbility(TileEntity target, AbilityTemplate ability, bool defaultReturn = false, float overrideMaxRange = -1)
 	{
         bool result = defaultReturn;

@@ -307,7 +307,7 @@ public class EntityBuilding : EntityComponent, EntityInteractable
 				}
 				else
 				{
-					Logger.Error(LogTag.Gameplay, "Target building upgrade id '" + state.upgradeTargetId + "' doesn't exist in Config.");
+					Logger.Error(ErrorCodes.BuildingError, "Target building upgrade id '" + state.upgradeTargetId + "' doesn't exist in Config.");
 					WorkInProgress = false;
 					UpgradeTarget = null;
 				}

@@ -29,7 +29,7 @@ public class EntityFlyerNavigation : EntityNavigation
         airNavigation = new VehicleSubNavigationAir();
         airNavigation.Init(Entity);
         airNavigation.SetData(TroopUtils.GetSpeed(Entity.TemplateAsTroop), TroopUtils.GetFlightHeight(Entity.TemplateAsTroop));
-        FindAndSetTargetNav();
+        FindAndSetTargetNav(null);
         Entity.Position.FaceToTarget();
     }
 
@@ -53,7 +53,7 @@ public class EntityFlyerNavigation : EntityNavigation
     {
         if (TargetEntity == null || TargetEntity.IsRemoved || !TargetEntity.Targetable)
         {
-            FindAndSetTargetNav();
+            FindAndSetTargetNav(null);
 
             // A new pass is planned only when the search returned a live, targetable entity;
             // otherwise the old path continues.

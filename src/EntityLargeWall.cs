@@ -210,7 +210,7 @@ public class EntityLargeWall : EntityComponent
 
 				if (wall == null)
 				{
-					var entity = World.Factory.Create(World.Factory.GetLargeWallSlaveTempate(TemplateAsBuilding), Owner);
+					var entity = World.Factory.Create(World.Factory.GetLargeWallSlaveTempate(TemplateAsBuilding), Owner, 0);
 
 					entity.ViewRepresentable = false;
 					entity.Position.SetCenterPosition(centerX, centerY);

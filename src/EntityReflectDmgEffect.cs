@@ -28,7 +28,7 @@ public class EntityReflectDmgEffect : EntityEffect {
                     num /= Entity.TemplateAsTroop.damageMultiplier;
                 }
                 CastData common = new CastData(Entity, attacker, attacker.CenterPosition);
-                Caster.DoDamage(common, num, attackData.Type);
+                Caster.DoDamage(common, num, attackData.Type, 0f);
                 TileLogger.Log(this, new TileLogger.TileLogHandler(delegate {
                     return "Reflect " + num + " dmg back to " + attacker;
                 }));

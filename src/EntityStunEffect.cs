@@ -46,7 +46,7 @@ public class EntityStunEffect : EntityEffect {
 
     public override void Tick(float deltaTime) {
         // Hitting something reverses the push, so the unit bounces back.
-        if (knockbackDistance != 0f && Position.TranslateWithCollisions(knockbackForce * deltaTime, baseMoving: false, applyGroundCorrection: false)) {
+        if (knockbackDistance != 0f && Position.TranslateWithCollisions(knockbackForce * deltaTime)) {
             knockbackForce *= -1f;
         }
         base.Tick(deltaTime);

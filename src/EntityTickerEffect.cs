@@ -61,7 +61,7 @@ public class EntityTickerEffect : EntityEffect {
             if (CastData != null) {
                 castData.Modifier = CastData.Modifier;
             }
-            Caster.DoDamage(castData, tickDamage);
+            Caster.DoDamage(castData, tickDamage, 0f);
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
 /// <summary>

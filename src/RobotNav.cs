@@ -371,7 +371,7 @@ public class RobotNav : EntityNavigation
             TileContainer tileAheadPathPos = Tiles.Get((int)aheadPathPos.x, (int)aheadPathPos.y);
             if (tileAheadPathPos != null)
             {
-                TileBuilding buildingOnTile = tileAheadPathPos.GetContainedBuilding();
+                TileEntity buildingOnTile = tileAheadPathPos.GetContainedBuilding();
                 if (buildingOnTile != null)
                 {
                     if (TryRetargetEntity(buildingOnTile, aheadPathCheckSq))
@@ -436,7 +436,7 @@ public class RobotNav : EntityNavigation
             for (int i = pathSteps.Count - 1; i >= 0; i--)
             {
                 // ignore the unreachable first pass tiles
-                if (TileWorldUtils.IsPathBlocked(CenterPosition, pathSteps[i], World) == null)
+                if (TileWorldUtils.IsPathBlocked(CenterPosition, pathSteps[i], World, null) == null)
                 {
                     // Drops all but the last two steps before index i, so the path resumes one
                     // step short of the furthest step with a clear straight line from the current

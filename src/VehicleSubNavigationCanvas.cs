@@ -56,7 +56,7 @@ return false;
 protected override float AddPathSteps(List<Vector2> newPath, Vector2[] pathArray, int index, float carryOver)
 {
 Vector2 left = Spline.CatmullRom(pathArray, index - 1f);
-Vector2 right = Spline.CatmullRom(pathArray, index);
+Vector2 right = Spline.CatmullRom(pathArray, (float)index);
 Vector2 delta = right - left;
 
 float segLength = delta.magnitude;

@@ -42,9 +42,9 @@ public class WorldTriggers : TileWorldComponent
 	{
 		base.Tick(deltaTime);
 		
-		// Init fires once, and only after the transition reaches COMMON; with a start dialog it
+		// Init fires once, and only once no transition is showing; with a start dialog it
 		// fires from the dialog callback instead, so actions wait until the dialog ends.
-		if (!initTriggered && Transition.State == TransitionState.COMMON) {
+		if (!initTriggered && Transition.State == TranstionState.FadedOut) {
 			
 			bool isStartDialog = false;
 			
