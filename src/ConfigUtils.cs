@@ -34,7 +34,7 @@ public static class ConfigUtils
     return template + string.Empty;
   }
 
-  public static string GetId(RequirementContext context)
+  public static string GetId(this RequirementContext context)
   {
     // A chest context without a chest item yields an empty string rather than falling back to
     // Target.
