@@ -65,7 +65,7 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup>
         {
             var camera = WorldView.Current.Camera;
             camera.SoftPanToPosition(cameraInput.camera.x, cameraInput.camera.y);
-            camera.AnimateCameraHeight(cameraInput.camera.fov);
+            camera.AnimateCameraHeight(cameraInput.camera.fov, 0f);
         }
     }
     

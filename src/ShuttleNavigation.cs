@@ -318,7 +318,7 @@ private void StopBattleSound()
 {
 if (battleSoundPlaying)
 {
-	Sound.PostStopEvent(BATTLE_SOUND);
+	Sound.PostStopEvent(BATTLE_SOUND, null);
 	battleSoundPlaying = false;
 }
 }

@@ -353,7 +353,7 @@ public static class TroopUtils
 			}
 			else
 			{
-				Logger.Error(LogCategory.Traversal, "Missing troop level " + path.id + " level " + i);
+				Logger.Error(ErrorCodes.Troop, "Missing troop level " + path.id + " level " + i);
 			}
 
 		}

@@ -28,7 +28,7 @@ public class VisitWorldSession : WorldSessionTyped<VisitWorldSetup>
                     // Lerping from max toward min zoom by 0.8 puts the camera close to the min
                     // end, 80% of the way.
                     float targetZoom = Mathf.Lerp(cam.maxZoom, cam.minZoom, 0.8f);
-                    cam.AnimateCameraHeight(targetZoom);
+                    cam.AnimateCameraHeight(targetZoom, 0f);
                     // Jumping to the smoothed position before and after the hard pan makes the
                     // camera snap instead of gliding from its previous spot.
                     cam.JumpToSmoothPos();
