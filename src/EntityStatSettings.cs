@@ -4,7 +4,7 @@ using com.torvinex.wolf.config;
 /// Effective modifiers start neutral: zero added health, multipliers of one.
 /// </summary>
 public class EntityStatSettings {
-	public enum SubStateDisplayType {Unroll, ToolTip, Hide}
+	public enum SubStateDisplayType {Unroll, ToolTip, Hide, MainStat}
 	public SubStateDisplayType SubstatDisplay = SubStateDisplayType.Unroll;
 
 	public TileEntity Entity;

@@ -17,7 +17,7 @@ public static class StringUtils
     /// only when the fractional part is at least 0.01: 1234.5 with 2 gives "1,234.50", and 1234.0
     /// gives "1,234".
     /// </summary>
-    public static string AddCommasToNumber<T>(T num, int numDecimals) where T : IFormattable, IConvertible
+    public static string AddCommasToNumber<T>(this T num, int numDecimals) where T : IFormattable, IConvertible
     {
         string formattedNum;
         var numFloat = Convert.ToSingle(num);
@@ -43,12 +43,12 @@ public static class StringUtils
         return formattedNum;
     }
 
-    public static string AddCommasToNumber(float num)
+    public static string AddCommasToNumber(this float num)
     {
         return AddCommasToNumber(num, 0);
     }
 
-    public static string AddCommasToNumber(int num)
+    public static string AddCommasToNumber(this int num)
     {
         string formattedNum = num.ToString("n0", SALang.Culture);
         return formattedNum;
