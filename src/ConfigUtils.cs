@@ -49,7 +49,7 @@ public static class ConfigUtils
     return GetId(context.Target);
   }
 
-  public static bool HasCost(Resource res)
+  public static bool HasCost(this Resource res)
   {
     // A zero or negative amount, or type NA, means no cost.
     return res != null && res.amount > 0 && res.type != ResourceType.NA;
@@ -1104,7 +1104,7 @@ public static class ConfigUtils
   /// <summary>
   /// Null without a profile or when the troop is not in it. A stored level of 0 is reported as 1.
   /// </summary>
-  public static int? GetUsersCurrentTechniqueLevel(TroopTemplate template)
+  public static int? GetUsersCurrentTechniqueLevel(this TroopTemplate template)
   {
     int? usersLevel = null;
     if (Session.HasProfile)

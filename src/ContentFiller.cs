@@ -11,7 +11,7 @@ public static class ContentFiller {
     /// extra ones destroyed and removed, and new children made from childPrefab for extra items.
     /// The list is changed in place.
     /// </summary>
-    public static void ContentFill<ComponentType, FillType>(GameObject parent, ComponentType childPrefab, IList<ComponentType> componentHandles, IEnumerable<FillType> contents, Action<ComponentType, FillType> action) where ComponentType : Component {
+    public static void ContentFill<ComponentType, FillType>(this GameObject parent, ComponentType childPrefab, IList<ComponentType> componentHandles, IEnumerable<FillType> contents, Action<ComponentType, FillType> action) where ComponentType : Component {
         var contentsEnumerator = contents.GetEnumerator();
         for(int i = 0; i < componentHandles.Count; ++i) {
             if(contentsEnumerator != null) {

@@ -33,7 +33,7 @@ public static class GameObjectUtils
 		}
 	}
 
-	public static void DestroyChildren(Component parent, bool immediate = false)
+	public static void DestroyChildren(this Component parent, bool immediate = false)
 	{
 		if (parent)
 		{
@@ -41,7 +41,7 @@ public static class GameObjectUtils
 		}
 	}
 
-	public static void DestroyChildren(GameObject parent, bool immediate = false)
+	public static void DestroyChildren(this GameObject parent, bool immediate = false)
 	{
 		if (!parent)
 		{

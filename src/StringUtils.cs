@@ -224,7 +224,7 @@ public static class StringUtils
     /// http://en.wikipedia.org/wiki/HTML_color_codes
     /// @param colourStr string version of a color eg FF0000FF or FF0000
     /// @return Colour object for hex value
-    public static Color GetColorFromHexString(string colourStr)
+    public static Color GetColorFromHexString(this string colourStr)
     {
         // Null or blank gives Color.clear. With more than six digits the layout is AARRGGBB, so
         // "FF0000FF" is opaque blue and "80FF0000" is half-transparent red.
