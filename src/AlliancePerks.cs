@@ -3,7 +3,7 @@ using com.torvinex.wolf.model;
 
 public class AlliancePerks : PerksCollection, IAllianceComponent
 {
-    public AlliancePerks() : base(null)
+    public AlliancePerks() : base()
     {
     }
 

@@ -8,7 +8,7 @@ using com.torvinex.wolf.config;
 /// </summary>
 public class PlayerPerks : PerksCollection, IPlayerComponent
 {
-    public PlayerPerks() : base(null)
+    public PlayerPerks() : base()
     {
     }
 
