@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using com.torvinex.wolf.config;
 using comms;
 using System.Linq;
+using com.torvinex.profiler;
 
 /// <summary>
 /// Keeps a stack of client contexts; the top one drives which tutorial action groups run.

@@ -169,7 +169,7 @@ namespace UnityEngine
         public static void EndSample() { }
         public static long GetMonoHeapSize() { return GC.GetTotalMemory(false); }
         public static long GetMonoUsedSize() { return GC.GetTotalMemory(false); }
-        public static long GetTotalAllocatedMemory() { return GC.GetTotalMemory(false); }
+        public static uint GetTotalAllocatedMemory() { return (uint)GC.GetTotalMemory(false); }
         public static long GetTotalReservedMemory() { return GC.GetTotalMemory(false); }
     }
 
