@@ -4,6 +4,7 @@ using comms;
 using com.torvinex.wolf.config;
 using UnityEngine;
 using KeyValuePair = com.torvinex.wolf.config.KeyValuePair;
+using com.torvinex.wolf;
 
 /// <summary>
 /// This maps each scripted action type to its handler. Handlers that take an ActionSequence must

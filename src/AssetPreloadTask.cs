@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf;
 
 /// <summary>
 /// Loads config-listed assets and key prefabs and retains them so they stay resident, each asset

@@ -5,6 +5,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using com.torvinex.wolf;
 
 /// <summary>
 /// Canvas HUD for the home base. It switches between normal, edit and troop views, keeps the badge

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.torvinex.wolf.liveconfig;
+using com.torvinex.wolf.config;
 
 /// <summary>
 /// HUD button for the current offer; a time-limited bundle wins over timeline bundles when both

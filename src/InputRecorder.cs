@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.model;
+using com.torvinex.wolf.config;
 
 /// <summary>
 /// Keeps every input applied during the battle and builds the battle result and replay sent to the

@@ -1,3 +1,4 @@
+using com.torvinex.wolf.config;
 /// <summary>
 /// Shows one resource amount as a label, a row of counter objects or a bar, with an optional cap
 /// and a "full" state. When set to follow a profile, it stays subscribed to that profile's

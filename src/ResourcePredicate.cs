@@ -2,6 +2,7 @@ using com.torvinex.wolf.config;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.torvinex.wolf;
 
 public class ResourcePredicate : Predicate<ResourceRequirement> {
 	readonly List<ResourceRequirement> secondaryResourcesRequired = new List<ResourceRequirement>();

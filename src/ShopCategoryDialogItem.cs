@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
+using com.torvinex.wolf.model;
 
 public class ShopCategoryDialogItem : MonoBehaviour
 {

@@ -7,6 +7,7 @@ using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
+using com.torvinex.wolf;
 
 /// <summary>
 /// Chest-opening screen: it runs the reveal sequence on the background scene and routes chest

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using com.torvinex.wolf.config;
 using UnityEngine;
+using com.torvinex.wolf.model;
 
 /// <summary>
 /// Plays a configured keyframe sequence; each keyframe runs as its own coroutine and the sequence

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf;
 
 public class StoreDirectionActionRunner
 {
