@@ -24,6 +24,6 @@ public class JBConsoleLogger : Loggable
 
 	private static void Add(ConsoleLevel level, string channel, object[] objects)
 	{
-		JBLogger.instance.AddCh(level, channel, string.Join(" ", Array.ConvertAll(objects, o => string.Empty + o)));
+		JBLogger.instance.AddCh((int)level, channel, string.Join(" ", Array.ConvertAll(objects, o => string.Empty + o)));
 	}
 }

@@ -1,20 +1,12 @@
 // Stand-in for the JBConsole plug-in's logger: it keeps the log lines the console would list.
 using System.Collections.Generic;
 
-public enum ConsoleLevel
-{
-    Debug,
-    Info,
-    Warn,
-    Error,
-}
-
 /// <summary>
-/// One line of the console's log.
+/// One line of the console's log; level runs from 0 (debug) up to 4 (fatal).
 /// </summary>
 public class ConsoleLog
 {
-    public ConsoleLevel level;
+    public int level;
     public string channel;
     public string message;
     public string stackTrace;
@@ -38,7 +30,7 @@ public class JBLogger
     /// <summary>
     /// The oldest line goes once MAX_LOGS are kept.
     /// </summary>
-    public void AddCh(ConsoleLevel level, string channel, string message)
+    public void AddCh(int level, string channel, string message)
     {
         Logs.Add(new ConsoleLog
         {
