@@ -65,7 +65,7 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup>
         {
             var camera = WorldView.Current.Camera;
             camera.SoftPanToPosition(cameraInput.camera.x, cameraInput.camera.y);
-            camera.AnimateCameraHeight(cameraInput.camera.fov);
+            camera.AnimateCameraHeight(cameraInput.camera.fov, 0f);
         }
     }
     
@@ -112,11 +112,11 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup>
                 }
                 else if (string.IsNullOrEmpty(battleResult.debugInfo))
                 {
-                    Logger.InfoCh(LogChannels.tileworld, "There was no debug info in source, so we are not too sure if replay exactly matched.");
+                    Logger.InfoCh(LogChannels.TileWorld, "There was no debug info in source, so we are not too sure if replay exactly matched.");
                 }
                 else
                 {
-                    Logger.InfoCh(LogChannels.tileworld, "Replay matched up to source! WELL DONE!");
+                    Logger.InfoCh(LogChannels.TileWorld, "Replay matched up to source! WELL DONE!");
                 }
             }
         }
