@@ -374,7 +374,7 @@ public class Analytics : MonoBehaviour
 				cachedAndroidId = systemSecure.CallStatic<string>("getString", objResolver, "android_id");
 			}catch( Exception ex )
 			{
-				Logger.Error(Logger.Category.Analytics, "Error getting android_id: " + ex);
+				Logger.Error(ErrorCodes.AnalyticsError, "Error getting android_id: " + ex);
 				cachedAndroidId = "Unknown";
 			}
 		}
@@ -978,7 +978,7 @@ public class Analytics : MonoBehaviour
         else
         {
             // Called before AttributionInit, the Clide is not linked. The call only logs an error.
-            Logger.Error(Logger.Category.Attribution, "Could not attribute clide");
+            Logger.Error(ErrorCodes.AttributionNotInited, "Could not attribute clide");
         }
     }
 

@@ -15,7 +15,7 @@ public class AvailableDiskSpace {
 		} catch(Exception) {
 			// If we can't get the phone to tell us how much space it has left we have to assume
 			// it has enough
-			Logger.WarnCh("load", LOGTYPE.SPACE_OFF, "Can't get access to the amount of free disk space remaining");
+			Logger.WarnCh("load", ErrorCodes.CanNotGetDiskSpaceAvailable, "Can't get access to the amount of free disk space remaining");
 			freeDiskSpace = 100L * 1000 * 1000 * 1000;
 		}
 

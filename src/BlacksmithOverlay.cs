@@ -209,7 +209,7 @@ public class BlacksmithOverlay : WorldCanvasOverlayUI
             }
             else
             {
-                Logger.Error(Logger.Tags.UI, "Not BlacksmithOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not BlacksmithOverlay.");
             }
             return ui;
         }

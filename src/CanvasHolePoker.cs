@@ -54,7 +54,7 @@ public class CanvasHolePoker : MonoBehaviour
         // lookups stay empty and every hole lookup logs a warning.
         if (!originalMesh.isReadable)
         {
-            Logger.Error(LogEvent.ViewAsset, "Mesh should be readable ", originalMesh);
+            Logger.Error(ErrorCodes.MeshUnreadable, "Mesh should be readable ", originalMesh);
             return;
         }
 
@@ -339,7 +339,7 @@ public class CanvasHolePoker : MonoBehaviour
         var mesh = baseplate.baseplatePrefab.sharedMesh;
         if (!mesh.isReadable)
         {
-            Logger.Error(LogEvent.ViewAsset, "Mesh should be readable ", mesh);
+            Logger.Error(ErrorCodes.MeshUnreadable, "Mesh should be readable ", mesh);
             return new CombineInstance();
         }
 

@@ -154,7 +154,7 @@ public class ChargeBuildingOverlay : CanvasBuildingOverlayUI
             }
             else
             {
-                Logger.Error(Logger.Tags.UI, "Not ChargeBuildingOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not ChargeBuildingOverlay.");
             }
             return ui;
         }

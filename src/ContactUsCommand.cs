@@ -53,7 +53,7 @@ public class ContactUsCommand
 
         LogstashLogger.Instance.SendMessageWithJBLog(logMessage, new Dictionary<string, string>
         {
-            {"errorCode", ((int) LogstashLogger.Error.FeedbackSubmitted).ToString()},
+            {"errorCode", ErrorCodes.Feedback.ToString()},
             {"feedbackId", feedbackId},
         });
 

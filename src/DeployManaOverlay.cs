@@ -56,7 +56,7 @@ public class DeployManaOverlay : DeployRadiusView, IManaParticleAnimator
             }
             else
             {
-                Logger.Error(Logger.Level.ERROR, "Not DeployManaOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not DeployManaOverlay.");
             }
             return manaUI;
         }

@@ -111,7 +111,7 @@ public sealed class EntityModelFactory : MonoBehaviour
     {
         if (!IsReady)
         {
-            Logger.Error(ErrorType.ASSET_POOLING, "EntityModelFactory cannot be used until it's ready. (i.e.: RegisterPreBattle and RegisterBattle must NOT be in progress)");
+            Logger.Error(ErrorCodes.AssetError, "EntityModelFactory cannot be used until it's ready. (i.e.: RegisterPreBattle and RegisterBattle must NOT be in progress)");
             return false;
         }
 

@@ -143,7 +143,7 @@ public class HarvestBuildingOverlay : CanvasBuildingOverlayUI
             }
             else
             {
-                Logger.Error(Logger.Level.ERROR, "Not HarvestBuildingOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not HarvestBuildingOverlay.");
             }
             return UI;
         }

@@ -54,7 +54,7 @@ public class HarvestManaOverlay : MonoBehaviour
             }
             else
             {
-                Logger.Error(Logger.Level.ERROR, "Not HarvestBuildingOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not HarvestBuildingOverlay.");
             }
             return manaUI;
         }

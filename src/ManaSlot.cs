@@ -31,11 +31,11 @@ public class ManaSlot : MonoBehaviour, IManaParticleAnimator
 			// only logged, and destruction still goes ahead.
 			if (ManaElement.ManaAnimator != null && !ManaElement.IsManaAnimator(this))
 			{
-				Logger.Error(ErrorType.Unknown, "Can't remove element ", ManaElement, " from ", this, " as its animator is ", ManaElement.ManaAnimator);
+				Logger.Error(ErrorCodes.UISetup, "Can't remove element ", ManaElement, " from ", this, " as its animator is ", ManaElement.ManaAnimator);
 			}
 			if (ManaElement.ManaSlot != this)
 			{
-				Logger.Error(ErrorType.Unknown, "Incorrectly connected mana element/slot", ManaElement);
+				Logger.Error(ErrorCodes.UISetup, "Incorrectly connected mana element/slot", ManaElement);
 			}
 			// Destroy is deferred to the end of the frame, so the element's fields can still be
 			// cleared on the following lines.
@@ -57,7 +57,7 @@ public class ManaSlot : MonoBehaviour, IManaParticleAnimator
 			}
 			if (ManaElement.ManaSlot != this)
 			{
-				Logger.Error(ErrorType.Unknown, "Incorrectly connected mana element/slot", ManaElement);
+				Logger.Error(ErrorCodes.UISetup, "Incorrectly connected mana element/slot", ManaElement);
 			}
 			ManaElement.ManaSlot = null;
 			ManaElement = null;
@@ -70,11 +70,11 @@ public class ManaSlot : MonoBehaviour, IManaParticleAnimator
 		// the previous partner keeps its stale reference.
 		if (ManaElement != null)
 		{
-			Logger.Error(ErrorType.Unknown, "Mana slot already has an element", ManaElement);
+			Logger.Error(ErrorCodes.UISetup, "Mana slot already has an element", ManaElement);
 		}
 		if (newManaElement.ManaSlot != null)
 		{
-			Logger.Error(ErrorType.Unknown, "Mana element already has a slot!", newManaElement);
+			Logger.Error(ErrorCodes.UISetup, "Mana element already has a slot!", newManaElement);
 		}
 		ManaElement = newManaElement;
 		newManaElement.ManaSlot = this;

@@ -99,13 +99,13 @@ public sealed class ModelFactory : MonoBehaviour
 
         if (isAllocating)
         {
-            Logger.Error(Channels.Pools, "You must wait for AllocateModels to finish before calling it again");
+            Logger.Error(ErrorCodes.AssetError, "You must wait for AllocateModels to finish before calling it again");
             yield break;
         }
 
         if (count <= 0)
         {
-            Logger.Error(Channels.Pools, "ModelFactory.AllocateModels: Count must be greater than 0");
+            Logger.Error(ErrorCodes.AssetError, "ModelFactory.AllocateModels: Count must be greater than 0");
             yield break;
         }
 

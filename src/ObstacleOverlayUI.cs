@@ -20,7 +20,7 @@ public class ObstacleOverlayUI : WorldTrackingUI
             }
             else
             {
-                Logger.Error(Logger.Level.ERROR, "No ObstacleOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "No ObstacleOverlay.");
             }
             return ui;
         }

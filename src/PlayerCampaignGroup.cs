@@ -34,7 +34,7 @@ public class PlayerCampaignGroup
                 }
                 else
                 {
-                    Logger.WarnCh(LogCategory.Config, "Campaign node id " + nodeTO.nodeId + " does not exist in config.");
+                    Logger.WarnCh(LogChannels.Config, "Campaign node id " + nodeTO.nodeId + " does not exist in config.");
                 }
             }
         }

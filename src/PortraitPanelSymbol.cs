@@ -1047,7 +1047,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
         }
         else if (template is TroopSparkReward)
         {
-            Logger.Error(ErrorCategory.Flow, "TroopSparkReward is deprecated");
+            Logger.Error(ErrorCodes.Reward, "TroopSparkReward is deprecated");
         }
         else if (template is TroopUnlockReward)
         {
@@ -1080,7 +1080,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
         TroopUpgradePath troopUpgradePath = template.troopUpgradePath;
         if(troopUpgradePath == null)
         {
-            Logger.Error(ErrorCategory.Unity, "Missing upgrade path " + template.troopUpgradePath_id);
+            Logger.Error(ErrorCodes.TroopMissing, "Missing upgrade path " + template.troopUpgradePath_id);
             return;
         }
 
@@ -1089,7 +1089,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
         TroopTemplate troopTemplate = TroopUtils.GetTroopLevel(troopUpgradePath, 1);
         if(troopTemplate == null)
         {
-            Logger.Error(ErrorCategory.Unity, "Missing level 1 troop for upgrade path" + template.troopUpgradePath_id);
+            Logger.Error(ErrorCodes.TroopMissing, "Missing level 1 troop for upgrade path" + template.troopUpgradePath_id);
             return;
         }
 

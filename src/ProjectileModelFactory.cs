@@ -33,7 +33,7 @@ public sealed class ProjectileModelFactory : MonoBehaviour
             var asset = EntityTemplateCommonUtils.GetPrefab( projectile, null );
 
             if( asset == null ) {
-                Logger.Error( Channels.View, "Asset for " + projectile.id + " was null" );
+                Logger.Error( ErrorCodes.ProjectileError, "Asset for " + projectile.id + " was null" );
                 return default( PooledProjectile );
             }
 
@@ -53,7 +53,7 @@ public sealed class ProjectileModelFactory : MonoBehaviour
             // relies on this, because it throws if an entry is missing.
             pool.Constructor = instance => {
                 if( instance == null ) {
-                    Logger.Error( Channels.View, "No instance for " + projectile.id );
+                    Logger.Error( ErrorCodes.ProjectileError, "No instance for " + projectile.id );
                     return;
                 }
 

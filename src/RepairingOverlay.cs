@@ -37,7 +37,7 @@ public class RepairingOverlay : WorldTrackingUI
             }
             else
             {
-                Logger.Error(Logger.Level.ERROR, "Not RepairingOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not RepairingOverlay.");
             }
             return ui;
         }

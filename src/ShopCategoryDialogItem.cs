@@ -133,7 +133,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 
 			else
 			{
-				Logger.ErrorCh(Logger.Categories.Config, "Unknown shop item");
+				Logger.ErrorCh(LogChannels.Config, "Unknown shop item");
 			}
 
 			if (Portrait.Button != null)
@@ -242,7 +242,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 			}
 			else
 			{
-				Logger.ErrorCh(Logger.Categories.Config, "Unknown shop item highlight");
+				Logger.ErrorCh(LogChannels.Config, "Unknown shop item highlight");
 			}
 		}
 	}
@@ -314,7 +314,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
         }
         else
         {
-            Logger.ErrorCh(Logger.Categories.Config, "Unknown shop item");
+            Logger.ErrorCh(LogChannels.Config, "Unknown shop item");
         }
     }
 

@@ -25,7 +25,7 @@ public class UserCampaign : PlayerComponent
                 {
                     // Groups whose id is missing from config are dropped and so are not written
                     // back by PopulateToTO.
-                    Logger.WarnCh(LogCategory.Config, "Campaign id " + groupTO.groupId + " does not exist in config.");
+                    Logger.WarnCh(LogChannels.Config, "Campaign id " + groupTO.groupId + " does not exist in config.");
                 }
             }
         }
@@ -53,7 +53,7 @@ public class UserCampaign : PlayerComponent
                 }
                 else
                 {
-                    Logger.WarnCh(LogCategory.Config, "Campaign group id " + groupId + " does not exist in config.");
+                    Logger.WarnCh(LogChannels.Config, "Campaign group id " + groupId + " does not exist in config.");
                 }
             }
         }

@@ -281,11 +281,11 @@ public class UserContests : PlayerComponent
             }
             else
             {
-                Logger.ErrorCh("contests", LogFilter.Development, "Contest stage id " + state.contestStage + " for " + contest.id + " does not exist...");
+                Logger.ErrorCh("contests", ErrorCodes.InvalidContestConfig, "Contest stage id " + state.contestStage + " for " + contest.id + " does not exist...");
             }
         }
         else {
-            Logger.ErrorCh("contests", LogFilter.Development, "Contest id " + state.contestTemplateId + " does not exist...");
+            Logger.ErrorCh("contests", ErrorCodes.InvalidContestConfig, "Contest id " + state.contestTemplateId + " does not exist...");
             return;
         }
 

@@ -27,8 +27,8 @@ namespace PromoCode
                                             // run.
                                             if (result.Value != RespRedeemPromoCode.RedeemPromoCodeResult.Ok)
                                             {
-                                                Logger.ErrorCh("promoCode", LOGTYPE.PROMO_CODE, "Invalid PromoCode: " + promoCode);
-                                                Logger.ErrorCh("promoCode", LOGTYPE.PROMO_CODE, "RedeemPromoCode result: " + result.Value);
+                                                Logger.ErrorCh("promoCode", "Invalid PromoCode: " + promoCode);
+                                                Logger.ErrorCh("promoCode", "RedeemPromoCode result: " + result.Value);
                                             }
                                         }
                                     });

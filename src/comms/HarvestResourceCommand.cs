@@ -49,7 +49,7 @@ namespace comms {
             } else {
                 // Without a profile the request is still sent, so the server is still told about
                 // the harvest.
-                Logger.ErrorCh("comms", ErrorLevel.Major, "Harvest resource command... entity owner's profile is null: " + harvestable);
+                Logger.ErrorCh("comms", ErrorCodes.HarvestResource, "Harvest resource command... entity owner's profile is null: " + harvestable);
             }
 
             var harvestedResObj = new Resource {

@@ -29,7 +29,7 @@ namespace comms {
 
             // Removal is only allowed for removable obstacles.
             if (targetUpgrade == null && !building.IsRemovableObstacle()) {
-                Logger.Error(Logger.Category.MISSION, "Trying to remove building where it is not removable: " + building.TemplateAsBuilding.id);
+                Logger.Error(ErrorCodes.BuildingError, "Trying to remove building where it is not removable: " + building.TemplateAsBuilding.id);
                 return;
             }
 
