@@ -95,7 +95,7 @@ public class AbilityViewBeam
 						// ProjectileSpawn is used unless the ability names a specific node type.
 						com.torvinex.wolf.config.VFXNodeType nodeType = com.torvinex.wolf.config.VFXNodeType.ProjectileSpawn;
 						if (abilityTemplate != null
-						&&  abilityTemplate.vfxNode != com.torvinex.wolf.config.VFXNodeType.Unspecified)
+						&&  abilityTemplate.vfxNode != com.torvinex.wolf.config.VFXNodeType.NoType)
 						{
 							nodeType = abilityTemplate.vfxNode;
 						}

@@ -116,7 +116,7 @@ public class ActionPromptOverlay : MonoBehaviour, IActionPrompt {
             actionPromptOverlay.Set(sequence);
         }
         else {
-            Logger.ErrorCh("actions", AnalyticsConstants.CustomErrorCode.PromptActionComponentMissing, "Prompt action prefab does not have ActionPromptOverlay component for: " + prefab);
+            Logger.ErrorCh("actions", ErrorCodes.Actions, "Prompt action prefab does not have ActionPromptOverlay component for: " + prefab);
         }
         return actionPromptOverlay;
     }

@@ -16,11 +16,11 @@ public class Alliance
     private int memberCount;
     private readonly List<IAllianceComponent> Components = new List<IAllianceComponent>();
 
-	public Alliance(string allianceId, string allianceName, bool isSnapShot = false)
+	public Alliance(string allianceId, string allianceName, bool localOnly = false)
 	{
 		Id = allianceId;
         Name = allianceName;
-        Snapshot = isSnapShot;
+        Snapshot = localOnly;
         // Component order fixes the order of PopulateFromTO and PopulateToTO calls.
         Add(Perks = new AlliancePerks());
         Add(Info = new AllianceInfo(this));
@@ -57,7 +57,7 @@ public class Alliance
 
     public void PopulateFromTO(AllianceTO to)
     {
-        long modifiedTime = to.modifyTime;
+        long modifiedTime = (long)to.modifyTime;
         // Data with an older modify time is dropped; equal times are applied again.
         if (this.ModifiedTime <= modifiedTime)
         {

@@ -159,7 +159,7 @@ public class AllianceLeagueInfoPanel : MonoBehaviour
 
 						if (rewardExists)
 						{
-							rewardInfo.Setup(reward, rewardsMulitplier: 1);
+							rewardInfo.Setup(reward, 1);
 						}
 					}
 				}

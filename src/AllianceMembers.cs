@@ -217,7 +217,7 @@ public class AllianceMembers : AllianceComponent
 		    count = role.maxLimit;
 		    PerkModifierType type = role.perkModifierType;
 			
-			if (type != PerkModifierType.none)
+			if (type != PerkModifierType.Unassigned)
 			{
 				// Perks raise the base limit by whole units, e.g. limit 2 plus a modifier of 1.0
 				// gives 3.

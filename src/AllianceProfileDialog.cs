@@ -311,7 +311,7 @@ public class AllianceProfileDialog : BaseDialog
 			dialogData.Body = Lang.Tran("joinalliance-existing-confirm", values, "Do you really want to leave [currentAlliance] to join [alliance]?");
 			BasicDialog.Show(dialogData);
 		}
-		else if (ShowingAlliance.Info.Type == AllianceInfo.Alliancetype.Open)
+		else if (ShowingAlliance.Info.Type == com.torvinex.wolf.model.AllianceTO.AllianceType.Open)
 		{
 			dialogData.Body = Lang.Tran("joinalliance-confirm", values, "Do you really want to join [alliance]?");
 			BasicDialog.Show(dialogData);

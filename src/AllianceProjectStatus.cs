@@ -151,7 +151,7 @@ public class AllianceProjectStatus
 		source.donated += donationAmount;
 		source.lastDonationTimestamp = ServerTime.Instance.GetCurrentTimeLong();
 		if (ConfigUtils.Resolve(Config.Shared.feature.allianceProjectContributionsCooldown, 
-				defaultValue: false))
+				def: false))
 		{
 			// The cooldown clock starts at the donation time only when the feature flag is on;
 			// otherwise cooldownTimestamp keeps its earlier value.

@@ -91,7 +91,7 @@ public static class AllianceUtils
 		return to != null ? ConfigUtils.IsFemale(to.flag, to.clide) : false;
 	}
 
-	public static string GetLocalisedRoleSingular(string role, bool female)
+	public static string GetLocalisedRoleSingular(string role, bool female = false)
 	{
 		if (string.IsNullOrEmpty(role))
 		{
@@ -136,11 +136,11 @@ public static class AllianceUtils
 		return GetLocalisedRoleSingular(GetRoleId(role), female);
 	}
 
-	public static string GetLocalisedRoleDesc(this AllianceRole role, bool female)
+	public static string GetLocalisedRoleDesc(this AllianceRole role, bool female = false)
 	{
 		var roleId = role.id;
 		// No fallback: a missing description translation yields null.
-		return Lang.Tran(GetRoleDescTranId(roleId, female), defaultVal: null);
+		return Lang.Tran(GetRoleDescTranId(roleId, female), fallback: null);
 	}
 
 	public static int GetRoleLevelDifference(string from, string to)

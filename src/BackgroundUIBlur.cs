@@ -74,7 +74,7 @@ public class BackgroundUIBlur : MonoBehaviour
 			{
 				// Except on high LOD, each fade-in frame blurs the texture again, so the blur
 				// builds up frame by frame.
-				if (WolfDevice.GeneralLOD != WolfDevice.LOD.High)
+				if (WolfDevice.GeneralLOD != ELODLevel.High)
 				{
 					this.DoBlurPass(GameFeatures.Instance.UI_BlurSpread);
 				}

@@ -48,7 +48,7 @@ public abstract class BaseTroopSlot : MonoBehaviour
 		return accepted;
 	}
 
-	public virtual void SetTroop(TroopTemplate troop, bool manualDrop)
+	public virtual void SetTroop(TroopTemplate troop, bool manualDrop = false)
 	{
 		if (troop != TroopTemplate)
 		{

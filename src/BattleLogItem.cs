@@ -16,7 +16,7 @@ public class BattleLogItem : MonoBehaviour
 	public void Populate(BattleResultTO battleResult, bool attackLog)
 	{
 		// Shown as time elapsed, measured against server time rather than the device clock.
-		DateTime attackDateTime = DateUtils.UnixTimeStampToDateTime(battleResult.timestamp);
+		DateTime attackDateTime = DateUtils.UnixTimeStampToDateTime((long)battleResult.timestamp);
 
 		PopulateUtil.Populate(AttackTime,
 		   Lang.Tran("battle-log-time-ago", new System.Collections.Generic.Dictionary<string, string>() { { "Time", DateUtils.CreateShortTimeSpanString(ServerTime.Instance.GetCurrentTime() - attackDateTime, string.Empty) } }, "[Time] ago")

@@ -32,7 +32,7 @@ public class BattleResultInfoRecentDefences : BattleResultInfo
             {
                 RecentDefencesGrid.Populate<BattleLogItem, BattleResultTO>(RecentDefenceItem, recentDefencesToShow, (item, defence) =>
                 {
-                    item.Populate(defence);
+                    item.Populate(defence, false);
                 });
             }
         }

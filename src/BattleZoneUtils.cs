@@ -6,7 +6,7 @@ public static class BattleZoneUtils
 {
 	static float skillFactor = 1.0f;
 
-	public static BattleDifficultyTemplate GetDifficulty(BattleZoneTemplate zone, PlayerProfile profile, bool useMax)
+	public static BattleDifficultyTemplate GetDifficulty(BattleZoneTemplate zone, PlayerProfile profile, bool useMax = true)
 	{
 		float power = GetPower(zone);
 		return GetDifficulty(power, profile, useMax);
@@ -31,7 +31,7 @@ public static class BattleZoneUtils
 		return power;
 	}
 
-	public static BattleDifficultyTemplate GetDifficulty(float power, PlayerProfile profile, bool useMax)
+	public static BattleDifficultyTemplate GetDifficulty(float power, PlayerProfile profile, bool useMax = true)
 	{
 		BattleDifficultyTemplate difficulty = null;
 

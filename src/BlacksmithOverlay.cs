@@ -124,7 +124,7 @@ public class BlacksmithOverlay : WorldCanvasOverlayUI
                     foreach (var level in playerTroops.GetTroopLevels())
                     {
                         var template = TroopUtils.GetTemplate(level);
-                        if (TroopUtils.IsStageUpgradeAvailable(template, 1) && !TroopUtils.IsTroopAtCap(template, profile))
+                        if (TroopUtils.IsStageUpgradeAvailable(template) && !TroopUtils.IsTroopAtCap(template, profile))
                         {
                             GameObjectUtils.SetActiveIfExists(upgradeAvailable, true);
                             break;

@@ -173,7 +173,7 @@ public class BuildingSubViewComponent : MonoBehaviour
     /// Returns true whenever the clip exists, even if it was already playing and was left alone;
     /// buildings being built or upgraded stop and return false.
     /// </summary>
-    public bool PlayAnimation(string animationId, WrapMode wrapMode, bool randomTime, AbilityTemplate ability, bool forceStart = false)
+    public bool PlayAnimation(string animationId, WrapMode wrapMode, bool randomTime, AbilityTemplate ability = null, bool forceStart = false)
     {
         // Disable animations for buildings under construction.
         if (Entity != null && Entity.Building != null )

@@ -215,7 +215,7 @@ public class BuildingViewComponent : ViewComponent
 		
 		// During battle planning, variant buildings play Hidden; if that clip cannot play, the
 		// model is hidden instead. BattleStageChanged shows it again on Started.
-		if (HasVariants() && Entity.World.BattleDirector != null && Entity.World.BattleDirector.Stage == BattleDirectorStage.Planning) {
+		if (HasVariants() && Entity.World.BattleDirector != null && Entity.World.BattleDirector.Stage == BattleDirectorStage.NotStarted) {
 			if (! ActiveSubView.PlayAnimation(VARIANT_HIDDEN, WrapMode.Once, false)) {
 				ActiveSubView.gameObject.SetActive(false);
 			}
@@ -446,7 +446,7 @@ public class BuildingViewComponent : ViewComponent
 
 	public static void DoShake(ScreenShakeScale shake)
 	{
-		if( shake == ScreenShakeScale.NoShake ) {
+		if( shake == ScreenShakeScale.NoScreenShake ) {
 			return;
 		}
 		var shakeMagnitude = GameFeatures.Instance.Battle_BuildingDestroyShakeIntensity;

@@ -120,7 +120,7 @@ public class CachedURLImageLoader : MonoBehaviour
 			}
 			catch (System.Exception e)
 			{
-				Logger.ErrorCh("asset", Logger.ErrorType.Developer, "Error loading cached image: " + e);
+				Logger.ErrorCh("asset", ErrorCodes.AssetError, "Error loading cached image: " + e);
 			}
 		}
 

@@ -89,7 +89,7 @@ public class CampaignItem : MonoBehaviour
         var requirement = BasePredicate.Create(group.requirements);
         if (button)
         {
-            button.MultiButton.SetupCosts(null);
+            button.MultiButton.SetupCosts(null, MultiCostButton.ButtonUse.Regular);
             button.MultiButton.SetText(Lang.Tran("battle-now"));
             // The click is ignored when no node is playable, so a finished or locked group keeps a
             // visible but inert button.
@@ -132,7 +132,7 @@ public class CampaignItem : MonoBehaviour
 			// On config versions at or before the named sprint, the image comes from the baked
 			// config entry for this group instead; if that lookup finds nothing, no image is
 			// loaded.
-			if ((int)AppUtils.GetSprintName(Config.Shared.version) <= (int)AppUtils.SprintName.SPRINT20_FSE)
+			if ((int)AppUtils.GetSprintName(Config.Shared.version) <= (int)AppUtils.SprintName.Eject)
             {
                 campaignGroup = Config.SharedBaked.GetCampaignGroupById(group.id);
             }

@@ -54,7 +54,7 @@ public class CanvasBackgroundSettings : MonoBehaviour
             light.shadows = LightShadows.Soft;
             // Only directional lights may cast soft shadows, and none do when the device shadow
             // level is NONE.
-            if (WolfDevice.ShadowsLOD == ScriptBootstrap.GraphicsLOD.NONE || light.type != LightType.Directional)
+            if (WolfDevice.ShadowsLOD == ELODLevel.Low || light.type != LightType.Directional)
             {
                 light.shadows = LightShadows.None;
             }

@@ -128,7 +128,7 @@ public class CanvasHud : BaseHudUi {
 		if (string.IsNullOrEmpty(profile.Name) && profile.profileExtraTo.nameChangesAvailable > 0) {
 			Session.Instance.Queues.QueueNonBattle (
 				()=>NamePlayerDialog.Show (),
-				condition:null,
+				index:null,
 				priority:SessionCallbackQueues.NonBattlePriority.Standard);
 		}
 		
@@ -165,7 +165,7 @@ public class CanvasHud : BaseHudUi {
 	}
 
 	private void SpawnSpaceshipOverlay(){
-		var prefab = ResourceLoader.Instance.LoadWithFallback<UnityAsset>((config) => config.uiConfig.spaceshipOverlay);
+		var prefab = ResourceLoader.Instance.LoadWithFallback((config) => config.uiConfig.spaceshipOverlay);
 		if (prefab) {
 			WorldView.Current.AddOverlayUiPrefab<HarvestBuildingOverlay>(prefab);
 		}
@@ -526,7 +526,7 @@ public class CanvasHud : BaseHudUi {
 
 	private int IsKingdomLeagueActiveAndUnseen () {
 		if (Session.Exists && Session.Instance.Contests != null && Session.Instance.Contests.KingdomLeague != null) {
-			return Session.Instance.Contests.KingdomLeague.IsKingdomLeagueActiveAndUnseen () ? 1 : 0;
+			return Session.Instance.Contests.KingdomLeague.IsKingdomLeagueActiveAndUnseen ();
 		}
 		return 0;
 	}
@@ -552,7 +552,7 @@ public class CanvasHud : BaseHudUi {
 		
 		long timestamp = DateUtils.DateTimeToUnixMSTimestamp (lastShownTime);
 		foreach (BattleResultTO b in defences) {
-			if (b.timestamp > timestamp) {
+			if ((long)b.timestamp > timestamp) {
 				numChanges++;
 			}
 		}

@@ -126,7 +126,7 @@ public class ContactUsCategoryDialog : BaseDialog
         }
     }
 
-    static IEnumerator LoadNewsTask(NewsFeedStory story)
+    static IEnumerator LoadNewsTask(com.torvinex.wolf.newsconfig.NewsFeedStory story)
     {
         var transition = Transition.Show(TransitionType.QuickLoad);
 

@@ -46,4 +46,19 @@ public static class ContentFiller {
     public static void ContentFill<ComponentType, FillType>(SAUIGrid parentGrid, ComponentType childPrefab, IList<ComponentType> componentHandles, IEnumerable<FillType> contents, Action<ComponentType, FillType> action) where ComponentType : Component {
         parentGrid.Populate(childPrefab, contents, action, componentHandles);
     }
+
+    /// <summary>
+    /// Fills a fixed set of handles in order, one content each, turning on the filled ones and off
+    /// the rest. Contents beyond the handles are left out.
+    /// </summary>
+    public static void ContentActivate<ComponentType, FillType>(IList<ComponentType> componentHandles, IEnumerable<FillType> contents, Action<ComponentType, FillType> action) where ComponentType : Component {
+        var contentsEnumerator = contents.GetEnumerator();
+        for(int i = 0; i < componentHandles.Count; ++i) {
+            bool filled = contentsEnumerator.MoveNext();
+            componentHandles[i].gameObject.SetActive(filled);
+            if(filled) {
+                action(componentHandles[i], contentsEnumerator.Current);
+            }
+        }
+    }
 }

@@ -363,7 +363,7 @@ public class DeployTechniqueButton : BattleDeployButton, Symbolic
     /// position, it must also lie within techniqueRange of the troop's centre and be accepted by
     /// the world's inputs. For example, a range of 3 rejects a point 3.5 units away.
     /// </summary>
-    public bool CanDoAbility(Vector3? position)
+    public bool CanDoAbility(Vector3? position = null)
     {
         TileEntity entity = this.TroopEntity;
 

@@ -198,7 +198,7 @@ public class EntityAbilityView : ViewComponent
 			// One beam object per view is reused across casts.
 			beam.HandleAbilityCasted(ability.beamTemplate, castData, ability, base.Entity.World);
 		}
-		if (ability == null || ability.screenShake == com.torvinex.wolf.config.ScreenShakeScale.NoShake)
+		if (ability == null || ability.screenShake == com.torvinex.wolf.config.ScreenShakeScale.NoScreenShake)
 		{
 			return;
 		}

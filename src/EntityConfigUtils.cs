@@ -160,7 +160,7 @@ public static class EntityConfigUtils
 		return template.GetTags().Contains(tag);
 	}
 
-	public static BuildingType GetBuildingType(BuildingTemplate template)
+	public static BuildingType GetBuildingType(this BuildingTemplate template)
 	{
 		var type = template.type;
 		// An explicit type always wins. Otherwise the checks run in priority order, so a castle

@@ -372,7 +372,7 @@ public class LocalReminders: ISessionManaged {
 		TimeLimitedBundle bundleToDisplay = Config.LiveHandle.GetBundleToShowOnHud(Config.Shared);
 		
 		if (null != bundleToDisplay) {
-			TimeSpan timeRemaining = (DateUtils.UnixTimeStampToDateTime(bundleToDisplay.endTime) - ServerTime.Instance.GetCurrentTime());
+			TimeSpan timeRemaining = (DateUtils.UnixTimeStampToDateTime((long)bundleToDisplay.endTime) - ServerTime.Instance.GetCurrentTime());
 			
 			// Bundles ending within the threshold get no reminder. Otherwise the reminder fires
 			// that many minutes before the end: with 120 minutes left and a 60-minute threshold,

@@ -49,7 +49,7 @@ public class ManaTargetOverlay : WorldTrackingUI
 
     void HandleBattleStageChanged(BattleDirectorStage stg)
     {
-        if (stg != BattleDirectorStage.MATCHMAKING)
+        if (stg != BattleDirectorStage.NotStarted)
         {
             // Every stage after matchmaking removes the label for good.
             Destroy(gameObject);
@@ -104,7 +104,7 @@ public class ManaTargetOverlay : WorldTrackingUI
         // With no editor, the label is only made during the matchmaking stage.
         if (editor == null)
         {
-            if (battle == null || battle.Stage != BattleDirectorStage.MATCHMAKING)
+            if (battle == null || battle.Stage != BattleDirectorStage.NotStarted)
             {
                 return null;
             }

@@ -35,7 +35,7 @@ public class NewsFeed : BaseDialog {
 
         foreach (var item in story.items.Where(i => i.enabled)) {
             // Make sure the background images are loaded ready for the newsfeed
-            yield return ImageWebLoader.Instance.GetInstance(item.storyImageUrl);
+            yield return CachedURLImageLoader.Instance.LoadCoroutine(item.storyImageUrl);
         }
     }
 

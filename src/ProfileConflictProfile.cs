@@ -55,7 +55,7 @@ public class ProfileConflictProfile : MonoBehaviour {
                         if (castle != null && castle.type == BuildingType.Castle) {
                             cLevel = castle.level;
                             if (castlePortrait) {
-                                castlePortrait.SetTemplate (castle, isConstructSource:false, showXpLabel:false);
+                                castlePortrait.SetTemplate (castle);
                             }
                             break;
                         }

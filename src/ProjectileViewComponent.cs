@@ -84,7 +84,7 @@ public class ProjectileViewComponent : ViewComponent
             }
 
             if (projectile != null
-                    && projectile.VfxNode != VFXNodeType.Default)
+                    && projectile.VfxNode != VFXNodeType.NoType)
             {
                 nodeType = projectile.VfxNode;
             }

@@ -128,7 +128,7 @@ public static class Requirements
         result.Act(callback);
     }
 
-    public static BasePredicate GetBuildingPredicate(BuildingTemplate buildingTemplate, PlayerProfile profile, bool includeResourceCosts, int resourceMultiplier = 1)
+    public static BasePredicate GetBuildingPredicate(BuildingTemplate buildingTemplate, PlayerProfile profile, bool includeResourceCosts = true, int resourceMultiplier = 1)
     {
         var andList = new List<BasePredicate>();
         andList.Add(BasePredicate.Create(buildingTemplate.requirement));

@@ -32,7 +32,7 @@ public class RewardInfo : MonoBehaviour
     /// Resets both holders first so a reused instance does not keep the troop layout from an
     /// earlier troop reward; the troop branch below flips them back.
     /// </summary>
-    public bool Setup(BaseReward template, int count)
+    public bool Setup(BaseReward template, int count = 1)
     {
         this.template = template;
 
@@ -40,7 +40,7 @@ public class RewardInfo : MonoBehaviour
         GameObjectUtils.SetActiveIfExists(rewardHolder, true);
         
         
-        if (portrait) portrait.SetTemplate(template, count, genericImage: true);
+        if (portrait) portrait.SetTemplate(template, count);
 
         if (rewardTypeHeader != null)
             rewardTypeHeader.gameObject.SetActive(false);

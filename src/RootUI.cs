@@ -21,6 +21,15 @@ public class RootUI : SARootUI
 	/// </summary>
 	public float BackgroundFadeIn = 0.25f;
 
+	/// <summary>
+	/// Seconds a dialog takes to fade in and out (none at zero or less), and the scale it grows
+	/// from and shrinks to (none at 1).
+	/// </summary>
+	public float DialogFadeIn = 0.25f;
+	public float DialogFadeOut = 0.25f;
+	public float DialogFadeInScale = 1f;
+	public float DialogFadeOutScale = 1f;
+
 	[SerializeField] private UIWidget background;
 
 	private bool backgroundVisible = true;

@@ -339,7 +339,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 		SetAvailable(result);
 
 	    bool showInfo = !isAvailable;
-		Portrait.SetTemplate(item.building, overrideShowInfo: showInfo);
+		Portrait.SetTemplate(item.building);
 
 		if (numberBuiltLabel)
 		{

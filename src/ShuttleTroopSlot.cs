@@ -159,7 +159,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
         GameObjectUtils.SetActiveIfExists(allTroopsPresent, false);
     }
 
-    public override void SetTroop(TroopTemplate troop, bool manual)
+    public override void SetTroop(TroopTemplate troop, bool manual = false)
     {
         base.SetTroop(troop, manual);
 

@@ -208,7 +208,7 @@ public class TimeLimitedBundleDialog : BaseDialog
                 if (this.countdown != null)
                 {
                     this.countdownContainer.SetActiveIfExists(true);
-                    this.countdown.SetTargetTime(DateUtils.UnixTimeStampToDateTime(this.timeLimitedBundle.endTime));
+                    this.countdown.SetTargetTime(DateUtils.UnixTimeStampToDateTime((long)this.timeLimitedBundle.endTime));
                     // Always true here, so the dialog always closes when the countdown reaches the
                     // end time.
                     bool shouldCloseDialogOnFinish = true;

@@ -167,7 +167,7 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 
 		// Only attacks with a troop attack type make the target react; the target entity, not this
 		// one, receives the animation events.
-		if (state.TargetEntity != null && state.Ability.troopAttackType != TroopAttackType.NONE)
+		if (state.TargetEntity != null && state.Ability.troopAttackType != TroopOnTroopAttackType.AtkNone)
 		{
 			TroopTemplate targetTroopTemplate = state.TargetEntity.TemplateAsTroop;
 			if (targetTroopTemplate != null && targetTroopTemplate.troopUpgradePath != null && targetTroopTemplate.troopUpgradePath.troopIdentity != null)
@@ -178,7 +178,7 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 					TroopReactionParameter[] targetTroopReactionParameters = targetTroopReactionAnimationGroup.parameters;
 					// An empty parameter list counts as missing, so it falls back to the baked
 					// config only while the shared config's sprint is before TWENTY.
-					if ((targetTroopReactionParameters == null || targetTroopReactionParameters.Length == 0) && AppUtils.GetSprintName(Config.Shared.version) < Sprint.TWENTY)
+					if ((targetTroopReactionParameters == null || targetTroopReactionParameters.Length == 0) && AppUtils.GetSprintName(Config.Shared.version) < AppUtils.SprintName.Eject)
 					{
 						// Hack: Fall back to Config.SharedBaked for reaction param(s).
 
@@ -247,7 +247,7 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 	private static string GetAbilityAnimationPrefix(AbilityState state)
 	{
 		string prefix = state.Ability.animatorParameterPrefix;
-		if (string.IsNullOrEmpty(prefix) && AppUtils.GetSprintName(Config.Shared.version) < Sprint.TWENTY)
+		if (string.IsNullOrEmpty(prefix) && AppUtils.GetSprintName(Config.Shared.version) < AppUtils.SprintName.Eject)
 		{
 			AbilityTemplate abilityTemplate = Config.SharedBaked.GetAbilityById(state.Ability.id);
 			if (abilityTemplate != null)

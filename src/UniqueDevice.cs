@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class UniqueDevice 
 {
-#if UNITY_ANDROID
 	static private string _uniqueDeviceId = null;
 	static private string _cinta = null;
 	static private string _token = null;	
 
+#if UNITY_ANDROID
 	static private AndroidJavaObject javaCinta = null;
 
 	static public string Id 
@@ -34,6 +34,7 @@ public class UniqueDevice
 
 		return javaCinta;
 	}
+#endif
 
 	// -----
 	// CINTA
@@ -64,7 +65,9 @@ public class UniqueDevice
 		_cinta = cinta;
 		
 		EnvironmentPrefs.SetString("ident.CINTA", _cinta);
+#if UNITY_ANDROID
 		getJavaCinta().Call("setCinta", _cinta);
+#endif
 	}
 
 	static public string GetAdvertisingId()
@@ -76,5 +79,4 @@ public class UniqueDevice
 	{
 		return false;
 	}
-#endif
 }

@@ -290,7 +290,7 @@ public class UserContests : PlayerComponent
         }
 
         ContestType contestType = contest.type;
-        if (contestType == ContestType.ContestUnknown) {
+        if (contestType == ContestType.ContestTypeUnknown) {
             return;
         }
 
@@ -361,7 +361,7 @@ public class UserContests : PlayerComponent
         if (contestTemplate != null)
         {
             var contestType = contestTemplate.type;
-            if (contestType == ContestType.ContestUnknown)
+            if (contestType == ContestType.ContestTypeUnknown)
             {
                 return;
             }

@@ -545,7 +545,7 @@ namespace comms
             // Reset so open kingdoms send an empty comment.
             message = string.Empty;
             // Not open to everyone: the join request carries a message.
-            if(alliance.Info.Type != AllianceInfo.RecruitmentType.Open)
+            if(alliance.Info.Type != com.torvinex.wolf.model.AllianceTO.AllianceType.Open)
             {
                 var dialog = MessageEntryDialog.Show(
                     Lang.Tran("alliance-joinmsg-title", langDict, "Join"),

@@ -14,7 +14,7 @@ public static class NGUITools
     }
 
     // A copy of prefab as a child of parent, on the parent's layer, at the parent's origin.
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
         var go = Object.Instantiate(prefab);
         if (prefab != null) go.name = prefab.name;

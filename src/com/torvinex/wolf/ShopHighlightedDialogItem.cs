@@ -291,7 +291,7 @@ namespace com.torvinex.wolf
                 countdownContainer.SetActive(true);
                 if (countdownClock != null)
                 {
-                    countdownClock.SetTargetTime(DateUtils.UnixTimeStampToDateTime(timeLimitedBundle.endTime));
+                    countdownClock.SetTargetTime(DateUtils.UnixTimeStampToDateTime((long)timeLimitedBundle.endTime));
                     countdownClock.OnFinished += SetUpValidHighlights;
                 }
             }
