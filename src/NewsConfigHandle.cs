@@ -15,7 +15,7 @@ public class NewsConfigHandle : ConfigHandle<NewsConfig>
     // ========================================================================
     // Public API
 
-    public List<NewsFeedStory> GetStories()
+    public List<com.torvinex.wolf.newsconfig.NewsFeedStory> GetStories()
     {
         long now = ServerTime.Instance.GetCurrentTimeLong();
         var stories = Data.stories.Where(story =>
@@ -29,7 +29,7 @@ public class NewsConfigHandle : ConfigHandle<NewsConfig>
     /// Pinned stories win; otherwise the first story with a thumbnail. Returns null when neither
     /// exists.
     /// </summary>
-    public NewsFeedStory GetFirstStory(List<NewsFeedStory> stories = null)
+    public com.torvinex.wolf.newsconfig.NewsFeedStory GetFirstStory(List<com.torvinex.wolf.newsconfig.NewsFeedStory> stories = null)
     {
         if (stories == null)
         {
