@@ -282,7 +282,7 @@ public class UserEventPoints : PlayerComponent
 		LastPointsEvent = null;
 		UpcomingEvents.Clear();
 
-		long n = ServerTime.Instance.GetCurrentTimeLong();
+		ulong n = (ulong)ServerTime.Instance.GetCurrentTimeLong();
 		foreach (PointsEvent e in Config.LiveHandle.Data.pointsEvents)
 		{
 			if (e.liveStatus != LiveStatus.Live)
@@ -352,7 +352,7 @@ public class UserEventPoints : PlayerComponent
 	private void ProcessEvents()
 	{
 		List<PointsEvent> expiredEvents = new List<PointsEvent>();
-		long n = ServerTime.Instance.GetCurrentTimeLong();
+		ulong n = (ulong)ServerTime.Instance.GetCurrentTimeLong();
 		foreach (PointsEvent e in UpcomingEvents)
 		{
 			if (n > e.eventStartTime)
