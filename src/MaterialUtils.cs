@@ -130,7 +130,7 @@ public static class MaterialUtils
 
 		try
 		{
-			UnityAsset asset = FactionUtils.Resolve( Config.Shared.uiConfig.lockedTroopMaterial, null );
+			UnityAsset asset = FactionUtils.Resolve( Config.Shared.uiConfig.lockedTroopMaterial, (UnityAsset)null );
 			if ( asset == null )
 			{
 				Logger.DebugCh( "prompts",  "Remote material not resolved." );

@@ -32,8 +32,8 @@ namespace com.torvinex.wolf.config {
 		public string allianceCreatorRole_id = string.Empty;
 		[DefaultValue("")]
 		public string allianceDefaultRole_id = string.Empty;
-		[DefaultValue(0)]
-		public int allianceMaxMembers;
+		[DefaultValue(0u)]
+		public uint allianceMaxMembers;
 		public BaseAction[] baseRebuildingActions = new BaseAction[0];
 		public BaseAction[] battleBtnNeedsUnwrapAction = new BaseAction[0];
 		[DefaultValue("")]
@@ -144,6 +144,14 @@ namespace com.torvinex.wolf.config {
 		public uint stonesCap;
 		public float[] vfxDamageHealthThresholds = new float[0];
 		public Resource[] workshopSlots = new Resource[0];
+		[DefaultValue(0)]
+		public int logstashMaximumQueueSizeKB;
+		[DefaultValue(0)]
+		public int logstashMessageThrottleInitial;
+		[DefaultValue(0f)]
+		public float logstashMessageThrottleMultiple;
+		[DefaultValue(0f)]
+		public float logstashSendErrorWaitTime;
 
 		public Globals() : base() {
 		}
@@ -330,7 +338,7 @@ namespace com.torvinex.wolf.config {
 				case 10: allianceCreateCost = (Resource)_input.ReadObject(typeof(Resource)); break;
 				case 11: allianceCreatorRole_id = _input.ReadString(); break;
 				case 12: allianceDefaultRole_id = _input.ReadString(); break;
-				case 13: allianceMaxMembers = _input.ReadIntZ(); break;
+				case 13: allianceMaxMembers = _input.ReadUint(); break;
 				case 14: baseRebuildingActions = (BaseAction[])_input.ReadObjects(typeof(BaseAction), BaseAction.ReadAndCreate); break;
 				case 15: battleBtnNeedsUnwrapAction = (BaseAction[])_input.ReadObjects(typeof(BaseAction), BaseAction.ReadAndCreate); break;
 				case 16: buildingDamage_id = _input.ReadString(); break;
@@ -393,6 +401,10 @@ namespace com.torvinex.wolf.config {
 				case 73: stonesCap = _input.ReadUint(); break;
 				case 74: vfxDamageHealthThresholds = _input.ReadFloats(); break;
 				case 75: workshopSlots = (Resource[])_input.ReadObjects(typeof(Resource)); break;
+				case 76: logstashMaximumQueueSizeKB = _input.ReadIntZ(); break;
+				case 77: logstashMessageThrottleInitial = _input.ReadIntZ(); break;
+				case 78: logstashMessageThrottleMultiple = _input.ReadFloat(); break;
+				case 79: logstashSendErrorWaitTime = _input.ReadFloat(); break;
 				default: _input.Skip(); break;
 			}
 		}
@@ -410,7 +422,7 @@ namespace com.torvinex.wolf.config {
 			if (allianceCreateCost != null) _output.Write(10, allianceCreateCost);
 			if (!string.IsNullOrEmpty(allianceCreatorRole_id)) _output.Write(11, allianceCreatorRole_id);
 			if (!string.IsNullOrEmpty(allianceDefaultRole_id)) _output.Write(12, allianceDefaultRole_id);
-			if (allianceMaxMembers != 0) _output.WriteZ(13, allianceMaxMembers);
+			if (allianceMaxMembers != 0) _output.Write(13, allianceMaxMembers);
 			if (baseRebuildingActions != null) _output.Write(14, baseRebuildingActions);
 			if (battleBtnNeedsUnwrapAction != null) _output.Write(15, battleBtnNeedsUnwrapAction);
 			if (!string.IsNullOrEmpty(buildingDamage_id)) _output.Write(16, buildingDamage_id);
@@ -473,6 +485,10 @@ namespace com.torvinex.wolf.config {
 			if (stonesCap != 0) _output.Write(73, stonesCap);
 			_output.Write(74, vfxDamageHealthThresholds);
 			if (workshopSlots != null) _output.Write(75, workshopSlots);
+			if (logstashMaximumQueueSizeKB != 0) _output.WriteZ(76, logstashMaximumQueueSizeKB);
+			if (logstashMessageThrottleInitial != 0) _output.WriteZ(77, logstashMessageThrottleInitial);
+			if (logstashMessageThrottleMultiple != 0) _output.Write(78, logstashMessageThrottleMultiple);
+			if (logstashSendErrorWaitTime != 0) _output.Write(79, logstashSendErrorWaitTime);
 		}
 	}
 }

@@ -15,6 +15,8 @@ namespace com.torvinex.wolf.config {
 		public int numSlots;
 		[DefaultValue("")]
 		public string shuttleTemplate_id = string.Empty;
+		[DefaultValue("")]
+		public string name = string.Empty;
 
 		public ShuttleTemplate() : base() {
 		}
@@ -39,6 +41,7 @@ namespace com.torvinex.wolf.config {
 				case 2: index = _input.ReadIntZ(); break;
 				case 3: numSlots = _input.ReadIntZ(); break;
 				case 4: shuttleTemplate_id = _input.ReadString(); break;
+				case 5: name = _input.ReadString(); break;
 				default: _input.Skip(); break;
 			}
 		}
@@ -48,6 +51,7 @@ namespace com.torvinex.wolf.config {
 			if (index != 0) _output.WriteZ(2, index);
 			if (numSlots != 0) _output.WriteZ(3, numSlots);
 			if (!string.IsNullOrEmpty(shuttleTemplate_id)) _output.Write(4, shuttleTemplate_id);
+			if (!string.IsNullOrEmpty(name)) _output.Write(5, name);
 		}
 	}
 }

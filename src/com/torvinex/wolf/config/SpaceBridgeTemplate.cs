@@ -10,6 +10,10 @@ namespace com.torvinex.wolf.config {
 		[DefaultValue("")]
 		public string sfxAsset_id = string.Empty;
 		public SpaceBridgeSequenceTemplate[] sequences = new SpaceBridgeSequenceTemplate[0];
+		[DefaultValue(0f)]
+		public float cameraOffsetX;
+		[DefaultValue(0f)]
+		public float cameraResetSpeed;
 
 		public SpaceBridgeTemplate() : base() {
 		}
@@ -32,6 +36,8 @@ namespace com.torvinex.wolf.config {
 			switch (_key) {
 				case 1: sfxAsset_id = _input.ReadString(); break;
 				case 2: sequences = (SpaceBridgeSequenceTemplate[])_input.ReadObjects(typeof(SpaceBridgeSequenceTemplate)); break;
+				case 3: cameraOffsetX = _input.ReadFloat(); break;
+				case 4: cameraResetSpeed = _input.ReadFloat(); break;
 				default: _input.Skip(); break;
 			}
 		}
@@ -39,6 +45,8 @@ namespace com.torvinex.wolf.config {
 		public override void Write(ProtoOutput _output) {
 			if (!string.IsNullOrEmpty(sfxAsset_id)) _output.Write(1, sfxAsset_id);
 			if (sequences != null) _output.Write(2, sequences);
+			if (cameraOffsetX != 0) _output.Write(3, cameraOffsetX);
+			if (cameraResetSpeed != 0) _output.Write(4, cameraResetSpeed);
 		}
 	}
 }

@@ -41,6 +41,8 @@ namespace com.torvinex.wolf.liveconfig {
 		public PointsEventBattleZone[] battleZones = new PointsEventBattleZone[0];
 		[DefaultValue(null)]
 		public PointsEventLeaderboard leaderboard;
+		[DefaultValue("")]
+		public string displayRewardTroopOverride = string.Empty;
 
 		public PointsEvent() : base() {
 		}
@@ -69,6 +71,7 @@ namespace com.torvinex.wolf.liveconfig {
 				case 17: maxEventRunThroughs = _input.ReadIntZ(); break;
 				case 18: battleZones = (PointsEventBattleZone[])_input.ReadObjects(typeof(PointsEventBattleZone)); break;
 				case 19: leaderboard = (PointsEventLeaderboard)_input.ReadObject(typeof(PointsEventLeaderboard)); break;
+				case 20: displayRewardTroopOverride = _input.ReadString(); break;
 				default: _input.Skip(); break;
 			}
 		}
@@ -93,6 +96,7 @@ namespace com.torvinex.wolf.liveconfig {
 			if (maxEventRunThroughs != 0) _output.WriteZ(17, maxEventRunThroughs);
 			if (battleZones != null) _output.Write(18, battleZones);
 			if (leaderboard != null) _output.Write(19, leaderboard);
+			if (!string.IsNullOrEmpty(displayRewardTroopOverride)) _output.Write(20, displayRewardTroopOverride);
 		}
 	}
 }
