@@ -21,6 +21,15 @@ public class RootUI : SARootUI
 	/// </summary>
 	public float BackgroundFadeIn = 0.25f;
 
+	/// <summary>
+	/// Seconds a dialog takes to fade in and out (0 shows or removes it at once), and the scale it
+	/// grows from and shrinks to (1 for none).
+	/// </summary>
+	public float DialogFadeIn = 0.2f;
+	public float DialogFadeInScale = 1f;
+	public float DialogFadeOut = 0.2f;
+	public float DialogFadeOutScale = 1f;
+
 	[SerializeField] private UIWidget background;
 
 	private bool backgroundVisible = true;

@@ -142,8 +142,8 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 	/// </summary>
 	protected void UpdatePosition()
 	{
-		Bounds srcBounds = NGUIMath.CalculateRelativeWidgetBounds(RootUI.Instance.transform, transform);
-		Bounds tipBounds = NGUIMath.CalculateRelativeWidgetBounds(DisplayedTooltip.transform);
+		UnityEngine.Bounds srcBounds = NGUIMath.CalculateRelativeWidgetBounds(RootUI.Instance.transform, transform);
+		UnityEngine.Bounds tipBounds = NGUIMath.CalculateRelativeWidgetBounds(DisplayedTooltip.transform);
 		
 		TooltipPosition pos = Position;
 		
