@@ -841,7 +841,7 @@ public class WorldView : BaseSceneView
     private void LateUpdate()
     {
         int spawnCount;
-        if (World.BattleDirector != null && World.BattleDirector.Stage == BattleStage.Battle_Loading)
+        if (World.BattleDirector != null && World.BattleDirector.Stage == com.torvinex.wolf.config.BattleDirectorStage.NotStarted)
         {
             spawnCount = 1;
         }
