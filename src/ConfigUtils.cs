@@ -49,7 +49,7 @@ public static class ConfigUtils
     return GetId(context.Target);
   }
 
-  public static bool HasCost(Resource res)
+  public static bool HasCost(this Resource res)
   {
     // A zero or negative amount, or type NA, means no cost.
     return res != null && res.amount > 0 && res.type != ResourceType.NA;
@@ -75,7 +75,7 @@ public static class ConfigUtils
     return range != null && (range.min != 0 || range.max != 0);
   }
 
-  public static bool HasRange(FloatRange range)
+  public static bool HasRange(this FloatRange range)
   {
     return range != null && (range.min != 0 || range.max != 0f);
   }
@@ -102,7 +102,7 @@ public static class ConfigUtils
   /// <summary>
   /// Any requirement other than DontCare and True is treated as False.
   /// </summary>
-  public static bool MatchesBooleanOrDontCare(bool value, BooleanOrDontCare requirement)
+  public static bool MatchesBooleanOrDontCare(this bool value, BooleanOrDontCare requirement)
   {
     if (requirement == BooleanOrDontCare.DontCare)
       return true;
@@ -1104,7 +1104,7 @@ public static class ConfigUtils
   /// <summary>
   /// Null without a profile or when the troop is not in it. A stored level of 0 is reported as 1.
   /// </summary>
-  public static int? GetUsersCurrentTechniqueLevel(TroopTemplate template)
+  public static int? GetUsersCurrentTechniqueLevel(this TroopTemplate template)
   {
     int? usersLevel = null;
     if (Session.HasProfile)
