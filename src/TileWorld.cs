@@ -222,13 +222,13 @@ public class TileWorld
 	}
 
 	/// <summary>
-	/// One step of the world. A paused world does not move: no component ticks and TickNumber
-	/// stays.
+	/// One step of the world. A paused world, or one paused behind a dialog, does not move: no
+	/// component ticks and TickNumber stays.
 	/// </summary>
 	public void Tick(float deltaTime)
 	{
 		AppTimeAtTick = Time.time;
-		if (Paused) {
+		if (Paused || PausedForDialog) {
 			return;
 		}
 
