@@ -168,9 +168,15 @@ public class EntityStatus : EntityComponent
 	{
 	}
 
+	/// <summary>
+	/// An attack this entity makes: scaled by its template's damageMultiplier, changed by its own
+	/// effects, then delivered to the target.
+	/// </summary>
 	public void ProduceAttack(AttackData attack)
 	{
+		attack.Damage *= Template.damageMultiplier;
 		Effects.ModifyProduceAttack(attack);
+		attack.ReceiveOnTarget();
 	}
 
 	/// <summary>
