@@ -169,12 +169,18 @@ public class EntityStatus : EntityComponent
 	}
 
 	/// <summary>
-	/// An attack this entity makes: scaled by its template's damageMultiplier, changed by its own
-	/// effects, then delivered to the target.
+	/// An attack this entity makes: scaled by the damageMultiplier of the entity and of its parents
+	/// (a projectile hits as hard as the troop that fired it; at most 50 links, as for effects),
+	/// changed by its own effects, then delivered to the target.
 	/// </summary>
 	public void ProduceAttack(AttackData attack)
 	{
-		attack.Damage *= Template.damageMultiplier;
+		float multiplier = 1f;
+		TileEntity producer = Entity;
+		for (int links = 50; producer != null && links > 0; producer = producer.ParentEntity, links--) {
+			multiplier *= producer.Template.damageMultiplier;
+		}
+		attack.Damage *= multiplier;
 		Effects.ModifyProduceAttack(attack);
 		attack.ReceiveOnTarget();
 	}
