@@ -264,7 +264,7 @@ public sealed class ResourceLoader : MonoBehaviour {
                 if (texture != null) {
                     AutoReleaseTextureSprite autoReleaser = NGUITools.AddMissingComponent<AutoReleaseTextureSprite>(sprite.gameObject);
                     autoReleaser.Set(texture);
-                    WeakTextureLink weakTextureLink = sprite.GetComponent<WeakTextureLink>();
+                    WeakTextureUISpriteLink weakTextureLink = sprite.GetComponent<WeakTextureUISpriteLink>();
                     if (weakTextureLink != null) {
                         weakTextureLink.enabled = false;
                     }
