@@ -10,7 +10,7 @@ public static class EntityConfigUtils
 	/// Only building and troop templates have upgrade levels. Any other type returns null, and so
 	/// does a result that is not of type T.
 	/// </summary>
-	public static T FindNextLevel<T>(T entityTemplate, bool showHidden = false) where T : EntityTemplate
+	public static T FindNextLevel<T>(this T entityTemplate, bool showHidden = false) where T : EntityTemplate
 	{
 		if (entityTemplate is BuildingTemplate)
 			return FindNextBuildingLevel(entityTemplate as BuildingTemplate, showHidden) as T;
@@ -237,7 +237,7 @@ public static class EntityConfigUtils
 		}
 	}
 
-	public static int GetMaxBuildingCountAtCastle(BuildingTemplate template, int targetCastleLevel)
+	public static int GetMaxBuildingCountAtCastle(this BuildingTemplate template, int targetCastleLevel)
 	{
 		return GetMaxBuildingCountAtCastle(template.buildingUpgradePath, targetCastleLevel);
 	}
