@@ -47,7 +47,10 @@ public static class BattleValidator
 
         if (options.loadConfig != null) {
             Console.WriteLine("Currently at " + Directory.GetCurrentDirectory());
-            defaultConfigHandle.Set(defaultConfigHandle.LoadFromFile(options.loadConfig, defaultConfigHandle.Root));
+            // The loaded file is the fallback for requests without a config, and the config the file modes run on.
+            GameConfig loaded = defaultConfigHandle.LoadFromFile(options.loadConfig, defaultConfigHandle.Root);
+            defaultConfigHandle.Set(loaded);
+            Config.GameHandle.Set(loaded);
         }
 
         switch (options.mode)

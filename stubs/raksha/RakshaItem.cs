@@ -79,6 +79,12 @@ namespace raksha
         {
         }
 
+        /// <summary>The root this data set was read into or registered to (null if none).</summary>
+        public RakshaRoot Root
+        {
+            get { return _root; }
+        }
+
         public virtual string GetVersion()
         {
             return string.Empty;

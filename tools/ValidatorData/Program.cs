@@ -1,9 +1,10 @@
 // Writes the battle validator's shipped data into src/Data with the project's own classes and
 // writer (ProtoOutput): the default gameconfig.bytes (a castle, a defence tower, one troop, its
 // shuttle, the battle canvas and the globals and battle sections the simulation reads), a sample
-// replay (RespReplay) and the same battle as a ReqValidateBattle (binary, and JSON for
-// /validate.json). In the sample the troop lands and the battle is ended two seconds later, before
-// anything is destroyed, so the recorded result is a defender win with no destruction.
+// replay (RespReplay), and the same battle as a ReqValidateBattle (binary, and JSON for
+// /validate.json) and as the TCP server's ValidatorRequest. In the sample the troop lands and the
+// battle is ended two seconds later, before anything is destroyed, so the recorded result is a
+// defender win with no destruction.
 using System.IO;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -47,6 +48,8 @@ static class ValidatorData
             ProtoOutput.ToBytes(new RespReplay { battleResult = result, villageLayout = layout, troopLevels = troops }));
         File.WriteAllBytes(Path.Combine(dir, "sample-request.bytes"), ProtoOutput.ToBytes(req));
         File.WriteAllText(Path.Combine(dir, "sample-request.json"), JsonWriter.Serialize(req));
+        File.WriteAllBytes(Path.Combine(dir, "sample-validator-request.bytes"),
+            ProtoOutput.ToBytes(new ValidatorRequest { type = ValidatorReqRepType.ValidateBattle, validateBattle = req }));
     }
 
     static GameConfig MakeConfig()
