@@ -44,7 +44,7 @@ public static class Logger
 	/// Init the specified loggers_.
 	/// </summary>
 	/// <param name="loggers_">Loggers.</param>
-	public static void Init (Loggable[] loggers_)
+	public static void Init (params Loggable[] loggers_)
 	{
 		// A null array keeps the current loggers and leaves Initialised unchanged.
 		if (loggers_ != null)
