@@ -1,24 +1,27 @@
-using System.Linq;
-
 /// <summary>
-/// Power scores of a world's defending player: the defensive power of the buildings, the power of
-/// the strongest squad of the player's troops, and the offensive power made from it.
+/// The strength of a player's village: its defence is the defensive value of every standing
+/// building of the village's owner; its offence is the power of the strongest squad that owner
+/// can field.
 /// </summary>
 public static class PowerLevel
 {
 	public static float GetDefensivePower(TileWorld world)
 	{
-		return world.Entities.IterateBuildings().Sum(b => b.TemplateAsBuilding.defensivePower);
+		float power = 0f;
+		EntityOwner owner = world.DefensiveOwner;
+		world.Entities.ForEachBuilding(building => {
+			if (building.Owner == owner) {
+				power += building.TemplateAsBuilding.defensiveValue;
+			}
+			return true;
+		});
+		return power;
 	}
 
-	public static int GetTroopPower(TileWorld world)
+	public static float GetTroopPower(TileWorld world)
 	{
-		var owner = world.DefensiveOwner;
-		if (owner == null || owner.PlayerInfo == null || owner.PlayerInfo.Profile == null || owner.PlayerInfo.Profile.Troops == null)
-		{
-			return 0;
-		}
-		return owner.PlayerInfo.Profile.Troops.GetMaxSquadPower();
+		WorldPlayerInfo defender = world.Setup.Defender;
+		return defender == null || defender.Profile == null ? 0f : defender.Profile.Troops.GetMaxSquadPower();
 	}
 
 	public static float GetOffensivePower(TileWorld world)

@@ -42,20 +42,19 @@ public static class RoosterUtils
 	}
 
 	/// <summary>
-	/// The battle badge counts the troops that became available for battle since the battle setup
-	/// last recorded how many there were.
+	/// The battle badge counts the battles the player's battle stones pay for.
 	/// </summary>
 	public static void SetBattleStoneRooster(RoosterSymbol rooster)
 	{
 		if (rooster != null)
 		{
 			rooster.SetRoosterFormula(() => {
-				if (!Session.Exists || Session.Instance.Profile == null)
+				var cost = Config.Shared.battleConfig.battleCost;
+				if (!Session.HasProfile || cost == null || cost.amount <= 0)
 				{
 					return 0;
 				}
-				int available = Session.Instance.Profile.Troops.GetTroopsAvailableForBattle().Count;
-				return Math.Max(0, available - Data.GetRoosterValue(RoosterType.TroopsAvailableCount));
+				return Session.Instance.Profile.Resources.Get(cost.type) / cost.amount;
 			});
 		}
 	}
