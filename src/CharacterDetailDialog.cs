@@ -222,7 +222,7 @@ public class CharacterDetailDialog : BaseDialog
 		}
 
 
-		public static Coroutine Preload(Action<float, float, string> onProgress)
+		public static Coroutine Preload(Action<float, float, string> onProgress = null)
 		{
 				// Preloads only the team-screen background asset that Setup may need to create.
 				return ResourceLoader.Instance.PreloadBySingleAssetId((config) => config.uiConfig.teamScreenBackground_id, onProgress);

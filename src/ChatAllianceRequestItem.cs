@@ -182,13 +182,13 @@ public class ChatAllianceRequestItem : MonoBehaviour {
 				if ( approveButton ) {
 					approveButton.gameObject.SetActive(true);
 					approveButton.Enable();
-					approveButton.SetState(hasPermission ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.DisabledSelectable);
+					approveButton.SetState(hasPermission ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.Disabled);
 				}
 
 				if ( declineButton ) {
 					declineButton.gameObject.SetActive(true);
 					declineButton.Enable();
-					declineButton.SetState(hasPermission ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.DisabledSelectable);
+					declineButton.SetState(hasPermission ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.Disabled);
 				}
 			}
 		} else {

@@ -21,7 +21,7 @@ public class ChatMessageContextOverlay : BaseContextMenuOverlay {
 	}
 
 	public void ReportClicked () {
-		ReportDialog.Show(ReportDialog.ReportType.Player, clide, srcNotification == null ? null : (object)srcNotification);
+		ReportDialog.Show(ReportDialog.ReportType.Player, clide, srcNotification == null ? null : srcNotification);
 
 		Close();
 	}

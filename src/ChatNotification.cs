@@ -47,7 +47,7 @@ public class ChatNotification : NotificationBase, IChatItem {
         base.OnAdded(period);
 
         // Exclude self chats when recent - we shouldn't get them anyway.
-        if(SenderClide != Profile.Clide || period != NotificationPeriod.Recent) {
+        if(SenderClide != Profile.Clide || period != NotificationPeriod.Live) {
             ChatsManager manager = Session.Instance.Chat;
             // Historic items are added as read and do not raise the unread count.
             bool isHistoric = period == NotificationPeriod.Historic;

@@ -15,7 +15,7 @@ public class ChestPredicate : Predicate<ChestRequirement>
 	
     public override bool Evaluate(RequirementContext context)
     {
-        BasicChestData chest = Session.Instance.Profile.Inventory.FindOwnedChest(template.clientChest);
+        com.torvinex.wolf.model.InventoryItemTO chest = Session.Instance.Profile.Inventory.FindOwnedChest(template.clientChest);
         
         return chest != null;
     }

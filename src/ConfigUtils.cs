@@ -488,8 +488,8 @@ public static class ConfigUtils
     else if (!string.IsNullOrEmpty(clientEnv))
       return 0;
 
-    // NA acts as the wildcard, and only Android counts as a match.
-    if (platform != DevicePlatform.NA)
+    // UnknownPlatform acts as the wildcard, and only Android counts as a match.
+    if (platform != DevicePlatform.UnknownPlatform)
       if (platform == DevicePlatform.Android)
         score++;
       else

@@ -32,7 +32,7 @@ public class EliteModeInProgress : EliteModeStage {
 			if (roundUpdated) {
 				// Reconciles this stage against itself, because the same stage object carries both
 				// the old and the new round here.
-				this.comms.ReconcileEliteStageCommand.CreateAndEnqueue(this, this);
+				comms.ReconcileEliteStageCommand.CreateAndEnqueue(this, this);
 
 				// show round won dialog
 				this.QueueFinishedPreviousStageDialog();
@@ -60,7 +60,7 @@ public class EliteModeInProgress : EliteModeStage {
 		// Only a move out of another in-progress stage counts as a round won; entering from the
 		// none stage shows just the begun dialog.
 		if (previousStage is EliteModeInProgress) {
-			this.comms.ReconcileEliteStageCommand.CreateAndEnqueue(previousStage as EliteModeInProgress, this);
+			comms.ReconcileEliteStageCommand.CreateAndEnqueue(previousStage as EliteModeInProgress, this);
 			this.QueueFinishedPreviousStageDialog();
 		}
 		if (state != null && state.eliteProgress != null) {
@@ -207,7 +207,7 @@ public class EliteModePost : EliteModeStage {
 	public override void TransitionLiveFrom(ContestStageBase previousStage, ContestTO state) {
 		base.TransitionLiveFrom(previousStage, state);
 		if (previousStage is EliteModeInProgress) {
-			this.comms.ReconcileEliteStageCommand.CreateAndEnqueue(previousStage as EliteModeInProgress, this);
+			comms.ReconcileEliteStageCommand.CreateAndEnqueue(previousStage as EliteModeInProgress, this);
 			this.QueueFinishedPreviousStageDialog();
 		}
 	}
@@ -338,6 +338,6 @@ public class EliteModeStage : ContestStageBase {
 	}
 
 	protected override void ExecuteStartContestCommand(ContestTemplate contest) {
-		this.comms.StartEliteModeCommand.StartCoroutine(contest);
+		comms.StartEliteModeCommand.StartCoroutine(contest);
 	}
 }

@@ -29,7 +29,7 @@ public class KingdomLeagueInProgress : KingdomLeagueStage {
 			Logger.InfoCh("contests", "Nudging kingdom league round: "
 				+ this.ContestTemplate.id + "@" + this.StageTemplate.id + ": "
 				+ this.Id + " round: " + this.DayIndex);
-			this.comms.NudgeContestCommand.CreateAndEnqueue(this.Id, this.ContestTemplate, this.StageTemplate);
+			comms.NudgeContestCommand.CreateAndEnqueue(this.Id, this.ContestTemplate, this.StageTemplate);
 		}
 	}
 
@@ -405,13 +405,13 @@ public class KingdomLeagueStage : ContestStageBase {
 		}
 		// If no dialog could be shown, the server is nudged so the stage can catch up.
 		if (dialogGO == null) {
-			this.comms.NudgeContestCommand.CreateAndEnqueue(this.Id, this.ContestTemplate, this.StageTemplate);
+			comms.NudgeContestCommand.CreateAndEnqueue(this.Id, this.ContestTemplate, this.StageTemplate);
 		}
 		return dialogGO;
 	}
 
 	protected override void ExecuteStartContestCommand(ContestTemplate contest) {
-		this.comms.StartKingdomLeagueCommand.StartCoroutine(contest);
+		comms.StartKingdomLeagueCommand.StartCoroutine(contest);
 	}
 	
 	public bool IsKingdomLeagueActive() {

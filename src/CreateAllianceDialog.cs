@@ -46,7 +46,7 @@ public class CreateAllianceDialog : BaseDialog
         if (CreateAlliance != null)
         {
             var canJoin = allianceSettingsComponent.CanCreateAlliance ();
-            CreateAlliance.SetState (canJoin ? ButtonSymbol.ButtonState.idle : ButtonSymbol.ButtonState.gray);
+            CreateAlliance.SetState (canJoin ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.Disabled);
             if(canJoin)
             {
                 CreateAlliance.Enable ();
@@ -63,7 +63,7 @@ public class CreateAllianceDialog : BaseDialog
         if (allianceSettingsComponent.CanCreateAlliance())
         {
             displayDialog = false;
-            Requirements.Requirement createReq = Config.Shared.globals.allianceCreateCost;
+            com.torvinex.wolf.config.Resource createReq = Config.Shared.globals.allianceCreateCost;
             Requirements.Act (createReq, (result) =>
             {
                 if (result.Success)

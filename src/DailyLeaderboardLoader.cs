@@ -16,8 +16,8 @@ public class DailyLeaderboardLoader : LeaderboardLoader<PlayerLeaderBoardItemTO>
 				Offset = offset,
 				Count = RequestCount, 
 				Type = DaysAgo == 0? 
-					com.torvinex.wolf.config.LeaderboardType.DAILY : 
-					com.torvinex.wolf.config.LeaderboardType.DAILY_SINCE,
+					com.torvinex.wolf.config.LeaderboardType.DailyPlatinum : 
+					com.torvinex.wolf.config.LeaderboardType.DailyPlatinumYesterday,
 			};
 		command.Execute(OnResponse, OnOffline);
 	}

@@ -164,7 +164,7 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
             if (TroopTemplate.troopUpgradePath != null && TroopTemplate.troopUpgradePath.troopIdentity != null)
             {
                 TroopIdentityTemplate owner = this.TroopTemplate.troopUpgradePath.troopIdentity;
-                ResourceLoader.Instance.LoadAudio(owner.id, TroopUtils.GetTroopDepolySFXAsset(owner.id));
+                ResourceLoader.Instance.LoadAudio(owner.id, TroopUtils.GetTroopDepolySFXAsset(owner.id), true);
             }
         }
 

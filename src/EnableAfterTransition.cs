@@ -27,7 +27,7 @@ public class EnableAfterTransition : MonoBehaviour
 	
 	private void Update()
 	{
-		if(transitionCheck && Transition.State == TranstionState.None)
+		if(transitionCheck && Transition.State == TranstionState.FadedOut)
 		{
 			transitionCheck = false;
 			

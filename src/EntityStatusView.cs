@@ -75,7 +75,7 @@ public class EntityStatusView : ViewComponent {
         if (model != null) {
           var go = model.gameObject;
           overlaysByEffect[template] = go;
-          go.AttachTo(transform);
+          Attachment.AttachTo(go, transform);
         }
       }
     }

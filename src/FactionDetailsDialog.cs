@@ -1,5 +1,6 @@
 using UnityEngine;
 using com.torvinex.wolf.config;
+using comms;
 
 /// <summary>
 /// Shows one faction and lets the player pick it. Closes both itself and the faction select dialog

@@ -64,7 +64,7 @@ public class FactionSelectDialog : BaseDialog
             }
             else
             {
-                Logger.Error("Not enough faction buttons");
+                Logger.Error(ErrorCodes.UISetup, "Not enough faction buttons");
             }
 
             if (factionDetails != null && i < factionDetails.Length)

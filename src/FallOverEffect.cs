@@ -40,10 +40,10 @@ public class FallOverEffect : EntityEffect {
     public override void Tick(float deltaTime) {
         if (!doneFalling) {
             if (firstUpdate) {
-                Entity.Position.FaceVector(knockForceNormal, snapToGround: false);
+                Entity.Position.FaceVector(knockForceNormal, includeZ: true);
                 firstUpdate = false;
             } else {
-                Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, new Vector3(knockForceNormal.x, knockForceNormal.y, -5f), deltaTime * 12f, deltaTime), snapToGround: false);
+                Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, new Vector3(knockForceNormal.x, knockForceNormal.y, -5f), deltaTime * 12f, deltaTime), includeZ: true);
             }
 
             Position.Translate(knockForce * deltaTime);
@@ -63,7 +63,7 @@ public class FallOverEffect : EntityEffect {
             lieTimeSoFar += deltaTime;
         } else if (getUpTimeSoFar < 0.2f) {
             getUpTimeSoFar += deltaTime;
-            Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, knockForceNormal, deltaTime * 10f, deltaTime), snapToGround: false);
+            Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, knockForceNormal, deltaTime * 10f, deltaTime), includeZ: true);
         } else {
             Remove();
         }

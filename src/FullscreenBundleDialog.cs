@@ -4,6 +4,7 @@ using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
+using raksha;
 
 public class FullscreenBundleDialog : BaseDialog
 {
@@ -187,7 +188,7 @@ public class FullscreenBundleDialog : BaseDialog
 
         if (bundle != null)
         {
-            Title = Lang.Tran(bundle.bundleName);
+            Dialog.Title = Lang.Tran(bundle.bundleName);
             PopulateUtil.Activate(bundleName, Lang.Tran(bundle.bundleName));
             PopulateUtil.Activate(tipText, Lang.Tran(bundle.tipText));
             PopulateUtil.Activate(dividerText, Lang.Tran(bundle.dividerText));

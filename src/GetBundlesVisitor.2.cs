@@ -157,7 +157,7 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 		{
 			// Dialogue text is parsed into actions so that prompts or deployments inside a
 			// dialogue also contribute bundles.
-			this.VisitList(DialoguePromptOverlay.ParseDialogue(dialogueScript.dialogue, noLocalize: false));
+			this.VisitList(DialoguePromptOverlay.ParseDialogue(dialogueScript.dialogue));
 		}
 	}
 

@@ -16,7 +16,7 @@ public class HighlightsManager
 	}
 
 	public event Action ActiveHighlightChanged = delegate () { };
-	public event Action<ActivateUiAction> ActivateUI = delegate() { };
+	public event Action<ActivateUiAction> ActivateUI = delegate { };
 
 	/// <summary>
 	/// Any evaluation that yields no highlight action clears the UI key and the world overlay.

@@ -28,7 +28,7 @@ public class JoinAllianceDialog : BaseDialog
     /// </summary>
     public void CreateClicked()
     {
-        Requirements.Requirement createReq = Config.Shared.globals.allianceCreateCost;
+        com.torvinex.wolf.config.Resource createReq = Config.Shared.globals.allianceCreateCost;
         Requirements.Act (createReq, (result) =>
             {
                 if (result.Success)

@@ -50,7 +50,7 @@ public class LeaderboardDashboardItem : MonoBehaviour
 	        if (leaderboardResult.myItem != null)
 	        {
 	            MyLeaderboardItem.gameObject.SetActive(true);
-	            MyLeaderboardItem.Populate(leaderboardResult.myItem);
+	            MyLeaderboardItem.Populate(leaderboardResult.myItem, leaderboardResult.myItem.position - 1);
                 populatedMy = true;
 	        }
 	        else if (leaderboardResult.myAllianceItem != null)
@@ -71,7 +71,7 @@ public class LeaderboardDashboardItem : MonoBehaviour
 	        {
 	            MyLeaderboardItem.gameObject.SetActive(true);
                 UserProfile profile = Session.Instance.Profile;
-	            MyLeaderboardItem.Populate(new PlayerLeaderBoardItemTO { clide = profile.Clide, playerName = profile.Name, player = profile.PopulateToTO(), score = 0, position = leaderboardResult.myPosition });
+	            MyLeaderboardItem.Populate(new PlayerLeaderBoardItemTO { clide = profile.Clide, playerName = profile.Name, player = profile.PopulateToTO(), score = 0, position = leaderboardResult.myPosition }, leaderboardResult.myPosition - 1);
 	        }
 	        else
 	        {

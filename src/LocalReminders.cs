@@ -81,7 +81,7 @@ public class LocalReminders: ISessionManaged {
             return true;
         }
 
-        if(template.preference == NotificationPref.Unspecified){
+        if(template.preference == NotificationPref.NotificationPrefUnknown){
             return true;
         }
 
@@ -147,7 +147,7 @@ public class LocalReminders: ISessionManaged {
 					return true;
 				}
 	
-				var ntemplate = FindRandomForType(building.BeingBuilt ? NotificationGroup.LocalBuildFinished : NotificationGroup.LocalUpgradeFinished);
+				var ntemplate = FindRandomForType(building.BeingBuilt ? NotificationGroup.LocalBuildingComplete : NotificationGroup.LocalUpgradeComplete);
 				if (ntemplate != null && isEnabled(profile,ntemplate)) {
 					DateTime time = now.Add(timeToFinish);
 					string item = EntityConfigUtils.GetName(building.Template);

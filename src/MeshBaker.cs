@@ -227,6 +227,19 @@ public sealed partial class MeshBaker
         return AssertSameMaterial( renderers ) && AssertVertexLimit( renderers );
     }
 
+    private bool AssertSameMaterial(IList<SkinnedMeshRenderer> renderers)
+    {
+        // Materials are compared by reference, as SplitIntoBatches groups them.
+        foreach (var m in renderers)
+        {
+            if ((m.sharedMaterial ?? m.material) != (renderers[0].sharedMaterial ?? renderers[0].material))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     private bool AssertVertexLimit(IEnumerable renderers)
     {
         var numVerts = 0;

@@ -327,7 +327,7 @@ public class PlayerHud : MonoBehaviour {
 	private void UpdateTooltip() {
 		if(InternalTooltip) {
 			int current, next;
-			Session.Instance.Profile.Info.GetCurrentAndNextXP(out current, out next);
+			Session.Instance.Profile.Info.GetCurrentAndNextXP(out current, out next, false);
 			Dictionary<string, string> args = new Dictionary<string, string>();
 			args["xpLevel"] = current.ToString();
 			// A next value of zero or less means the top level is reached and "Max" is shown.

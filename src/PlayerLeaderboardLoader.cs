@@ -84,7 +84,7 @@ internal class PlayerLeaderboardLoader : LeaderboardLoader<PlayerLeaderBoardItem
                         selectedFactionId == filter.FactionId :
                         String.IsNullOrEmpty(filter.FactionId);
                     filter.Button.SetState(selected ?
-                        ButtonSymbol.ButtonState.Selected : ButtonSymbol.ButtonState.Enabled);
+                        ButtonSymbol.ButtonState.Pressed : ButtonSymbol.ButtonState.Normal);
                 }
             }
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
+using comms;
 
 public class PlayerTroops : PlayerComponent
 {

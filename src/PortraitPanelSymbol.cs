@@ -1017,7 +1017,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
 
 	/* ----- BEGIN Rewards BEGIN ----- */
 
-    public void SetTemplate(BaseReward template, int quantity, bool forceAmount = true)
+    public void SetTemplate(BaseReward template, int quantity = 1, bool forceAmount = true)
     {
         if (template is CurrencyReward)
         {

@@ -249,7 +249,7 @@ public class PostBattleXPDialog : BaseDialog {
                         if (result.Success) {
                             var profileTroop = ownedTroop.GetTemplate();
                             if (profileTroop != null) {
-                                var command = comms.UpgradeTroopInstantCommand.CreateAndEnqueue(ownedTroop);
+                                comms.UpgradeTroopInstantCommand.CreateAndEnqueue(ownedTroop);
                             }
                         }
                     });

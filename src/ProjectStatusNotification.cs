@@ -46,7 +46,7 @@ public class ProjectStatusNotification : NotificationBase {
 
 		// Perks are replaced only for live popups, and an empty or missing list leaves the current
 		// perks untouched.
-		if (period == NotificationPeriod.LivePopup
+		if (period == NotificationPeriod.Live
 			&& status.currentPerkIds != null
 			&& status.currentPerkIds.Length > 0) {
 			alliance.Perks.Clear();

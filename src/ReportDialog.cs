@@ -24,12 +24,12 @@ public class ReportDialog : BaseDialog
 
         if (reportType == ReportType.Player)
         {
-            items.Add(TorviNex.Language.Lang.Tran("report-playerchat", "Offensive Chat"));
-            items.Add(TorviNex.Language.Lang.Tran("report-playername", "Offensive Player Name"));
+            items.Add(Lang.Tran("report-playerchat", "Offensive Chat"));
+            items.Add(Lang.Tran("report-playername", "Offensive Player Name"));
         }
         else
         {
-            items.Add(TorviNex.Language.Lang.Tran("report-alliancename", "Offensive Alliance Name"));
+            items.Add(Lang.Tran("report-alliancename", "Offensive Alliance Name"));
         }
 
         if (reasonList)

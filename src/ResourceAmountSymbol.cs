@@ -226,9 +226,9 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
         dontShowAmount = false;
 
         SetType(type);
-        // A Diamond amount of zero or less shows an empty label rather than "0". Amount, the bar
+        // A Premium amount of zero or less shows an empty label rather than "0". Amount, the bar
         // and the counters are left untouched on this path.
-        if (Type == com.torvinex.wolf.config.ResourceType.Diamond && amount <= 0 && InternalLabel != null)
+        if (Type == com.torvinex.wolf.config.ResourceType.Premium && amount <= 0 && InternalLabel != null)
         {
             displayedAmount = 0;
             InternalLabel.text = string.Empty;

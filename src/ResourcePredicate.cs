@@ -194,9 +194,9 @@ public class ResourcePredicate : Predicate<ResourceRequirement> {
 									buildingTemplate = null;
 							}
 							if(buildingTemplate != null) {
-								Session.Instance.Actions.Run(new StoreDirectionAction(Config.Root) {
+								Session.Instance.Actions.Run(new BaseAction[] { new StoreDirectionAction(Config.Root) {
 									building_id = buildingTemplate.id
-								});
+								} });
 								// Redirecting to the store does not satisfy the requirement, so
 								// Success stays false.
 								result.Success = false;
@@ -418,9 +418,9 @@ public class ResourcePredicate : Predicate<ResourceRequirement> {
 						// Unlike the primary path, the per-castle-level building limit is not
 						// checked here before redirecting to the store.
 						if (shopBuildings.Any()) {
-							Session.Instance.Actions.Run(new StoreDirectionAction(Config.Root) {
+							Session.Instance.Actions.Run(new BaseAction[] { new StoreDirectionAction(Config.Root) {
 								building_id = shopBuildings.First().id
-							});
+							} });
 							result.Success = false;
 						}
 						else {

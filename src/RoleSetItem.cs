@@ -110,7 +110,7 @@ public class RoleSetItem : MonoBehaviour {
         List<AllianceMember> members = GetPlayersThatCanBeChangedOrKicked();
         if (members.Count == 0) {
             BasicDialog noMembers = BasicDialog.Show(
-                new BasicDialog.DialogData(BasicDialog.DefaultDialogElements.TitleHeadline2) {
+                new BasicDialog.DialogData("title-headline-2") {
                     Title = Lang.Tran("alliance-nomembers-title", "Your Kingdom"),
                     Headline = Lang.Tran("alliance-nomembers-headline", "Alliance empty!" ),
                     Body = Lang.Tran("alliance-nomembers", "There are no Kingdom Members" )
@@ -240,7 +240,7 @@ public class RoleSetItem : MonoBehaviour {
     }
 
     void ShowNoPermission() {
-        var data = new BasicDialog.DialogData(BasicDialog.DefaultDialogElements.TitleHeadline2);
+        var data = new BasicDialog.DialogData("title-headline-2");
         data.Title = Lang.Tran("role-change-no-permission-title", "Role Change");
         data.Headline = Lang.Tran("role-change-no-permission-headline", "You do not have permission!");
         if (template != null) {

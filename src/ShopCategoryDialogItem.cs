@@ -5,6 +5,7 @@ using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using com.torvinex.wolf.model;
+using comms;
 
 public class ShopCategoryDialogItem : MonoBehaviour
 {
@@ -95,7 +96,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 
 			if (Portrait.ScalingSprite)
 			{
-				Portrait.ScalingSprite.Mode = containedItem.scaleToFit ? UIScalingSprite.ScalingMode.ScaleToFillAuto : UIScalingSprite.ScalingMode.ScaleToFillVisible;
+				Portrait.ScalingSprite.Mode = containedItem.scaleToFit ? UIScalingSprite.ScalingMode.ScaleToFillAuto : UIScalingSprite.ScalingMode.ScaleToFit;
 			}
 
 			if (containedItem.building != null)
@@ -329,7 +330,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 		// bypassed.
 		if (DeviceSettings.SkipReqs)
 		{
-			result = Requirements.Eval(null);
+			result = Requirements.Eval((BasePredicate)null);
 		}
 
 		// An item that fails only on cost still counts as available, so the tap can go on to the
@@ -438,7 +439,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 		gameObject.SetActive(bundleAvailable);
 		if (bundleAvailable)
 		{
-			Portrait.SetTemplateForShop(bundle);
+			Portrait.SetTemplateForShop(bundle, null);
 			string calloutText = Lang.Tran(bundle.calloutText);
 			if (CalloutContainer)
 			{

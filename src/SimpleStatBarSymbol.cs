@@ -27,7 +27,7 @@ public class SimpleStatBarSymbol : MonoBehaviour, Symbolic
     {
         if (InternalTooltip != null)
         {
-            if (ToolTipPosition != TooltipAnchor.TooltipPosition.Default)
+            if (ToolTipPosition != TooltipAnchor.TooltipPosition.Auto)
             {
                 InternalTooltip.Position = ToolTipPosition;
             }

@@ -130,19 +130,19 @@ public class SingleLeaderboardDialog : BaseDialog
         if (playerButton != null)
         {
             bool state = currentLeaderboardType == LeaderboardType.PlayerHonour;
-            playerButton.SetState(state ? ButtonSymbol.ButtonState.ON : ButtonSymbol.ButtonState.OFF);
+            playerButton.SetState(state ? ButtonSymbol.ButtonState.Pressed : ButtonSymbol.ButtonState.Normal);
         }
 
         if (alliancesButton != null)
         {
             bool state = currentLeaderboardType == LeaderboardType.AllianceRank;
-            alliancesButton.SetState(state ? ButtonSymbol.ButtonState.ON : ButtonSymbol.ButtonState.OFF);
+            alliancesButton.SetState(state ? ButtonSymbol.ButtonState.Pressed : ButtonSymbol.ButtonState.Normal);
         }
 
         if (warsButton != null)
         {
             bool state = currentLeaderboardType == LeaderboardType.AllianceWarsWon;
-            warsButton.SetState(state ? ButtonSymbol.ButtonState.ON : ButtonSymbol.ButtonState.OFF);
+            warsButton.SetState(state ? ButtonSymbol.ButtonState.Pressed : ButtonSymbol.ButtonState.Normal);
         }
     }
 

@@ -476,7 +476,7 @@ public partial class Sound
         return bResult;
     }
 
-    public static void PostStopEvent(string eventName, GameObject parent)
+    public static void PostStopEvent(string eventName, GameObject parent = null)
     {
         // Returns when the engine never started, so stopping during teardown does not create it.
         if (soundEngineGO == null)

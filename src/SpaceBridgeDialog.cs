@@ -240,7 +240,7 @@ public class SpaceBridgeDialog : BaseDialog
 						{
 							this.convertToSparkOverlay.gameObject.SetActive(false);
 							this.ShowDuplicateRewards(trTroopUnlockReward);
-							GameObject gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(trTroopUnlockReward, new Action(this.OnConvertedToSparkClicked));
+							var gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(trTroopUnlockReward, new Action(this.OnConvertedToSparkClicked));
 							bool flag7 = gameObject == null;
 							if (flag7)
 							{
@@ -285,7 +285,7 @@ public class SpaceBridgeDialog : BaseDialog
 	private void ShowDuplicateRewards(TroopUnlockReward troopUnlockReward)
 	{
 		this.director.RemoveReward(false);
-		GameObject gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(troopUnlockReward, new Action(this.OnConvertedToSparkClicked));
+		var gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(troopUnlockReward, new Action(this.OnConvertedToSparkClicked));
 		bool flag = gameObject == null;
 		if (flag)
 		{

@@ -212,7 +212,7 @@ public class SpaceBridgeDuplicateRewardsOverlay : BaseDialog
 			rewardItem.transform.localRotation = Quaternion.identity;
 			rewardItem.transform.localScale = Vector3.one;
 			Transform trans = rewardItem.transform;
-			Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(trans);
+			UnityEngine.Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(trans);
 
 			createdObjects.Add(rewardItem);
 			Vector3 parentPos = RewardFocalPoint.transform.localPosition;

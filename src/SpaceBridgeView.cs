@@ -142,7 +142,7 @@ public class SpaceBridgeView : DialogBackgroundSceneView<SpaceBridgeView>
 
 		if(asset != null)
 		{
-			ResourceLoader.Instance.LoadAudio("spacebridgeaudio", asset);
+			ResourceLoader.Instance.LoadAudio("spacebridgeaudio", asset, false);
 		}
 	}
 }

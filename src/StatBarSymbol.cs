@@ -17,7 +17,7 @@ public class StatBarSymbol : BarSymbol
     {
         if (InternalTooltip != null)
         {
-            if (ToolTipPosition != TooltipAnchor.TooltipPosition.Default)
+            if (ToolTipPosition != TooltipAnchor.TooltipPosition.Auto)
             {
                 InternalTooltip.Position = ToolTipPosition;
             }

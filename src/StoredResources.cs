@@ -75,8 +75,8 @@ public class StoredResources
 
     public bool CanAfford(ResourceType type, int amount)
     {
-        // The action type always counts as affordable, whatever its stored amount.
-        return type == ResourceType.action
+        // The NA type (no resource) always counts as affordable, whatever its stored amount.
+        return type == ResourceType.NA
             || Get(type) >= amount;
     }
 

@@ -33,8 +33,8 @@ public class SystemMessageNotification : NotificationBase {
 
 			// make sure we have a message to display.
 			if(!string.IsNullOrEmpty(systemMessageText)) {
-				// a dialog is triggered is scope is set to global
-				if(systemMessage.scope == SystemMessage.Scope.Global) {
+				// a dialog is triggered when the scope is Prompt
+				if(systemMessage.scope == SystemMessage.Scope.Prompt) {
 					BasicDialog.Show(systemMessageText);
 
 				} else if(systemMessage.scope == SystemMessage.Scope.Toast) {

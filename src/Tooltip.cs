@@ -93,7 +93,7 @@ public class Tooltip : MonoBehaviour
 				CtaButton.SetText(Lang.Tran("button-show-me", "Show me"));
 				CtaButton.ResetOnClick((ButtonSymbol sym) =>
 				{
-					predicate.Act(context);
+					predicate.Act(context, null);
 				});
 			}
 		}

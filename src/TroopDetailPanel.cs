@@ -59,7 +59,7 @@ public class TroopDetailPanel : MonoBehaviour
     /// level and is MissingInAction-like handling applies when no profile owns it. hasJustUpgraded
     /// is accepted but not read here.
     /// </summary>
-    public void SetTemplate(TroopTemplate troop, List<TroopUpgradePath> troopUpgradePaths, int index = -1, bool hasJustUpgraded = false)
+    public void SetTemplate(TroopTemplate troop, List<TroopUpgradePath> troopUpgradePaths = null, int index = -1, bool hasJustUpgraded = false)
     {
         this.Troop = troop;
 

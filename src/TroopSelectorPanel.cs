@@ -66,7 +66,7 @@ public class TroopSelectorPanel : MonoBehaviour
 						{
 							// Picks the template of that path that belongs to the player's
 							// faction; paths with no such template are dropped.
-							TroopTemplate item = ArrayUtils.Find<TroopTemplate>(Config.Shared.troops, new Predicate<TroopTemplate>((TroopTemplate a) => a.troopUpgradePath == upgradePath && TroopUtils.GetTroopFaction(a) == playerFaction));
+							TroopTemplate item = ArrayUtils.Find<TroopTemplate>(Config.Shared.troops, new System.Predicate<TroopTemplate>((TroopTemplate a) => a.troopUpgradePath == upgradePath && TroopUtils.GetTroopFaction(a) == playerFaction));
 							if (item != null)
 							{
 								list.Add(item);

@@ -602,7 +602,7 @@ public class TroopSubViewComponent : MonoBehaviour
         if( trailVFX == null )
         {
             var faction = entity.Owner.Faction;
-            var spawnedEffects = VFXUtils.SpawnVFXForType(vfxSet, fxNodes, VFXNodeType.VehicleTrail, faction);
+            var spawnedEffects = VFXUtils.SpawnVFXForType(vfxSet, fxNodes, VFXNodeType.VehicleTrail, faction, true);
 
             if( spawnedEffects.Count > 0 )
             {

@@ -992,7 +992,7 @@ public static class TroopUtils
 	    return deploySFX;
 	}
 
-	public static List<TroopTemplate> SortByPower(this List<TroopTemplate> unsortedList, TroopTemplate selectedTroop)
+	public static List<TroopTemplate> SortByPower(this List<TroopTemplate> unsortedList, TroopTemplate selectedTroop = null)
 	{
 		List<TroopTemplate> sortedTroops = new List<TroopTemplate>(unsortedList);
 		sortedTroops.Sort((l, r) =>

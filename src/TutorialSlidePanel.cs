@@ -13,7 +13,7 @@ public class TutorialSlidePanel : MonoBehaviour
 		this.titleLabel.text = Lang.Tran(item.title, null);
 		this.descLabel.text = this.ReplaceFormatting(Lang.Tran(item.desc, null));
 		// A faction-specific image takes precedence over the plain image.
-		UnityAsset unityAsset = (item.uiImageByFaction != null) ? FactionUtils.Resolve(item.uiImageByFaction, null) : null;
+		UnityAsset unityAsset = (item.uiImageByFaction != null) ? FactionUtils.Resolve(item.uiImageByFaction, (UnityAsset)null) : null;
 		UnityAsset unityAsset2 = (unityAsset == null) ? item.image : unityAsset;
 		if (unityAsset2 != null)
 		{

@@ -288,7 +288,7 @@ public class UserEventPoints : PlayerComponent
 			if (e.liveStatus != LiveStatus.Live)
 				continue;
 
-			if (n > (long)e.eventEndTime)
+			if (n > e.eventEndTime)
 				LastPointsEvent = e;
 			else
 				UpcomingEvents.Add(e);
@@ -355,7 +355,7 @@ public class UserEventPoints : PlayerComponent
 		ulong n = (ulong)ServerTime.Instance.GetCurrentTimeLong();
 		foreach (PointsEvent e in UpcomingEvents)
 		{
-			if (n > (long)e.eventStartTime)
+			if (n > e.eventStartTime)
 			{
 				if (!HasShownStartDialog.Contains(e.id))
 				{
@@ -366,7 +366,7 @@ public class UserEventPoints : PlayerComponent
 						QueueEventPopUp(e);
 				}
 
-				if (n > (long)e.eventEndTime)
+				if (n > e.eventEndTime)
 				{
 					if (!HasShownOverDialog.Contains(e.id))
 					{
@@ -396,7 +396,7 @@ public class UserEventPoints : PlayerComponent
 				long timestamp = ServerTime.Instance.GetCurrentTimeLong();
 				// The end pop-up for a past event is shown only if it ended after the player's
 				// last login, so it is not repeated every session.
-				if (timestamp > (long)LastPointsEvent.eventEndTime && (long)LastPointsEvent.eventEndTime > Session.Instance.Profile.LastLoginTime)
+				if ((ulong)timestamp > LastPointsEvent.eventEndTime && (long)LastPointsEvent.eventEndTime > Session.Instance.Profile.LastLoginTime)
 				{
 					HasShownOverDialog.Add(LastPointsEvent.id);
 					if (eventPoints > 0)

@@ -376,7 +376,7 @@ public static class WolfIAP
             else
             {
                 LogstashLogger.Instance.SendMessageWithJBLog("Got OnPurchaseFailedEvent " + errorCode + " " + errorMessage, 
-                                                             new Dictionary<string, string>() { {"errorCode", ((int)WolfErrorCode.IAP_PURCHASE_FAILED) .ToString()}});
+                                                             new Dictionary<string, string>() { {"errorCode", ((int)ErrorCodes.PurchaseFailed) .ToString()}});
             }
         }
         else
@@ -427,7 +427,7 @@ public static class WolfIAP
         Logger.DebugCh("iap", "consumePurchase", consumePurchase);
         // A null result or a non-OK result only logs a warning. No stats, analytics or flags are
         // touched.
-        if (consumePurchase != null && consumePurchase.result == LPWeb.BattleServerResponseStatusCode.OK)
+        if (consumePurchase != null && consumePurchase.result == com.torvinex.wolf.commands.PurchaseResult.ACCEPTED)
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>() { { "iap_sku", consumePurchase.sku } };
 
@@ -528,7 +528,7 @@ public static class WolfIAP
             consumePurchase(consumedPurchase);
         }
 
-        if (resp.result != LPWeb.BattleServerResponseStatusCode.OK)
+        if (resp.result != com.torvinex.wolf.commands.PurchaseResult.ACCEPTED)
         {
             BasicDialog.DialogData purchaseFailedDialog = new BasicDialog.DialogData("title-headline-2") {
                 Title = Lang.Tran("iap-purchase-validation-failed-title", "Your Purchase"),
@@ -548,7 +548,7 @@ public static class WolfIAP
                 OpenIAB.RefreshReceipt();
             }
             LogstashLogger.Instance.SendMessageWithJBLog("Purchase Validation Failed, result=" + resp.result + " retry=" + resp.retry + " showError=" + resp.showError,
-                                                              new Dictionary<string, string>() { { "errorCode", ((int)WolfErrorCode.PURCHASE_VALIDATION_FAILED).ToString()} });
+                                                              new Dictionary<string, string>() { { "errorCode", ((int)ErrorCodes.PurchaseValidationFailed).ToString()} });
         }
     }
 

@@ -47,6 +47,15 @@ namespace raksha
             return FromBytes<T>(buffer.ToArray(), root);
         }
 
+        /// <summary>A copy of the item made by writing it and reading the bytes back into a new item of its type.</summary>
+        internal static ProtoItem Copy(ProtoItem item, RakshaRoot root)
+        {
+            var input = new ProtoInput(item.ToBytes(256), root);
+            var copy = (ProtoItem)input.Create(item.GetType());
+            input.ReadFields(copy);
+            return copy;
+        }
+
         object Create(Type type)
         {
             if (root != null && type.GetConstructor(new[] { typeof(RakshaRoot) }) != null)

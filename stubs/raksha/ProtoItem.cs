@@ -35,6 +35,13 @@ namespace raksha
             stream.Write(bytes, 0, bytes.Length);
         }
 
+        /// <summary>A copy that shares nothing with this item; links resolve through the same root.</summary>
+        public ProtoItem DeepCopy()
+        {
+            var rakshaItem = this as RakshaItem;
+            return ProtoInput.Copy(this, rakshaItem == null ? null : rakshaItem._root);
+        }
+
         public static T FromStream<T>(Stream stream, RakshaRoot root) where T : ProtoItem
         {
             return ProtoInput.FromStream<T>(stream, root);

@@ -439,7 +439,7 @@ namespace com.torvinex.wolf
         {
             if (ScalingSprite)
             {
-                if (liveImage != null && liveconfig.LiveConfigUtils.IsValid(liveImage))
+                if (liveImage != null && LiveConfigUtils.IsValid(liveImage))
                 {
                     ScalingSprite.Mode = UIScalingSprite.ScalingMode.ScaleToFillAuto;
                     ResourceLoader.Instance.LoadUrlOrAssetInto(ScalingSprite, liveImage.url, liveImage.sprite, liveImage.bounds);
