@@ -1,80 +1,61 @@
 using System;
-using System.Globalization;
-using UnityEngine;
 using com.torvinex.wolf.config;
 
 /// <summary>
-/// The values roosters (the count badges) are measured against, kept on the device per
-/// RoosterType: a time (unix milliseconds, such as when the battle log was last seen) or a count;
-/// and the formulas of the roosters that count something live.
+/// Reads and writes the player's rooster values and gives rooster badges their formulas.
 /// </summary>
 public static class RoosterUtils
 {
-	private const string KEY_PREFIX = "Rooster_";
+	private static UserRoosterData Data
+	{
+		get { return Session.Instance.Profile.RoosterData; }
+	}
+
+	public static DateTime GetRoosterValueAsTime(RoosterType rooster)
+	{
+		return Data.GetRoosterValueAsTime(rooster);
+	}
+
+	public static void SetRoosterToCurrentTime(RoosterType rooster)
+	{
+		Data.SetRoosterToCurrentTime(rooster);
+	}
 
 	/// <summary>
-	/// A time never set reads as the unix epoch, so everything counts as new.
+	/// Records a count and the time it was seen, saving once for both.
 	/// </summary>
-	public static DateTime GetRoosterValueAsTime(RoosterType type)
+	public static void SetCountAndCurrentTime(RoosterType countRooster, int count, RoosterType timeRooster)
 	{
-		return DateUtils.UnixTimeStampToDateTime(GetRoosterValue(type));
-	}
-
-	public static void SetRoosterToCurrentTime(RoosterType type)
-	{
-		SetRoosterValue(type, ServerTime.Instance.GetCurrentTimeLong());
+		Data.SetRoosterCount(countRooster, count, false);
+		Data.SetRoosterToCurrentTime(timeRooster);
 	}
 
 	/// <summary>
-	/// Records how many there were and when the player saw them.
-	/// </summary>
-	public static void SetCountAndCurrentTime(RoosterType countType, int count, RoosterType timeType)
-	{
-		SetRoosterValue(countType, count);
-		SetRoosterToCurrentTime(timeType);
-	}
-
-	/// <summary>
-	/// The quest's rooster shows while the quest can be claimed.
+	/// The quest's badge shows 1 while the quest can be claimed.
 	/// </summary>
 	public static void SetUpIndividualQuestRooster(RoosterSymbol rooster, QuestTemplate quest)
 	{
-		rooster.SetRoosterFormula(() =>
-		{
-			var quests = Session.HasProfile ? Session.Instance.Quests : null;
-			var status = quests == null ? null : quests.GetQuestStatus(quest.id);
-			return status != null && status.CanComplete() ? 1 : 0;
+		rooster.SetRoosterFormula(() => {
+			var status = Session.Instance.Quests.GetQuestStatus(quest);
+			return status != null && status.CanComplete() && !status.IsCompleted() ? 1 : 0;
 		});
 	}
 
 	/// <summary>
-	/// The battle rooster counts the battles the player's battle stones pay for.
+	/// The battle badge counts the battles the player's battle stones pay for.
 	/// </summary>
 	public static void SetBattleStoneRooster(RoosterSymbol rooster)
 	{
-		if (rooster == null)
+		if (rooster != null)
 		{
-			return;
+			rooster.SetRoosterFormula(() => {
+				var cost = Config.Shared.battleConfig.battleCost;
+				if (!Session.HasProfile || cost == null || cost.amount <= 0)
+				{
+					return 0;
+				}
+				return Session.Instance.Profile.Resources.Get(cost.type) / cost.amount;
+			});
 		}
-		rooster.SetRoosterFormula(() =>
-		{
-			var cost = Config.Shared.battleConfig.battleCost;
-			if (!Session.HasProfile || cost == null || cost.amount <= 0)
-			{
-				return 0;
-			}
-			return Session.Instance.Profile.Resources.Get(cost.type) / cost.amount;
-		});
-	}
-
-	private static long GetRoosterValue(RoosterType type)
-	{
-		long value;
-		return long.TryParse(PlayerPrefs.GetString(KEY_PREFIX + type, "0"), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0L;
-	}
-
-	private static void SetRoosterValue(RoosterType type, long value)
-	{
-		PlayerPrefs.SetString(KEY_PREFIX + type, value.ToString(CultureInfo.InvariantCulture));
 	}
 }
