@@ -69,7 +69,7 @@ public class WorldActions  {
         EntityOwner caster = prospectiveOwner;
         // The enemy is whichever of owners 0 and 1 is not the user, so this assumes a two-owner
         // world.
-        if(action.caster == AbilityCaster.Enemy) {
+        if(action.caster == AbilityTargets.Enemy) {
             caster = owners.GetOwner(0);
             if (caster == prospectiveOwner) {
                 caster = owners.GetOwner(1);
@@ -297,7 +297,7 @@ public class WorldActions  {
         TileWorld world = TileWorld.Primary;
 
         BattleDirector director = world.FindComponent<BattleDirector>();
-        if(director != null && director.Stage == BattleDirectorStage.Idle) {
+        if(director != null && director.Stage == BattleDirectorStage.NotStarted) {
             director.DebugStart();
         }
     }

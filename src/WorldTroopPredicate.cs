@@ -14,7 +14,7 @@ public class WorldTroopPredicate : Predicate<WorldTroopRequirement> {
     /// </summary>
     public override bool Evaluate(RequirementContext context) {
         if (TileWorld.Primary != null) {
-            EntityOwner owner = template.ownerIsAttacker ?
+            EntityOwner owner = template.ownerIsAttacker == BooleanOrDontCare.True ?
                                 TileWorld.Primary.OffensiveOwner :
                                 TileWorld.Primary.DefensiveOwner;
 
