@@ -119,7 +119,7 @@ public class ContextPredicate : Predicate<ContextRequirement>
 	private static bool Eval(InBattleContext client, InBattleContext template)
 	{
 		return (template.inBattleStage == BattleDirectorStage.Any || client.inBattleStage == template.inBattleStage) && 
-        (template.draggingDeploy == BooleanOrDontCare.DontCare || client.draggingDeploy == template.draggingDeploy);
+        (template.draggingDeploy == BattleDraggingState.AnyDraggingState || client.draggingDeploy == template.draggingDeploy);
     }
 
     //--------------------------------------------------------------------------------------------------

@@ -18,7 +18,7 @@ public abstract class DeployRadiusView : MonoBehaviour {
 		if ( !WorldView.Current || TileWorld.Primary == null ) 
 			return;
 		
-		var worldPoint = TileWorld.Primary.Inputs.GetDeployPositionFromView(WorldView.Current, Input.mousePosition);
+		var worldPoint = TileWorld.Primary.Inputs.GetDeployPositionFromView(WorldView.Current, Input.mousePosition, false);
 		// Multi-touch, such as a pinch, never counts as a valid placement.
 		var valid = Input.touchCount <= 1;
 		if (valid && RootUI.IsTouchBlockedByUI())
