@@ -49,7 +49,7 @@ namespace comms
             // so the first search always passes.
             if (lastSearchTime > 0f && Time.time - lastSearchTime < 2f)
 			{
-                Logger.WarnCh(LogChannel.UI, "Ignored FindPlayerToAttackPvPCommand.StartCoroutine because it was too soon.");
+                Logger.WarnCh(LogChannels.UI, "Ignored FindPlayerToAttackPvPCommand.StartCoroutine because it was too soon.");
 				yield break;
 			}
 
@@ -101,7 +101,7 @@ namespace comms
 
             Transition.Lock transition = Transition.Show(TransitionType.Battle);
 
-            PreBattleScreen.Show();
+            PreBattleScreen.Show(null);
 
             float waitedSeconds = 0f;
 			while (!result.Finished && !result.Offline)
@@ -128,7 +128,7 @@ namespace comms
                 PlayerToAttackTO battle = GetPlayerToAttack(result);
                 if (battle != null)
                 {
-                    Logger.LogCh(LogChannel.COMMS, "AttackPlayerCommand - " + result.Response.status);
+                    Logger.LogCh(LogChannels.Comms, "AttackPlayerCommand - " + result.Response.status);
                     // set up data and scenes
                     var myProfile = Session.Instance.Profile;
                     var pvpSetup = PVPWorldSetup.Create(battle);
@@ -234,7 +234,7 @@ namespace comms
             }
 
             var allPlayers = new List<WorldPlayerInfo> { defender, attacker };
-			BattleWorldSetup setup = pvp ? new PVPWorldSetup(string.Empty, layout, 0, allPlayers) : new BattleWorldSetup (layout, allPlayers);
+			BattleWorldSetup setup = pvp ? new PVPWorldSetup(string.Empty, layout, 0, allPlayers, null) : new BattleWorldSetup (layout, allPlayers);
 
 			if (setup.Shuttle != null)
 			{
@@ -260,7 +260,7 @@ namespace comms
                     }
 
                     amount = routine.loot.Sum(GetRewardAmount);
-                    Logger.InfoCh(LogChannel.TILEWORLD, "Loot (" + resourceType.type + ") in village: " + amount);
+                    Logger.InfoCh(LogChannels.TileWorld, "Loot (" + resourceType.type + ") in village: " + amount);
                 }
                 else
                 {

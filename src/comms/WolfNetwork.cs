@@ -82,11 +82,11 @@ namespace comms
 
         public void GoOnline()
         {
-            Logger.InfoCh(LogChannel.COMMS, GetHashCode() + " Going online", "Cinta:", authenticator == null ? "no authenticator settings" : authenticator.Settings == null ? "no authenticator" : authenticator.Settings.Cinta, "Clide:", authenticator == null ? "no authenticator settings" : authenticator.Settings == null ? "no authenticator" : authenticator.Settings.Clide, "GooglePlay:", WolfSocial.GetGooglePlayId(), "GameCenter:", WolfSocial.GetGameCenterId(), "Facebook:", WolfSocial.GetFacebookId());
+            Logger.InfoCh(LogChannels.Comms, GetHashCode() + " Going online", "Cinta:", authenticator == null ? "no authenticator settings" : authenticator.Settings == null ? "no authenticator" : authenticator.Settings.Cinta, "Clide:", authenticator == null ? "no authenticator settings" : authenticator.Settings == null ? "no authenticator" : authenticator.Settings.Clide, "GooglePlay:", WolfSocial.GetGooglePlayId(), "GameCenter:", WolfSocial.GetGameCenterId(), "Facebook:", WolfSocial.GetFacebookId());
             // With mocked comms no network is ever created and the status stays Shutdown.
             if (DeviceSettings.MockedComms)
             {
-                Logger.InfoCh(LogChannel.COMMS, GetHashCode() + " Device Mode is Offline");
+                Logger.InfoCh(LogChannels.Comms, GetHashCode() + " Device Mode is Offline");
                 return;
             }
 
@@ -172,14 +172,14 @@ namespace comms
 
         private void TryConnect()
         {
-            Logger.InfoCh(LogChannel.COMMS, GetHashCode(), "Connecting to ..." + network);
+            Logger.InfoCh(LogChannels.Comms, GetHashCode(), "Connecting to ..." + network);
             // Set before the reachability check so an unreachable device also waits a full
             // interval before retrying.
             nextConnectTime = DateTime.Now.AddMilliseconds(connectInterval);
 
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                Logger.InfoCh(LogChannel.COMMS, GetHashCode(), "network is not reachable");
+                Logger.InfoCh(LogChannels.Comms, GetHashCode(), "network is not reachable");
                 // Reports the disconnect without calling Connect, so the status stays Disconnected
                 // and the retry timer applies.
                 OnNetworkDisconnected();
@@ -218,7 +218,7 @@ namespace comms
         {
             if (status != WolfNetworkStatus.Queueing)
             {
-                Logger.WarnCh(LogChannel.COMMS, GetHashCode(), "Unexpected flush during ", status);
+                Logger.WarnCh(LogChannels.Comms, GetHashCode(), "Unexpected flush during ", status);
             }
 
             // At most batchSize requests go out per send; the rest wait for a later flush.
@@ -241,7 +241,7 @@ namespace comms
                     return;
                 }
 
-                Logger.InfoCh(LogChannel.COMMS, "Received (by ", GetHashCode(), "): ", response.status);
+                Logger.InfoCh(LogChannels.Comms, "Received (by ", GetHashCode(), "): ", response.status);
                 if (response.status != RespStatus.OK)
                 {
                     // A lone failed PreSync is treated as "no user yet", not as an error: its
@@ -251,7 +251,7 @@ namespace comms
                     {
                         WolfServiceReq req = batch.First();
                         WolfServiceCommand primaryCommand = queue.Confirmed(req.id);
-                        Logger.InfoCh(LogChannel.COMMS, "PreSync request failed - assuming no user");
+                        Logger.InfoCh(LogChannels.Comms, "PreSync request failed - assuming no user");
                         MarkNextFlushTimes();
                         primaryCommand.HandleResponse(null);
                         MoveStateToQueueing();
@@ -292,7 +292,7 @@ namespace comms
                         }
                         else
                         {
-                            Logger.ErrorCh(LogChannel.COMMS, ErrorEvents.CommandNotFound, "Could not find command mapped to " + workPart.id);
+                            Logger.ErrorCh(LogChannels.Comms, ErrorEvents.CommandNotFound, "Could not find command mapped to " + workPart.id);
                         }
                     }
                     // Only leaves Sending; if a handler changed the status, for example to
@@ -334,11 +334,11 @@ namespace comms
             network.OnPushMessageReceived += NetworkOnOnPushMessageReceived;
             try
             {
-                Logger.InfoCh(LogChannel.COMMS, GetHashCode() + " Network created " + JsonWriter.Serialize(AppConfig.Selected().networkConfig));
+                Logger.InfoCh(LogChannels.Comms, GetHashCode() + " Network created " + JsonWriter.Serialize(AppConfig.Selected().networkConfig));
             }
             catch (Exception e)
             {
-                Logger.WarnCh(LogChannel.COMMS, GetHashCode() + " Network created, error serializing network config : " + e);
+                Logger.WarnCh(LogChannels.Comms, GetHashCode() + " Network created, error serializing network config : " + e);
             }
             // Each Create starts its own Loop coroutine.
             Session.Instance.StartCoroutine(Loop());
@@ -355,7 +355,7 @@ namespace comms
             }
             else
             {
-                Logger.WarnCh(LogChannel.COMMS, "Unexpected push notification received", networkResponse.header.tokenid);
+                Logger.WarnCh(LogChannels.Comms, "Unexpected push notification received", networkResponse.header.tokenid);
             }
         }
 
@@ -386,11 +386,11 @@ namespace comms
                     oldNetwork.FlushCallsBlocking(5);
                     oldNetwork.Disconnect();
                     oldNetwork.Dispose();
-                    Logger.InfoCh(LogChannel.COMMS, GetHashCode(), "Network stopped");
+                    Logger.InfoCh(LogChannels.Comms, GetHashCode(), "Network stopped");
                 }
                 catch (Exception ex)
                 {
-                    Logger.WarnCh(LogChannel.COMMS, GetHashCode(), "Network not cleanly stopped", ex);
+                    Logger.WarnCh(LogChannels.Comms, GetHashCode(), "Network not cleanly stopped", ex);
                 }
             }
 
@@ -460,7 +460,7 @@ namespace comms
             Status = WolfNetworkStatus.Authenticating;
             authenticator.DoAuth(network, authStatus =>
             {
-                Logger.InfoCh(LogChannel.COMMS, GetHashCode(), "Auth Response", authStatus);
+                Logger.InfoCh(LogChannels.Comms, GetHashCode(), "Auth Response", authStatus);
                 if (authStatus == AuthResponseStatus.OK)
                 {
                     Status = WolfNetworkStatus.Queueing;
