@@ -101,7 +101,7 @@ namespace comms
 
             Transition.Lock transition = Transition.Show(TransitionType.Battle);
 
-            PreBattleScreen.Show();
+            PreBattleScreen.Show(null);
 
             float waitedSeconds = 0f;
 			while (!result.Finished && !result.Offline)
@@ -234,7 +234,7 @@ namespace comms
             }
 
             var allPlayers = new List<WorldPlayerInfo> { defender, attacker };
-			BattleWorldSetup setup = pvp ? new PVPWorldSetup(string.Empty, layout, 0, allPlayers) : new BattleWorldSetup (layout, allPlayers);
+			BattleWorldSetup setup = pvp ? new PVPWorldSetup(string.Empty, layout, 0, allPlayers, null) : new BattleWorldSetup (layout, allPlayers);
 
 			if (setup.Shuttle != null)
 			{
