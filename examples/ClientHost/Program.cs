@@ -5,6 +5,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using com.torvinex.wolf.config;
 
 static class ClientHost
 {
@@ -13,6 +14,10 @@ static class ClientHost
         int frames;
         if (!int.TryParse(args.FirstOrDefault(a => !a.StartsWith("--")), out frames))
             frames = 120;
+
+        // The project's prefabs that the start loads, with the scripts they carry.
+        Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));
+        Resources.AddPrefab("Transition/TransitionBattle", typeof(Transition));
 
         var login = new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         login.BattleSelf = args.Contains("--battle-self");

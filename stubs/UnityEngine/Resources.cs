@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AsyncOperation (Unity engine). There is no art: a
 // TextAsset is read from `<Resources.Root>/<path>.bytes` (or .txt), where Resources.Root is the
 // UNITY_RESOURCES_PATH environment variable or the Resources folder beside the program; a GameObject or
-// engine asset comes back as a blank placeholder; anything else as null.
+// engine asset comes back as a blank placeholder; anything else as null. The project's own assets (prefabs
+// with their scripts, links, ...) are not here: a host stands them in at their paths with Add and AddPrefab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +14,7 @@ namespace UnityEngine
     {
         static string s_Root;
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
 
         public static string Root
         {
@@ -22,6 +24,23 @@ namespace UnityEngine
                     ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             }
             set { s_Root = value; s_Loaded.Clear(); }
+        }
+
+        public static void Add(string path, Object asset)
+        {
+            s_Assets[path] = asset;
+            s_Loaded.Clear();
+        }
+
+        // A prefab at path holding these scripts; as an asset, they get no Awake or OnEnable until it is instantiated.
+        public static GameObject AddPrefab(string path, params Type[] components)
+        {
+            var prefab = new GameObject(Path.GetFileName(path), false);
+            prefab.SetActiveRaw(false);
+            foreach (var component in components) prefab.AddComponent(component);
+            prefab.SetActiveRaw(true);
+            Add(path, prefab);
+            return prefab;
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -39,6 +58,8 @@ namespace UnityEngine
 
         static Object Make(string path, Type type)
         {
+            Object added;
+            if (s_Assets.TryGetValue(path, out added) && type.IsInstanceOfType(added)) return added;
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
                 foreach (var extension in new[] { ".bytes", ".txt" })
