@@ -82,7 +82,7 @@ public class AbilityCaster : TileWorldComponent
 		// With no death animation on the ability, older sprint versions fall back to the baked
 		// config's ability of the same id.
 		if (string.IsNullOrEmpty(castData.deathAnimationParameter))
-			if(AppUtils.GetSprintName(Config.Shared.version) < Version.KAGU_CONTENT) {
+			if(AppUtils.GetSprintName(Config.Shared.version) < AppUtils.SprintName.Eject) {
 				var defAbility = Config.SharedBaked.GetAbilityById(ability.id);
 				if(defAbility != null)
 					castData.deathAnimationParameter = defAbility.targetDeathAnimationParameter;

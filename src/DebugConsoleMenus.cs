@@ -573,19 +573,18 @@ public class DebugConsoleMenus
 		if (description != null) {
 			// The transition lock is released in finally, so a failure while loading still unlocks
 			// transitions.
-			Transition.Lock transitionLock = Transition.Instance.Lock();
+			Transition.Lock transitionLock = Transition.Show();
 			try {
 				IEnumerable<BundleLoader.AssetBundleStatus> bundles = BundleLoader.GetBundleStates(description.Bundles.Select(b => b.Name));
 
 				// Only bundles that match the current LOD are passed on, and progress and text are
 				// forwarded to the transition screen.
 				yield return new object[] {
-					ResourceLoader.Instance.LoadAllBundles(bundles.Where(bs => bs.IsMatchingLod()).Select(bs => bs.Name),
+					ResourceLoader.Instance.LoadBundlesAsync(bundles.Where(bs => bs.IsMatchingLod()).Select(bs => bs.Name),
 					(totalProgress, bundleProgress, text) => {
 					    Transition.SetProgress(totalProgress);
 					    Transition.SetText(text);
-					}),
-					Transition.Instance.TransitionOut()
+					})
 				};
 			} finally {
 				transitionLock.Release();

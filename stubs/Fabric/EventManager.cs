@@ -91,6 +91,21 @@ namespace Fabric
             return PostEvent(eventName, action, null, parent);
         }
 
+        /// <summary>An event plays from its last PlaySound on that parent until a StopSound for it.</summary>
+        public bool IsEventActive(string eventName, GameObject parent)
+        {
+            for (int i = Posted.Count - 1; i >= 0; i--)
+            {
+                var posted = Posted[i];
+                if (posted.name == eventName && posted.parent == parent
+                    && (posted.action == EventAction.PlaySound || posted.action == EventAction.StopSound))
+                {
+                    return posted.action == EventAction.PlaySound;
+                }
+            }
+            return false;
+        }
+
         bool PostEvent(string eventName, EventAction action, object parameter, GameObject parent)
         {
             Posted.Add(new PostedEvent { name = eventName, action = action, parameter = parameter, parent = parent });

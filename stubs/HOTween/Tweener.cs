@@ -50,6 +50,17 @@ namespace Holoville.HOTween
 
         internal override float Length { get { return parms.delay + duration; } }
 
+        TweenDelegate.TweenCallback onCompleteApplied;
+
+        /// <summary>A tween here runs once, so its one step completes when it completes; other callbacks never fire.</summary>
+        public void ApplyCallback(CallbackType callbackType, TweenDelegate.TweenCallback callback)
+        {
+            if (callbackType == CallbackType.OnStepComplete || callbackType == CallbackType.OnComplete)
+            {
+                onCompleteApplied += callback;
+            }
+        }
+
         internal override bool HasTarget(object other)
         {
             return Equals(target, other);
@@ -63,6 +74,7 @@ namespace Holoville.HOTween
             HOTween.Remove(this);
             foreach (var prop in parms.props) SetEndValue(prop);
             if (parms.onComplete != null) parms.onComplete();
+            if (onCompleteApplied != null) onCompleteApplied();
             if (parms.onCompleteWParms != null) parms.onCompleteWParms(new TweenEvent(this));
         }
 

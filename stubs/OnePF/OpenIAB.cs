@@ -66,6 +66,14 @@ namespace OnePF
                 OpenIABEventManager.ConsumeFailed("Item not owned");
         }
 
+        /// <summary>Announces again each purchase owned here (only a test's own purchases), then that the restore is done.</summary>
+        public static void restoreTransactions()
+        {
+            foreach (var purchase in owned.ToArray())
+                OpenIABEventManager.TransactionRestored(purchase.Sku);
+            OpenIABEventManager.RestoreSucceeded();
+        }
+
         public static void RefreshReceipt()
         {
         }
@@ -102,6 +110,10 @@ namespace OnePF
         internal static void PurchaseFailed(int errorCode, string message) { if (purchaseFailedEvent != null) purchaseFailedEvent(errorCode, message); }
 
         internal static void ConsumeSucceeded(Purchase purchase) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(purchase); }
+
+        internal static void TransactionRestored(string sku) { if (transactionRestoredEvent != null) transactionRestoredEvent(sku); }
+
+        internal static void RestoreSucceeded() { if (restoreSucceededEvent != null) restoreSucceededEvent(); }
 
         internal static void ConsumeFailed(string message) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(message); }
     }

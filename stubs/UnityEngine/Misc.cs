@@ -105,6 +105,7 @@ namespace UnityEngine
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
+        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
         public void Dispose() { }
     }
 
@@ -164,6 +165,7 @@ namespace UnityEngine
 
     public static class AndroidJNI
     {
+        public static int AttachCurrentThread() { return 0; }
         public static IntPtr ExceptionOccurred() { return IntPtr.Zero; }
         public static void ExceptionDescribe() { }
         public static void ExceptionClear() { }
