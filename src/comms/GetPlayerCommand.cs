@@ -69,7 +69,7 @@ namespace comms {
 				
 			} else if (resp != null && resp.player != null) {
 				var profile = new PlayerProfile();
-				profile.PopulateFromTO(resp.player, populateAllianceStatus: true);
+				profile.PopulateFromTO(resp.player);
                 var setup = new VisitWorldSetup(resp.player.villageLayout, profile);
                 setup.ExitOverride = ExitOverride;
                 setup.CanHaveUpgradingState = canHaveUpgradingState;

@@ -62,7 +62,7 @@ public class PayToSkipBuildingWorkCommand : BaseFinishBuildingCommand
 		{
 			// The rewards are shown without a claim step and applied locally right away. The XP
 			// rewards are summed for display.
-			RewardDialog.EnqueueNoClaim(upgradeTarget.upgradeRewards, upgradeTarget.id, com.torvinex.wolf.config.RewardSourceType.SrcBuildingUpgrade, useTransitions: false);
+			RewardDialog.EnqueueNoClaim(upgradeTarget.upgradeRewards, upgradeTarget.id, com.torvinex.wolf.config.RewardSourceType.SrcBuildingUpgrade);
 			com.torvinex.wolf.config.BaseReward[] upgradeRewards = upgradeTarget.upgradeRewards;
 			foreach (com.torvinex.wolf.config.BaseReward reward in upgradeRewards)
 			{

@@ -64,7 +64,7 @@ public class PayToSkipUpgradeTroopStageCommand : WolfServiceCommand
 				ArrayUtils.AddToArray(ref req.payToSkipTroopStage.rewards, reward);
 				Session.Instance.Profile.Records.ApplyReward(reward, Session.Instance.Profile.Inventory);
 			}
-			RewardDialog.EnqueueNoClaim(targetUpgrade.upgradeRewards, targetUpgrade.id, com.torvinex.wolf.config.RewardSourceType.SrcTroopUpgrade, useTransitions: false);
+			RewardDialog.EnqueueNoClaim(targetUpgrade.upgradeRewards, targetUpgrade.id, com.torvinex.wolf.config.RewardSourceType.SrcTroopUpgrade);
 		}
 		// Must stay after the troopIdBefore capture and before troopIdAfter, because applying the
 		// upgrade changes troopLevel.troopId.

@@ -71,7 +71,7 @@ namespace comms {
                     }
                 }
 
-                selector = BattleSetupTroopSelector.Show( null, null, cost, power:power );
+                selector = BattleSetupTroopSelector.Show( null, null, cost, recommendedPower:power );
             }
 
             if (selector != null) {
