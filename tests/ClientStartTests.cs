@@ -9,14 +9,33 @@ public class ClientStartTests
     public void OfflineLoginStartedByTheFrameLoopReachesATickingHomeWorld()
     {
         EngineLoop.Reset();
+        Config.DropGameHandle();
         Resources.Root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "src", "Data");
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "client-start-" + Guid.NewGuid());
+        // The prefabs the start loads, with their scripts, as the ClientHost example stands them in.
+        Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));
+        var view = AddManagedPrefab("tileworldrunner", typeof(WorldView)).GetComponent<WorldView>();
+        var camera = Resources.AddPrefab("tileworldrunner/camera", typeof(Camera), typeof(IsoCamera));
+        var grid = Resources.AddPrefab("tileworldrunner/grid", typeof(WorldGrid));
+        camera.transform.SetParent(view.transform);
+        grid.transform.SetParent(view.transform);
+        view.Camera = camera.GetComponent<IsoCamera>();
+        view.Grid = grid.GetComponent<WorldGrid>();
+        AddManagedPrefab("canvashud", typeof(CanvasHud), typeof(WorldEditorUI));
 
         new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         EngineLoop.Run(60);
 
-        Assert.NotNull(Session.Instance.Profile);
         Assert.Same(Session.Instance.Profile.World, TileWorld.Primary);
-        Assert.True(TileWorld.Primary.TickNumber > 0);
+        Assert.IsType<CanvasWorldSetup>(TileWorld.Primary.Setup);
+        Assert.True(TileWorld.Primary.TickNumber > 10);
+    }
+
+    static GameObject AddManagedPrefab(string id, params Type[] scripts)
+    {
+        var link = ScriptableObject.CreateInstance<ResourceLink>();
+        link.Resource = Resources.AddPrefab(id, scripts);
+        Resources.Add(ResourceLoader.MANAGED_PATH + "/" + id, link);
+        return (GameObject)link.Resource;
     }
 }

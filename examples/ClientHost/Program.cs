@@ -1,7 +1,8 @@
-// Does Unity's part for the client's offline start and no more: a GameObject holding OfflineLogin
-// (BattleSelf with --battle-self), the engine stand-in's frame loop run for the given number of
-// frames (default 120), then what the game's own code left behind: the session's profile and the
-// primary TileWorld's setup, entity count and tick number.
+// Does Unity's part for the client's offline start and no more: the prefabs the start loads, a
+// GameObject holding OfflineLogin (BattleSelf with --battle-self), the engine stand-in's frame loop
+// run for the given number of frames (default 120), then what the game's own code left behind (the
+// session's profile, the primary TileWorld's setup, entity count and tick number), and the app's
+// quit, on which the game saves the profile that a later BattleSelf start fights against.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -18,6 +19,11 @@ static class ClientHost
         // The project's prefabs that the start loads, with the scripts they carry.
         Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));
         Resources.AddPrefab("Transition/TransitionBattle", typeof(Transition));
+        var view = AddManagedPrefab("tileworldrunner", typeof(WorldView)).GetComponent<WorldView>();
+        view.Camera = AddChildPrefab(view, "camera", typeof(Camera), typeof(IsoCamera)).GetComponent<IsoCamera>();
+        view.Grid = AddChildPrefab(view, "grid", typeof(WorldGrid)).GetComponent<WorldGrid>();
+        AddManagedPrefab("canvashud", typeof(CanvasHud), typeof(WorldEditorUI));
+        AddManagedPrefab("battlehud", typeof(BattleHud));
 
         var login = new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         login.BattleSelf = args.Contains("--battle-self");
@@ -31,6 +37,23 @@ static class ClientHost
         var world = TileWorld.Primary;
         Console.WriteLine(world == null ? "world: none"
             : "world: " + world.Setup.GetType().Name + ", " + world.Entities.Entities.Count + " entities, tick " + world.TickNumber);
+        EngineLoop.Quit();
         return world != null && world.TickNumber > 0 ? 0 : 1;
+    }
+
+    static GameObject AddChildPrefab(Component parent, string name, params Type[] scripts)
+    {
+        var child = Resources.AddPrefab(parent.name + "/" + name, scripts);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    // A prefab the config names by asset id: the game finds it through the link at Managed/<id>.
+    static GameObject AddManagedPrefab(string id, params Type[] scripts)
+    {
+        var link = ScriptableObject.CreateInstance<ResourceLink>();
+        link.Resource = Resources.AddPrefab(id, scripts);
+        Resources.Add(ResourceLoader.MANAGED_PATH + "/" + id, link);
+        return (GameObject)link.Resource;
     }
 }

@@ -65,6 +65,12 @@ namespace UnityEngine
             return done();
         }
 
+        // The player closing the app: every active script gets OnApplicationQuit, as Unity sends it.
+        public static void Quit()
+        {
+            Broadcast("OnApplicationQuit");
+        }
+
         static void Broadcast(string message)
         {
             foreach (var b in s_Behaviours.ToArray())

@@ -1,6 +1,8 @@
 // Writes the battle validator's shipped data into src/Data with the project's own classes and
 // writer (ProtoOutput): the default gameconfig.bytes (a castle, a defence tower, one troop, its
-// shuttle, the battle canvas and the globals and battle sections the simulation reads), a sample
+// shuttle, the battle canvas and the globals and battle sections the simulation reads; for the
+// client's offline start also the home village, a device profile, the UI, audio and feature-flag
+// sections and the asset ids of the world runner and HUD prefabs), a sample
 // replay (RespReplay), and the same battle as a ReqValidateBattle (binary, and JSON for
 // /validate.json) and as the TCP server's ValidatorRequest. In the sample the troop lands and the
 // battle is ended two seconds later, before anything is destroyed, so the recorded result is a
@@ -79,8 +81,20 @@ static class ValidatorData
                         min = new Vector2f { x = 2, y = 18 }, size = new Vector2f { x = 4, y = 4 } } } } },
             },
             globals = new Globals { defaultCanvasLayout_id = "battle" },
-            battleConfig = new BattleConfig { battleSecondsGiven = 180, stagedDestructionInterval = 0.1f },
+            battleConfig = new BattleConfig { battleSecondsGiven = 180, stagedDestructionInterval = 0.1f, tileWorldRunner_id = "tileworldrunner" },
+            unityAssets = new[] {
+                new UnityAsset { id = "tileworldrunner", path = "TileWorldRunner" },
+                new UnityAsset { id = "canvashud", path = "CanvasHud" },
+                new UnityAsset { id = "battlehud", path = "BattleHud" },
+            },
             feature = new FeatureConfig(),
+            // The client's new install starts from the home village (Config.GetDefaultVillageId).
+            campaignLevels = new[] { new CampaignLevel { id = "home", layout = new VillageLayout { entities = new[] {
+                new LayoutEntity { type = LayoutEntityType.Building, entityId = "castle-1", x = 20, y = 20, id = 1 } } } } },
+            featureFlags = new FeatureFlags(),
+            uiConfig = new UIConfig { canvasHud_id = "canvashud", battleHud_id = "battlehud" },
+            audioConfig = new AudioConfig(),
+            deviceProfiles = new[] { new DeviceProfileTemplate { id = "default" } },
         };
     }
 }
