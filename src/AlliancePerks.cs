@@ -22,6 +22,6 @@ public class AlliancePerks : PerksCollection, IAllianceComponent
     /// </summary>
     public uint GetMaxMembers()
     {
-        return GetAddedValue(PerkModifierType.AllianceMemberCapAdd, (uint)Config.Shared.globals.allianceMaxMembers);
+        return GetAddedValue(PerkModifierType.AllianceMemberCapAdd, Config.Shared.globals.allianceMaxMembers);
     }
 }
