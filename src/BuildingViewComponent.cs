@@ -453,7 +453,7 @@ public class BuildingViewComponent : ViewComponent
 		var shakeTime = GameFeatures.Instance.Battle_BuildingDestroyShakeTime;
 		if( shake == ScreenShakeScale.HighShake ) {
 			// HighShake gives 8× magnitude and 3× time; MidShake gives 2.5× both; any other value
-			// except NoShake uses the base values.
+			// except NoScreenShake uses the base values.
 			shakeMagnitude *= 8f;
 			shakeTime *= 3f;
 		}

@@ -53,7 +53,7 @@ public class CanvasBackgroundSettings : MonoBehaviour
         {
             light.shadows = LightShadows.Soft;
             // Only directional lights may cast soft shadows, and none do when the device shadow
-            // level is NONE.
+            // level is Low.
             if (WolfDevice.ShadowsLOD == ELODLevel.Low || light.type != LightType.Directional)
             {
                 light.shadows = LightShadows.None;

@@ -177,7 +177,7 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 				{
 					TroopReactionParameter[] targetTroopReactionParameters = targetTroopReactionAnimationGroup.parameters;
 					// An empty parameter list counts as missing, so it falls back to the baked
-					// config only while the shared config's sprint is before TWENTY.
+					// config only while the shared config's sprint is before Eject (20).
 					if ((targetTroopReactionParameters == null || targetTroopReactionParameters.Length == 0) && AppUtils.GetSprintName(Config.Shared.version) < AppUtils.SprintName.Eject)
 					{
 						// Hack: Fall back to Config.SharedBaked for reaction param(s).
@@ -241,7 +241,7 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 	
 	/// <summary>
 	/// Returns the ability's own prefix, or the baked template's prefix for the same id when it is
-	/// empty and the sprint is before TWENTY. May return null or empty, and callers then skip every
+	/// empty and the sprint is before Eject (20). May return null or empty, and callers then skip every
 	/// animator write.
 	/// </summary>
 	private static string GetAbilityAnimationPrefix(AbilityState state)
