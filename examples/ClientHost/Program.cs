@@ -31,7 +31,7 @@ static class ClientHost
 
         var profile = Session.HasProfile ? Session.Instance.Profile : null;
         Console.WriteLine(profile == null ? "profile: none"
-            : "profile: " + profile.Name + ", faction " + (profile.Faction.HasFaction() ? profile.Faction.Faction.id : "none")
+            : "profile: name \"" + profile.Name + "\", faction " + (profile.Faction.HasFaction() ? profile.Faction.Faction.id : "none")
               + ", castle level " + profile.CastleLevel + ", gold " + profile.Resources.Get(ResourceType.Gold));
 
         var world = TileWorld.Primary;
