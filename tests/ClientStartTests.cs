@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("Client")]
 public class ClientStartTests
 {
     [Fact]
