@@ -50,7 +50,13 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            if (logMessageReceived == null) return;
+            // As in Unity, a handler that throws does not stop the caller: the exception goes to the console.
+            foreach (LogCallback handler in logMessageReceived.GetInvocationList())
+            {
+                try { handler(condition, stackTrace, type); }
+                catch (System.Exception e) { System.Console.Error.WriteLine(e); }
+            }
         }
     }
 
