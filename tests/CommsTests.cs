@@ -6,7 +6,6 @@ using com.torvinex.wolf.commands;
 using UnityEngine;
 using Xunit;
 
-[Collection("Client")]
 public class CommsTests
 {
     // Commands run through the session's network go out in batches once the device has logged in,
