@@ -1,0 +1,35 @@
+using UnityEngine;
+using Xunit;
+
+public class ClientUiTests
+{
+    [Fact]
+    public void ScheduledNotificationsAppearOneAtATimeInScheduleOrderAfterTheirDelay()
+    {
+        EngineLoop.Reset();
+        // SpawnNotification needs only the HUD's toaster; the inactive HUD skips the Awake that binds the profile.
+        var hudObject = new GameObject("PlayerHud");
+        hudObject.SetActive(false);
+        var hud = hudObject.AddComponent<PlayerHud>();
+        hud.NotificationsToaster = new GameObject("NotificationsToaster").AddComponent<ToastStacker>();
+        var prefab = new GameObject("Notification").AddComponent<Toast>();
+        var pinned = hud.NotificationsToaster.AddToast(new GameObject("Pinned"));
+
+        var first = hud.SpawnNotification(prefab, 1f);
+        var second = hud.SpawnNotification(prefab, 1f);
+        EngineLoop.Run(25);
+        Assert.False(first.HasAppeared || first.gameObject.activeSelf);
+
+        // A toast that stays on screen does not hold the queue back; the scheduled one stacks below it.
+        Assert.True(EngineLoop.RunUntil(() => first.HasAppeared, 30));
+        Assert.True(first.gameObject.activeSelf);
+        Assert.Equal(hud.NotificationsToaster.Spacing, first.transform.localPosition);
+
+        // The second waits while the first shows its four seconds, then takes its place.
+        EngineLoop.Run(110);
+        Assert.False(second.HasAppeared);
+        Assert.True(EngineLoop.RunUntil(() => second.HasAppeared, 20));
+        Assert.True(first == null && pinned);
+        Assert.Equal(hud.NotificationsToaster.Spacing, second.transform.localPosition);
+    }
+}
