@@ -1,5 +1,10 @@
+using System;
+using System.IO;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
+using JsonFx.Json;
+using raksha;
 using Xunit;
 
 public class TileWorldTests
@@ -25,5 +30,50 @@ public class TileWorldTests
 
         Assert.Equal(11u, world.TickNumber);
         Assert.Equal(BattleDirectorStage.NotStarted, world.BattleDirector.Stage);
+    }
+
+    /// <summary>Runs headless as the validator does, so worlds keep their determinism log; sets the
+    /// shipped sample config in force and reads the shipped sample replay.</summary>
+    static RespReplay SampleReplay()
+    {
+        Session.InitHeadless();
+        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(dir.FullName, "src", "Data"))) dir = dir.Parent;
+        string data = Path.Combine(dir.FullName, "src", "Data");
+        Config.GameHandle.Set(Config.GameHandle.LoadFromFile(Path.Combine(data, "gameconfig.bytes"), Config.Root));
+        return ProtoItem.FromBytes<RespReplay>(File.ReadAllBytes(Path.Combine(data, "sample-replay.bytes")), new RakshaRoot());
+    }
+
+    [Fact]
+    public void ReplayedBattleFinishesWithTheSameResultEachRun()
+    {
+        var replay = SampleReplay();
+
+        var first = BattleValidator.RunValidation(replay.villageLayout, replay.battleResult, replay.troopLevels);
+        var second = BattleValidator.RunValidation(replay.villageLayout, replay.battleResult, replay.troopLevels);
+
+        // The timestamp is the server clock at the finish; all else comes from the simulation.
+        first.timestamp = second.timestamp = 0;
+        Assert.Equal(JsonWriter.Serialize(first), JsonWriter.Serialize(second));
+        // The compared result holds the determinism log: each input's tick, random draws and last entity id.
+        Assert.Contains("TROOP trooper-1 @40", first.debugInfo);
+    }
+
+    [Fact]
+    public void DestroyedCastleWinsForTheAttackerAndBringsDownTheRest()
+    {
+        var replay = SampleReplay();
+        var setup = new ReplayWorldSetup(replay.villageLayout, replay.battleResult, replay.troopLevels);
+        var world = new TileWorld(setup) { Paused = false };
+        while (world.BattleDirector.Stage == BattleDirectorStage.NotStarted) world.Tick(0.1f);
+
+        world.Entities.FindCastle().Status.SetHealth(0);
+        while (world.BattleDirector.Stage != BattleDirectorStage.Finished) world.Tick(0.1f);
+
+        var result = setup.PopulateToBattleResult(world);
+        Assert.True(result.attackerWon);
+        Assert.Equal(1f, result.castleDestruction);
+        // The tower fell to the staged destruction, so all defensive mana counts as destroyed.
+        Assert.Equal(100, result.destruction);
     }
 }
