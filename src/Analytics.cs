@@ -455,7 +455,7 @@ public class Analytics : MonoBehaviour
                 // The log names each of the two keys with its state, for example "iap_sku present
                 // iap_usd_cents missing". No purchase is recorded, but the named event below is
                 // still sent.
-                Logger.ErrorCh("analytics", ErrorCode.AnalyticsMissingIapParams, Params.IAP_SKU + " " + (!parameters.ContainsKey(Params.IAP_SKU) ? "missing" : "present") + " " + Params.IAP_USD_CENTS + " " + (!parameters.ContainsKey(Params.IAP_USD_CENTS) ? "missing" : "present"));
+                Logger.ErrorCh("analytics", ErrorCodes.MissingIAPParameters, Params.IAP_SKU + " " + (!parameters.ContainsKey(Params.IAP_SKU) ? "missing" : "present") + " " + Params.IAP_USD_CENTS + " " + (!parameters.ContainsKey(Params.IAP_USD_CENTS) ? "missing" : "present"));
             }
         }
 
@@ -928,7 +928,7 @@ public class Analytics : MonoBehaviour
         }
         else if (!DeviceSettings.MockedComms)
         {
-            Logger.ErrorCh("analytics", ErrorCode.FacebookInitFailure, "Failed to track Facebook event LogAppEvent " + eventName + (!valueToSum.HasValue ? string.Empty : " valueToSum=" + valueToSum.Value.ToString("R")) + " params=" + JsonWriter.Serialize(eventParams));
+            Logger.ErrorCh("analytics", ErrorCodes.PluginError, "Failed to track Facebook event LogAppEvent " + eventName + (!valueToSum.HasValue ? string.Empty : " valueToSum=" + valueToSum.Value.ToString("R")) + " params=" + JsonWriter.Serialize(eventParams));
         }
         else
         {
@@ -947,7 +947,7 @@ public class Analytics : MonoBehaviour
         }
         else if (!DeviceSettings.MockedComms)
         {
-            Logger.ErrorCh("analytics", ErrorCode.FacebookInitFailure, "Failed to track Facebook event LogPurchase amount=" + amount.ToString("R") + " params=" + JsonWriter.Serialize(eventParams));
+            Logger.ErrorCh("analytics", ErrorCodes.PluginError, "Failed to track Facebook event LogPurchase amount=" + amount.ToString("R") + " params=" + JsonWriter.Serialize(eventParams));
         }
         else
         {

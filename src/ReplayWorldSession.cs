@@ -108,7 +108,7 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup>
                     {
                         outOfSyncError += "\nattackerPerkIds " + string.Join(", ", battleResult.attackerPerkIds.ToArray<string>());
                     }
-                    Logger.Error(ErrorCode.General_Default, outOfSyncError);
+                    Logger.Error(ErrorCodes.NotError, outOfSyncError);
                 }
                 else if (string.IsNullOrEmpty(battleResult.debugInfo))
                 {

@@ -268,7 +268,7 @@ public class Session : MonoBehaviour
     // second login.
     if (Profile != null)
     {
-      Logger.Error(ErrorCode.CannotLoginSessionLeak_54, "Session was already logged in.");
+      Logger.Error(ErrorCodes.SessionError, "Session was already logged in.");
       App.Instance.Restart(transitionLock);
       return null;
     }
@@ -292,7 +292,7 @@ public class Session : MonoBehaviour
   {
     if (Profile != null)
     {
-      Logger.Error(ErrorCode.CannotLoginSessionLeak_54, "Session was already logged in.");
+      Logger.Error(ErrorCodes.SessionError, "Session was already logged in.");
       App.Instance.Restart();
       return null;
     }

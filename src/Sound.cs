@@ -124,7 +124,7 @@ public partial class Sound
         }
         catch (System.Exception e)
         {
-            Logger.ErrorCh("resource", ErrorCode.SoundEngineInitError, "Error initialising sound engine: " + e);
+            Logger.ErrorCh("resource", ErrorCodes.SoundInit, "Error initialising sound engine: " + e);
         }
     }
 
@@ -586,12 +586,12 @@ public partial class Sound
     {
         if (string.IsNullOrEmpty(audioId))
         {
-            Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "No ID for AudioPrefab supplied");
+            Logger.ErrorCh("resource", ErrorCodes.Audio, "No ID for AudioPrefab supplied");
             return false;
         }
         else if (audioPrefab == null)
         {
-            Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "AudioPrefab is null for entry " + audioId);
+            Logger.ErrorCh("resource", ErrorCodes.Audio, "AudioPrefab is null for entry " + audioId);
             return false;
         }
 
@@ -607,7 +607,7 @@ public partial class Sound
             }
             if (string.IsNullOrEmpty(VoiceSwitchIdent))
             {
-                Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "VoiceSwitchIdent not initialised when trying to load " + audioId);
+                Logger.ErrorCh("resource", ErrorCodes.Audio, "VoiceSwitchIdent not initialised when trying to load " + audioId);
                 return false;
             }
             loadIdent = VoiceSwitchIdent;
@@ -621,7 +621,7 @@ public partial class Sound
             }
             if (string.IsNullOrEmpty(MusicIdent))
             {
-                Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "MusicIdent not initialised when trying to load " + audioId);
+                Logger.ErrorCh("resource", ErrorCodes.Audio, "MusicIdent not initialised when trying to load " + audioId);
                 return false;
             }
             loadIdent = MusicIdent;
@@ -635,7 +635,7 @@ public partial class Sound
             }
             if (string.IsNullOrEmpty(DynamicIdent))
             {
-                Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "DynamicIdent not initialised when trying to load " + audioId);
+                Logger.ErrorCh("resource", ErrorCodes.Audio, "DynamicIdent not initialised when trying to load " + audioId);
                 return false;
             }
             loadIdent = DynamicIdent;
@@ -682,7 +682,7 @@ public partial class Sound
             return true;
         }
 
-        Logger.ErrorCh("resource", ErrorCode.AudioLoadError, "Unsuccessful Instatnitation of AudioPrefab for entry " + audioId);
+        Logger.ErrorCh("resource", ErrorCodes.Audio, "Unsuccessful Instatnitation of AudioPrefab for entry " + audioId);
         return false;
     }
 

@@ -84,7 +84,7 @@ public class WorldSession : TileWorldComponent
 		}
 		else if (RecordDeterminismLogs)
 		{
-			Logger.Error(ErrorCode.General_Default, "Trying to record log from outside TileWorld engine.");
+			Logger.Error(ErrorCodes.NotError, "Trying to record log from outside TileWorld engine.");
 		}
 	}
 

@@ -142,7 +142,7 @@ public class WorldView : BaseSceneView
             // With no primary world the view stays active but never becomes Ready, and Current is
             // left unchanged.
             App.Instance.Errors.Throw(
-                new ErrorIncident(ErrorCode.TileWorldNotConfigured, null,
+                new ErrorIncident(ErrorCodes.TileWorld, null,
                 "Primary TileWorld not set for WorldView.")
                 );
             return;
