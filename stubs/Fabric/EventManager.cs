@@ -19,7 +19,7 @@ namespace Fabric
         static FabricManager instance;
 
         /// <summary>Loaded assets by their unload name: the ident, "_", the object's name.</summary>
-        public readonly Dictionary<string, GameObject> LoadedAssets = new Dictionary<string, GameObject>();
+        readonly Dictionary<string, GameObject> LoadedAssets = new Dictionary<string, GameObject>();
 
         public static FabricManager Instance
         {
@@ -49,17 +49,16 @@ namespace Fabric
 
     public class EventManager : MonoBehaviour
     {
-        public struct PostedEvent
+        struct PostedEvent
         {
             public string name;
             public EventAction action;
-            public object parameter;
             public GameObject parent;
         }
 
         static EventManager instance;
 
-        public readonly List<PostedEvent> Posted = new List<PostedEvent>();
+        readonly List<PostedEvent> Posted = new List<PostedEvent>();
 
         public static EventManager Instance
         {
@@ -68,27 +67,28 @@ namespace Fabric
 
         public bool PostEvent(string eventName)
         {
-            return PostEvent(eventName, EventAction.PlaySound, null, null);
+            return PostEvent(eventName, EventAction.PlaySound, (GameObject)null);
         }
 
         public bool PostEvent(string eventName, GameObject parent)
         {
-            return PostEvent(eventName, EventAction.PlaySound, null, parent);
+            return PostEvent(eventName, EventAction.PlaySound, parent);
         }
 
         public bool PostEvent(string eventName, EventAction action)
         {
-            return PostEvent(eventName, action, null, null);
+            return PostEvent(eventName, action, (GameObject)null);
         }
 
         public bool PostEvent(string eventName, EventAction action, object parameter)
         {
-            return PostEvent(eventName, action, parameter, null);
+            return PostEvent(eventName, action, (GameObject)null);
         }
 
         public bool PostEvent(string eventName, EventAction action, GameObject parent)
         {
-            return PostEvent(eventName, action, null, parent);
+            Posted.Add(new PostedEvent { name = eventName, action = action, parent = parent });
+            return true;
         }
 
         /// <summary>An event plays from its last PlaySound on that parent until a StopSound for it.</summary>
@@ -104,12 +104,6 @@ namespace Fabric
                 }
             }
             return false;
-        }
-
-        bool PostEvent(string eventName, EventAction action, object parameter, GameObject parent)
-        {
-            Posted.Add(new PostedEvent { name = eventName, action = action, parameter = parameter, parent = parent });
-            return true;
         }
     }
 }

@@ -4,6 +4,5 @@ namespace Holoville.HOTween
     public enum CallbackType
     {
         OnStepComplete,
-        OnComplete,
     }
 }

@@ -52,13 +52,10 @@ namespace Holoville.HOTween
 
         TweenDelegate.TweenCallback onCompleteApplied;
 
-        /// <summary>A tween here runs once, so its one step completes when it completes; other callbacks never fire.</summary>
+        /// <summary>A tween here runs once, so its one step completes when it completes.</summary>
         public void ApplyCallback(CallbackType callbackType, TweenDelegate.TweenCallback callback)
         {
-            if (callbackType == CallbackType.OnStepComplete || callbackType == CallbackType.OnComplete)
-            {
-                onCompleteApplied += callback;
-            }
+            onCompleteApplied += callback;
         }
 
         internal override bool HasTarget(object other)
@@ -75,7 +72,7 @@ namespace Holoville.HOTween
             foreach (var prop in parms.props) SetEndValue(prop);
             if (parms.onComplete != null) parms.onComplete();
             if (onCompleteApplied != null) onCompleteApplied();
-            if (parms.onCompleteWParms != null) parms.onCompleteWParms(new TweenEvent(this));
+            if (parms.onCompleteWParms != null) parms.onCompleteWParms(new TweenEvent());
         }
 
         void SetEndValue(TweenParms.PropValue prop)
@@ -163,11 +160,5 @@ namespace Holoville.HOTween
     /// <summary>What an OnComplete callback with a parameter receives.</summary>
     public class TweenEvent
     {
-        internal TweenEvent(ABSTweenComponent tween)
-        {
-            this.tween = tween;
-        }
-
-        public ABSTweenComponent tween { get; private set; }
     }
 }

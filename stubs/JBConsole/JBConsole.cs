@@ -58,7 +58,7 @@ public class JBConsole : MonoBehaviour
 
 public class JBConsoleMenu
 {
-    private readonly JBConsoleMenuNode root = new JBConsoleMenuNode("Menu", null);
+    private readonly JBConsoleMenuNode root = new JBConsoleMenuNode("Menu");
 
     public void Add(string path, Action callback)
     {
@@ -69,7 +69,7 @@ public class JBConsoleMenu
             var child = node.Children.Find(c => c.Name == parts[i]);
             if (child == null)
             {
-                child = new JBConsoleMenuNode(parts[i], null);
+                child = new JBConsoleMenuNode(parts[i]);
                 node.Children.Add(child);
             }
             node = child;
@@ -84,9 +84,8 @@ public class JBConsoleMenuNode
     public Action Callback;
     public List<JBConsoleMenuNode> Children = new List<JBConsoleMenuNode>();
 
-    public JBConsoleMenuNode(string name, Action callback)
+    public JBConsoleMenuNode(string name)
     {
         Name = name;
-        Callback = callback;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-ins for the JBConsole plug-in's add-ons: showing the console on a press, mailing the log,
-// and the password entry; they hold their settings and show nothing.
+// and the password entry; they show and send nothing.
 using UnityEngine;
 
 public class JBCVisibleOnPress : MonoBehaviour
@@ -12,8 +12,6 @@ public class JBCVisibleOnPress : MonoBehaviour
 
 public class JBCEmail : MonoBehaviour
 {
-    public string To;
-    public string Subject;
     public bool Inverted;
 
     public static JBCEmail RegisterToConsole(string to, string subject)
@@ -22,10 +20,7 @@ public class JBCEmail : MonoBehaviour
         {
             return null;
         }
-        var email = JBConsole.instance.gameObject.AddComponent<JBCEmail>();
-        email.To = to;
-        email.Subject = subject;
-        return email;
+        return JBConsole.instance.gameObject.AddComponent<JBCEmail>();
     }
 }
 

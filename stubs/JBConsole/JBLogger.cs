@@ -2,11 +2,10 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// One line of the console's log; level runs from 0 (debug) up to 4 (fatal).
+/// One line of the console's log.
 /// </summary>
 public class ConsoleLog
 {
-    public int level;
     public string channel;
     public string message;
     public string stackTrace;
@@ -14,7 +13,7 @@ public class ConsoleLog
 
 public class JBLogger
 {
-    public const int MAX_LOGS = 1000;
+    private const int MAX_LOGS = 1000;
 
     private static JBLogger _instance;
 
@@ -34,7 +33,6 @@ public class JBLogger
     {
         Logs.Add(new ConsoleLog
         {
-            level = level,
             channel = channel,
             message = message,
             stackTrace = RecordStackTrace ? System.Environment.StackTrace : null,

@@ -1,7 +1,6 @@
 // Stand-in for Kochava's Unity SDK (install attribution): a component that answers with no
-// attribution data, keeps the identity links it is given and a device id of its own.
+// attribution data, sends identity links nowhere and has a device id of its own.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class Kochava : MonoBehaviour
@@ -13,8 +12,6 @@ public class Kochava : MonoBehaviour
     public static bool RequestAttribution;
 
     static readonly string deviceId = Guid.NewGuid().ToString("N");
-    static readonly Dictionary<string, string> identityLinks = new Dictionary<string, string>();
-    static AttributionCallback attributionCallback;
 
     public static string GetKochavaDeviceId()
     {
@@ -23,12 +20,11 @@ public class Kochava : MonoBehaviour
 
     public static void IdentityLink(string key, string value)
     {
-        identityLinks[key] = value;
     }
 
+    /// <summary>No attribution ever arrives, so the callback is never called.</summary>
     public static void SetAttributionCallback(AttributionCallback callback)
     {
-        attributionCallback = callback;
     }
 
     /// <summary>There is no attribution service, so no install has attribution data.</summary>

@@ -35,11 +35,6 @@ public class EventDelegate
         return added;
     }
 
-    public static void Add(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
-    }
-
     public static void Set(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return;

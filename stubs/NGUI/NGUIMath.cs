@@ -34,17 +34,12 @@ public static class NGUIMath
         return Vector3.Lerp(from, to, 1f - Mathf.Exp(-strength * deltaTime));
     }
 
-    public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return CalculateRelativeWidgetBounds(trans, trans, false); }
-
-    public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive) { return CalculateRelativeWidgetBounds(trans, trans, considerInactive); }
-
-    public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return CalculateRelativeWidgetBounds(relativeTo, content, false); }
-
     // The bounds of every widget at or below content, in relativeTo's space; empty at the origin if none.
-    public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
-    {
-        return WidgetBounds(content, relativeTo, considerInactive);
-    }
+    public static Bounds CalculateRelativeWidgetBounds(Transform trans) { return WidgetBounds(trans, trans, false); }
+
+    public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive) { return WidgetBounds(trans, trans, considerInactive); }
+
+    public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return WidgetBounds(content, relativeTo, false); }
 
     // The bounds of every enabled widget at or below trans, in world space.
     public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)

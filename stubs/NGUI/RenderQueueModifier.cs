@@ -1,5 +1,5 @@
 // Stand-in for RenderQueueModifier, the NGUI add-on that draws an object's renderers in front of
-// or behind a widget: it holds the widget and the side; there is no drawing to reorder.
+// a widget: it holds the widget and the side; there is no drawing to reorder.
 using UnityEngine;
 
 public class RenderQueueModifier : MonoBehaviour
@@ -7,7 +7,6 @@ public class RenderQueueModifier : MonoBehaviour
     public enum RenderType
     {
         FRONT,
-        BACK,
     }
 
     public UIWidget m_target;

@@ -8,15 +8,11 @@ public abstract class UIBasicSprite : UIWidget
     {
         Simple,
         Sliced,
-        Tiled,
         Filled,
-        Advanced,
     }
 
     public enum FillDirection
     {
-        Horizontal,
-        Vertical,
         Radial90,
         Radial180,
         Radial360,

@@ -1,8 +1,7 @@
 // Stand-in for NGUI's UIDragScrollView (NGUI UI library): passes drags on its object to a scroll view;
-// with no input here it only holds the scroll view.
+// with no input here it is only a marker.
 using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour
 {
-    public UIScrollView scrollView;
 }

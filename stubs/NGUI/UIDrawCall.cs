@@ -8,6 +8,5 @@ public class UIDrawCall : MonoBehaviour
         None,
         TextureMask,
         SoftClip,
-        ConstrainButDontClip,
     }
 }

@@ -1,32 +1,10 @@
-// Stand-in for NGUI's UIGrid (NGUI UI library): lays its children out in cells of cellWidth by
-// cellHeight, in sibling order, maxPerLine to a row or column.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIGrid (NGUI UI library): lays its active children out in one row, cellWidth
+// apart, in sibling order.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public bool hideInactive = true;
-
-    List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            var t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        }
-        return list;
-    }
 
     public void AddChild(Transform trans)
     {
@@ -37,18 +15,11 @@ public class UIGrid : MonoBehaviour
 
     public void Reposition()
     {
-        int x = 0, y = 0;
-        foreach (var t in GetChildList())
+        int x = 0;
+        for (int i = 0; i < transform.childCount; i++)
         {
-            float depth = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, depth)
-                : new Vector3(cellWidth * y, -cellHeight * x, depth);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+            var t = transform.GetChild(i);
+            if (t.gameObject.activeSelf) t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
         }
     }
 }

@@ -7,8 +7,6 @@ public class UIInput : MonoBehaviour
 {
     public delegate char OnValidate(string text, int charIndex, char addedChar);
 
-    public static UIInput current;
-
     public UILabel label;
     public int characterLimit;
     public OnValidate onValidate;
@@ -27,10 +25,7 @@ public class UIInput : MonoBehaviour
             if (mValue == value) return;
             mValue = value;
             UpdateLabel();
-            var last = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = last;
         }
     }
 

@@ -1,12 +1,10 @@
-// Stand-in for NGUI's UIPopupList (NGUI UI library) and the scrolling UIScrollablePopupList built on it:
-// a drop-down list of strings with a selected value; setting a new value runs onChange. No list is drawn.
+// Stand-in for NGUI's UIPopupList (NGUI UI library): a drop-down list of strings with a selected value;
+// setting a new value runs onChange. No list is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPopupList : MonoBehaviour
 {
-    public static UIPopupList current;
-
     public List<string> items = new List<string>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -19,19 +17,11 @@ public class UIPopupList : MonoBehaviour
         {
             if (mSelectedItem == value) return;
             mSelectedItem = value;
-            var last = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = last;
         }
     }
 
     public void AddItem(string text) { items.Add(text); }
 
     public void Clear() { items.Clear(); }
-}
-
-// A popup list whose open list scrolls; the same list here.
-public class UIScrollablePopupList : UIPopupList
-{
 }

@@ -5,8 +5,6 @@ using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
-    public static UIProgressBar current;
-
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [SerializeField] protected float mValue = 1f;
@@ -19,10 +17,7 @@ public class UIProgressBar : MonoBehaviour
             value = Mathf.Clamp01(value);
             if (mValue == value) return;
             mValue = value;
-            var last = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = last;
         }
     }
 }

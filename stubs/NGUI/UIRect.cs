@@ -13,16 +13,11 @@ public abstract class UIRect : MonoBehaviour
         public AnchorPoint() { }
         public AnchorPoint(float relative) { this.relative = relative; }
 
-        public void Set(float relative, float absolute)
-        {
-            this.relative = relative;
-            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-        }
-
         public void Set(Transform target, float relative, float absolute)
         {
             this.target = target;
-            Set(relative, absolute);
+            this.relative = relative;
+            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
         }
     }
 
@@ -30,8 +25,6 @@ public abstract class UIRect : MonoBehaviour
     public AnchorPoint rightAnchor = new AnchorPoint(1f);
     public AnchorPoint bottomAnchor = new AnchorPoint();
     public AnchorPoint topAnchor = new AnchorPoint(1f);
-
-    protected bool mStarted;
 
     public GameObject cachedGameObject { get { return gameObject; } }
     public Transform cachedTransform { get { return transform; } }
@@ -97,7 +90,6 @@ public abstract class UIRect : MonoBehaviour
 
     protected void Start()
     {
-        mStarted = true;
         OnStart();
         UpdateAnchors();
     }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UITweener (NGUI UI library): the base of the tweens. The engine stand-in's frame
-// loop drives Update, which moves the tween factor by duration and delay, samples the eased value, and
+// loop drives Update, which moves the tween factor by duration, samples the eased value, and
 // when a one-way tween ends sets its end value, turns itself off and runs onFinished.
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,6 @@ public abstract class UITweener : MonoBehaviour
     public enum Method
     {
         Linear,
-        EaseIn,
         EaseOut,
         EaseInOut,
     }
@@ -17,21 +16,16 @@ public abstract class UITweener : MonoBehaviour
     public enum Style
     {
         Once,
-        Loop,
         PingPong,
     }
-
-    public static UITweener current;
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
     public bool ignoreTimeScale = true;
-    public float delay;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted;
-    float mStartTime;
     float mDirection = 1f;
     float mFactor;
 
@@ -40,22 +34,15 @@ public abstract class UITweener : MonoBehaviour
 
     protected virtual void Update()
     {
-        float time = ignoreTimeScale ? Time.unscaledTime : Time.time;
         float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         if (!mStarted)
         {
             mStarted = true;
-            mStartTime = time + delay;
             return;
         }
-        if (time < mStartTime) return;
 
         mFactor += amountPerDelta * delta;
-        if (style == Style.Loop)
-        {
-            if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-        }
-        else if (style == Style.PingPong)
+        if (style == Style.PingPong)
         {
             if (mFactor > 1f)
             {
@@ -75,10 +62,7 @@ public abstract class UITweener : MonoBehaviour
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            var last = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = last;
         }
         else
         {
@@ -91,7 +75,6 @@ public abstract class UITweener : MonoBehaviour
         float val = Mathf.Clamp01(factor);
         switch (method)
         {
-            case Method.EaseIn: val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val)); break;
             case Method.EaseOut: val = Mathf.Sin(0.5f * Mathf.PI * val); break;
             case Method.EaseInOut: val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI); break;
         }
@@ -119,8 +102,6 @@ public abstract class UITweener : MonoBehaviour
     public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 
     public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-
-    public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
     public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 

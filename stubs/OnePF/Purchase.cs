@@ -18,7 +18,6 @@ namespace OnePF
 
     public class SkuDetails
     {
-        public string Sku { get; set; }
         public string Price { get; set; }
         public string PriceValue { get; set; }
         public string CurrencyCode { get; set; }
@@ -27,7 +26,6 @@ namespace OnePF
     public class Inventory
     {
         readonly List<Purchase> purchases;
-        readonly Dictionary<string, SkuDetails> details = new Dictionary<string, SkuDetails>();
 
         internal Inventory(List<Purchase> purchases)
         {
@@ -39,16 +37,15 @@ namespace OnePF
             return new List<Purchase>(purchases);
         }
 
+        /// <summary>The store here has no prices, so no SKU has details.</summary>
         public bool HasDetails(string sku)
         {
-            return details.ContainsKey(sku);
+            return false;
         }
 
         public SkuDetails GetSkuDetails(string sku)
         {
-            SkuDetails found;
-            details.TryGetValue(sku, out found);
-            return found;
+            return null;
         }
     }
 }

@@ -1,24 +1,18 @@
 // Stand-in for the Unity Test Tools (namespace UnityTest): IntegrationTest.Pass, the coroutine test
-// attributes and TestResultState. A passing test object is kept in IntegrationTest.Passed.
+// attributes and TestResultState. There is no test runner to report a pass to.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnityTest
 {
     public enum TestResultState
     {
-        Success,
-        Failure,
     }
 
     public static class IntegrationTest
     {
-        public static readonly List<GameObject> Passed = new List<GameObject>();
-
         public static void Pass(GameObject testObject)
         {
-            Passed.Add(testObject);
         }
     }
 
@@ -27,10 +21,7 @@ namespace UnityTest
     {
         public CoroutineTestAttribute(int timeoutSeconds)
         {
-            TimeoutSeconds = timeoutSeconds;
         }
-
-        public int TimeoutSeconds { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Method)]
