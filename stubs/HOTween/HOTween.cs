@@ -28,19 +28,15 @@ namespace Holoville.HOTween
         }
 
         /// <summary>Kills every tween and sequence.</summary>
-        public static int Kill()
+        public static void Kill()
         {
-            var all = running.ToArray();
-            foreach (var t in all) t.Kill();
-            return all.Length;
+            foreach (var t in running.ToArray()) t.Kill();
         }
 
         /// <summary>Kills the tweens (and the sequences holding tweens) of this target.</summary>
-        public static int Kill(object target)
+        public static void Kill(object target)
         {
-            var found = running.FindAll(t => t.HasTarget(target));
-            foreach (var t in found) t.Kill();
-            return found.Count;
+            foreach (var t in running.FindAll(t => t.HasTarget(target))) t.Kill();
         }
 
         public static bool IsTweening(object target)

@@ -128,12 +128,11 @@ namespace Holoville.HOTween
         internal override float Length { get { return length; } }
 
         /// <summary>Adds the tween after everything already in the sequence; the sequence plays it from then on.</summary>
-        public float Append(ABSTweenComponent tween)
+        public void Append(ABSTweenComponent tween)
         {
             HOTween.Remove(tween);
             items.Add(new KeyValuePair<float, ABSTweenComponent>(length, tween));
             length += tween.Length;
-            return length;
         }
 
         internal override bool HasTarget(object target)

@@ -10,29 +10,18 @@ public class EventDelegate
 
     public EventDelegate(Callback call) { mCallback = call; }
 
-    public bool Execute()
-    {
-        if (mCallback == null) return false;
-        mCallback();
-        return true;
-    }
-
     // Runs every delegate of the list.
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
         foreach (var del in list.ToArray())
-            if (del != null) del.Execute();
+            if (del != null && del.mCallback != null) del.mCallback();
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+    public static void Add(List<EventDelegate> list, Callback callback)
     {
-        if (list == null) return null;
-        foreach (var del in list)
-            if (del != null && del.mCallback == callback) return del;
-        var added = new EventDelegate(callback);
-        list.Add(added);
-        return added;
+        if (list == null || list.Exists(del => del != null && del.mCallback == callback)) return;
+        list.Add(new EventDelegate(callback));
     }
 
     public static void Set(List<EventDelegate> list, Callback callback)
@@ -49,14 +38,13 @@ public class EventDelegate
         if (ev != null) list.Add(ev);
     }
 
-    public static bool Remove(List<EventDelegate> list, Callback callback)
+    public static void Remove(List<EventDelegate> list, Callback callback)
     {
-        if (list == null) return false;
-        return list.RemoveAll(del => del != null && del.mCallback == callback) > 0;
+        if (list != null) list.RemoveAll(del => del != null && del.mCallback == callback);
     }
 
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
+    public static void Remove(List<EventDelegate> list, EventDelegate ev)
     {
-        return list != null && list.Remove(ev);
+        if (list != null) list.Remove(ev);
     }
 }

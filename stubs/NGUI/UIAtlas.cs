@@ -28,7 +28,7 @@ public class UIAtlas : MonoBehaviour
 
     public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
 
-    public float pixelSize { get { return mPixelSize; } set { mPixelSize = value; } }
+    public float pixelSize { get { return mPixelSize; } }
 
     // True when the atlas shader expects colours with alpha already multiplied in.
     public bool premultipliedAlpha

@@ -26,7 +26,7 @@ public abstract class UIBasicSprite : UIWidget
 
     public virtual Type type { get { return mType; } set { mType = value; } }
 
-    public FillDirection fillDirection { get { return mFillDirection; } set { mFillDirection = value; } }
+    public FillDirection fillDirection { get { return mFillDirection; } }
 
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 

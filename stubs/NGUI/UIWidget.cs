@@ -60,7 +60,7 @@ public class UIWidget : UIRect
 
     public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
-    public UIPanel panel { get { if (mPanel == null) CreatePanel(); return mPanel; } set { mPanel = value; } }
+    public UIPanel panel { get { if (mPanel == null) CreatePanel(); return mPanel; } }
 
     public UIPanel CreatePanel()
     {
