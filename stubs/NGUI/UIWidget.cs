@@ -130,12 +130,7 @@ public class UIWidget : UIRect
     // Anchors all four edges to go's edges.
     public void SetAnchor(GameObject go)
     {
-        var t = go != null ? go.transform : null;
-        leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
-        leftAnchor.relative = bottomAnchor.relative = 0f;
-        rightAnchor.relative = topAnchor.relative = 1f;
-        leftAnchor.absolute = rightAnchor.absolute = bottomAnchor.absolute = topAnchor.absolute = 0;
-        UpdateAnchors();
+        SetAnchor(go, 0, 0, 0, 0);
     }
 
     public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
