@@ -1,7 +1,6 @@
 using System.Collections;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
-using UnityEngine;
 
 namespace comms
 {
@@ -19,10 +18,10 @@ namespace comms
         /// <summary>
         /// itemId names the scheduled shop item bought, or is empty.
         /// </summary>
-        public static Coroutine StartCoroutine(ShopChestItem chest, string itemId)
+        public static void StartCoroutine(ShopChestItem chest, string itemId)
         {
             BuyChestCommand command = new BuyChestCommand { chest = chest, itemId = itemId };
-            return Session.Instance.StartCoroutine(command.BuyCoroutine());
+            Session.Instance.StartCoroutine(command.BuyCoroutine());
         }
 
         private IEnumerator BuyCoroutine()

@@ -5,15 +5,7 @@ namespace com.torvinex.rpc.userservice {
 	/// </summary>
 	public enum ReqRepType {
 		UnknownReqRepType = 0,
-		Login = 102,
-		GetClidesByFacebook = 109,
 		AllInOneLogin = 112,
-		AttachFacebook = 800,
-		AttachGameCenter = 802,
-		GetIdentity = 804,
-		AttachDeviceCintaToken = 806,
-		AttachGooglePlay = 807,
 		RecoverLogin = 808,
-		ValidateAuthToken = 809,
 	}
 }
