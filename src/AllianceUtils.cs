@@ -140,7 +140,7 @@ public static class AllianceUtils
 	{
 		var roleId = role.id;
 		// No fallback: a missing description translation yields null.
-		return Lang.Tran(GetRoleDescTranId(roleId, female), fallback: null);
+		return Lang.Tran(GetRoleDescTranId(roleId, female), defaultVal: null);
 	}
 
 	public static int GetRoleLevelDifference(string from, string to)

@@ -29,19 +29,19 @@ public static class Lang
 		return Find(id) != null;
 	}
 
-	public static string Tran(string id, string fallback = null)
+	public static string Tran(string id, string defaultVal = null)
 	{
-		return Tran(id, null, fallback);
+		return Tran(id, null, defaultVal);
 	}
 
-	public static string Tran(string id, string key, string value, string fallback = null)
+	public static string Tran(string id, string key, string value, string defaultVal = null)
 	{
-		return Tran(id, new Dictionary<string, string> { { key, value } }, fallback);
+		return Tran(id, new Dictionary<string, string> { { key, value } }, defaultVal);
 	}
 
-	public static string Tran(string id, Dictionary<string, string> replacements, string fallback = null)
+	public static string Tran(string id, Dictionary<string, string> replacements, string defaultVal = null)
 	{
-		string text = Lookup(id, fallback, DEBUG_MISSING_KEY + id);
+		string text = Lookup(id, defaultVal, DEBUG_MISSING_KEY + id);
 		return replacements == null ? text : SALang.ReplaceString(text, replacements);
 	}
 
@@ -50,9 +50,9 @@ public static class Lang
 		return translation == null ? string.Empty : Tran(translation.id, translation.text);
 	}
 
-	public static string TranWithoutDebug(string id, string fallback = null)
+	public static string TranWithoutDebug(string id, string defaultVal = null)
 	{
-		return Lookup(id, fallback, id);
+		return Lookup(id, defaultVal, id);
 	}
 
 	/// <summary>
