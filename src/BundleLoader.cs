@@ -398,7 +398,7 @@ public sealed class BundleLoader : MonoBehaviour
 		
 		if (totalSize >= diskSpace) {
 			string errorText = Lang.Tran("asset-bundle-not-enough-space", "Not enough disk space to install.");
-			ErrorIncident incident = new ErrorIncident(ErrorIncident.WOLF_ERROR_NOT_ENOUGH_FREESPACE, errorText, "Not enough disk space to install Asset Bundles.");
+			ErrorIncident incident = new ErrorIncident(ErrorCodes.NotEnoughDiskSpaceForAssetBundles, errorText, "Not enough disk space to install Asset Bundles.");
 			App.Instance.Errors.Throw(incident);
 		} else {
 			Logger.InfoCh("asset", "BundleLoader.CheckForDiskSpace diskSpace=" + diskSpace + " totalSize=" + totalSize);

@@ -4,8 +4,6 @@
 /// </summary>
 public class ErrorIncident
 {
-	public const int WOLF_ERROR_NOT_ENOUGH_FREESPACE = ErrorCodes.NotEnoughDiskSpaceForAssetBundles;
-
 	public int ErrorCode { get; private set; }
 	public string LocalisedString { get; private set; }
 	public string LogString { get; private set; }
