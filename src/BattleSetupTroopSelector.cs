@@ -285,7 +285,7 @@ public class BattleSetupTroopSelector : BaseDialog
 					if (template != null && !TroopReturnTimeUtil.CanTroopBeUsed(template.troopUpgradePath))
 					{
 						TimeSpan timeSpan = TroopReturnTimeUtil.TimeRemainingForTroop(template.troopUpgradePath);
-						totalTimeCost += TimeCost.GetCostForReturnTime(timeSpan);
+						totalTimeCost += TimeCost.GetCostForTime(timeSpan);
 					}
 				}
 			}
@@ -308,7 +308,7 @@ public class BattleSetupTroopSelector : BaseDialog
 							if (template != null && !TroopReturnTimeUtil.CanTroopBeUsed(template.troopUpgradePath))
 							{
 								TimeSpan timeSpan = TroopReturnTimeUtil.TimeRemainingForTroop(template.troopUpgradePath);
-								int timeCost = TimeCost.GetCostForReturnTime(timeSpan);
+								int timeCost = TimeCost.GetCostForTime(timeSpan);
 								config.Resource timeToPay = new config.Resource();
 								timeToPay.amount = timeCost;
 								timeToPay.type = config.ResourceType.Premium;
@@ -532,7 +532,7 @@ public class BattleSetupTroopSelector : BaseDialog
 				if (template != null && !TroopReturnTimeUtil.CanTroopBeUsed(template.troopUpgradePath))
 				{
 					TimeSpan timeSpan = TroopReturnTimeUtil.TimeRemainingForTroop(template.troopUpgradePath);
-					totalTimeCost += TimeCost.GetCostForReturnTime(timeSpan);
+					totalTimeCost += TimeCost.GetCostForTime(timeSpan);
 				}
 			}
 		}

@@ -82,7 +82,7 @@ public class SkipTroopReturnTimeDialog : BaseDialog
 			{
 				// The label shows the cost at open, while SkipClicked works it out again at click
 				// time from the remaining time, so the charge may be lower than shown.
-				int skipCost = TimeCost.GetCostForReturnTime(TroopReturnTimeUtil.TimeRemainingForTroop(troop.troopUpgradePath));
+				int skipCost = TimeCost.GetCostForTime(TroopReturnTimeUtil.TimeRemainingForTroop(troop.troopUpgradePath));
 				Resource toSkipResource = new Resource();
 				toSkipResource.amount = skipCost;
 				toSkipResource.type = ResourceType.Premium;
@@ -138,7 +138,7 @@ public class SkipTroopReturnTimeDialog : BaseDialog
 		if (troop != null && troop.troopUpgradePath != null)
 		{
 			TimeSpan timeToSkip = TroopReturnTimeUtil.TimeRemainingForTroop(troop.troopUpgradePath);
-			int skipCost = TimeCost.GetCostForReturnTime(timeToSkip);
+			int skipCost = TimeCost.GetCostForTime(timeToSkip);
 
 			Resource costRes = new Resource();
 			costRes.amount = skipCost;
