@@ -39,7 +39,7 @@ public static class BattleValidator
     public static void Run(string[] args)
     {
         Session.InitHeadless();
-        Logger.Init(new Loggable[] { new ConsoleLogger() });
+        Logger.Init(new ConsoleLogger());
 
         Queue<string> argList = new Queue<string>(args);
 

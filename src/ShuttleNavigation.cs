@@ -318,7 +318,7 @@ private void StopBattleSound()
 {
 if (battleSoundPlaying)
 {
-	Sound.PostStopEvent(BATTLE_SOUND, null);
+	Sound.PostStopEvent(BATTLE_SOUND);
 	battleSoundPlaying = false;
 }
 }
