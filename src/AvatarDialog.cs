@@ -1,5 +1,3 @@
-using com.torvinex.wolf.config;
-
 /// <summary>
 /// The player's avatar picker. A game config without avatars has the legacy flag creator in its
 /// place. The prefab is the config's dialog of type "avatar"; without one nothing is shown.
@@ -14,7 +12,6 @@ public class AvatarDialog : BaseDialog
 		{
 			return FlagCreatorDialog.ShowPersonal();
 		}
-		DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-		return template == null ? null : RootUI.AddDialogPrefab<AvatarDialog>(ResourceLoader.Instance.Load(template.prefab));
+		return RootUI.ShowDialogOfType<AvatarDialog>(DIALOG_TYPE);
 	}
 }

@@ -1,5 +1,3 @@
-using com.torvinex.wolf.config;
-
 /// <summary>
 /// The flag creator, for the player's own flag or, through the alliance settings being edited, for
 /// an alliance's. The prefab is the config's dialog of type "flag-creator"; without one nothing is
@@ -13,8 +11,7 @@ public class FlagCreatorDialog : BaseDialog
 
 	public static FlagCreatorDialog ShowPersonal()
 	{
-		DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-		return template == null ? null : RootUI.AddDialogPrefab<FlagCreatorDialog>(ResourceLoader.Instance.Load(template.prefab));
+		return RootUI.ShowDialogOfType<FlagCreatorDialog>(DIALOG_TYPE);
 	}
 
 	public static FlagCreatorDialog ShowAlliance(AllianceSettingsComponent allianceSettings)

@@ -22,13 +22,9 @@ public class RequirementDialog : BaseDialog
 
 	public static RequirementDialog Show(RequirementDialogData data)
 	{
-		UnityAsset asset = data.Dialog;
-		if (asset == null)
-		{
-			DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-			asset = template == null ? null : template.prefab;
-		}
-		var dialog = RootUI.AddDialogPrefab<RequirementDialog>(ResourceLoader.Instance.Load(asset));
+		var dialog = data.Dialog == null
+			? RootUI.ShowDialogOfType<RequirementDialog>(DIALOG_TYPE)
+			: RootUI.AddDialogPrefab<RequirementDialog>(ResourceLoader.Instance.Load(data.Dialog));
 		if (dialog == null)
 		{
 			Logger.WarnCh("UI", "No requirement dialog for " + data.Title);

@@ -13,8 +13,7 @@ public class ResearchLabSelectDialog : BaseDialog
 
 	public static ResearchLabSelectDialog Show(TroopUpgradePath upgradePath, TroopSelectorDialog troopGrid)
 	{
-		DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-		var dialog = template == null ? null : RootUI.AddDialogPrefab<ResearchLabSelectDialog>(ResourceLoader.Instance.Load(template.prefab));
+		var dialog = RootUI.ShowDialogOfType<ResearchLabSelectDialog>(DIALOG_TYPE);
 		if (dialog != null)
 		{
 			dialog.upgradePath = upgradePath;

@@ -145,6 +145,16 @@ public class RootUI : SARootUI
 		return go ? go.GetComponent<T>() : null;
 	}
 
+	/// <summary>
+	/// Shows the prefab of the config's dialog template of the type, the baked config's where the
+	/// shared config has none; null without one.
+	/// </summary>
+	public static T ShowDialogOfType<T>(string dialogType) where T : Component
+	{
+		DialogTemplate template = Config.Shared.GetDialogById(dialogType) ?? Config.SharedBaked.GetDialogById(dialogType);
+		return template == null ? null : AddDialogPrefab<T>(ResourceLoader.Instance.Load(template.prefab));
+	}
+
 	public static T LoadShowDialog<T>(Func<GameConfig, UnityAsset> assetResolver) where T : Component
 	{
 		return AddDialogPrefab<T>(ResourceLoader.Instance.LoadWithFallback(assetResolver));

@@ -14,8 +14,7 @@ public class SkipTroopUpgradeDialog : BaseDialog
 
 	public static SkipTroopUpgradeDialog Show(TroopLevelTO troopLevel)
 	{
-		DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-		var dialog = template == null ? null : RootUI.AddDialogPrefab<SkipTroopUpgradeDialog>(ResourceLoader.Instance.Load(template.prefab));
+		var dialog = RootUI.ShowDialogOfType<SkipTroopUpgradeDialog>(DIALOG_TYPE);
 		if (dialog != null)
 		{
 			dialog.troopLevel = troopLevel;

@@ -15,8 +15,7 @@ public class UpgradeTroopCompleteDialog : BaseDialog
 
 	public static UpgradeTroopCompleteDialog Show(TroopTemplate troop, bool stageUpgrade)
 	{
-		DialogTemplate template = Config.Shared.GetDialogById(DIALOG_TYPE) ?? Config.SharedBaked.GetDialogById(DIALOG_TYPE);
-		var dialog = template == null ? null : RootUI.AddDialogPrefab<UpgradeTroopCompleteDialog>(ResourceLoader.Instance.Load(template.prefab));
+		var dialog = RootUI.ShowDialogOfType<UpgradeTroopCompleteDialog>(DIALOG_TYPE);
 		if (dialog != null)
 		{
 			dialog.troop = troop;
