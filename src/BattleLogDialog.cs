@@ -63,7 +63,7 @@ public class BattleLogDialog : BaseDialog
             Refresh();
         }
 
-        RoosterUtils.SetRoosterToCurrentTime(RoosterType.LogViewTime);
+        Session.Instance.Profile.RoosterData.SetRoosterToCurrentTime(RoosterType.LogViewTime);
     }
 
     void HandleTabChanged (int tabIndex)

@@ -548,7 +548,7 @@ public class CanvasHud : BaseHudUi {
 		});
 
 		int numChanges = 0;
-		DateTime lastShownTime = RoosterUtils.GetRoosterValueAsTime (RoosterType.LogViewTime);
+		DateTime lastShownTime = Session.Instance.Profile.RoosterData.GetRoosterValueAsTime(RoosterType.LogViewTime);
 		
 		long timestamp = DateUtils.DateTimeToUnixMSTimestamp (lastShownTime);
 		foreach (BattleResultTO b in defences) {

@@ -159,7 +159,7 @@ public class HubDialog : BaseDialog
         // leaves one to compare.
         recentEvents = recentEvents.FindAll(b=> b.replay != null && b.replay.inputs != null && b.replay.inputs.Length > 0 && string.IsNullOrEmpty(b.campaignId));
         var at = 0;
-        DateTime lastDefence = RoosterUtils.GetRoosterValueAsTime(RoosterType.LogViewTime);
+        DateTime lastDefence = Session.Instance.Profile.RoosterData.GetRoosterValueAsTime(RoosterType.LogViewTime);
         var lastView = DateUtils.DateTimeToUnixMSTimestamp(lastDefence);
         foreach (var defence in recentEvents)
         {

@@ -1,4 +1,3 @@
-using System;
 using com.torvinex.wolf.config;
 
 /// <summary>
@@ -9,16 +8,6 @@ public static class RoosterUtils
 	private static UserRoosterData Data
 	{
 		get { return Session.Instance.Profile.RoosterData; }
-	}
-
-	public static DateTime GetRoosterValueAsTime(RoosterType rooster)
-	{
-		return Data.GetRoosterValueAsTime(rooster);
-	}
-
-	public static void SetRoosterToCurrentTime(RoosterType rooster)
-	{
-		Data.SetRoosterToCurrentTime(rooster);
 	}
 
 	/// <summary>

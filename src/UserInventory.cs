@@ -122,7 +122,7 @@ public class UserInventory : PlayerComponent
 	{
 		int roosterCount = 0;
 
-		var viewTime = RoosterUtils.GetRoosterValueAsTime(RoosterType.InventoryViewTime);
+		var viewTime = Session.Instance.Profile.RoosterData.GetRoosterValueAsTime(RoosterType.InventoryViewTime);
 		var viewTimeMs = DateUtils.DateTimeToUnixMSTimestamp(viewTime);
 
 		foreach (var item in this.Items)
