@@ -2,8 +2,9 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// Client features switched on from the game config: a feature is the client feature template
-/// with its name as id. It is on where the template allows it outside debug (or debug is allowed
-/// on this device) and its requirement, if any, holds; a feature with no template is off.
+/// whose id is the feature's number, as PostBattleXPDialog looks it up. It is on where the template
+/// allows it outside debug (or debug is allowed on this device) and its requirement, if any,
+/// holds; a feature with no template is off.
 /// </summary>
 public static class ClientFeatureFlags
 {
@@ -35,7 +36,7 @@ public static class ClientFeatureFlags
 
 	public static bool IsFeatureEnabled(ClientFeatureType feature)
 	{
-		var template = Config.Shared == null ? null : Config.Shared.GetClientFeatureById(feature.ToString());
+		var template = Config.Shared == null ? null : Config.Shared.GetClientFeatureById(((int)feature).ToString());
 		return template != null && IsEnabled(template);
 	}
 
