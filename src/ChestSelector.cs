@@ -45,22 +45,11 @@ public class ChestSelector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Every CanOpen listener must agree; with none, a chest opens while no blocking dialog is up.
+	/// Without a CanOpen listener, a chest opens while no blocking dialog is up.
 	/// </summary>
 	private bool MayOpen()
 	{
-		if (CanOpen == null)
-		{
-			return !RootUI.Instance.HasBlockingDialog();
-		}
-		foreach (Func<bool> canOpen in CanOpen.GetInvocationList())
-		{
-			if (!canOpen())
-			{
-				return false;
-			}
-		}
-		return true;
+		return CanOpen != null ? CanOpen() : !RootUI.Instance.HasBlockingDialog();
 	}
 
 	private void Confirmed(DraggableChestItem item)
