@@ -13,28 +13,7 @@ namespace UnityEngine
 
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
-        readonly Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        internal override Object CloneAsset()
-        {
-            var copy = new AnimatorOverrideController { runtimeAnimatorController = runtimeAnimatorController, animationClips = animationClips };
-            foreach (var pair in m_Overrides) copy.m_Overrides[pair.Key] = pair.Value;
-            return copy;
-        }
-
-        public AnimationClip this[string name]
-        {
-            get { AnimationClip clip; return m_Overrides.TryGetValue(name, out clip) ? clip : null; }
-            set { m_Overrides[name] = value; }
-        }
-
-        public AnimationClip this[AnimationClip clip]
-        {
-            get { return this[clip.name]; }
-            set { this[clip.name] = value; }
-        }
     }
 
     public enum AnimatorControllerParameterType
@@ -57,24 +36,16 @@ namespace UnityEngine
 
     public enum AnimatorCullingMode
     {
-        AlwaysAnimate,
-        CullUpdateTransforms,
-        CullCompletely
+        AlwaysAnimate
     }
 
     public struct AnimatorStateInfo
     {
         internal int m_Hash;
         internal float m_NormalizedTime;
-        internal float m_Speed;
 
         public int shortNameHash { get { return m_Hash; } }
-        public int nameHash { get { return m_Hash; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return 0f; } }
-        public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return false; } }
     }
 
     public struct AnimatorClipInfo
@@ -125,47 +96,33 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Bool, name).defaultBool = value; }
         public void SetBool(int id, bool value) { Parameter(id, AnimatorControllerParameterType.Bool, null).defaultBool = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) && p.defaultBool; }
         public void SetFloat(string name, float value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Float, name).defaultFloat = value; }
         public void SetFloat(int id, float value) { Parameter(id, AnimatorControllerParameterType.Float, null).defaultFloat = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) ? p.defaultFloat : 0f; }
         public void SetInteger(string name, int value) { Parameter(StringToHash(name), AnimatorControllerParameterType.Int, name).defaultInt = value; }
         public void SetInteger(int id, int value) { Parameter(id, AnimatorControllerParameterType.Int, null).defaultInt = value; }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { AnimatorControllerParameter p; return m_Parameters.TryGetValue(id, out p) ? p.defaultInt : 0; }
         public void SetTrigger(string name) { Parameter(StringToHash(name), AnimatorControllerParameterType.Trigger, name).defaultBool = true; }
-        public void SetTrigger(int id) { Parameter(id, AnimatorControllerParameterType.Trigger, null).defaultBool = true; }
 
         public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimatorStateInfo info;
-            return m_States.TryGetValue(layerIndex, out info) ? info : new AnimatorStateInfo { m_Speed = 1f };
+            return m_States.TryGetValue(layerIndex, out info) ? info : new AnimatorStateInfo();
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
         public bool IsInTransition(int layerIndex) { return false; }
-        public bool HasState(int layerIndex, int stateID) { return false; }
-
-        public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             if (float.IsNegativeInfinity(normalizedTime)) normalizedTime = 0f;
-            m_States[Math.Max(layer, 0)] = new AnimatorStateInfo { m_Hash = stateNameHash, m_NormalizedTime = normalizedTime, m_Speed = 1f };
+            m_States[Math.Max(layer, 0)] = new AnimatorStateInfo { m_Hash = stateNameHash, m_NormalizedTime = normalizedTime };
         }
-
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
 
         public void Rebind()
         {
@@ -189,10 +146,7 @@ namespace UnityEngine
     {
         Once = 1,
         Loop = 2,
-        PingPong = 4,
-        Default = 0,
-        ClampForever = 8,
-        Clamp = 1
+        ClampForever = 8
     }
 
     public sealed class AnimationClip : Object
@@ -200,32 +154,24 @@ namespace UnityEngine
         readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
-
     }
 
     public sealed class AnimationEvent
     {
-        public float time { get; set; }
         public string stringParameter { get; set; }
-        public AnimatorStateInfo animatorStateInfo { get; internal set; }
     }
 
     public sealed class AnimationState
     {
         public string name { get; set; }
         public AnimationClip clip { get; set; }
-        public bool enabled { get; set; }
         public float time { get; set; }
         public float normalizedTime { get; set; }
         public float speed { get; set; } = 1f;
         public float normalizedSpeed { get; set; } = 1f;
-        public float weight { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public WrapMode wrapMode { get; set; }
-        public int layer { get; set; }
     }
 
     // Legacy animation: plays nothing, so nothing is ever playing.
@@ -234,7 +180,6 @@ namespace UnityEngine
         readonly List<AnimationState> m_States = new List<AnimationState>();
 
         public AnimationClip clip { get; set; }
-        public WrapMode wrapMode { get; set; }
         public bool playAutomatically { get; set; } = true;
         public AnimationCullingType cullingType { get; set; }
         public bool isPlaying { get { return false; } }
@@ -253,35 +198,15 @@ namespace UnityEngine
         public bool IsPlaying(string name) { return false; }
         public bool Play() { return true; }
         public bool Play(string animation) { return true; }
-        public bool Play(PlayMode mode) { return true; }
-        public bool Play(string animation, PlayMode mode) { return true; }
         public AnimationState PlayQueued(string animation) { return this[animation]; }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return this[animation]; }
-        public void CrossFade(string animation) { }
         public void CrossFade(string animation, float fadeLength) { }
         public void Stop() { }
-        public void Stop(string name) { }
         public void Rewind() { }
-        public void Rewind(string name) { }
-        public void Sample() { }
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
     }
 
     public enum AnimationCullingType
     {
-        AlwaysAnimate,
-        BasedOnRenderers
-    }
-
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
-    public enum PlayMode
-    {
-        StopSameLayer = 0,
-        StopAll = 4
+        AlwaysAnimate
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component and Behaviour (Unity engine): parts attached to a GameObject.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,31 +14,16 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, null, options); }
 
         internal override void DestroyNow()
@@ -86,13 +69,13 @@ namespace UnityEngine
             {
                 m_Awoken = true;
                 EngineLoop.Register(this);
-                EngineLoop.SendEngineMessage(this, "Awake");
+                EngineLoop.CallMessage(this, "Awake");
                 if (m_Destroyed || !m_GameObject.activeInHierarchy) return;
             }
             if (m_Enabled && !m_EnableCalled)
             {
                 m_EnableCalled = true;
-                EngineLoop.SendEngineMessage(this, "OnEnable");
+                EngineLoop.CallMessage(this, "OnEnable");
             }
         }
 
@@ -101,7 +84,7 @@ namespace UnityEngine
             if (m_EnableCalled)
             {
                 m_EnableCalled = false;
-                EngineLoop.SendEngineMessage(this, "OnDisable");
+                EngineLoop.CallMessage(this, "OnDisable");
             }
             if (gameObjectInactive) EngineLoop.StopCoroutines(this as MonoBehaviour);
         }
@@ -109,7 +92,7 @@ namespace UnityEngine
         internal override void OnDetach()
         {
             Deactivate(true);
-            if (m_Awoken) EngineLoop.SendEngineMessage(this, "OnDestroy");
+            if (m_Awoken) EngineLoop.CallMessage(this, "OnDestroy");
             EngineLoop.Unregister(this);
         }
     }

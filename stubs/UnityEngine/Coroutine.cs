@@ -35,10 +35,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     // A yield instruction that waits while keepWaiting is true (EngineLoop runs it as a nested IEnumerator).
     public abstract class CustomYieldInstruction : IEnumerator
     {

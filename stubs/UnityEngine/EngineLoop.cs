@@ -32,7 +32,7 @@ namespace UnityEngine
             {
                 if (b.m_Started || !b.isActiveAndEnabled) continue;
                 b.m_Started = true;
-                var routine = SendEngineMessage(b, "Start") as IEnumerator;
+                var routine = CallMessage(b, "Start") as IEnumerator;
                 if (routine != null && b is MonoBehaviour) ((MonoBehaviour)b).StartCoroutine(routine);
             }
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
@@ -74,7 +74,7 @@ namespace UnityEngine
         static void Broadcast(string message)
         {
             foreach (var b in s_Behaviours.ToArray())
-                if (b.m_Started && b.isActiveAndEnabled) SendEngineMessage(b, message);
+                if (b.m_Started && b.isActiveAndEnabled) CallMessage(b, message);
         }
 
         internal static void Register(Behaviour b) { s_Behaviours.Add(b); }
@@ -111,8 +111,6 @@ namespace UnityEngine
         }
 
         // Awake, Start, Update, ...: a parameterless method of that name, if the script has one.
-        internal static object SendEngineMessage(Behaviour target, string message) { return CallMessage(target, message); }
-
         internal static object CallMessage(Object target, string message)
         {
             var method = FindMethod(target.GetType(), message, 0);

@@ -2,7 +2,6 @@
 // Transform hierarchy. AddComponent calls Awake and OnEnable as Unity does.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -111,8 +110,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.m_GameObject = this;
             m_Components.Add(component);
@@ -152,20 +150,12 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T) results.Add((T)(object)c);
         }
 
-        public Component[] GetComponents(Type type) { return m_Components.FindAll(type.IsInstanceOfType).ToArray(); }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var found = GetComponentsInChildren<T>(includeInactive);
             return found.Length > 0 ? found[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            var found = GetComponentsInChildren(type, false);
-            return found.Length > 0 ? found[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -199,19 +189,6 @@ namespace UnityEngine
             return found.Length > 0 ? found[0] : default(T);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = m_Transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy)
-                {
-                    var c = t.gameObject.GetComponent(type);
-                    if (c != null) return c;
-                }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -232,9 +209,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {

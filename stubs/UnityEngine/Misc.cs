@@ -2,7 +2,6 @@
 // downloads (WWW: there is no network, every request fails at once), asset bundles and their cache, the
 // Android bridge, IMGUI (draws nothing, no clicks), the profiler and the on-screen keyboard.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -11,18 +10,11 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
         public bool IsAlive() { return false; }
-        public bool IsAlive(bool withChildren) { return false; }
         public void Play() { isPlaying = true; isPaused = false; }
-        public void Play(bool withChildren) { Play(); }
         public void Stop() { isPlaying = false; isPaused = false; }
-        public void Stop(bool withChildren) { Stop(); }
         public void Pause() { isPlaying = false; isPaused = true; }
-        public void Pause(bool withChildren) { Pause(); }
         public bool enableEmission { get; set; } = true;
         public float emissionRate { get; set; } = 10f;
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
-        public void Simulate(float t) { }
     }
 
     public class ReflectionProbe : Behaviour
@@ -42,7 +34,6 @@ namespace UnityEngine
 
     public enum LightType
     {
-        Spot = 0,
         Directional = 1,
         Point = 2
     }
@@ -50,29 +41,20 @@ namespace UnityEngine
     public enum LightShadows
     {
         None = 0,
-        Hard = 1,
         Soft = 2
     }
 
     public class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get { return false; } }
         public void Play() { }
         public void Stop() { }
     }
@@ -80,16 +62,12 @@ namespace UnityEngine
     public enum ThreadPriority
     {
         Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
-        High = 4
+        Normal = 2
     }
 
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url) { this.url = url; }
-        public WWW(string url, byte[] postData) : this(url) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url) { }
 
         public string url { get; private set; }
         public override bool keepWaiting { get { return false; } }
@@ -97,22 +75,16 @@ namespace UnityEngine
         public float progress { get { return 1f; } }
         public string error { get { return "WWW is not available: no network in this build (" + url + ")"; } }
         public byte[] bytes { get { return new byte[0]; } }
-        public string text { get { return ""; } }
-        public Texture2D texture { get { return new Texture2D(1, 1); } }
         public AssetBundle assetBundle { get { return null; } }
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
         public void Dispose() { }
     }
 
     public class AssetBundle : Object
     {
-        public bool Contains(string name) { return false; }
-        public Object LoadAsset(string name) { return null; }
         public T LoadAsset<T>(string name) where T : Object { return null; }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(); }
         public string[] GetAllScenePaths() { return new string[0]; }
@@ -129,7 +101,6 @@ namespace UnityEngine
         string m_Text;
 
         public static Hash128 Parse(string hashString) { return new Hash128 { m_Text = hashString }; }
-        public bool isValid { get { return !string.IsNullOrEmpty(m_Text); } }
         public override string ToString() { return m_Text ?? "00000000000000000000000000000000"; }
     }
 
@@ -139,7 +110,6 @@ namespace UnityEngine
         public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
         public static long spaceOccupied { get { return 0; } }
         public static long spaceFree { get { return maximumAvailableDiskSpace; } }
-        public static bool IsVersionCached(string url, int version) { return false; }
         public static bool IsVersionCached(string url, Hash128 hash) { return false; }
         public static bool CleanCache() { return true; }
     }
@@ -160,7 +130,6 @@ namespace UnityEngine
 
     public sealed class AndroidJavaException : Exception
     {
-        public AndroidJavaException(string message) : base(message) { }
     }
 
     public static class AndroidJNI
@@ -178,10 +147,8 @@ namespace UnityEngine
 
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static uint usedHeapSize { get { return (uint)GC.GetTotalMemory(false); } }
         public static void BeginSample(string name) { }
-        public static void BeginSample(string name, Object targetObject) { }
         public static void EndSample() { }
         public static long GetMonoHeapSize() { return GC.GetTotalMemory(false); }
         public static long GetMonoUsedSize() { return GC.GetTotalMemory(false); }
@@ -196,10 +163,7 @@ namespace UnityEngine
 
     public enum FontStyle
     {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Bold
     }
 
     public class GUIStyleState
@@ -211,27 +175,18 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment; wordWrap = other.wordWrap; }
+        public GUIStyle(GUIStyle other) { fontSize = other.fontSize; fontStyle = other.fontStyle; }
 
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool wordWrap { get; set; }
         public float fixedWidth { get; set; }
 
         public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
-    }
-
     public class GUISkin : Object
     {
-        public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
     }
@@ -246,7 +201,6 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static GUISkin skin { get; set; } = new GUISkin();
         public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
@@ -262,22 +216,18 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
-        public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void EndVertical() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 
     public static class GUIUtility
     {
-        public static string systemCopyBuffer { get; set; } = "";
     }
 }

@@ -29,7 +29,5 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutine(this, methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

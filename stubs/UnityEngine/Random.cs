@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
-
         // [0, 1] inclusive, as Unity's.
         public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture
@@ -39,13 +38,10 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
         public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public bool LoadImage(byte[] data) { return false; }
@@ -61,7 +57,6 @@ namespace UnityEngine
 
         public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer); }
         public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() { return true; }
         public void Release() { }
@@ -70,9 +65,7 @@ namespace UnityEngine
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
-        Default = 7
+        ARGB32 = 0
     }
 
     public enum TextureFormat
@@ -85,20 +78,10 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat,
-        Clamp
-    }
-
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
     }
 
     public enum TextAlignment
     {
-        Left,
         Center,
         Right
     }
@@ -152,14 +135,12 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_Properties[name] = value; }
         public float GetFloat(string name) { return Get(name, 0f); }
         public void SetInt(string name, int value) { m_Properties[name] = (float)value; }
-        public int GetInt(string name) { return (int)Get(name, 0f); }
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
         public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_Offset"] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_Offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_Scale"] = value; }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST_Scale", Vector2.one); }
         public string[] shaderKeywords
@@ -178,28 +159,17 @@ namespace UnityEngine
         }
 
         public string GetTag(string tag, bool searchFallbacks) { return ""; }
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return defaultValue; }
         public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
         public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
-        public Bounds bounds { get; internal set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect };
-        }
     }
 
     public class Font : Object
     {
         public Material material { get; set; }
-        public int fontSize { get; set; }
-        public bool dynamic { get; set; }
         public string[] fontNames { get; set; } = new string[0];
     }
 
@@ -209,7 +179,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return false; } }
-        public Bounds bounds { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool receiveShadows { get; set; }
@@ -274,10 +243,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] m_Positions = new Vector3[2];
-
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
 
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
     }
@@ -354,10 +319,7 @@ namespace UnityEngine
 
     public enum SkinQuality
     {
-        Auto = 0,
-        Bone1 = 1,
-        Bone2 = 2,
-        Bone4 = 4
+        Bone1 = 1
     }
 
     public struct BoneWeight
@@ -381,8 +343,6 @@ namespace UnityEngine
 
     public enum LightmapsMode
     {
-        NonDirectional = 0,
-        CombinedDirectional = 1
     }
 
     public sealed class LightmapData
@@ -416,13 +376,11 @@ namespace UnityEngine
     {
         public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 
     public static class GL
     {
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
     }
 
     public static class Gizmos
@@ -437,30 +395,18 @@ namespace UnityEngine.Rendering
 {
     public enum AmbientMode
     {
-        Skybox = 0,
-        Trilight = 1,
-        Flat = 3,
-        Custom = 4
+        Flat = 3
     }
 
     public enum ShadowCastingMode
     {
         Off,
-        On,
-        TwoSided,
-        ShadowsOnly
+        On
     }
 
     public enum CompareFunction
     {
-        Disabled,
-        Never,
         Less,
-        Equal,
-        LessEqual,
-        Greater,
-        NotEqual,
-        GreaterEqual,
         Always
     }
 }

@@ -30,23 +30,12 @@ namespace UnityEngine
         public const int NeverSleep = -1;
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -66,21 +55,13 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
         RightShift = 303,
         LeftShift = 304
     }
 
     public enum DeviceType
     {
-        Unknown,
-        Handheld,
-        Console,
         Desktop
     }
 

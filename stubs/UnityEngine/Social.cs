@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         static ISocialPlatform s_Active = new LocalPlatform();
 
-        public static ISocialPlatform Active { get { return s_Active; } set { s_Active = value; } }
         public static ILocalUser localUser { get { return s_Active.localUser; } }
     }
 }
