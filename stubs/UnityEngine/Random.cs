@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.Random (Unity engine): a seedable random number source.
+// Stand-in for UnityEngine.Random (Unity engine): a random number source.
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random s_Random = new System.Random();
+        static readonly System.Random s_Random = new System.Random();
 
         // [0, 1] inclusive, as Unity's.
         public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }

@@ -25,8 +25,6 @@ namespace UnityEngine
             format = textureFormat;
         }
 
-        internal Texture2D() : this(1, 1) { }
-
         public TextureFormat format { get; private set; }
 
         public bool Resize(int width, int height)
@@ -114,8 +112,6 @@ namespace UnityEngine
             renderQueue = source.renderQueue;
             foreach (var pair in source.m_Properties) m_Properties[pair.Key] = pair.Value;
         }
-
-        internal Material() { }
 
         internal override Object CloneAsset() { return new Material(this); }
 
@@ -367,9 +363,8 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float shadowDistance { get; set; } = 40f;
-        public static void SetQualityLevel(int index) { s_Level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-        static int s_Level;
+        public static void SetQualityLevel(int index) { }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     public static class Graphics
