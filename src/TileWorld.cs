@@ -51,7 +51,7 @@ public class TileWorld
 	/// <summary>
 	/// For looks only (villagers, drones): never feeds the battle's outcome.
 	/// </summary>
-	public readonly TileRandom UnSyncedRandom = new TileRandom((int)DateTime.Now.Ticks, Environment.TickCount);
+	public readonly TileRandom UnSyncedRandom = new TileRandom((int)DateTime.Now.Ticks);
 
 	public uint TickNumber { get; set; }
 	public float TickDeltaTime { get; private set; }
