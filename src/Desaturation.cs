@@ -1,13 +1,10 @@
 /// <summary>
-/// The grey-out of the world view. Only the switch lives here; the grading itself is the
-/// camera's image effect, which reads it.
+/// The grey-out of the world view. The grading itself is the camera's image effect, which this
+/// build has no renderer for, so switching it changes nothing here.
 /// </summary>
 public static class Desaturation
 {
-	private static bool enabled;
-
 	public static void SetDesaturationEnabled(bool value)
 	{
-		enabled = value;
 	}
 }

@@ -7,12 +7,12 @@ using System;
 /// </summary>
 public class ManaStorage : EntityComponent
 {
-	public readonly int TotalMana;
+	private readonly int totalMana;
 	public int StoredMana { get; private set; }
 
 	public ManaStorage(int mana)
 	{
-		TotalMana = StoredMana = mana;
+		totalMana = StoredMana = mana;
 	}
 
 	public override void SetParent(TileEntity parent)
@@ -35,7 +35,7 @@ public class ManaStorage : EntityComponent
 	{
 		// What stays is the share of the mana that the remaining health stands for, rounded up, so
 		// the last point of mana only goes with the building.
-		GiveOff(StoredMana - (int)Math.Ceiling(TotalMana * status.HealthRatio));
+		GiveOff(StoredMana - (int)Math.Ceiling(totalMana * status.HealthRatio));
 	}
 
 	void HandleKilled(EntityStatus status)

@@ -41,7 +41,6 @@ public class TileWorld
 	public WorldDisplayBridge DisplayBridge { get; private set; }
 	public DeployabilityMap DeployMap { get; private set; }
 	public Decollider Decollider { get; private set; }
-	public WorldLineOfSightTracker LineOfSight { get; private set; }
 
 	/// <summary>
 	/// Drawn from only inside the tick, so replays draw the same numbers.
@@ -115,7 +114,7 @@ public class TileWorld
 		AddWithoutHelpers(DisplayBridge = new WorldDisplayBridge());
 		AddWithoutHelpers(DeployMap = new DeployabilityMap());
 		AddWithoutHelpers(Owners = new WorldEntityOwners());
-		AddWithoutHelpers(LineOfSight = new WorldLineOfSightTracker());
+		AddWithoutHelpers(new WorldLineOfSightTracker());
 
 		setup.AttachWorldComponents(this);
 
