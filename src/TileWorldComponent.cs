@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Base of the world's parts. The world hands itself on through SetWorld when the component is
 /// added, ticks it once per world tick in the order the components were added, and tells it when
@@ -35,10 +33,6 @@ public abstract class TileWorldComponent
 
 	public virtual void SetWorld(TileWorld world)
 	{
-		// A component belongs to one world; adding it to a second one is a fault.
-		if (World != null && World != world) {
-			throw new Exception("Component already belongs to a world. " + this);
-		}
 		World = world;
 	}
 
