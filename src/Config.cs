@@ -129,7 +129,7 @@ public static class Config
 	/// </summary>
 	public static string GetDefaultVillageId()
 	{
-		return "home";
+		return Constants.CANVAS_HOME_ID;
 	}
 
 	public static VFXNodeConfig VFXNodeConfig {
