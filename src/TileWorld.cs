@@ -41,7 +41,6 @@ public class TileWorld
 	public WorldDisplayBridge DisplayBridge { get; private set; }
 	public DeployabilityMap DeployMap { get; private set; }
 	public Decollider Decollider { get; private set; }
-	public WorldLineOfSightTracker LineOfSight { get; private set; }
 
 	/// <summary>
 	/// Drawn from only inside the tick, so replays draw the same numbers.
@@ -51,7 +50,7 @@ public class TileWorld
 	/// <summary>
 	/// For looks only (villagers, drones): never feeds the battle's outcome.
 	/// </summary>
-	public readonly TileRandom UnSyncedRandom = new TileRandom((int)DateTime.Now.Ticks, Environment.TickCount);
+	public readonly TileRandom UnSyncedRandom = new TileRandom((int)DateTime.Now.Ticks);
 
 	public uint TickNumber { get; set; }
 	public float TickDeltaTime { get; private set; }
@@ -115,7 +114,7 @@ public class TileWorld
 		AddWithoutHelpers(DisplayBridge = new WorldDisplayBridge());
 		AddWithoutHelpers(DeployMap = new DeployabilityMap());
 		AddWithoutHelpers(Owners = new WorldEntityOwners());
-		AddWithoutHelpers(LineOfSight = new WorldLineOfSightTracker());
+		AddWithoutHelpers(new WorldLineOfSightTracker());
 
 		setup.AttachWorldComponents(this);
 
