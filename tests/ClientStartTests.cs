@@ -13,7 +13,7 @@ public class ClientStartTests
     {
         EngineLoop.Reset();
         Config.DropGameHandle();
-        Resources.Root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "src", "Data");
+        Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "client-start-" + Guid.NewGuid());
         // The prefabs the start loads, with their scripts, as the ClientHost example stands them in.
         Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));

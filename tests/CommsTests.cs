@@ -14,7 +14,7 @@ public class CommsTests
     [Fact]
     public void QueuedCommandsGoOutInBatchesAndGetTheirReplies()
     {
-        Resources.Root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "src", "Data");
+        Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "comms-" + Guid.NewGuid());
         DeviceSettings.MockedComms = false;
         var globals = Config.Shared.globals;

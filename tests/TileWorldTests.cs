@@ -37,9 +37,7 @@ public class TileWorldTests
     static RespReplay SampleReplay()
     {
         Session.InitHeadless();
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(dir.FullName, "src", "Data"))) dir = dir.Parent;
-        string data = Path.Combine(dir.FullName, "src", "Data");
+        string data = AppDomain.CurrentDomain.BaseDirectory;
         Config.GameHandle.Set(Config.GameHandle.LoadFromFile(Path.Combine(data, "gameconfig.bytes"), Config.Root));
         return ProtoItem.FromBytes<RespReplay>(File.ReadAllBytes(Path.Combine(data, "sample-replay.bytes")), new RakshaRoot());
     }

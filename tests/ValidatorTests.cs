@@ -18,21 +18,10 @@ public class ValidatorCollection
 [Collection("Validator")]
 public class ValidatorTests
 {
-    static readonly string DataDir = FindDataDir();
-
-    static string FindDataDir()
-    {
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(dir.FullName, "src", "Data")))
-        {
-            dir = dir.Parent;
-        }
-        return Path.Combine(dir.FullName, "src", "Data");
-    }
-
+    // The build copies src/Data beside the tests.
     static string Data(string name)
     {
-        return Path.Combine(DataDir, name);
+        return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
     }
 
     static int FreePort()
