@@ -17,10 +17,9 @@ using raksha;
 
 static class ValidatorData
 {
-    static void Main(string[] args)
+    static void Main()
     {
-        string dir = args.Length > 0 ? args[0] : Path.Combine("src", "Data");
-        Directory.CreateDirectory(dir);
+        string dir = Path.Combine("src", "Data");
         File.WriteAllBytes(Path.Combine(dir, "gameconfig.bytes"), ProtoOutput.ToBytes(MakeConfig()));
 
         var layout = new VillageLayout {
