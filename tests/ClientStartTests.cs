@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The tests share the game's static state (Config, Session, the primary world, the frame loop): one at a time.
+// The tests share the game's static state (Config, Session, the primary world, the frame loop, the console): one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class ClientStartTests

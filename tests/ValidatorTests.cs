@@ -8,14 +8,6 @@ using com.torvinex.wolf.validator;
 using raksha;
 using Xunit;
 
-// The validator sets process-wide state (the config in force, thread pool limits, the console), so
-// these run apart from other tests.
-[CollectionDefinition("Validator", DisableParallelization = true)]
-public class ValidatorCollection
-{
-}
-
-[Collection("Validator")]
 public class ValidatorTests
 {
     // The build copies src/Data beside the tests.
