@@ -4,8 +4,7 @@ using raksha;
 
 namespace com.torvinex.wolf.config {
 	/// <summary>
-	/// Sprite asset with the bounds of its scalable centre; the sprite is given by id and looked up
-	/// lazily.
+	/// Sprite asset (by id) with the bounds of its scalable centre.
 	/// </summary>
 	public class ScalingSprite : RakshaItem {
 		public string id = string.Empty;
@@ -19,17 +18,6 @@ namespace com.torvinex.wolf.config {
 
 		public ScalingSprite(RakshaRoot root) : base(root) {
 		}
-
-		[JsonIgnore]
-		public UnityAsset sprite {
-			get {
-				if (_IsPropertyDirty(_sprite, sprite_id)) {
-					_sprite = GetDb<GameConfig>().GetUnityAssetById(sprite_id);
-				}
-				return _sprite;
-			}
-		}
-		private UnityAsset _sprite;
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {

@@ -28,17 +28,6 @@ namespace com.torvinex.wolf.config {
 		}
 
 		[JsonIgnore]
-		public ScalingSprite uiImage {
-			get {
-				if (_IsPropertyDirty(_uiImage, uiImage_id)) {
-					_uiImage = GetDb<GameConfig>().GetScalingSpriteById(uiImage_id);
-				}
-				return _uiImage;
-			}
-		}
-		private ScalingSprite _uiImage;
-
-		[JsonIgnore]
 		public ClientChestTemplate clientChest {
 			get {
 				if (_IsPropertyDirty(_clientChest, clientChest_id)) {

@@ -21,17 +21,6 @@ namespace com.torvinex.wolf.config {
 		}
 
 		[JsonIgnore]
-		public FactionConfig faction {
-			get {
-				if (_IsPropertyDirty(_faction, faction_id)) {
-					_faction = GetDb<GameConfig>().GetFactionConfigById(faction_id);
-				}
-				return _faction;
-			}
-		}
-		private FactionConfig _faction;
-
-		[JsonIgnore]
 		public ScalingSprite uiImage {
 			get {
 				if (_IsPropertyDirty(_uiImage, uiImage_id)) {

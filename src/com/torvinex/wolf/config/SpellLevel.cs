@@ -7,8 +7,6 @@ namespace com.torvinex.wolf.config {
 	/// One level of a spell.
 	/// </summary>
 	public class SpellLevel : RakshaItem {
-		[DefaultValue(0)]
-		public int level;
 
 		public SpellLevel() : base() {
 		}
@@ -18,13 +16,11 @@ namespace com.torvinex.wolf.config {
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
-				case 1: level = _input.ReadIntZ(); break;
 				default: _input.Skip(); break;
 			}
 		}
 
 		public override void Write(ProtoOutput _output) {
-			if (level != 0) _output.WriteZ(1, level);
 		}
 	}
 }

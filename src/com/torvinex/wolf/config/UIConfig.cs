@@ -680,17 +680,6 @@ namespace com.torvinex.wolf.config {
 		private UnityAsset _chestIcon;
 
 		[JsonIgnore]
-		public UnityAsset TroopSelectViewPrefab {
-			get {
-				if (_IsPropertyDirty(_TroopSelectViewPrefab, TroopSelectViewPrefab_id)) {
-					_TroopSelectViewPrefab = GetDb<GameConfig>().GetUnityAssetById(TroopSelectViewPrefab_id);
-				}
-				return _TroopSelectViewPrefab;
-			}
-		}
-		private UnityAsset _TroopSelectViewPrefab;
-
-		[JsonIgnore]
 		public UnityAsset WorkshopPromptPrefab {
 			get {
 				if (_IsPropertyDirty(_WorkshopPromptPrefab, WorkshopPromptPrefab_id)) {
