@@ -157,7 +157,7 @@ public class WolfSocial
         Logger.InfoCh("social", "WolfSocial.StartupTask start");
 
         // Both sign-in waits use this same budget, so with both methods on, the startup can spend
-        // up to twice the timeout. Having a non-empty "cinta" preference picks the other
+        // up to twice the timeout. Having a saved cinta (UniqueDevice) picks the other
         // configured timeout.
         var timeGiven = TimeSpan.FromSeconds(HaveCinta()
             ? Config.Shared.globals.gameCenterLoginTimeoutWithCintaSeconds
@@ -329,7 +329,7 @@ public class WolfSocial
 
     private static bool HaveCinta()
     {
-        return !string.IsNullOrEmpty(EnvironmentPrefs.GetString("cinta", string.Empty));
+        return UniqueDevice.HaveCinta();
     }
 
     // ------------- In-game settings functions ------------- //

@@ -1,10 +1,9 @@
 /// <summary>
-/// The device's saved login, kept in the environment's prefs: Cinta (the device's credential,
-/// null until the first login), Clide (the player's id) and Username (set by the dev login).
+/// The device's saved login, kept in the environment's prefs: Cinta (the device's credential, kept
+/// by UniqueDevice; null until the first login), Clide (the player's id) and Username (set by the dev login).
 /// </summary>
 public class AuthSettings
 {
-    private const string CintaKey = "auth.cinta";
     private const string ClideKey = "auth.clide";
     private const string UsernameKey = "auth.username";
 
@@ -29,14 +28,14 @@ public class AuthSettings
 
     public void Load()
     {
-        Cinta = Get(CintaKey);
+        Cinta = UniqueDevice.HaveCinta() ? UniqueDevice.GetCinta() : null;
         Clide = Get(ClideKey);
         Username = Get(UsernameKey);
     }
 
     public void Save()
     {
-        Set(CintaKey, Cinta);
+        UniqueDevice.SetCinta(Cinta);
         Set(ClideKey, Clide);
         Set(UsernameKey, Username);
         EnvironmentPrefs.Save();
