@@ -34,10 +34,7 @@ namespace raksha
 
         public static T FromBytes<T>(byte[] bytes, RakshaRoot root) where T : ProtoItem
         {
-            var input = new ProtoInput(bytes, root);
-            var item = (T)input.Create(typeof(T));
-            input.ReadFields(item);
-            return item;
+            return (T)Read(bytes, typeof(T), root);
         }
 
         public static T FromStream<T>(Stream stream, RakshaRoot root) where T : ProtoItem
@@ -47,22 +44,12 @@ namespace raksha
             return FromBytes<T>(buffer.ToArray(), root);
         }
 
-        /// <summary>A copy of the item made by writing it and reading the bytes back into a new item of its type.</summary>
-        internal static ProtoItem Copy(ProtoItem item, RakshaRoot root)
+        /// <summary>A new item of the given type read from bytes; a RakshaItem gets the root (see ReadFields).</summary>
+        internal static ProtoItem Read(byte[] bytes, Type type, RakshaRoot root)
         {
-            var input = new ProtoInput(item.ToBytes(256), root);
-            var copy = (ProtoItem)input.Create(item.GetType());
-            input.ReadFields(copy);
-            return copy;
-        }
-
-        object Create(Type type)
-        {
-            if (root != null && type.GetConstructor(new[] { typeof(RakshaRoot) }) != null)
-            {
-                return Activator.CreateInstance(type, root);
-            }
-            return Activator.CreateInstance(type);
+            var item = (ProtoItem)Activator.CreateInstance(type);
+            new ProtoInput(bytes, root).ReadFields(item);
+            return item;
         }
 
         void ReadFields(ProtoItem item)
@@ -264,7 +251,7 @@ namespace raksha
         /// <summary>Creates an item of the given type and reads the nested block under the current key into it.</summary>
         public object ReadObject(Type type)
         {
-            return ReadObject((ProtoItem)Create(type));
+            return ReadObject((ProtoItem)Activator.CreateInstance(type));
         }
 
         /// <summary>Reads every consecutive block under the current key into an array of the element type.</summary>

@@ -39,7 +39,7 @@ namespace raksha
         public ProtoItem DeepCopy()
         {
             var rakshaItem = this as RakshaItem;
-            return ProtoInput.Copy(this, rakshaItem == null ? null : rakshaItem._root);
+            return ProtoInput.Read(ToBytes(256), GetType(), rakshaItem == null ? null : rakshaItem._root);
         }
 
         public static T FromStream<T>(Stream stream, RakshaRoot root) where T : ProtoItem

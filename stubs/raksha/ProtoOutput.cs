@@ -56,12 +56,6 @@ namespace raksha
             Block(Encoding.UTF8.GetBytes(value ?? string.Empty));
         }
 
-        public void Write(uint key, byte[] value)
-        {
-            Header(key, LengthDelimited);
-            Block(value ?? new byte[0]);
-        }
-
         public void Write(uint key, bool value)
         {
             Header(key, Varint);

@@ -135,18 +135,7 @@ namespace raksha
         public T GetDb<T>() where T : RakshaDatabase
         {
             RakshaDatabase db;
-            if (databases.TryGetValue(typeof(T), out db))
-            {
-                return (T)db;
-            }
-            foreach (RakshaDatabase each in databases.Values)
-            {
-                if (each is T)
-                {
-                    return (T)each;
-                }
-            }
-            return null;
+            return databases.TryGetValue(typeof(T), out db) ? (T)db : null;
         }
     }
 
