@@ -11,7 +11,7 @@ namespace JsonFx.Json
     }
 
     /// <summary>The member is written and read under this name.</summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Enum | AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class JsonNameAttribute : Attribute
     {
         public JsonNameAttribute(string jsonName)
@@ -19,6 +19,6 @@ namespace JsonFx.Json
             Name = jsonName;
         }
 
-        public string Name { get; set; }
+        public string Name { get; private set; }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for JsonFx.Json.JsonReader, handed on to Newtonsoft.Json: reads JSON into a given type by
 // the JsonFx stand-in's member rules (see JsonContract.cs).
-using System;
 using System.IO;
 using System.Text;
 using Newtonsoft.Json;
@@ -11,11 +10,7 @@ namespace JsonFx.Json
     {
         readonly TextReader reader;
 
-        public JsonReader(string input) : this(new StringReader(input))
-        {
-        }
-
-        public JsonReader(TextReader input)
+        JsonReader(TextReader input)
         {
             reader = input;
         }
@@ -26,17 +21,12 @@ namespace JsonFx.Json
 
         public static T Deserialize<T>(string value)
         {
-            return new JsonReader(value).Deserialize<T>();
+            return new JsonReader(new StringReader(value)).Deserialize<T>();
         }
 
         public T Deserialize<T>()
         {
-            return (T)Deserialize(typeof(T));
-        }
-
-        public object Deserialize(Type type)
-        {
-            return JsonSerializer.Create(JsonFxContractResolver.Settings(false, false)).Deserialize(reader, type);
+            return (T)JsonSerializer.Create(JsonFxContractResolver.Settings(false, false)).Deserialize(reader, typeof(T));
         }
     }
 }

@@ -17,16 +17,10 @@ namespace JsonFx.Json
     public class JsonWriter : IDisposable
     {
         readonly TextWriter writer;
-        readonly JsonWriterSettings settings;
 
-        public JsonWriter(Stream output) : this(new StreamWriter(output, new UTF8Encoding(false)), new JsonWriterSettings())
+        public JsonWriter(Stream output)
         {
-        }
-
-        public JsonWriter(TextWriter output, JsonWriterSettings settings)
-        {
-            writer = output;
-            this.settings = settings ?? new JsonWriterSettings();
+            writer = new StreamWriter(output, new UTF8Encoding(false));
         }
 
         public static string Serialize(object value)
@@ -41,7 +35,7 @@ namespace JsonFx.Json
 
         public void Write(object value)
         {
-            writer.Write(Serialize(value, settings));
+            writer.Write(Serialize(value));
             writer.Flush();
         }
 
