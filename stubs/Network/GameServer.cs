@@ -4,7 +4,6 @@
 // WolfServiceResp per request, each with the request's id and type and status OK; a user service
 // request (BaseReq) with a BaseResp holding the request's id and type and an empty payload of the
 // request's kind.
-using System.Collections.Generic;
 using raksha;
 using com.torvinex.network.proto;
 
@@ -19,33 +18,35 @@ namespace com.torvinex.network
         {
             if (header.service == "gameservice")
             {
-                var batch = ProtoInput.FromBytes<Batch>(payload, null);
-                var reply = new BatchReply();
-                foreach (var request in batch.requests)
-                {
-                    reply.responses.Add(new Request { id = request.id, type = request.type });
-                }
-                return ProtoOutput.ToBytes(reply);
+                return ProtoOutput.ToBytes(ProtoInput.FromBytes<Batch>(payload, null));
             }
-            var userRequest = ProtoInput.FromBytes<UserRequest>(payload, null);
-            return ProtoOutput.ToBytes(userRequest);
+            return ProtoOutput.ToBytes(ProtoInput.FromBytes<UserRequest>(payload, null));
         }
 
-        /// <summary>BatchReq: the requests under key 20.</summary>
+        /// <summary>
+        /// Read as a BatchReq (the requests under key 20), written as a BatchResp (a reply to each
+        /// request under key 1, the batch's status under key 2).
+        /// </summary>
         class Batch : ProtoItem
         {
-            public List<Request> requests = new List<Request>();
+            Request[] requests = new Request[0];
 
             protected override void ReadKey(int _key, ProtoInput _input)
             {
                 if (_key == 20)
                 {
-                    requests.AddRange((Request[])_input.ReadObjects(typeof(Request)));
+                    requests = (Request[])_input.ReadObjects(typeof(Request));
                 }
                 else
                 {
                     _input.Skip();
                 }
+            }
+
+            public override void Write(ProtoOutput _output)
+            {
+                _output.Write(1, requests);
+                _output.Write(2, StatusOk);
             }
         }
 
@@ -55,8 +56,8 @@ namespace com.torvinex.network
         /// </summary>
         class Request : ProtoItem
         {
-            public int id;
-            public uint type;
+            int id;
+            uint type;
 
             protected override void ReadKey(int _key, ProtoInput _input)
             {
@@ -76,18 +77,6 @@ namespace com.torvinex.network
                     _output.Write(2, type);
                 }
                 _output.Write(3, StatusOk);
-            }
-        }
-
-        /// <summary>BatchResp: the replies under key 1, the batch's status under key 2.</summary>
-        class BatchReply : ProtoItem
-        {
-            public List<Request> responses = new List<Request>();
-
-            public override void Write(ProtoOutput _output)
-            {
-                _output.Write(1, responses.ToArray());
-                _output.Write(2, StatusOk);
             }
         }
 

@@ -17,7 +17,6 @@ namespace com.torvinex.network
     /// <summary>Gets the reply to one request.</summary>
     public interface INetworkResponseListener
     {
-        int TimeoutMilliseconds { get; set; }
         void OnNetworkResponse(NetworkResponse response);
     }
 
