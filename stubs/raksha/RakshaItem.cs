@@ -143,17 +143,15 @@ namespace raksha
     public class ArrayByIdCache : Dictionary<string, object>
     {
         readonly Array array;
-        readonly int length;
 
         public ArrayByIdCache(Array array, int capacity) : base(capacity)
         {
             this.array = array;
-            length = array == null ? 0 : array.Length;
         }
 
         public bool IsValidFor(Array other)
         {
-            return ReferenceEquals(array, other) && (other == null || other.Length == length);
+            return ReferenceEquals(array, other);
         }
     }
 }
