@@ -135,18 +135,7 @@ namespace raksha
         public T GetDb<T>() where T : RakshaDatabase
         {
             RakshaDatabase db;
-            if (databases.TryGetValue(typeof(T), out db))
-            {
-                return (T)db;
-            }
-            foreach (RakshaDatabase each in databases.Values)
-            {
-                if (each is T)
-                {
-                    return (T)each;
-                }
-            }
-            return null;
+            return databases.TryGetValue(typeof(T), out db) ? (T)db : null;
         }
     }
 
@@ -154,17 +143,15 @@ namespace raksha
     public class ArrayByIdCache : Dictionary<string, object>
     {
         readonly Array array;
-        readonly int length;
 
         public ArrayByIdCache(Array array, int capacity) : base(capacity)
         {
             this.array = array;
-            length = array == null ? 0 : array.Length;
         }
 
         public bool IsValidFor(Array other)
         {
-            return ReferenceEquals(array, other) && (other == null || other.Length == length);
+            return ReferenceEquals(array, other);
         }
     }
 }
