@@ -120,9 +120,9 @@ public static class DeviceSettings
 		get
 		{
 			long timestamp;
-			return long.TryParse(PlayerPrefs.GetString("RegistrationTimestamp", "0"), out timestamp) ? timestamp : 0L;
+			return long.TryParse(EnvironmentPrefs.GetString("RegistrationTimestamp", "0"), out timestamp) ? timestamp : 0L;
 		}
-		set { PlayerPrefs.SetString("RegistrationTimestamp", value.ToString(CultureInfo.InvariantCulture)); }
+		set { EnvironmentPrefs.SetString("RegistrationTimestamp", value.ToString(CultureInfo.InvariantCulture)); }
 	}
 
 	public static string LastLaunchedAppVersion

@@ -77,6 +77,7 @@ namespace comms
                     gameCenterId = WolfSocial.GetGameCenterId(),
                     googlePlayId = WolfSocial.GetGooglePlayId(),
                     facebookId = WolfSocial.GetFacebookId(),
+                    googleVerification = WolfSocial.GetGooglePlayIdToken(),
                 };
             }
         }
