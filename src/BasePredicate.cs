@@ -46,6 +46,7 @@ public abstract class BasePredicate : IRequirementFailure {
 		Register<CountryRequirement, CountryPredicate>();
 		Register<ConstantRequirement, ConstantPredicate>();
 		Register<DevicePlatformRequirement, DevicePlatformPredicate>();
+		Register<DateTimeRequirement, DateTimePredicate>();
 
 		// the shortmessage handler can be overridden
 		OnShowShortMessage += (string message) => {

@@ -20,6 +20,7 @@ public class WorldActions  {
         runner.Register<WorldAbilityAction>(WorldAbilityAction);
         runner.Register<WorldDeployTroopAction>(WorldDeployTroopAction);
         runner.Register<WorldVariableAction>(WorldVariableAction);
+        runner.Register<WorldGameEventAction>(WorldGameEventAction);
         runner.Register<WorldWaitAction>(WorldWaitAction);
         runner.Register<WorldPauseAction>(WorldPauseAction);  
         runner.Register<PanCameraAction>(PanCameraAction);
@@ -56,6 +57,13 @@ public class WorldActions  {
             return;
         }
         TileWorld.Primary.Triggers.WorldVariableAction(action);
+    }
+
+    void WorldGameEventAction(WorldGameEventAction action) {
+        if(NoWorld()){
+            return;
+        }
+        TileWorld.Primary.Triggers.TriggerGameEvent(action.type);
     }
 
     void WorldAbilityAction(WorldAbilityAction action){

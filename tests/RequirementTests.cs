@@ -25,4 +25,12 @@ public class RequirementTests
         Assert.False(resources.CanAfford(ResourceType.Premium, 6));
         Assert.True(resources.CanAfford(ResourceType.NA, 100));
     }
+
+    [Fact]
+    public void ADateWindowThatHasEndedIsNotMet()
+    {
+        var predicate = BasePredicate.Create(new DateTimeRequirement { startTime = 1000, endTime = 2000 });
+
+        Assert.False(predicate.Evaluate(new RequirementContext()));
+    }
 }

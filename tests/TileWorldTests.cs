@@ -32,6 +32,22 @@ public class TileWorldTests
         Assert.Equal(BattleDirectorStage.NotStarted, world.BattleDirector.Stage);
     }
 
+    [Fact]
+    public void AGameEventActionFiresTheWorldsMatchingTriggerAndTheSequenceRunsOn()
+    {
+        var world = new TileWorld(new ReplayWorldSetup(new VillageLayout(), RecordedBattleEndingAt(40), new TroopLevelsTO()));
+        TileWorld.Primary = world;
+        bool fired = false;
+        world.Triggers.AddTrigger((e, context) => fired = true, new WorldGameEvent { type = WorldGameEventType.BattleFinished });
+
+        Session.Instance.Actions.Run(new BaseAction[] {
+            new WorldGameEventAction { type = WorldGameEventType.BattleFinished },
+            new WorldVariableAction { key = "after", mode = WorldVariableMode.Set, value = 1f } });
+
+        Assert.True(fired);
+        Assert.Equal(1f, world.Triggers.GetVariable("after"));
+    }
+
     /// <summary>Runs headless as the validator does, so worlds keep their determinism log; sets the
     /// shipped sample config in force and reads the shipped sample replay.</summary>
     static RespReplay SampleReplay()
