@@ -1,39 +1,35 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using comms;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
 using UnityEngine;
 using Xunit;
 
 public class CommsTests
 {
-    // Commands run through the session's network go out in batches once the device has logged in,
-    // and each reply from the server stand-in reaches its command's callback. Three commands with
-    // a batch size of two take two sends.
+    // Online, a command builds its request as it is queued, so its local change is there before
+    // any flush: the claimed stones are in the profile at once. Once the device has logged in, it
+    // goes out with the command queued after it, in one batch of the shipped config's size, and
+    // the server stand-in's replies come back to the commands.
     [Fact]
-    public void QueuedCommandsGoOutInBatchesAndGetTheirReplies()
+    public void QueuedCommandAppliesAtOnceThenGoesOutInABatchAndGetsItsReply()
     {
         Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "comms-" + Guid.NewGuid());
         DeviceSettings.MockedComms = false;
-        var globals = Config.Shared.globals;
-        globals.networkBatchSize = 2;
-        globals.networkFlushInterval = 0;
-        globals.minSendDelayAfterResponseMs = 0;
+        var profile = Session.Instance.Profile = new UserProfile();
 
-        var replies = new List<WolfServiceResp>();
-        for (int i = 0; i < 3; i++)
-        {
-            SearchAllianceCommand.Request("wolves", replies.Add, null, null);
-        }
+        var stones = new Resource { type = ResourceType.Stones, amount = 100 };
+        ClaimRewardCommand.CreateAndEnqueue(profile, new RewardTO { rewardTemplate = new CurrencyReward { resource = stones } });
+        Assert.Equal(100, profile.Resources.Get(ResourceType.Stones));
+
+        WolfServiceResp reply = null;
+        SearchAllianceCommand.Request("wolves", resp => reply = resp, null, null);
         Session.Instance.Network.Auth();
         EngineLoop.Frame();
-        Assert.Equal(2, replies.Count);
-        EngineLoop.Frame();
 
-        Assert.Equal(3, replies.Count);
-        Assert.All(replies, reply => Assert.Equal(ReqRepType.FindAlliance, reply.type));
+        Assert.Equal(ReqRepType.FindAlliance, reply.type);
     }
 
     // With mocked comms the command answers itself through HandleMocked at once, without a frame

@@ -25,6 +25,9 @@ static class ClientHost
         AddManagedPrefab("canvashud", typeof(CanvasHud), typeof(WorldEditorUI));
         AddManagedPrefab("battlehud", typeof(BattleHud));
 
+        if (args.Contains("--online"))
+            return StartOnline(frames);
+
         var login = new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         login.BattleSelf = args.Contains("--battle-self");
         EngineLoop.Run(frames);
@@ -39,6 +42,23 @@ static class ClientHost
             : "world: " + world.Setup.GetType().Name + ", " + world.Entities.Entities.Count + " entities, tick " + world.TickNumber);
         EngineLoop.Quit();
         return world != null && world.TickNumber > 0 ? 0 : 1;
+    }
+
+    // --online: what DevLoginDialog's Start does, in place of OfflineLogin: the online login
+    // (Session.StartPlayingOnline) in the environment the app config selects, against the network
+    // stand-in's in-process game server; the game's own log tells of each batch's reply. The
+    // network's flush timer reads the clock, so here each frame takes its real length.
+    static int StartOnline(int frames)
+    {
+        App.EnsureInit();
+        Session.Instance.StartPlayingOnline(EnvironmentPrefs.environment);
+        for (int i = 0; i < frames; i++)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+        }
+        EngineLoop.Quit();
+        return Session.Instance.Network.IsOnline() ? 0 : 1;
     }
 
     static GameObject AddChildPrefab(Component parent, string name, params Type[] scripts)

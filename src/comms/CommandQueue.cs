@@ -12,6 +12,7 @@ namespace comms
     {
         private readonly List<WolfServiceCommand> queued = new List<WolfServiceCommand>();
         private readonly Dictionary<int, WolfServiceCommand> sent = new Dictionary<int, WolfServiceCommand>();
+        private readonly Dictionary<int, WolfServiceReq> requests = new Dictionary<int, WolfServiceReq>();
 
         /// <summary>
         /// Commands not sent yet.
@@ -19,7 +20,8 @@ namespace comms
         public int Count { get { return queued.Count; } }
 
         /// <summary>
-        /// With mocked comms nothing is ever sent, so the command takes its mocked path at once.
+        /// The command builds its request, and so applies its local change, as it is queued. With
+        /// mocked comms nothing is ever sent, so the command takes its mocked path at once.
         /// </summary>
         public void Enqueue(WolfServiceCommand command)
         {
@@ -28,6 +30,7 @@ namespace comms
                 command.HandleMocked();
                 return;
             }
+            requests[command.Id] = command.CreateRequest();
             queued.Add(command);
         }
 
@@ -37,8 +40,8 @@ namespace comms
         }
 
         /// <summary>
-        /// Takes up to batchSize commands in the order they were queued and builds their requests;
-        /// they then wait in Confirmed for their replies.
+        /// Takes up to batchSize commands in the order they were queued, with the requests built as
+        /// they were queued; they then wait in Confirmed for their replies.
         /// </summary>
         public List<WolfServiceReq> CreateBatch(int batchSize)
         {
@@ -48,7 +51,8 @@ namespace comms
                 WolfServiceCommand command = queued[0];
                 queued.RemoveAt(0);
                 sent[command.Id] = command;
-                batch.Add(command.CreateRequest());
+                batch.Add(requests[command.Id]);
+                requests.Remove(command.Id);
             }
             return batch;
         }
@@ -77,6 +81,7 @@ namespace comms
             queued.RemoveAll(command => command.isRPC);
             foreach (WolfServiceCommand command in offline)
             {
+                requests.Remove(command.Id);
                 command.HandleOffline();
             }
         }
@@ -85,6 +90,7 @@ namespace comms
         {
             queued.Clear();
             sent.Clear();
+            requests.Clear();
         }
 
         public string GetForLog()

@@ -26,8 +26,8 @@ namespace comms {
 
             // Create command to automatically finish the building after some seconds
             var building = cmd.CreatedEntity;
-            // CreatedEntity is only set inside Execute. If Execute has not run by this point, or
-            // the profile was null, it is null and no auto-finish sequence starts.
+            // CreatedEntity is set inside Execute, which ran as the command was queued. If the
+            // profile was null, it is null and no auto-finish sequence starts.
             if (building != null && building.Building.CanFinishWork()) {
                 var finishBuildingWorkCommand = new FinishBuildingWorkCommand(building.Building);
                 finishBuildingWorkCommand.StartSequence();

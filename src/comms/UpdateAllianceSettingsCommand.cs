@@ -19,7 +19,7 @@ namespace comms
 
         /// <summary>
         /// Sends the alliance's current type, message of the day and motto as they stand when the
-        /// batch is built.
+        /// command is queued.
         /// </summary>
         protected override void Execute(com.torvinex.wolf.commands.WolfServiceReq req)
         {

@@ -10,8 +10,8 @@ namespace comms
         private IEnumerable<NotificationPref> disabledNotifications;
 
         /// <summary>
-        /// The sequence is kept and only read when the batch is built, so later changes to the
-        /// source still reach the request.
+        /// The sequence is read as the command is queued, so later changes to the source do not
+        /// reach the request.
         /// </summary>
         public static UpdateDisabledNotificationsCommand CreateAndEnqueue(IEnumerable<NotificationPref> disabledNotifications)
 		{
@@ -23,7 +23,7 @@ namespace comms
         protected override void Execute(WolfServiceReq req)
         {
             req.updateDisabledNotifications = new ReqUpdateDisabledNotifications();
-            // ToArray runs at build time, so a null sequence throws here rather than at enqueue.
+            // ToArray runs as the command is queued, so a null sequence throws at enqueue.
             ArrayUtils.AddToArray(ref req.updateDisabledNotifications.disabledNotifications, disabledNotifications.ToArray());
         }
     }

@@ -24,8 +24,7 @@ namespace comms
 		}
 
         /// <summary>
-        /// Copies the two stored times into the request when the batch is built, so they are the
-        /// values captured at enqueue.
+        /// Copies the two stored times into the request as the command is queued.
         /// </summary>
         protected override void Execute(WolfServiceReq req)
         {

@@ -9,8 +9,7 @@ namespace comms
 		private IEnumerable<string> switches;
 
 		/// <summary>
-		/// The sequence is turned into an array only when the batch is built, so it must still be
-		/// valid then.
+		/// The sequence is turned into an array as the command is queued.
 		/// </summary>
 		public static UpdateSwitchesCommand CreateAndEnqueue(IEnumerable<string> switches)
 		{

@@ -7,8 +7,8 @@ using raksha;
 namespace comms
 {
     /// <summary>
-    /// Base of the player's commands. Session.Instance.Network queues a command; when its batch is
-    /// built the command fills its request in Execute(req), and the reply comes back through
+    /// Base of the player's commands. Session.Instance.Network queues a command; as it is queued
+    /// the command fills its request in Execute(req), and the reply to its batch comes back through
     /// HandleResponse. With mocked comms the queue calls HandleMocked instead and nothing is sent.
     /// </summary>
     public abstract class WolfServiceCommand
@@ -38,7 +38,7 @@ namespace comms
         protected abstract void Execute(WolfServiceReq req);
 
         /// <summary>
-        /// Builds the request when the batch is made, so the command reads the state of that time.
+        /// Builds the request as the command is queued, so the command reads the state of that time.
         /// </summary>
         internal WolfServiceReq CreateRequest()
         {

@@ -146,8 +146,7 @@ namespace comms
         {
             ReqRecordOngoingBattleInput req = new ReqRecordOngoingBattleInput();
             req.battleId = battleId;
-            // playerInputs is enumerated here, when the request is built, not when the command was
-            // enqueued.
+            // playerInputs is enumerated here, as the command is queued.
             ArrayUtils.AddToArray<PlayerInputTO>(ref req.inputs, playerInputs.ToArray());
             req.battleType = battleType;
             baseReq.recordOngoingBattleInput = req;

@@ -2,7 +2,8 @@
 // writer (ProtoOutput): the default gameconfig.bytes (a castle, a defence tower, one troop, its
 // shuttle, the battle canvas and the globals and battle sections the simulation reads; for the
 // client's offline start also the home village, a device profile, the UI, audio and feature-flag
-// sections and the asset ids of the world runner and HUD prefabs), a sample
+// sections and the asset ids of the world runner and HUD prefabs; for its online start the
+// network's batch size and flush interval in ms), a sample
 // replay (RespReplay), and the same battle as a ReqValidateBattle (binary, and JSON for
 // /validate.json) and as the TCP server's ValidatorRequest. In the sample the troop lands and the
 // battle is ended two seconds later, before anything is destroyed, so the recorded result is a
@@ -79,7 +80,7 @@ static class ValidatorData
                     landingZones = new[] { new LandingPadTemplate { bounds = new Bounds {
                         min = new Vector2f { x = 2, y = 18 }, size = new Vector2f { x = 4, y = 4 } } } } },
             },
-            globals = new Globals { defaultCanvasLayout_id = "battle" },
+            globals = new Globals { defaultCanvasLayout_id = "battle", networkBatchSize = 10, networkFlushInterval = 1000 },
             battleConfig = new BattleConfig { battleSecondsGiven = 180, stagedDestructionInterval = 0.1f, tileWorldRunner_id = "tileworldrunner" },
             unityAssets = new[] {
                 new UnityAsset { id = "tileworldrunner", path = "TileWorldRunner" },
