@@ -12,6 +12,7 @@ public class OfflineLogin : MonoBehaviour {
 			Session.Instance.Destroy();
 
 		App.EnsureInit();
+		WolfLogging.StartConsole();
 
 		// BattleSelf opens a debug battle built from the player's own profile, with the intro
 		// skipped. Otherwise a mocked session starts.

@@ -33,6 +33,13 @@ public class WebService : MonoBehaviour
 		//Start the main loop to listen and process requests.
 		StartCoroutine(ListenAndProcess());
 	}
+
+	//Stop listening when the object goes, so the port is free for the next web server.
+	void OnDestroy()
+	{
+		if (listener != null)
+			listener.Stop();
+	}
 	
 	public void AddHandler(string request, RequestHandlerDelegate handler) 
 	{

@@ -5,6 +5,8 @@ using System.Text;
 using comms;
 using UnityEngine;
 using JsonFx.Json;
+using com.torvinex.apelink;
+using com.torvinex.profiler;
 
 /// <summary>
 /// Debug key bindings are created once, by StartConsole, alongside the debug console menus.
@@ -258,6 +260,12 @@ public class WolfLogging
             email.Inverted = true;
             new DebugConsoleMenus( );
             new DebugKeyBindings();
+
+            ApeLink.Initialise ( !Debug.isDebugBuild );
+            ApeLink.Instance.RegisterModule ( new ApeLinkSceneInspectorModule ( ) );
+            ApeLink.Instance.RegisterModule ( new ApeLinkJBConsoleModule ( ) );
+            ApeLink.Instance.RegisterModule ( new ApeLinkBaseEditorModule ( ) );
+            ApeLink.Instance.RegisterModule ( new ApeLinkProfilerModule ( ) );
         }
     }
 

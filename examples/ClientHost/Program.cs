@@ -27,7 +27,12 @@ static class ClientHost
 
         var login = new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         login.BattleSelf = args.Contains("--battle-self");
-        EngineLoop.Run(frames);
+        // Paced at the engine's frame time, so the debug bridge (port 8080) can answer while it runs.
+        for (int i = 0; i < frames; i++)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+        }
 
         var profile = Session.HasProfile ? Session.Instance.Profile : null;
         Console.WriteLine(profile == null ? "profile: none"

@@ -7,6 +7,10 @@ namespace com.torvinex.profiler
 	{
 		public void Load(System.Action<IApeLinkCommand> registerCommand)
 		{
+			registerCommand(new GetLoadTimeReportCommand());
+			registerCommand(new ClearLoadTimeReportCommand());
+			registerCommand(new ToggleLoadTimeProfilingCommand());
+
 			// Start/stop performance test methods
 			registerCommand(new ListTestConfigurationsCommand());
 			registerCommand(new StartPerformanceTestCommand());
