@@ -1,8 +1,8 @@
 // Does Unity's part for the client's offline start and no more: the prefabs the start loads, a
-// GameObject holding OfflineLogin (BattleSelf with --battle-self), the engine stand-in's frame loop
-// run for the given number of frames (default 120), then what the game's own code left behind (the
-// session's profile, the primary TileWorld's setup, entity count and tick number), and the app's
-// quit, on which the game saves the profile that a later BattleSelf start fights against.
+// GameObject holding OfflineLogin (BattleSelf with --battle-self; the online login with --online),
+// the engine stand-in's frame loop run for the given number of frames (default 120), then what the
+// game's own code left behind (the session's profile, the primary TileWorld's setup, entity count
+// and tick number), and the app's quit, on which the game saves the profile that a later BattleSelf start fights against.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -30,7 +30,7 @@ static class ClientHost
 
         var login = new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
         login.BattleSelf = args.Contains("--battle-self");
-        EngineLoop.Run(frames);
+        RunFrames(frames);
 
         var profile = Session.HasProfile ? Session.Instance.Profile : null;
         Console.WriteLine(profile == null ? "profile: none"
@@ -46,19 +46,25 @@ static class ClientHost
 
     // --online: what DevLoginDialog's Start does, in place of OfflineLogin: the online login
     // (Session.StartPlayingOnline) in the environment the app config selects, against the network
-    // stand-in's in-process game server; the game's own log tells of each batch's reply. The
-    // network's flush timer reads the clock, so here each frame takes its real length.
+    // stand-in's in-process game server; the game's own log tells of each batch's reply.
     static int StartOnline(int frames)
     {
         App.EnsureInit();
         Session.Instance.StartPlayingOnline(EnvironmentPrefs.environment);
+        RunFrames(frames);
+        EngineLoop.Quit();
+        return Session.Instance.Network.IsOnline() ? 0 : 1;
+    }
+
+    // Each frame takes its real length (the engine's frame time): the network's flush timer reads
+    // the clock, and the debug bridge (port 8080) answers between frames.
+    static void RunFrames(int frames)
+    {
         for (int i = 0; i < frames; i++)
         {
             EngineLoop.Frame();
             System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
         }
-        EngineLoop.Quit();
-        return Session.Instance.Network.IsOnline() ? 0 : 1;
     }
 
     static GameObject AddChildPrefab(Component parent, string name, params Type[] scripts)
