@@ -1,8 +1,9 @@
-// Does Unity's part for the client's offline start and no more: the prefabs the start loads, a
+// Does Unity's part for the client's starts and no more: the prefabs the start loads, a
 // GameObject holding OfflineLogin (BattleSelf with --battle-self; the online login with --online),
 // the engine stand-in's frame loop run for the given number of frames (default 120), then what the
 // game's own code left behind (the session's profile, the primary TileWorld's setup, entity count
-// and tick number), and the app's quit, on which the game saves the profile that a later BattleSelf start fights against.
+// and tick number), and the app's quit, on which the game saves the profile that a later
+// BattleSelf start fights against.
 using System;
 using System.Linq;
 using UnityEngine;
