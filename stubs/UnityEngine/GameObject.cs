@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): a named, activatable holder of components in a
-// Transform hierarchy. AddComponent calls Awake and OnEnable as Unity does.
+// Transform hierarchy. AddComponent starts serialized array and list fields that are null as empty ones and
+// calls Awake and OnEnable, as Unity does.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -112,6 +114,12 @@ namespace UnityEngine
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
             var component = (Component)Activator.CreateInstance(componentType, true);
+            // As in Unity, a serialized array or List<T> field that the script left null starts empty.
+            for (var type = componentType; type != typeof(Component); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsNotSerialized && !field.IsInitOnly && field.GetValue(component) == null
+                        && (field.FieldType.IsArray || field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                        field.SetValue(component, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
             component.m_GameObject = this;
             m_Components.Add(component);
             var behaviour = component as Behaviour;
