@@ -266,6 +266,7 @@ public class WolfLogging
             ApeLink.Instance.RegisterModule ( new ApeLinkJBConsoleModule ( ) );
             ApeLink.Instance.RegisterModule ( new ApeLinkBaseEditorModule ( ) );
             ApeLink.Instance.RegisterModule ( new ApeLinkProfilerModule ( ) );
+            SAAppPerformanceTester.ConcreteType = typeof ( WolfPerformanceTester );
         }
     }
 

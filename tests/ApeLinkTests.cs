@@ -10,24 +10,47 @@ public class ApeLinkTests
     [Fact]
     public async Task TheOfflineStartBringsUpTheDebugBridgeOnPort8080()
     {
-        EngineLoop.Reset();
-        Config.DropGameHandle();
-        Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "apelink-" + Guid.NewGuid());
-        Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));
+        StartOffline();
+        Assert.Contains("\"id\":\"SceneInspector\"", await Get("listviews/run"));
+    }
 
-        new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
-        EngineLoop.Run(2);
+    [Fact]
+    public async Task StartPerformanceTestRunsTheGamesTesterToItsFrameRateReport()
+    {
+        StartOffline();
+        var report = "";
+        Application.LogCallback keepReport = (text, stack, type) => { if (text.Contains("END OF REPORT")) report = text; };
+        Application.logMessageReceived += keepReport;
+        try
+        {
+            Assert.Equal("true", await Get("startperformancetest/run?Username=me&Environment=ptr&Configuration=default"));
+            EngineLoop.RunUntil(() => report != "", 1000);
+        }
+        finally
+        {
+            Application.logMessageReceived -= keepReport;
+        }
+        Assert.Contains("Screen:fps,", report);
+    }
 
+    static void StartOffline()
+    {
+        ClientStartTests.StartOfflineLogin("apelink-");
+        // Up to the home world, past the scene load on the way, which drops what a command added before it.
+        EngineLoop.Run(60);
+    }
+
+    static async Task<string> Get(string command)
+    {
         var body = Task.Run(() =>
         {
-            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8080/listviews/run");
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8080/" + command);
             request.AutomaticDecompression = DecompressionMethods.GZip;
             using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
                 return reader.ReadToEnd();
         });
         // The web service answers on the frame loop, so frames run while the request waits.
         EngineLoop.RunUntil(() => body.Wait(10), 500);
-        Assert.Contains("\"id\":\"SceneInspector\"", await body);
+        return await body;
     }
 }

@@ -11,10 +11,20 @@ public class ClientStartTests
     [Fact]
     public void OfflineLoginStartedByTheFrameLoopReachesATickingHomeWorld()
     {
+        StartOfflineLogin("client-start-");
+        EngineLoop.Run(60);
+
+        Assert.Same(Session.Instance.Profile.World, TileWorld.Primary);
+        Assert.IsType<CanvasWorldSetup>(TileWorld.Primary.Setup);
+        Assert.True(TileWorld.Primary.TickNumber > 10);
+    }
+
+    internal static void StartOfflineLogin(string dataFolderPrefix)
+    {
         EngineLoop.Reset();
         Config.DropGameHandle();
         Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "client-start-" + Guid.NewGuid());
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), dataFolderPrefix + Guid.NewGuid());
         // The prefabs the start loads, with their scripts, as the ClientHost example stands them in.
         Resources.AddPrefab("Transition/TransitionWolf", typeof(Transition));
         var view = AddManagedPrefab("tileworldrunner", typeof(WorldView)).GetComponent<WorldView>();
@@ -27,11 +37,6 @@ public class ClientStartTests
         AddManagedPrefab("canvashud", typeof(CanvasHud), typeof(WorldEditorUI));
 
         new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
-        EngineLoop.Run(60);
-
-        Assert.Same(Session.Instance.Profile.World, TileWorld.Primary);
-        Assert.IsType<CanvasWorldSetup>(TileWorld.Primary.Setup);
-        Assert.True(TileWorld.Primary.TickNumber > 10);
     }
 
     static GameObject AddManagedPrefab(string id, params Type[] scripts)
