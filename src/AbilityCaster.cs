@@ -127,7 +127,7 @@ public class AbilityCaster : TileWorldComponent
 		{
 			var buildingPosition = GenerateSpawnPosition(castData, ability, World);
 			var building = ability.spawnBuilding;
-			if (castData.Modifier != null)
+			if (castData.Modifier != null && castData.Modifier.overrideSpawnBuilding != null)
 				building = castData.Modifier.overrideSpawnBuilding;
 			TileEntity spawn = World.Factory.Add(building, owner.AssumedOwner, 0, buildingPosition.x, buildingPosition.y);
 			OnSpawnedEnity(ability, castData, owner, spawn);
@@ -237,8 +237,10 @@ public class AbilityCaster : TileWorldComponent
 				}
 			}
 			if(castData.Modifier != null && castData.Modifier.troopSpawnPassiveEffects.Length > 0) {
+				var spawnCast = castData.Clone();
+				spawnCast.Target = spawn;
 				foreach(var p in castData.Modifier.troopSpawnPassiveEffects)
-					EffectsCaster.Add(castData, p);
+					EffectsCaster.Add(spawnCast, p);
 			}
 		}
 
