@@ -164,6 +164,7 @@ public class AbilityState : EntityComponent, ManaDisplayable
 		}
 		if( postCastingLeft <= 0 )
 		{
+			finishedPostCast = true;
 			FinishPostCast();
 		}
 
