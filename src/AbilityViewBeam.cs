@@ -100,6 +100,7 @@ public class AbilityViewBeam
 							nodeType = abilityTemplate.vfxNode;
 						}
 
+						trackedVfxNode = null;
 						if(vfxNodes != null)
 						{
 							GameObject targetNode = (GameObject)VFXUtils.GetNodeOfType(vfxNodes, nodeType);
