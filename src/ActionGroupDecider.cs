@@ -82,7 +82,7 @@ public class ActionGroupDecider
                 string actionString = (actionItem.requirement == null ? string.Empty : actionItem.requirement.id);
                 if (actionItem.requirementList != null && actionItem.requirementList.Count() > 0)
                 {
-                  actionString += "," + string.Join(",", actionItem.requirementList.Select(r => r.id).ToArray());
+                  actionString += "," + string.Join(",", actionItem.requirementList.Select(r => r == null ? "null" : r.id).ToArray());
                 }
                 Logger.InfoCh("actions", "Already running actions (with requirement: " + actionString + " )");
               }
