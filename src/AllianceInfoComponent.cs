@@ -8,10 +8,16 @@ public class AllianceInfoComponent : MonoBehaviour {
 	void Start () 
     {
         Populate();
-        // Subscribed with no matching unsubscribe here; Populate checks the label so a destroyed
-        // label is skipped.
         Session.Instance.Profile.AllianceMembershipChanged += Populate;
 	}
+
+    void OnDestroy()
+    {
+        if (Session.HasProfile)
+        {
+            Session.Instance.Profile.AllianceMembershipChanged -= Populate;
+        }
+    }
 
     private void Populate() 
     {

@@ -38,6 +38,14 @@ public class AllianceLeagueInfo : MonoBehaviour
         }
 	}
 
+    void OnDestroy()
+    {
+        if(automaticallyMyAlliance && Session.HasProfile)
+        {
+            Session.Instance.Profile.AllianceMembershipChanged -= AutoSetup;
+        }
+    }
+
     private void AutoSetup()
     {
         Setup(Session.Instance.MyAlliance);
