@@ -18,9 +18,9 @@ public class AllianceMembersPredicate : Predicate<AllianceMembersRequirement> {
 	}
 
 	public override string GetShortMessage(RequirementContext context) {
-		// Throws if membersRange is missing, although Evaluate and GetGoalProgress accept that
-		// case.
-		return Lang.Tran("alliance-members-required", "min", StringUtils.AddCommasToNumber(this.template.membersRange.min), "You need [min] alliance members.");
+		// A missing membersRange shows the same minimum as GetGoalProgress, as Evaluate accepts
+		// that case.
+		return Lang.Tran("alliance-members-required", "min", StringUtils.AddCommasToNumber(this.GetGoalProgress()), "You need [min] alliance members.");
 	}
 
 	public override int GetGoalProgress() {
