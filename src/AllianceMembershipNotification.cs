@@ -299,7 +299,7 @@ public class AllianceMembershipNotification : NotificationBase, IChatItem {
         }
         else if (membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.Approved) {
             // With no approver name the entry reads as a plain join.
-            if (dictionary.ContainsKey("alliancePlayerName") && dictionary["alliancePlayerName"].Trim().Length > 0) {
+            if (dictionary.ContainsKey("alliancePlayerName") && dictionary["alliancePlayerName"] != null && dictionary["alliancePlayerName"].Trim().Length > 0) {
                 text = Lang.Tran("chat-alliance-approved", dictionary, "[playerName] was approved to join by [alliancePlayerName].");
             }
             else {
