@@ -128,10 +128,10 @@ public class AllianceProjectStatus
 		// Completion is edge-triggered: only the donation that crosses the limit marks the project
 		// complete and raises Completed. A project already at or past the limit never fires again.
 		int limit = (this.Template.resourceRequired == null) ? 0 : this.Template.resourceRequired.amount;
-		bool couldDonate = this.TotalDonated < limit;
+		bool couldDonate = this.TotalDonated < limit || (limit == 0 && !this.Complete);
 		this.TotalDonated += donationAmount;
-		// With no resource requirement the limit is 0, so couldDonate is false and a donation
-		// never completes the project here.
+		// With no resource requirement the limit is 0, so the first donation while incomplete
+		// completes the project here.
 		bool nowComplete = this.TotalDonated >= limit;
 
 		var myClide = Session.Instance.Profile.Clide;
