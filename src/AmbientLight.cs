@@ -78,7 +78,7 @@ public class AmbientLight : MonoBehaviour
 		RenderSettings.ambientMode = mode;
 		RenderSettings.ambientLight = light;
 		RenderSettings.ambientEquatorColor = equatorColour;
-		RenderSettings.ambientSkyColor = skyColour;
+		RenderSettings.ambientSkyColor = mode == AmbientMode.Flat ? light : skyColour;
 		RenderSettings.ambientGroundColor = groundColour;
 		RenderSettings.ambientIntensity = intensity;
 	}
