@@ -28,7 +28,8 @@ public class AnimationEventHook : MonoBehaviour
     public static AnimationEventHook GetOrCreate(GameObject go)
     {
         // Unity overrides equality for destroyed components, but ?? does not use it, so a
-        // destroyed hook that is still referenced would be returned instead of a new one.
-        return go.GetComponent<AnimationEventHook>() ??  go.AddComponent<AnimationEventHook>();
+        // destroyed hook that is still referenced is checked with == instead.
+        AnimationEventHook hook = go.GetComponent<AnimationEventHook>();
+        return hook != null ? hook : go.AddComponent<AnimationEventHook>();
     }
 }

@@ -33,8 +33,8 @@ public class BuildingPortraitMaker : MonoBehaviour
             }
         }
 
-        var spriteTex = sprite.GetComponent<AutoReleaseTextureSprite>() ??
-                     sprite.gameObject.AddComponent<AutoReleaseTextureSprite>();
+        var spriteTex = sprite.GetComponent<AutoReleaseTextureSprite>();
+        if (spriteTex == null) spriteTex = sprite.gameObject.AddComponent<AutoReleaseTextureSprite>();
 
         int size = GetRenderTextureSizeFor(sprite);
         RenderTexture texture = RenderTexture.GetTemporary(size, size, 16);
