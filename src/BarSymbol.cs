@@ -61,6 +61,7 @@ public class BarSymbol : MonoBehaviour, Symbolic
 			// When the cap changes, the other bar is redrawn so both stay on the same scale.
 			if (Cap != cap)
 			{
+				Cap = cap;
 				this.SetSecondaryValue(SecondaryValue);
 			}
 			Cap = cap;
@@ -75,6 +76,7 @@ public class BarSymbol : MonoBehaviour, Symbolic
 		{
 			if (Cap != cap)
 			{
+				Cap = cap;
 				this.SetValue(MainValue);
 			}
 			Cap = cap;
