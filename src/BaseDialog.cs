@@ -167,10 +167,14 @@ public class BaseDialog : SABaseDialog, IUIActionHandler
             var root = RootUI.Instance;
 
             float slideInTime = root.DialogFadeIn;
-            // A non-positive fade skips the tweens, the OnTransitionedIn callback and
-            // ApplyContext, because the return comes first.
+            // A non-positive fade skips the tweens and runs the OnTransitionedIn callback and
+            // ApplyContext at once.
             if (slideInTime <= 0f)
+            {
+                OnTransitionedIn();
+                ApplyContext();
                 return;
+            }
 
             panel.alpha = 0f;
             var tweenAlpha = TweenAlpha.Begin(panel.gameObject, slideInTime, 1f);
