@@ -109,8 +109,10 @@ public class BattleValidatorHttpServer
             O response = responder(request);
             ctx.Response.ContentType = "application/json";
             ctx.Response.StatusCode = 200;
-            var jw = new JsonWriter(ctx.Response.OutputStream);
-            jw.Write(response);
+            using (var jw = new JsonWriter(ctx.Response.OutputStream))
+            {
+                jw.Write(response);
+            }
         };
     }
 
