@@ -45,8 +45,12 @@ public class BattleValidatorServer
 			{
 				while(!clientStream.DataAvailable)
 				{
+					if (tcpClient.Client.Poll(0, SelectMode.SelectRead) && !clientStream.DataAvailable)
+						break;
 					Thread.Sleep(50);
 				}
+				if (!clientStream.DataAvailable)
+					break;
 
 			    ValidatorRequest request;
 			    try
