@@ -35,6 +35,8 @@ public class BioInfoBox : MonoBehaviour
 
                 if (tc != null)
                 {
+                    GameObjectUtils.SetActiveIfExists(classLabel, true);
+                    GameObjectUtils.SetActiveIfExists(classDescLabel, true);
                     if (classLabel != null)
                     {
                         classLabel.text = Lang.Tran(tc.name);
