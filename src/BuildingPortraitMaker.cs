@@ -71,7 +71,7 @@ public class BuildingPortraitMaker : MonoBehaviour
                     // The prefab is loaded here and loaded again by the block below, because pref
                     // still points at the shuttle prefab.
                     yield return ResourceLoader.Instance.LoadAsync(pref.id, obj => prefab = obj as GameObject);
-                    if (sprite == null) yield break;
+                    if (sprite == null) { RenderTexture.ReleaseTemporary(texture); yield break; }
                 }
             }
         }
@@ -86,7 +86,7 @@ public class BuildingPortraitMaker : MonoBehaviour
         if (pref != null)
         {
             yield return ResourceLoader.Instance.LoadAsync(pref.id, obj => prefab = obj as GameObject);
-            if (sprite == null) yield break;
+            if (sprite == null) { RenderTexture.ReleaseTemporary(texture); yield break; }
         }
 
         // Build the capture rig
