@@ -293,6 +293,20 @@ public class BuildingViewComponent : ViewComponent
 				Entity.Status.ReceivedAttack -= this.HandleReceivedAttack;
 			}
 		}
+
+		KillOverlayEffect(damagedEffect);
+		damagedEffect = null;
+		damagedRatioIndex = 0;
+		KillOverlayEffect(constructionEffect);
+		constructionEffect = null;
+		if (constructionUI) {
+			Destroy(constructionUI.gameObject);
+		}
+		constructionUI = null;
+		if (shakeTime > 0f) {
+			shakeTime = 0f;
+			transform.localRotation = Quaternion.identity;
+		}
 	}
 
 	private void HandleReceivedAttack(EntityStatus status, AttackData attackData)
@@ -383,6 +397,14 @@ public class BuildingViewComponent : ViewComponent
 		}
 	}
 
+	private IEnumerator MoveOffscreenAfter(Transform target, float seconds)
+	{
+		yield return new WaitForSeconds(seconds);
+		if (target) {
+			target.position = Constants.OFFSCREEN_LOCATION;
+		}
+	}
+
 	public override void OnKilled()
 	{
 		base.OnKilled();
@@ -431,13 +453,13 @@ public class BuildingViewComponent : ViewComponent
 						Destroy(destroyedEffect, seconds);
 					}
 					else {
-						destroyedEffect.transform.position = Constants.OFFSCREEN_LOCATION;
+						StartCoroutine(MoveOffscreenAfter(destroyedEffect.transform, seconds));
 					}
 					if (GetComponent<PooledObject>() == null) {
 						Destroy(gameObject, seconds);
 					}
 					else {
-						transform.position = Constants.OFFSCREEN_LOCATION;
+						StartCoroutine(MoveOffscreenAfter(transform, seconds));
 					}
 				}
 			}
