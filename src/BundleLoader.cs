@@ -662,8 +662,8 @@ public sealed class BundleLoader : MonoBehaviour
 			var bundlesNames = GetAssetBundleNames (assetId);
 			var assetPath = ResourceLoader.TryGetResPath(assetId);
 			Logger.ErrorCh("asset", 31, "Error loading asset " + assetId + " " + assetPath + 
-				" - no bundles loaded: " + string.Join(",", bundlesNames), new Dictionary<string, string> {
-					{ "bundleNames", string.Join(",", bundlesNames) },
+				" - no bundles loaded: " + string.Join(",", bundlesNames ?? new string[0]), new Dictionary<string, string> {
+					{ "bundleNames", string.Join(",", bundlesNames ?? new string[0]) },
 					{ "assetId", assetId },
 					{ "assetPath", assetPath }
 				});
