@@ -48,13 +48,17 @@ public class ButtonSymbolMessage : MonoBehaviour
 
 	public static ButtonSymbolMessage Get(GameObject go)
 	{
-		// The ?? test uses C# null and skips Unity's destroyed-object check, so a destroyed
-		// component is still returned.
-		return go.GetComponent<ButtonSymbolMessage>() ?? go.AddComponent<ButtonSymbolMessage>();
+		// The == test uses Unity's null check, so a missing or destroyed component is
+		// replaced by a new one.
+		ButtonSymbolMessage comp = go.GetComponent<ButtonSymbolMessage>();
+		if(comp == null) comp = go.AddComponent<ButtonSymbolMessage>();
+		return comp;
 	}
 	
 	public static ButtonSymbolMessage Get(Component c)
 	{
-		return c.GetComponent<ButtonSymbolMessage>() ?? c.gameObject.AddComponent<ButtonSymbolMessage>();
+		ButtonSymbolMessage comp = c.GetComponent<ButtonSymbolMessage>();
+		if(comp == null) comp = c.gameObject.AddComponent<ButtonSymbolMessage>();
+		return comp;
 	}
 }
