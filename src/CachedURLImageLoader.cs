@@ -95,7 +95,7 @@ public class CachedURLImageLoader : MonoBehaviour
 
 		Queue.Add(queue);
 
-		while (!loaded)
+		while (!loaded && (Queue.Contains(queue) || currentImage == queue))
 		{
 			yield return null;
 		}
