@@ -94,9 +94,9 @@ public class CallbackQueue<CallbackType> where CallbackType : class
 			sequence = sequence ++
 		};
 
-		// Duplicate detection uses CompareTo, which matches only on a shared id; sequence keeps
+		// Duplicate detection matches only on a shared id; sequence keeps
 		// other entries distinct.
-		if (!actions.ContainsKey(actionStore))
+		if (string.IsNullOrEmpty(id) || !actions.Keys.Any(k => k.id == id))
 		{
 			actions.Add(actionStore, actionStore);
 		}
