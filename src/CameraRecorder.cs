@@ -40,6 +40,8 @@ public class CameraRecorder : MonoBehaviour
 
 	public string RecordingName;
 
+	private bool nameGenerated;
+
 	//only used when writing out a WebVTT file
 	StreamWriter subtitleWriter;
 
@@ -59,6 +61,7 @@ public class CameraRecorder : MonoBehaviour
 		{
 			if (String.IsNullOrEmpty(RecordingName)) {
 				RecordingName = "recording-" + DateTime.Now.ToString("yyyyMMdd-HHmmss") + "." + extension;
+				nameGenerated = true;
 			}
 
 			// Raw RGB24 frames at the camera's pixel size are piped through stdin; the output name
@@ -112,6 +115,11 @@ public class CameraRecorder : MonoBehaviour
 			// the same time replaces the earlier one.
 			string json = JsonFx.Json.JsonWriter.Serialize(timesToStrings);
 			File.WriteAllText(jsonFile, json);
+
+			if (nameGenerated) {
+				RecordingName = null;
+				nameGenerated = false;
+			}
 
 		}
 	}
