@@ -140,6 +140,7 @@ public class CameraTracker : TileWorldComponent
                 {
                     // While the camera is still, the pending input's tick is pushed forward.
                     this.input.tickNumber = tickNumber;
+                    trackingTick = tickNumber;
                 }
             }
         }
