@@ -325,9 +325,8 @@ public class CanvasContextMenu : WorldDependent
 					if(seconds > 0f)
 					{
 						var time = Canvas_ContextZoomTime;
-						// Restores the saved view only while the camera is still panning; a zero
-						// duration skips the pan-back.
-						if(time > 0f && cam.IsPanning())
+						// Restores the saved view; a zero duration skips the pan-back.
+						if(time > 0f)
 						{
 							cam.SoftPanToPosition(PreCameraPosition.x, PreCameraPosition.z, time, null);
 							cam.AnimateCameraHeight(PreCameraFov, Canvas_ContextZoomTime, null);
