@@ -190,9 +190,8 @@ public class CanvasContextUpgrade : CanvasContextBase {
 			bool bWIP = building.WorkInProgress;
 			if (bWIP) {
 				locKey = "timeLeftToUpgrade";
-				// Time stays 0 while work is in progress, so the label is empty rather than
-				// showing a countdown.
-				time = 0;
+				// While work is in progress the label counts down the remaining time.
+				time = (int)building.GetTimeRemainingToFinish().TotalSeconds;
 			} else {
 				locKey = "timeToUpgrade";
 				BuildingTemplate next = building.FindNextLevel();
