@@ -35,10 +35,7 @@ public class CanvasCtxSections  : CanvasContextUpgrade {
 				(mainSection is CanvasCtxShuttle) && 
 						ClientFeatureFlags.IsFeatureEnabled(ClientFeatureFlags.ClientFeatureType.EmptyShuttleOnTroopSelect)) {
 			
-				if(upgradePage == null)
-				{
-					PopulateUpgradePage();
-				}
+				PopulateUpgradePage();
 				
 				// With the shuttle flag on, the upgrade page takes the main section's place for
 				// good and the page slot is emptied, so later back steps find no page.
