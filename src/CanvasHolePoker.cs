@@ -208,6 +208,9 @@ public class CanvasHolePoker : MonoBehaviour
         pos.y = 0;
         transform.position = pos;
 
+        var previousMesh = meshFilter.sharedMesh;
+        if (previousMesh != null && previousMesh != originalMesh) Destroy(previousMesh);
+
         // With no holes the shared original mesh is used again instead of a copy.
         if (holesOfStationaryBuildings.Count == 0)
         {
@@ -309,6 +312,10 @@ public class CanvasHolePoker : MonoBehaviour
             // because PrepareExtraMesh has already moved the vertices into this mesh's local
             // space.
             meshFilter.mesh.CombineMeshes(combines.ToArray(), true, false);
+            foreach (var combine in combines)
+            {
+                if (combine.mesh != null) Destroy(combine.mesh);
+            }
         }
 
         dirty = false;
@@ -373,10 +380,10 @@ public class CanvasHolePoker : MonoBehaviour
         if (origUv3 != null && origUv3.Length == 0) origUv3 = null;
 
         //Need to create new arrays if they don't exist in the original mesh - they will be filled by interpolation
-        if (origUv0 != null && uv0 == null) uv0 = new Vector2[mesh.vertexCount];
-        if (origUv1 != null && uv1 == null) uv1 = new Vector2[mesh.vertexCount];
-        if (origUv2 != null && uv2 == null) uv2 = new Vector2[mesh.vertexCount];
-        if (origUv3 != null && uv3 == null) uv3 = new Vector2[mesh.vertexCount];
+        if (origUv0 != null && (uv0 == null || uv0.Length == 0)) uv0 = new Vector2[mesh.vertexCount];
+        if (origUv1 != null && (uv1 == null || uv1.Length == 0)) uv1 = new Vector2[mesh.vertexCount];
+        if (origUv2 != null && (uv2 == null || uv2.Length == 0)) uv2 = new Vector2[mesh.vertexCount];
+        if (origUv3 != null && (uv3 == null || uv3.Length == 0)) uv3 = new Vector2[mesh.vertexCount];
 
         for (var vi = 0; vi < mesh.vertexCount; vi++)
         {
