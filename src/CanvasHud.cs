@@ -173,12 +173,12 @@ public class CanvasHud : BaseHudUi {
 	
 	/// <summary>
 	/// Escape closes the innermost layer first: the side bar, then the context menu, and only then
-	/// the player HUD's own action. ContextMenu is used without a null check here.
+	/// the player HUD's own action. ContextMenu may be null here, since its prefab is optional.
 	/// </summary>
 	private void EscKeyHandleOverride() {
 		if (SideBar.Current != null && SideBar.Current.Opened) {
 			SideBar.Current.Close ();
-		} else if (ContextMenu.Opened) {
+		} else if (ContextMenu != null && ContextMenu.Opened) {
 			ContextMenu.Close ();
 		} else {
 			PlayerHud.PerformEscKeyAction();
@@ -598,6 +598,7 @@ public class CanvasHud : BaseHudUi {
 	}
 
 	public void OnDestroy () {
+		AnnounceWarStartedDialog.Display -= this.HideEditMode;
 	}
 
 	/// Feedback Button code
@@ -613,7 +614,7 @@ public class CanvasHud : BaseHudUi {
 	}
 
 	public void CloseContext () {
-		if (ContextMenu.Opened) {
+		if (ContextMenu != null && ContextMenu.Opened) {
 			ContextMenu.Close ();
 		}
 	}
