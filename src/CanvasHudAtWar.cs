@@ -51,15 +51,16 @@ public class CanvasHudAtWar : MonoBehaviour
         {
             parentWidget = transform.parent.GetComponent<UIWidget>();
         }
+        OnEnable();
 	}
 
     /// <summary>
-    /// Assumes a war stage existed at Start. If there was none, contestStage is null and this
-    /// throws every frame.
+    /// Shows the time left on the war stage found at Start. If there was none, contestStage is
+    /// null and the label is left as it is.
     /// </summary>
     void Update()
     {
-        if(timeLabel)
+        if(timeLabel && contestStage != null)
         {
             timeLabel.text = DateUtils.CreateFriendlyTimeSpanString(contestStage.GetTimeToExpire(), string.Empty, false);
         }
