@@ -147,7 +147,7 @@ public class CanvasTroopController : TileWorldComponent
             {
                 if (Session.Instance.Profile.Troops != null)
                 {
-                    TroopLevelTO troopData = Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId(template.troopUpgradePath.id);
+                    TroopLevelTO troopData = template.troopUpgradePath != null ? Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId(template.troopUpgradePath.id) : null;
 
                     if (troopData != null && Session.Instance.Profile.Troops.IsAvailableForOutpost(template))
                     {
