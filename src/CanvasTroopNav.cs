@@ -423,9 +423,8 @@ public class CanvasTroopNav : EntityNavigation
 			{
 				for (int j = -num; j <= num; j++)
 				{
-					// The offset is compared with the map bounds, not the tested tile, so offsets
-					// below 2 on either axis are never tried.
-					if (i >= 2 && j >= 2 && i <= this.World.Setup.Width - 2 && j <= this.World.Setup.Height - 2)
+					// Tiles within 2 of the map edge are never tried.
+					if (desiredPos.x + (float)i >= 2f && desiredPos.y + (float)j >= 2f && desiredPos.x + (float)i <= (float)(this.World.Setup.Width - 2) && desiredPos.y + (float)j <= (float)(this.World.Setup.Height - 2))
 					{
 						result.x = desiredPos.x + (float)i;
 						result.y = desiredPos.y + (float)j;
