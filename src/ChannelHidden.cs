@@ -32,6 +32,7 @@ public class ChannelHidden: MonoBehaviour
 	/// </summary>
 	void Start()
     {
+        wasActive = this.gameObject.activeSelf;
         UpdateSwitch(false);
     }
 
