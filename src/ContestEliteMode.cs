@@ -16,9 +16,9 @@ public class EliteModeInProgress : EliteModeStage {
 		if (state.eliteProgress != null) {
 			bool roundUpdated = false;
 
-			// Round 1 is excluded, so entering the first round never counts as a round won; only a
-			// move to a higher round from round 2 or more does.
-			if (this.CurrentRound > 1 && this.CurrentRound < state.eliteProgress.currentRound) {
+			// An unset round of 0 is excluded, so entering the first round never counts as a round won;
+			// only a move to a higher round from round 1 or more does.
+			if (this.CurrentRound >= 1 && this.CurrentRound < state.eliteProgress.currentRound) {
 				roundUpdated = true;
 			}
 
