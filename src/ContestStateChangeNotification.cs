@@ -26,7 +26,7 @@ public class ContestStateChangeNotification : NotificationBase {
     }
 
     protected override void OnAddedLive() {
-        base.OnAddedAtSync();
+        base.OnAddedLive();
 
         Profile.Contests.UpdateState(state, ContestStateUpdatePeriod.Live);
     }
