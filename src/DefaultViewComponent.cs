@@ -19,7 +19,7 @@ public sealed class DefaultViewComponent : ViewComponent
         if(bcom != null)
         {
             float radius = EntityTemplateCommonUtils.GetPhysicalRadius(bcom);
-            if(radius != 1)
+            if(radius != 0.5f)
             {
                 float diameter = radius * 2f;
                 transform.localScale = new UnityEngine.Vector3(diameter, 1, diameter);
