@@ -127,6 +127,7 @@ public class DeployManaOverlay : DeployRadiusView, IManaParticleAnimator
         if (isDeploying)
         {
             deployingRadiusScale += deployingRadiusScaleSpeed * Time.deltaTime;
+            timeToDestruction -= Time.deltaTime;
 
             // The ring has shrunk to nothing, so the whole overlay goes even if particles remain.
             if (deployingRadiusScale <= 0)
@@ -175,9 +176,8 @@ public class DeployManaOverlay : DeployRadiusView, IManaParticleAnimator
                 // when deploying reduce the rotation ring
                 if (isDeploying)
                 {
-                    // Scales the whole world-space position rather than the offset from the
-                    // centre.
-                    modelPosition = modelPosition * deployingRadiusScale; // animation
+                    // Scales the offset from the centre, so the ring shrinks around the target.
+                    modelPosition = worldCenter + (modelPosition - worldCenter) * deployingRadiusScale; // animation
                 }
                 element.path[i++] = WorldToUIPosition(TileViewUtils.ModelToView(modelPosition));
                 ang += ANGLE_INCREMENT;
@@ -230,9 +230,7 @@ public class DeployManaOverlay : DeployRadiusView, IManaParticleAnimator
             // when deploying reduce the particle size
             if (isDeploying)
             {
-                // Every element's coroutine subtracts deltaTime, so with n particles the shared
-                // timer runs about n times faster than real time.
-                timeToDestruction -= Time.deltaTime;
+                // The shared timer is advanced once per frame in Update.
                 if (timeToDestruction <= 0)
                 {
                     GameObject.Destroy(element.gameObject);
