@@ -107,6 +107,11 @@ public class DeployTechniqueButton : BattleDeployButton, Symbolic
     /// </summary>
     public void SetTroop(TroopTemplate temp, int index, int techniqueLevel)
     {
+        if (TroopTemplate != temp)
+        {
+            TroopEntity = null;
+        }
+
         TroopTemplate = temp;
         this.techniqueLevel = techniqueLevel;
         CheckAbilityDeployable();
