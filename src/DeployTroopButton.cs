@@ -343,7 +343,7 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
                 WorldView.Current.AddTickRateMultiplier(TickRateModifier.Deploy, deployFactor);
             }
 
-            if (CancelButton && HaveSpent)
+            if (CancelButton && !HaveSpent)
             {
                 CancelButton.SetActive(true);
             }
