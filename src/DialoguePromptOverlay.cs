@@ -324,12 +324,13 @@ public class DialoguePromptOverlay : MonoBehaviour, IActionPrompt {
 			if (sequence != null) {
 				sequence.Next();
 			}
+			dialogueItemSequence = null;
 			Close();
 		}
 	}
 
 	/// <summary>
-	/// Closing is deferred one frame. Update may call Close on several frames, and the closed flag
+	/// Closing is deferred one frame. Close may be called more than once, and the closed flag
 	/// keeps PerformClose to a single run.
 	/// </summary>
 	public virtual void Close() {
