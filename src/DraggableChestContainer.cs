@@ -39,8 +39,7 @@ public class DraggableChestContainer : MonoBehaviour
 
 	/// <summary>
 	/// A null or non-chest reward shows the empty container and builds no item. The old item is
-	/// destroyed only while it still sits under the full container, so one that Reclaim reparented
-	/// to this transform is left in place.
+	/// destroyed wherever it sits, including one that Reclaim reparented to this transform.
 	/// </summary>
 	public void Setup(BaseReward chestReward, int quantity)
 	{
@@ -72,7 +71,7 @@ public class DraggableChestContainer : MonoBehaviour
 			bool flag5 = this.fullContainer != null;
 			if (flag5)
 			{
-				bool flag6 = this.DraggableItem != null && this.DraggableItem.transform.parent == this.fullContainer.transform;
+				bool flag6 = this.DraggableItem != null;
 				if (flag6)
 				{
 					UnityEngine.Object.Destroy(this.DraggableItem.gameObject);
@@ -116,8 +115,8 @@ public class DraggableChestContainer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A drop on a collector takes one more from the count after the drag-start decrement, so one
-	/// successful drag lowers the stored count by two in total; a miss restores it.
+	/// A drop on a collector keeps the count lowered by the drag-start decrement, so one
+	/// successful drag lowers the stored count by one in total; a miss restores it.
 	/// </summary>
 	private void ItemDragReleased(DraggableChestItem item, bool collected)
 	{
@@ -135,7 +134,7 @@ public class DraggableChestContainer : MonoBehaviour
 			this.UpdateInactiveDisplay();
 			this.SetAvailable(false);
 			int num = this.quantity;
-			this.quantity = num - 1;
+			this.quantity = num;
 			PopulateUtil.Populate(this.quantityLabel, this.quantity);
 		}
 		else
