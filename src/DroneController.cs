@@ -36,7 +36,7 @@ public class DroneController : TileWorldComponent
                 {
                     constructionList.Add(entity.Building);
                 }
-                else if (entity.Building.TemplateAsBuilding.providesBuilder > 0)
+                if (entity.Building.TemplateAsBuilding.providesBuilder > 0)
                 {
                     AddDrone(entity);
                 }
@@ -54,9 +54,12 @@ public class DroneController : TileWorldComponent
 
     private void HandleOwnedBuildingStartConstruction(EntityBuilding building)
     {
-        for (int i = 0; i < building.TemplateAsBuilding.providesBuilder; i++)
+        if (building.BeingBuilt)
         {
-            AddDrone(building.Entity);
+            for (int i = 0; i < building.TemplateAsBuilding.providesBuilder; i++)
+            {
+                AddDrone(building.Entity);
+            }
         }
 
         // Constructions ending within 10 seconds get no drones, since the flight would outlast the
