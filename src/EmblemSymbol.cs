@@ -46,6 +46,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
     public bool ReleaseMaskFromPoolOnDestoy = true;
 
     private bool dirtyAuto;
+    private bool autoModeStarted;
     private string poolId;
 
     private Texture2D pooledMaskedTexture;
@@ -70,8 +71,8 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 
     /// <summary>
     /// Resolves the inner texture and builds one material per shader; an emblem with no
-    /// InnerEmblemShader has no emblem material, and SetupInternal then fails on a pattern-only
-    /// setup.
+    /// InnerEmblemShader has no emblem material, and SetupInternal then uses the pattern texture
+    /// directly.
     /// </summary>
     private void Awake()
     {
@@ -110,6 +111,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
 
     private void Start()
     {
+        autoModeStarted = true;
         SetupAutoMode();
     }
 
@@ -130,6 +132,11 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
     private void OnDestroy()
     {
         GameObjectUtils.Destroy(emblemMaterial);
+
+        if (autoModeStarted && AutoMode != FlagSymbolAutoMode.Disable && Session.HasProfile)
+        {
+            TeardownAutoMode();
+        }
 
         if (retainedTexture && ResourceLoader.HasInstance())
         {
@@ -187,7 +194,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
                     // The rival is read only at subscribe time; if the war stage returns a
                     // different rival later, the new one is not subscribed here.
                     WarContestStage war = userProfile.Contests.War;
-                    Alliance rival = war.GetRivalAlliance();
+                    Alliance rival = (war == null) ? null : war.GetRivalAlliance();
                     if (rival != null)
                     {
                         rival.Info.FlagUpdated += HandleAutoFlagChange;
@@ -357,7 +364,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
                 }
                 break;
             case FlagSymbolAutoMode.RivalAlliance:
-                Setup(userProfile.Contests.War.GetRivalAlliance());
+                {
+                    WarContestStage war = userProfile.Contests.War;
+                    Setup(war == null ? null : war.GetRivalAlliance());
+                }
                 break;
             case FlagSymbolAutoMode.CanvasPersonalFlag:
                 {
@@ -715,7 +725,10 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
         if (setup.avatar == null)
         {
             material = emblemMaterial;
-            material.mainTexture = setup.pattern;
+            if (material != null)
+            {
+                material.mainTexture = setup.pattern;
+            }
         }
         else
         {
@@ -728,7 +741,7 @@ public class EmblemSymbol : MonoBehaviour, ISerializationCallbackReceiver, Symbo
             InnerTexture.color = setup.patternColour2;
         }
         currentSetup = setup;
-        SetTexture(material.mainTexture, setup.poolId);
+        SetTexture(setup.avatar == null ? setup.pattern : material.mainTexture, setup.poolId);
     }
 
     /// <summary>
