@@ -147,6 +147,16 @@ public class EntityAbilities: EntityComponent
 		// Primary must be cleared first, or the old primary would survive the "PrimaryAbility ==
 		// null" test in the rebuild.
 		PrimaryAbility = null;
+		if( activeState != null && AbilityStates.Contains( activeState ) )
+		{
+			CancelCurrent();
+			if( activeState != null )
+			{
+				activeState.Cancel();
+				activeState = null;
+				Status.RemoveBusyLocker( Abilities );
+			}
+		}
 		SetParentAbilities( Entity );
 	}
 
@@ -233,9 +243,12 @@ public class EntityAbilities: EntityComponent
 		
 		// Carrying over cooldown and post-cast timers stops a swap from giving a free, ready
 		// attack.
-		state.cooldownLeft = oldState.cooldownLeft;
-		state.postCastingLeft = oldState.postCastingLeft;
-		state.takeTurnsPostCast = oldState.takeTurnsPostCast;
+		if( oldState != null )
+		{
+			state.cooldownLeft = oldState.cooldownLeft;
+			state.postCastingLeft = oldState.postCastingLeft;
+			state.takeTurnsPostCast = oldState.takeTurnsPostCast;
+		}
 	}
 
 	public bool CanUse(AbilityTemplate ability)
@@ -491,6 +504,10 @@ public class EntityAbilities: EntityComponent
 			if( this.activeState != null )
 			{
 				this.activeState.Cancel();
+				if( this.activeState != state && this.activeState.OneTimeCast && AbilityStates.Contains( this.activeState ) )
+				{
+					RemoveAbilityState( this.activeState );
+				}
 			}
 
 			this.activeState = state;
