@@ -38,7 +38,7 @@ public class EntityAbilityOnDestroyEffect : EntityEffect
     /// </summary>
     public override int GetManaProduced(int current)
     {
-        if (eff.giveExtraMana)
+        if (eff != null && eff.giveExtraMana)
         {
             BuildingTemplate b = Entity.TemplateAsBuilding;
             if (b != null && b.mana > 0)
