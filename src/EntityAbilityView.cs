@@ -248,6 +248,12 @@ public class EntityAbilityView : ViewComponent
 
 	public override void OnRelease()
 	{
+		for (int i = 0; i < cachedBurstByEventKeys.Count; i++)
+		{
+			Sound.PostStopEvent(cachedBurstByEventKeys[i], base.gameObject);
+		}
+		burstByEvent.Clear();
+		cachedBurstByEventKeys.Clear();
 		base.OnRelease();
 		if (base.Entity != null)
 		{
