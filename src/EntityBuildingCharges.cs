@@ -106,7 +106,7 @@ public class EntityBuildingCharges : EntityComponent
         {
             var remaining = (float) (this.ChargeExpireTime - ServerTime.Instance.GetCurrentTime()).TotalSeconds;
             var total = currentCharge.durationSeconds;
-            return 1 - total - remaining;
+            return remaining / total;
         }
 
         return 0;
