@@ -36,9 +36,6 @@ public class EntityCanvasChangeForm : EntityComponent
 
 	public void DoStartJourney()
 	{
-		couldAutoCast = Entity.Abilities.CanAutoCast;
-		Entity.Abilities.CanAutoCast = false;
-		
 		if (vehicleNavigation != null)
 		{
 			// A journey already under way is rerouted rather than restarted, so prevNavigation
@@ -48,12 +45,18 @@ public class EntityCanvasChangeForm : EntityComponent
 		}
 		else if (Entity.TemplateAsTroop != null && EntityConfigUtils.GetCanvasVehicleBehaviour(Entity.TemplateAsTroop) != null)
 		{
+			couldAutoCast = Entity.Abilities.CanAutoCast;
+			Entity.Abilities.CanAutoCast = false;
 			vehicleNavigation = new CanvasChangedFormNav ();
 			// Kept so EndJourney can re-add it once the vehicle navigation is done.
 			this.prevNavigation = Entity.Navigation;
 			Entity.AddComponent (vehicleNavigation, null);
 			vehicleNavigation.StartJourney(queuedStartJourney, EntityConfigUtils.GetCanvasVehicleBehaviour(Entity.TemplateAsTroop));
 			ChangeForm (true);
+			queuedStartJourney = null;
+		}
+		else
+		{
 			queuedStartJourney = null;
 		}
 	}
@@ -76,8 +79,8 @@ public class EntityCanvasChangeForm : EntityComponent
 			if (countDown < 0) 
 			{
 				Entity.UnpauseForComponent(this);
-				// Unpausing before DoStartJourney matters; if the troop has no vehicle behaviour,
-				// nothing clears queuedStartJourney and this branch runs again every tick.
+				// Unpausing before DoStartJourney matters; DoStartJourney clears queuedStartJourney
+				// whether or not the troop has a vehicle behaviour.
 				DoStartJourney();
 			}
 		}
@@ -137,6 +140,7 @@ public class EntityCanvasChangeForm : EntityComponent
 			CanvasVehicleFormTemplate template = EntityConfigUtils.GetCanvasVehicleBehaviour(Entity.TemplateAsTroop);
 			if (template != null)
 			{
+				couldAutoCast = Entity.Abilities.CanAutoCast;
 				vehicleNavigation = new CanvasChangedFormNav ();
 				this.prevNavigation = Entity.Navigation;
 				Entity.AddComponent (vehicleNavigation, null);
