@@ -91,11 +91,15 @@ public abstract class EntityFactory : TileWorldComponent
             {
                 maxEntityId = item.id;
             }
-            // A duplicate layout id gets a new id from the unique counter. That counter is reset
-            // after the loop, so the new id can collide with a later layout id.
+        }
+        foreach (var item in layout.entities)
+        {
+            // A duplicate layout id gets a new id above every layout id, so it cannot collide
+            // with another layout id.
             if (!seenEntityIds.Add(item.id))
             {
-                uint newId = (uint)GenerateId();
+                uint newId = ++maxEntityId;
+                seenEntityIds.Add(newId);
                 Logger.ErrorCh("tileworld", "Conflicting entity index " + item.id + " reassigned to -> " + newId + " for a " + item.entityId);
                 item.id = newId;
             }
