@@ -92,7 +92,7 @@ public class EntityHealerNavigation : TechniqueNavigation
 
             // Casting waits for delayBeforeSpawning to pass; until then the target is kept but not
             // cast on.
-            if(TargetEntity != null && Entity.Abilities.IsTargetInRangeForAbility(TargetEntity, technique.abilityToCast) && Entity.Abilities.CanCastToTarget(TargetEntity, technique.abilityToCast) && startCountdown <= 0)
+            if(castsDone < technique.maxNumCasts && TargetEntity != null && Entity.Abilities.IsTargetInRangeForAbility(TargetEntity, technique.abilityToCast) && Entity.Abilities.CanCastToTarget(TargetEntity, technique.abilityToCast) && startCountdown <= 0)
             {
                 Entity.Abilities.CastCustomAbility(technique.abilityToCast, new CastData(Entity, TargetEntity, TargetEntity.CenterPosition), OnCastFinished);
             }
