@@ -159,9 +159,8 @@ public sealed class EntityModelFactory : MonoBehaviour
             if (buildingTemplate != null && buildingTemplate.fxGroup != null)
             {
                 int buildingDamageCount = ConfigUtils.GetPoolSize(Config.Shared.globals.buildingDamagePool);
-                // Tagged as attack, so RegisterAttackerEntities removes this entry together with
-                // the attacker entries.
-                RegisterModelTemplate(buildingTemplate.fxGroup.onDeath, buildingDamageCount, ATTACK_TAG);
+                // An empty tag keeps this defender entry out of ClearForTag(ATTACK_TAG).
+                RegisterModelTemplate(buildingTemplate.fxGroup.onDeath, buildingDamageCount, string.Empty);
             }
             #endregion
 
@@ -369,13 +368,13 @@ public sealed class EntityModelFactory : MonoBehaviour
     {
         UnityAsset prefab = EntityTemplateCommonUtils.GetPrefab(template, factionConfig);
         
-        return prefab != null ? prefab.id : null;
+        return prefab != null ? prefab.id : string.Empty;
     }
 
     private static UnityAsset GetUnityAsset(EntityTemplate template, FactionConfig factionConfig)
     {
         string assetId = GetUnityAssetId(template, factionConfig);
-        return Config.SharedBaked.GetUnityAssetById(assetId);
+        return string.IsNullOrEmpty(assetId) ? null : Config.SharedBaked.GetUnityAssetById(assetId);
     }
 
     private GameObject GetModelGameObject(EntityTemplate template, FactionConfig faction)
