@@ -13,8 +13,7 @@ public class EntityOwner : EntityComponent
     public WorldPlayerInfo PlayerInfo { get; private set; }
 
     /// <summary>
-    /// Resolved once and cached; PlayerInfo must be set before first access since DeriveFaction
-    /// dereferences it.
+    /// Resolved once and cached; without PlayerInfo the faction is chosen by side alone.
     /// </summary>
     public FactionConfig Faction
     {
@@ -31,7 +30,7 @@ public class EntityOwner : EntityComponent
     {
         // An explicit faction on the player wins; otherwise the user player gets the profile
         // faction and every other side gets the opposite one.
-        if (PlayerInfo.Faction != null) {
+        if (PlayerInfo != null && PlayerInfo.Faction != null) {
             _faction = PlayerInfo.Faction.Faction;
         }
         else if (IsUserPlayer()) {
@@ -449,6 +448,10 @@ public class EntityOwner : EntityComponent
         if(building.resourceStorageAmount > 0)
         {
             InvalidateCap(building.resourceStorageType);
+        }
+        if(building.extraStoneCap > 0)
+        {
+            InvalidateCap(ResourceType.Stones);
         }
     }
 
