@@ -269,7 +269,9 @@ public class EntityPosition : EntityComponent
 		CalCollisionForces(ignoreWalls, ignoreBuildings, ignoreTroops);
 		// Any collision push is applied at once through Translate; the result tells whether the
 		// entity was pushed.
-		return ApplyCollisionForces(0);
+		bool pushed = ApplyCollisionForces(0);
+		if (!pushed) AnnouceMoved();
+		return pushed;
 	}
 
 	private void AnnouceMoved()
@@ -368,9 +370,8 @@ public class EntityPosition : EntityComponent
 
 	public bool IsInRangeFromOuter(Vector3 pos, float distance)
 	{
-		// The radius is subtracted from the range before squaring, so a radius larger than the
-		// distance yields a negative value whose square is still positive.
-		distance -= PhysicalRadius;
+		// The radius is added to the range before squaring.
+		distance += PhysicalRadius;
 		return Vector3.SqrMagnitude(this.Center - pos) <= distance * distance;
 	}
 
@@ -441,7 +442,7 @@ public class EntityPosition : EntityComponent
 				if (!theParentPosition.CollidesWithBuildings && Entity.TemplateAsBuilding != null) continue;
 				if (!theParentPosition.CollidesWithTroops && Entity.TemplateAsTroop != null) continue;
 
-				DoCollisionCalc(entity, Entity, separationSq, minSeparationSq, minSeparation, separation);
+				DoCollisionCalc(entity, Entity, separationSq, minSeparationSq, minSeparation, -separation);
 			}
 		}
 		
@@ -495,7 +496,7 @@ public class EntityPosition : EntityComponent
 				float moreForce;
 				// Positive when the other entity moves faster than this one; the 0.001 dead zone
 				// keeps near-equal speeds unscaled.
-				moreForce =  otherEntity.Navigation.Velocity.sqrMagnitude - Entity.Navigation.Velocity.sqrMagnitude;
+				moreForce =  otherEntity.Navigation.Velocity.sqrMagnitude - thisEntity.Navigation.Velocity.sqrMagnitude;
 				if(moreForce < -0.001f)
 				{
 					force *= fastMultiplier;
