@@ -17,7 +17,7 @@ public class EntityReflectDmgEffect : EntityEffect {
             TileEntity attacker = attackData.Attacker;
             // When the hit comes from a projectile, the damage is reflected to the entity that
             // fired it.
-            if (attacker.Template is ProjectileTemplate && attacker.ParentEntity != null) {
+            if (attacker != null && attacker.Template is ProjectileTemplate && attacker.ParentEntity != null) {
                 attacker = attacker.ParentEntity;
             }
             if (attacker != null && attacker.Targetable && Owner.IsEnemy(attacker) && (template.maxDistance <= 0f || Position.IsInRange(attacker, template.maxDistance))) {
