@@ -204,6 +204,11 @@ public class EntitySelectableView : ViewComponent {
       if(ObstacleUI){
         Destroy(ObstacleUI.gameObject);
       }
+      if (placeholderEffect)
+      {
+        Destroy(placeholderEffect);
+        placeholderEffect = null;
+      }
       SendMessage("OnDeselected", SendMessageOptions.DontRequireReceiver);
     }
   }
@@ -223,6 +228,11 @@ public class EntitySelectableView : ViewComponent {
     {
       Destroy(ObstacleUI.gameObject);
       ObstacleUI = null;
+    }
+    if (placeholderEffect)
+    {
+      Destroy(placeholderEffect);
+      placeholderEffect = null;
     }
   }
 
