@@ -46,6 +46,9 @@ public class EntitySpeedEffect : EntityEffect {
 
     public override void ApplyToEntityStatSetting(EntityStatSettings settings) {
         base.ApplyToEntityStatSetting(settings);
+        if (speedEffect == null) {
+            return;
+        }
         if (speedEffect.castSpeedMulti != 0f) {
             settings.EffCastSpeedMulti *= speedEffect.castSpeedMulti;
         }
