@@ -128,6 +128,10 @@ public static class EntityStatDisplayUtils
         {
             if (s != null && s.current != null && s.max != null && s.max.value <= s.current.value && s.current.value > 0)
             {
+                if (s.max == s.current)
+                {
+                    s.max = CreateStat(s.current.name, s.current.value, s.current.maxValue);
+                }
                 if (s.current.name.Equals("stats-att-range"))
                 {
                     s.max.value = GameFeatures.Instance.StatDisplay_MaxRange;
@@ -230,6 +234,7 @@ public static class EntityStatDisplayUtils
             PopulateTroopStats(result, (TroopTemplate)template, settings);
         }
 
+        if (manualStats != null)
         {
             foreach (EntityStat manualStat in manualStats)
             {
@@ -484,7 +489,7 @@ public static class EntityStatDisplayUtils
                 float maxDps = maxDmg / castPostcastTime;
                 float avgDps = (minDps + maxDps) / 2;
 
-                EntityStat stat = CreateStat("stats-att-dps", template.damageMultiplier);
+                EntityStat stat = CreateStat("stats-att-dps", avgDps);
 
                 if (avgDps < 0)
                 {
@@ -561,7 +566,10 @@ public static class EntityStatDisplayUtils
                     {
                         substats.Add(dmg);
                     }
-                    substats.Add(rangeStat);
+                    if (rangeStat != null)
+                    {
+                        substats.Add(rangeStat);
+                    }
                     if (typeStat != null)
                     {
                         substats.Add(typeStat);
@@ -579,7 +587,10 @@ public static class EntityStatDisplayUtils
                     {
                         result.Add(attSpd);
                     }
-                    result.Add(rangeStat);
+                    if (rangeStat != null)
+                    {
+                        result.Add(rangeStat);
+                    }
                     if (typeStat != null)
                     {
                         result.Add(typeStat);
