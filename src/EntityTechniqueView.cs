@@ -39,6 +39,10 @@ public sealed class EntityTechniqueView : ViewComponent
         // battle events after release.
         ClearOverlayUI();
 
+        VFXFadeOut.FadeOrDestroy(ramSpeedVfx);
+        ramSpeedVfx = null;
+        ramInProgress = null;
+
 		if (techniqueComponent != null)
 		{
 			techniqueComponent.OnStartTechnique -= OnStartedTechnique;
