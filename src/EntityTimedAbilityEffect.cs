@@ -98,9 +98,8 @@ public class EntityTimedAbilityEffect : EntityEffect
                     return "TriggerTiming due to going above pref count, minTime=" + this.activeTiming.minTime;
                 });
                 TriggerTiming();
-                // Removing the effect runs OnRemoved, but TriggerTiming has already cleared
-                // activeTiming. For the fallback branch to stay out, that depends on OnRemoved
-                // checking stopped, which is now true.
+                // Removing the effect runs OnRemoved after TriggerTiming has cleared activeTiming;
+                // the fallback stays out because a timing was taken off the list.
                 Effects.RemoveEffect(this);
             }
         }
@@ -132,7 +131,7 @@ public class EntityTimedAbilityEffect : EntityEffect
 	{
         base.OnRemoved();
 
-        if (activeTiming == null)
+        if (activeTiming == null && timings.Count == template.timings.Length)
         {
             TriggerAbilities(template.fallbackAbility);
         } else if (!stopped) {
