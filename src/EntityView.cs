@@ -155,11 +155,10 @@ public class EntityView : MonoBehaviour
 
 	private void HandleRemoved (TileEntity obj)
 	{
-		if (viewComponents != null)
 		{
 			// Removal waits until every component reports Removable; if any refuses, the view
 			// stays and nothing retries it here.
-			var canRemove = Array.TrueForAll(viewComponents, delegate(ViewComponent a)
+			var canRemove = viewComponents == null || Array.TrueForAll(viewComponents, delegate(ViewComponent a)
 			{
 				return a.Removable;
 			});
@@ -223,6 +222,7 @@ public class EntityView : MonoBehaviour
 					i.OnRelease();
 				}
 			}
+			viewComponents = null;
 		}
 
 		if (Entity != null)
@@ -234,6 +234,7 @@ public class EntityView : MonoBehaviour
 		if (model != null)
 		{
 			model.Release();
+			model = null;
 		}
 	}
 
