@@ -61,7 +61,7 @@ public class EntityWarriorNavigation : TechniqueNavigation {
 
 		}
 		
-		Entity.Position.SetFlyingOverride(true);
+		Entity.Position.SetFlyingOverride(technique != null);
 
 	}
 
@@ -69,6 +69,7 @@ public class EntityWarriorNavigation : TechniqueNavigation {
 
 		if (hasHitTarget) {
 			Travelling = false;
+			Entity.Position.SetFlyingOverride(false);
 			endCountdown -= deltaTime;
 		}
 		else 
@@ -132,7 +133,7 @@ public class EntityWarriorNavigation : TechniqueNavigation {
 						// the ability instead of pierce damage.
 						if (building == TargetEntity || buildingsHit.Count == technique.numHits -1)
 						{
-							Entity.Abilities.CastCustomAbility(technique.abilityToCast, CreateCastData(Entity, TargetEntity, TargetEntity.CenterPosition), OnAbilityFinished, null);
+							Entity.Abilities.CastCustomAbility(technique.abilityToCast, CreateCastData(Entity, building, building.CenterPosition), OnAbilityFinished, null);
 						}
 						else
 						{
