@@ -13,6 +13,7 @@ public class FeatureFlagsUI : MonoBehaviour {
 
     private static FeatureFlagsUI instance = null;
     private Transition.Lock uiLock;
+    private bool closed = false;
 
     public static FeatureFlagsUI Create() {
         var go = new GameObject("FeatureFlagsUI");
@@ -50,12 +51,16 @@ public class FeatureFlagsUI : MonoBehaviour {
         }
 
         RootUI.Instance.TouchControlsEnabled = true;
+        closed = true;
 
         instance = null;
         Destroy(gameObject);
     }
 
     public void OnGUI() {
+        if (closed) {
+            return;
+        }
         RootUI.Instance.TouchControlsEnabled = false;
 
         if (bgTexture == null) {
@@ -493,14 +498,20 @@ public class FeatureFlagsUI : MonoBehaviour {
 
             GUILayout.Label(l.Count + " entries", style);
             GUILayout.Space(optionsSize);
-            if (GUILayout.Button("Add Entry", style)) {
-                // A boxed int is added, which only suits lists that accept int elements.
-                l.Add(0);
+            if (!l.IsFixedSize && GUILayout.Button("Add Entry", style)) {
+                // A default of the element type is added; non-generic lists get a boxed int.
+                Type listType = l.GetType();
+                object entry = 0;
+                if (listType.IsGenericType) {
+                    Type elemType = listType.GetGenericArguments()[0];
+                    entry = elemType.IsValueType ? Activator.CreateInstance(elemType) : null;
+                }
+                l.Add(entry);
             }
 
             GUILayout.Space(optionsSize);
 
-            if (l.Count > 0 && GUILayout.Button("Remove Entry", style)) {
+            if (!l.IsFixedSize && l.Count > 0 && GUILayout.Button("Remove Entry", style)) {
                 l.RemoveAt(l.Count-1);
             }
 
