@@ -18,11 +18,11 @@ public class FontReplacementSetLoader : MonoBehaviour
 
     static bool TryApplyCustomFont(UnityAsset customFontAsset, Action completeCallback)
 	{
-		var obj = (GameObject) ResourceLoader.Instance.Load(customFontAsset);
+		var obj = ResourceLoader.Instance.Load(customFontAsset) as FontReplacementSet;
 
 		if(obj != null)
 		{
-			var customFonts = obj.GetComponent<FontReplacementSet>();
+			var customFonts = obj;
 			customFonts.Replace();
 
 			completeCallback();
