@@ -181,12 +181,13 @@ public class GameFeatures
         if (fieldValue is int)
         {
             // int.Parse, float.Parse and bool.Parse throw on malformed text. That exception aborts
-            // this pair only. These parses use the current culture.
+            // this pair only. The int parse uses the current culture; the float parse uses the
+            // invariant culture.
             return int.Parse(newValue);
         }
         else if (fieldValue is float)
         {
-            return float.Parse(newValue);
+            return float.Parse(newValue, System.Globalization.CultureInfo.InvariantCulture);
         }
         else if (fieldValue is bool)
         {
