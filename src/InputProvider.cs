@@ -23,15 +23,14 @@ public abstract class InputProvider : TileWorldComponent
 	{
 		if (troop != null)
 		{
-			// The trigger only fires for a non-null troop, but the lines below read troop.id
-			// without a check.
+			// The trigger only fires for a non-null troop.
 			World.Triggers.TriggerDeployEvent(false, troop.id, true);
 		}
 	
 		PlayerInputTO input = new PlayerInputTO();
 		input.type = PlayerInputTO.Type.DeployTroop;
 		input.deployTroop = new PlayerInputDeployTroopTO();
-		input.deployTroop.troopId = troop.id;
+		input.deployTroop.troopId = troop != null ? troop.id : null;
 		input.deployTroop.x = x;
 		input.deployTroop.y = y;
 		input.deployTroop.techniqueLevel = techniqueLevel;
