@@ -130,9 +130,9 @@ public class InputRecorder : BaseInputRecorder
 				int reward = storedResources.Get(ResourceType.Honour);
 				result.attackerHonourChange = reward;
 
-				// Event points are read from the defensive owner's profile and only on an attacker
+				// Event points are read from the offensive owner's profile and only on an attacker
 				// win.
-				UserProfile userProfile = World.DefensiveOwner.PlayerInfo == null ? null : World.DefensiveOwner.PlayerInfo.Profile as UserProfile;
+				UserProfile userProfile = World.OffensiveOwner.PlayerInfo == null ? null : World.OffensiveOwner.PlayerInfo.Profile as UserProfile;
 				if (userProfile != null)
 				{
 					int currentBalance = userProfile.EventPoints.eventPoints;
