@@ -961,10 +961,10 @@ public class IsoCamera : MonoBehaviour
 
 	public void PanFromPositionToCurrent(float x, float y, float time)
 	{
-		// Snaps to the given point with the default tween, then reads the new center and pans to
-		// it over the given time.
-		PanToPosition(x, y);
+		// Reads the current center, snaps to the given point, then pans back to that center over
+		// the given time.
 		var gp = GetCameraCenterInGround();
+		PanToPosition(x, y, 0.0f);
 		PanToPosition(gp.x, gp.z, time);
 	}
 
