@@ -84,7 +84,7 @@ public class LeaderboardItem : MonoBehaviour
 
         // item is dereferenced here, so a null item throws even though the block above tolerates
         // it.
-        string playerName = item.player == null ? item.playerName : item.player.profile.name;
+        string playerName = item.player == null || item.player.profile == null ? item.playerName : item.player.profile.name;
 
         PopulateUtil.Populate(this.NameLabel, playerName);
         if(IconAndName) {
@@ -332,6 +332,8 @@ public class LeaderboardItem : MonoBehaviour
 
 	public void Populate(Alliance alliance, int positionIndex, System.Action onCloseCallback = null)
     {
+        visitName = null;
+        clide = null;
         this.Item = alliance;
 
 		this.PositionIndex = positionIndex;
