@@ -88,6 +88,7 @@ public abstract class LeaderboardLoader<ItemType> : BaseLeaderboardLoader
             Table.RemoveAll();
         }
 
+        reachedEnd = false;
         RequestNext();
     }
 
@@ -208,13 +209,14 @@ public abstract class LeaderboardLoader<ItemType> : BaseLeaderboardLoader
 
     protected void OnPopulatedCellIndex(int cellIndex) {
         // With 30 loaded and offset 5, showing cell 25 or later asks for the next page.
-        if(cellIndex >= list.Count - NextRequestOffset) {
+        if(cellIndex >= filteredList.Count - NextRequestOffset) {
             RequestNext();
         }
     }
 
     protected void OnOffline()
     {
+        requesting = false;
         if(this) {
 			TriggerFailed();
 		}
