@@ -617,6 +617,8 @@ public class LiveConfigHandle : ConfigHandle<LiveConfig>
         //  add the requirement as one of the requirements
         if (pointsEventType == PointsEventType.Alliance)
         {
+            if (requirements == null)
+                requirements = new string[0];
             var hasRequiredAllianceMemberPresent = requirements.Any(requirementId =>
             {
                 var profileRequirement = Config.Shared.GetRequirementById(requirementId) as ProfileRequirement;
