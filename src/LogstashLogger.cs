@@ -272,6 +272,19 @@ public class LogstashLogger : Loggable
 		}
 
 		task = null;
+
+		// The queue is empty, so the saved report has been sent and is no longer needed.
+		try
+		{
+			lock (fileLock)
+			{
+				File.Delete(GetCrashLogFilename());
+			}
+		}
+		catch (Exception exception)
+		{
+			UnityEngine.Debug.LogWarning("Failed to remove crashlog: " + exception);
+		}
 	}
 
 	private void AddStandardFields(Dictionary<string, string> fields)
