@@ -39,7 +39,7 @@ public class ManaSlot : MonoBehaviour, IManaParticleAnimator
 			}
 			// Destroy is deferred to the end of the frame, so the element's fields can still be
 			// cleared on the following lines.
-			Destroy(ManaElement);
+			Destroy(ManaElement.gameObject);
 			ManaElement.ManaSlot = null;
 			ManaElement = null;
 		}
