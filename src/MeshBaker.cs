@@ -148,8 +148,8 @@ public sealed partial class MeshBaker
 
     /// <summary>
     /// Each returned batch shares one material and stays within VertexLimitPerBatch, unless a
-    /// single mesh exceeds the limit by itself. Renderers without a mesh are dropped, but an empty
-    /// batch can still be returned.
+    /// single mesh exceeds the limit by itself. Renderers without a mesh are dropped, and empty
+    /// batches are not returned.
     /// </summary>
     private SkinnedMeshRenderer[][] SplitIntoBatches(SkinnedMeshRenderer[] meshRenderers)
     {
@@ -192,6 +192,7 @@ public sealed partial class MeshBaker
             }
         }
 
+        groups.RemoveAll(g => g.Count == 0);
         var result = new SkinnedMeshRenderer[groups.Count][];
         for (int i = 0; i < result.Length; i++)
         {
@@ -214,7 +215,7 @@ public sealed partial class MeshBaker
         mesh.triangles = source.triangles;
         mesh.uv = (AttributesToBake & Attributes.UV) == 0 ? null : source.uv;
         mesh.uv2 = (AttributesToBake & Attributes.UV1) == 0 ? null : source.uv2;
-        mesh.uv2 = (AttributesToBake & Attributes.UV2) == 0 ? null : source.uv2;
+        mesh.uv3 = (AttributesToBake & Attributes.UV2) == 0 ? null : source.uv3;
         mesh.colors32 = (AttributesToBake & Attributes.Color) == 0 ? null : source.colors32;
         mesh.normals = (AttributesToBake & Attributes.Normal) == 0 ? null : source.normals;
         mesh.tangents = (AttributesToBake & Attributes.Tangent) == 0 ? null : source.tangents;
