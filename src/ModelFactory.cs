@@ -159,7 +159,7 @@ public sealed class ModelFactory : MonoBehaviour
 
     public void Clear(string tag)
     {
-        Clear(a => MatchesTag(a, tag));
+        Clear(a => MatchesTag(templatesToPools[a], tag));
     }
 
     public void Clear(GameObject template)
