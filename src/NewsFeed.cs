@@ -32,6 +32,9 @@ public class NewsFeed : BaseDialog {
         var stories = Config.NewsHandle.GetStories();
 
         var story = Config.NewsHandle.GetFirstStory(stories);
+        if (story == null) {
+            yield break;
+        }
 
         foreach (var item in story.items.Where(i => i.enabled)) {
             // Make sure the background images are loaded ready for the newsfeed
