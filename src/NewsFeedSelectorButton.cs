@@ -25,7 +25,7 @@ public class NewsFeedSelectorButton : MonoBehaviour {
             });
 
             PopulateUtil.Activate(Label, item.thumbnailText);
-        } else {
+        } else if (Image) {
             Image.mainTexture = null;
         }
 
