@@ -143,10 +143,12 @@ public class NotificationsManager {
     }
 
     /// <summary>
-    /// Debug messages have no id, so the duplicate check sees every one of them with the same id.
+    /// Debug messages have no server id, so each is given a local id from its time and text for the
+    /// duplicate check; the same message pushed again on a later config change stays a duplicate.
     /// </summary>
     public void AddDebugMessage(DebugMessage message) {
         var notificationTo = new NotificationTO {
+            id = "debug:" + message.startTime + ":" + message.endTime + ":" + message.translatedMessage + ":" + message.message,
             type = NotificationType.SystemMessage,
             timestamp = (long)message.startTime,
             systemMessage = new SystemMessageTO {
