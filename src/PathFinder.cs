@@ -88,6 +88,7 @@ public class PathFinder
 			PathNode pop = data[0];
 			--size;
 			data[0] = data[size];
+			data[0].heapIndex = 0;
 			HeapifyDown(0);
 			return pop;
 		}
