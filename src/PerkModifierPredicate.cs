@@ -22,8 +22,8 @@ public class PerkModifierPredicate : Predicate<PerkModifierRequirement>
 
     public override string GetShortMessage(RequirementContext context)
     {
-        // The message reads valueRange without the null guard used in Evaluate.
-        return Lang.Tran("perk-" + this.template.perkModifier.ToString().ToLower() + "-required", "min", StringUtils.AddCommasToNumber(template.valueRange.min), null);
+        // The message shows 0 as the minimum when no range is configured.
+        return Lang.Tran("perk-" + this.template.perkModifier.ToString().ToLower() + "-required", "min", StringUtils.AddCommasToNumber(template.valueRange == null ? 0 : template.valueRange.min), null);
     }
 
     public override int GetGoalProgress()
