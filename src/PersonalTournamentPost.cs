@@ -39,7 +39,7 @@ public class PersonalTournamentPost : PersonalTournamentStage {
         UserHaveSeen = true;
 
         // A dialog set in the tournament's own config wins over the shared UI default.
-        var dialog = Confg.finishedDialog ?? Config.UIConfig.contestFinishedDialog;
+        var dialog = Confg?.finishedDialog ?? Config.UIConfig.contestFinishedDialog;
         if (dialog == null) {
             return;
         }
