@@ -431,6 +431,7 @@ public class PlayerSquads : PlayerComponent
             BattleTroopTO battleTroopTO = new BattleTroopTO();
             battleTroopTO.troopConfigId = troop.id;
             battleTroopTO.shuttleId = shuttle.template.id;
+            battleTroopTO.techniqueLevel = Profile.Troops.GetTechniqueLevelForTemplate(troop);
             ArrayUtils.AddToArray<BattleTroopTO>(ref setup.troops, battleTroopTO);
         }
         
@@ -442,6 +443,10 @@ public class PlayerSquads : PlayerComponent
     private void CheckShuttles()
     {
         bool mustUpdateBattleSetups = false;
+        if (_squads == null)
+        {
+            GetActiveShuttle();
+        }
         int squadsAllowed = GetSquadCount();
 
         // Adds or trims squads from the end to match the allowed count. Any change is sent.
