@@ -690,8 +690,8 @@ public class PlayerTroops : PlayerComponent
     }
 
     /// <summary>
-    /// Instant level-up: the costs of the next level are spent before the XP check, so they are
-    /// spent even when XP is short and the troop does not change. Leftover XP carries over, for
+    /// Instant level-up: the costs of the next level are spent only when the XP check passes and
+    /// the troop changes. Leftover XP carries over, for
     /// example 120 xp with 100 required leaves 20. A missing target template is only logged, and
     /// the next line will then throw.
     /// </summary>
@@ -706,14 +706,13 @@ public class PlayerTroops : PlayerComponent
                       sourceTroopTemplate.troopUpgradePath_id);
         }
 
-        Profile.Resources.Spend(targetTroopTemplate.costs);
-
         var ok = false;
 
         var sparkCost = targetTroopTemplate.xpRequired;
         var sparkLeft = troopLevel.xp - sparkCost;
         if (sparkLeft >= 0)
         {
+            Profile.Resources.Spend(targetTroopTemplate.costs);
             troopLevel.troopId = targetTroopTemplate.id;
             troopLevel.xp = sparkLeft;
             ok = true;
