@@ -41,7 +41,7 @@ public class PointsEventAboutPanel : PointsEventPanel {
             }
 
             var _hero_name = string.Empty;
-            if (baseUpgradePath != null) {
+            if (baseUpgradePath != null && baseUpgradePath.troopIdentity != null) {
                 Dictionary<string, string> _dictionary = new Dictionary<string, string> ();
                 _dictionary.Add ("troopName", Lang.Tran (baseUpgradePath.troopIdentity.name));
                 _hero_name = Lang.Tran ("points-event-troop-reward", _dictionary, "[troopName]");
