@@ -113,6 +113,7 @@ public class PointsEventRankRewardsPanel : PointsEventPanel
 				{
 					cellIndex++;
 					Logger.WarnCh("liveevent", "Skip missing reward " + rewardId + " for tier " + tierIndex);
+					return null;
 				}
 			}
 			cellIndex -= tier.rewards.Length;
