@@ -42,6 +42,7 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
     private int myLeaderboardTierIndex = -2;
     private int visibleCellPositionTop;
     private int visibleCellPositionBottom;
+    private int requestOffset;
 
     public override string trackingTag
     {
@@ -66,6 +67,7 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
     {
         if (PointsEvent != null)
         {
+            requestOffset = offset;
             new GetPointsEventTierLeaderboard
             {
                 EventId = PointsEvent.id,
@@ -188,9 +190,8 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
 
     private List<AllianceOrHeader> GetAllianceAndHeaders(com.torvinex.wolf.commands.RespAlliancePointsEventLeaderboard pointsEventLeaderboard)
     {
-        // Position runs across all tiers and restarts at 0 for every page, not from the request
-        // offset.
-        var position = 0;
+        // Position runs across all tiers and starts from the request offset of this page.
+        var position = requestOffset;
         List<AllianceOrHeader> allianceAndHeaders = new List<AllianceOrHeader>();
         if (pointsEventLeaderboard.tiers != null)
         {
@@ -268,9 +269,9 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
 
     private void MyLeaderboardData(com.torvinex.wolf.commands.RespAlliancePointsEventLeaderboard pointsEventLeaderboard)
     {
-        myLeaderboardItem = pointsEventLeaderboard.playerEntry;
-        if (myLeaderboardItem != null)
+        if (pointsEventLeaderboard.playerEntry != null)
         {
+            myLeaderboardItem = pointsEventLeaderboard.playerEntry;
             PopulateMyLeaderboardItem(myLeaderboard, myLeaderboardItem);
             PopulateMyLeaderboardItem(myLeaderboardTop, myLeaderboardItem);
 
