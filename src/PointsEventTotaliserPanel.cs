@@ -69,6 +69,13 @@ public class PointsEventTotaliserPanel : PointsEventPanel
     public override void SetEvent(PointsEvent pointsEvent)
     {
         base.SetEvent(pointsEvent);
+        if(Session.HasProfile)
+        {
+            Session.Instance.Profile.EventPoints.Changed -= SetUpPrestige;
+            Session.Instance.Profile.EventPoints.Prestiged -= Populate;
+            Session.Instance.Profile.EventPoints.Changed += SetUpPrestige;
+            Session.Instance.Profile.EventPoints.Prestiged += Populate;
+        }
         Populate();
     }
 
@@ -220,12 +227,12 @@ public class PointsEventTotaliserPanel : PointsEventPanel
                 currentPrestigeText = levelStr.ToString();
             }
 
-            // The level/total text reads the profile without checking HasProfile.
+            // The level/total text reuses the level worked out above.
             if(PointsEvent.maxEventRunThroughs >= 0)
             {
                 var tranData = new Dictionary<string, string>
                 {
-                    { "prestige-level", (Session.Instance.Profile.EventPoints.prestigeLevel + 1).ToString() },
+                    { "prestige-level", currentPrestigeText },
                     { "prestige-total", PointsEvent.maxEventRunThroughs.ToString() }
                 };
                 currentPrestigeText = Lang.Tran("prestige-level", tranData, "[prestige-level]/[prestige-total]");
@@ -247,7 +254,7 @@ public class PointsEventTotaliserPanel : PointsEventPanel
     {
 
         // A missing rewards record counts as able to earn more, which keeps the name white.
-        UserEventPointsRewards userRewards = Session.Instance.Profile.EventPointsRewards;
+        UserEventPointsRewards userRewards = Session.HasProfile ? Session.Instance.Profile.EventPointsRewards : null;
 
         bool canEarnMore = userRewards == null || userRewards.CanEarnMoreTotalizerRewards(rewardId);
 
