@@ -74,7 +74,10 @@ public class PostBattleScreen : BaseDialog
             }
 
             //Update this variable after showing it
-            Session.Instance.Profile.Records.LastBattleWonInCurrentSession = director.UserWon;
+            if (director != null && Session.Exists && Session.Instance.Profile != null)
+            {
+                Session.Instance.Profile.Records.LastBattleWonInCurrentSession = director.UserWon;
+            }
         }
 
         if (restartButton != null)
