@@ -67,7 +67,7 @@ public class ProductionViewComponent : ViewComponent
                 // result.
                 float num = Mathf.Clamp01(((float) this.harvestable) / ((float) this.resourceHarvest.ResourceCap));
                 num = 1f - num;
-                state.normalizedTime = num * state.length;
+                state.normalizedTime = num;
                 this.resourceAnimation.Play(state.name);
             }
         }
@@ -186,7 +186,7 @@ public class ProductionViewComponent : ViewComponent
                     // Speed zero freezes the clip; time is set directly, so 50 of a cap of 100
                     // shows the midpoint.
                     state.normalizedSpeed = 0f;
-                    state.normalizedTime = num2 * state.length;
+                    state.normalizedTime = num2;
                     if (!this.resourceAnimation.IsPlaying(state.name))
                     {
                         this.resourceAnimation.Play(state.name);
