@@ -21,8 +21,7 @@ public class ProjectStatusNotification : NotificationBase {
 	public override void PopulateFromTo(NotificationTO notificationTo) {
 		base.PopulateFromTo(notificationTo);
 		this.status   = notificationTo.projectStatus;
-		// The template may be null for an unknown id; later steps check it, but SetupToast does
-		// not.
+		// The template may be null for an unknown id; later steps check it.
 		this.template = Config.Shared.GetAllianceProjectById(status.projectTemplateId);
 	}
 
@@ -72,7 +71,7 @@ public class ProjectStatusNotification : NotificationBase {
 	}
 
 	protected override void SetupToast(Toast toast) {
-		if (toast.Labels) {
+		if (toast.Labels && template != null) {
 			Dictionary<String, String> replacements = new Dictionary<String, String>{
 				{"ProjectName", Lang.Tran(template.name)}
 			};
