@@ -21,7 +21,7 @@ public class ProjectilePathRocket : ProjectilePath
 	
 	public override void Init( ViewComponent entity, Vector3 startPos, Vector3 endPos, FlightPathTemplate temp)
 	{
-		base.Init(entity, startPos, endPos, template);
+		base.Init(entity, startPos, endPos, temp);
 	
 		template = temp as FlightPathRocket;
 		
