@@ -614,7 +614,7 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
                     InternalLabel.text = InternalAmountPrefix + text + AmountPostfix;
                     InternalLabel.gameObject.SetActive(value: true);
                 }
-                else if (InternalCounters.Length > 0)
+                else if (InternalCounters != null && InternalCounters.Length > 0)
                 {
                     InternalLabel.gameObject.SetActive(value: false);
                 }
