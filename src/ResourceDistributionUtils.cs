@@ -108,7 +108,9 @@ public static class ResourceDistributionUtils  {
             {
                 var entity = allStorage[i];
                 var building = Config.Shared.GetBuildingById(entity.entityId);
-                var add = Mathf.Min(amount, Mathf.Max(Mathf.Min(portion, building.resourceStorageAmount), Mathf.Min(portion, building.productionResourceCap)));
+                var assigned = allBuildingsTo.Find(b => b.buildingId == entity.id);
+                var current = assigned == null ? 0 : assigned.resource[0].amount;
+                var add = Mathf.Min(amount, Mathf.Max(Mathf.Min(portion, building.resourceStorageAmount - current), Mathf.Min(portion, building.productionResourceCap - current)));
 
                 // Buildings with zero capacity in both are skipped but stay in the list. If only
                 // those remain, the while loop never ends.
