@@ -184,6 +184,9 @@ public sealed class ResourceLoader : MonoBehaviour {
                 transition.Release();
             }, onProgress, (errorMessage) => {
                 transition.Release();
+                if (onError != null) {
+                    onError(errorMessage);
+                }
             });
         } else if (onLoaded != null) {
             onLoaded(null);
