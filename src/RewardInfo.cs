@@ -91,11 +91,9 @@ public class RewardInfo : MonoBehaviour
         }
         if (template is BattleBoosterReward)
         {
-            // The boost looked up by id is dereferenced without a null check, so the id must exist
-            // in the shared config.
             var boost = Config.Shared.GetBoostById((template as BattleBoosterReward).boost_id);
-            if (titleLabel) titleLabel.text = Lang.Tran(boost.name);
-            if (boost.image != null && genericSprite != null)
+            if (titleLabel && boost != null) titleLabel.text = Lang.Tran(boost.name);
+            if (boost != null && boost.image != null && genericSprite != null)
             {
                 genericSprite.gameObject.SetActive(true);
                 ResourceLoader.Instance.LoadInto(genericSprite, boost.image, true);

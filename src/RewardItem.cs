@@ -26,8 +26,8 @@ public class RewardItem : ConsolidatedRewardItem
 		else if (reward is BattleBoosterReward)
 		{
             var boost = Config.Shared.GetBoostById((reward as BattleBoosterReward).boost_id);
-            if (titleLabel) titleLabel.text = Lang.Tran(boost.name);
-			if (boost.image != null && genericSprite != null)
+            if (titleLabel && boost != null) titleLabel.text = Lang.Tran(boost.name);
+			if (boost != null && boost.image != null && genericSprite != null)
 			{
 			    genericSprite.gameObject.SetActive(true);
 			    ResourceLoader.Instance.LoadInto(genericSprite, boost.image, true);
