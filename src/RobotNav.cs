@@ -544,6 +544,15 @@ public class RobotNav : EntityNavigation
             // If there is no usable path, the troop goes straight at the target's centre. Wall
             // collisions and CheckObstacleTowardsTravel then stop it and pick a new target.
             path.Add(route.CenterPosition);
+
+            if (!World.Determinism.Paused)
+            {
+                TileContainer container = World.Tiles.Get(route.CenterPosition.x, route.CenterPosition.y);
+                if (container != null)
+                {
+                    container.AddRobotPathStep();
+                }
+            }
         }
     }
 
