@@ -76,7 +76,7 @@ public class SABaseDialog : MonoBehaviour
 		if (IsClosed)
 			Destroy(gameObject);
 		else
-			gameObject.SetActive(true);
+			gameObject.SetActive(false);
 	}
 
 	protected virtual void CloseClicked()
