@@ -209,7 +209,7 @@ public class SARandom
     private static int GetNextFromSeed(int seed)
     {
         seed = 36969 * (seed & 0xFFFF) + (seed >> 16);
-        int res = seed << 16;
+        int res = seed;
         if (res < 0)
             res *= -1;
         return res;
