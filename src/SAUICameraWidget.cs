@@ -221,6 +221,7 @@ public class SAUICameraWidget : UIWidget
     if (renderTexture)
     {
       RenderTexture.ReleaseTemporary(renderTexture);
+      renderTexture = null;
     }
   }
 
@@ -322,7 +323,7 @@ public class SAUICameraWidget : UIWidget
         var widgetCenter_x2 = widgetMax.x - widgetCenter.x;
         var widgetCenter_y = widgetCenter.y - widgetMin.y;
         var widgetCenter_y2 = widgetMax.y - widgetCenter.y;
-        DoRender(widgetCenter_x, widgetCenter_x2, widgetCenter_y, widgetCenter_y2, widgetMax.y - widgetMin.y);
+        DoRender(widgetCenter_x, widgetCenter_x2, widgetCenter_y2, widgetCenter_y, widgetMax.y - widgetMin.y);
       }
     }
   }
