@@ -228,6 +228,7 @@ public class ShopCategoryDialog : BaseDialog
 
                 ShopCategoryDialogItem dialogItem = table.GetPooledInstance<ShopCategoryDialogItem>(itemPrefab);
                 dialogItem.Setup(topDialog, groupItem);
+                dialogItem.OnRefresh -= Refresh;
                 dialogItem.OnRefresh += Refresh;
                 return dialogItem.gameObject;
             }, groupsToShow);
