@@ -45,13 +45,17 @@ public class ShuttleCinematic : MonoBehaviour
 				// Replays skip the entrance: the clip is jumped to its last frame so the ship sits
 				// in its landed pose at once.
 				if (world.Setup is ReplayWorldSetup) {
+					SetState(ShuttleState.Landed);
 					if (animation != null) {
 						AnimationState shuttleAnimState = animation["Entrance"];
 						if (shuttleAnimState != null) {
+							shuttleAnimState.enabled = true;
+							shuttleAnimState.weight = 1f;
 							shuttleAnimState.normalizedTime = 1f;
+							animation.Sample();
+							shuttleAnimState.enabled = false;
 						}
 					}
-					SetState(ShuttleState.Landed);
 				} else {
 					SetState(ShuttleState.Entrance);
 				}

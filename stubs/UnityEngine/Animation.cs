@@ -172,6 +172,8 @@ namespace UnityEngine
         public float normalizedSpeed { get; set; } = 1f;
         public float length { get { return clip != null ? clip.length : 0f; } }
         public WrapMode wrapMode { get; set; }
+        public bool enabled { get; set; }
+        public float weight { get; set; }
     }
 
     // Legacy animation: plays nothing, so nothing is ever playing.
@@ -202,6 +204,7 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength) { }
         public void Stop() { }
         public void Rewind() { }
+        public void Sample() { }
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
     }
 
