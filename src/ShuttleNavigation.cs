@@ -527,13 +527,16 @@ if (pathIn != null && pathIn.Length > 0)
 	{
 		Vector3f point = pathIn[i];
 		Vector3 vecBetween2 = new Vector3(point.x - startVec3f.x, point.y - startVec3f.y, point.z - startVec3f.z);
-		// An axis with no net change in the authored path divides by zero and gives NaN or
-		// infinity on that axis.
-		Vector3 vecCoeff = new Vector3(vecBetween2.x / pathAbsoluteLength.x, vecBetween2.y / pathAbsoluteLength.y, vecBetween2.z / pathAbsoluteLength.z);
-		pathOut[i] = start + new Vector3(relativeVector.x * vecCoeff.x, relativeVector.y * vecCoeff.y, relativeVector.z * vecCoeff.z);
+		// An axis with no net change in the authored path keeps its authored offset from start.
+		pathOut[i] = start + new Vector3(ScaleAxis(vecBetween2.x, pathAbsoluteLength.x, relativeVector.x), ScaleAxis(vecBetween2.y, pathAbsoluteLength.y, relativeVector.y), ScaleAxis(vecBetween2.z, pathAbsoluteLength.z, relativeVector.z));
 	}
 }
 return pathOut;
+}
+
+private static float ScaleAxis(float offset, float authoredLength, float targetLength)
+{
+return authoredLength != 0f ? targetLength * (offset / authoredLength) : offset;
 }
 
 public Vector3 GetLandingZone(float deployX, float deployY)
