@@ -50,7 +50,8 @@ public class ShuttleTroopSlot : BaseTroopSlot
     		{
                 if(this.troop3DContainer != null)
                     this.infoOverlay.Track(this.troop3DContainer); // Make sure to track the selected troop
-    			this.infoOverlay.Setup(null, slotIndex, shuttle.GetNumberSlots());
+                if(shuttle != null)
+    			    this.infoOverlay.Setup(null, slotIndex, shuttle.GetNumberSlots());
     		}
         }
         
@@ -82,10 +83,8 @@ public class ShuttleTroopSlot : BaseTroopSlot
         {
             isAvailable = IsTroopAvailable();
             troop3DContainer.Setup(TroopTemplate, !isAvailable, true);
-        }
 
-		// Dereferenced without a null check, so a null container throws here even though the block
-		// above allows for it.
+		// Only reached with a container; a null one leaves the overlay tracking as it was.
 		troop3DContainer.TapIntercept = OnShuttleTroopChanged;
 
 		TroopSelectorVfxSwitcher switcher = troop3DContainer.GetComponent<TroopSelectorVfxSwitcher>();
@@ -94,8 +93,9 @@ public class ShuttleTroopSlot : BaseTroopSlot
 			vfxSwitcher = switcher;
 			SetupVfxSwitcher();
 		}
+        }
 
-        if(this.infoOverlay != null)
+        if(this.infoOverlay != null && troop3DContainer)
             this.infoOverlay.Track(troop3DContainer);
     }
     void Update()
