@@ -226,6 +226,12 @@ public class SideBar : MonoBehaviour
                     this.Close();
                 }
             }
+            // Re-announce the final state if the drag left listeners with a different one.
+            if (this.openedWhileDragging != this.Opened)
+            {
+                this.openedWhileDragging = this.Opened;
+                this.AnnounceSideChanged(this.Opened);
+            }
         }
     }
 
