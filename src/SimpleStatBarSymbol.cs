@@ -53,10 +53,9 @@ public class SimpleStatBarSymbol : MonoBehaviour, Symbolic
     {
         float value = thisStat == null ? 0f : thisStat.value;
         Title = EntityStatDisplayUtils.GetLocalisedName(maxStat);
-        // The localised string is written first, but SetValue below redraws the same label as a
-        // plain number. In the end the label always shows the comma-formatted 0.
+        // SetValue redraws the label as a plain number, so the localised string is written after it.
+        SetValue(value, maxStat.value);
         SetValueString(thisStat == null ? string.Empty : EntityStatDisplayUtils.GetLocalisedValue(thisStat));
-        SetValue(0f, maxStat.value);
         SetSecondaryValue(value);
 
         SetTooltip(EntityStatDisplayUtils.GetTooltipString(thisStat));
