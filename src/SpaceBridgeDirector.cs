@@ -76,6 +76,7 @@ public class SpaceBridgeDirector : MonoBehaviour
 			this.spaceBridge.TroopContainer.Setup(null, false, false, false, false, false);
 		}
 		this.isDuplicate = false;
+		this.troopRewardTemplate = null;
 		SpaceBridgeSequenceTemplate spaceBridgeSequenceTemplate = null;
 		SpaceBridgeSequenceTemplate[] sequences = Config.Shared.spaceBridge.sequences;
 		bool flag3 = sequences.Length > 0;
