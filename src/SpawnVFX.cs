@@ -83,7 +83,7 @@ public class SpawnVFX : StateMachineBehaviour
         {
             if (trackSocketPosition)
             {
-                vfxTransform.position = socket.position;
+                vfxTransform.position = socket.position + worldOffset;
             }
             if (trackSocketRotation)
             {
