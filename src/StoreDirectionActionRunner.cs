@@ -60,7 +60,7 @@ public class StoreDirectionActionRunner
 			Disable();
 		}
 		// Check if we've met the requirement now, if so, don't need to keep advertising
-		else if (requirement != null && !Requirements.Eval(requirement))
+		else if (requirement != null && Requirements.Eval(requirement))
 		{
 			Disable();
 		}
