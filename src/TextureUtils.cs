@@ -5,6 +5,10 @@ public static class TextureUtils
     public static Texture2D CreateTexture2D(ResourceLink resourceLink, string name = null)
     {
         Texture2D texture = CreateTexture2D(resourceLink.JpegData, resourceLink.AlphaJpegData, GetJpgLodScale(resourceLink));
+        if (texture == null)
+        {
+            return null;
+        }
         texture.name = !string.IsNullOrEmpty(name) ? name : System.IO.Path.GetFileNameWithoutExtension(ResourceLoader.TryGetResPath(resourceLink.name));
         texture.wrapMode = resourceLink.JpegWrapMode;
 
