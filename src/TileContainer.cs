@@ -212,7 +212,7 @@ public class TileContainer
 
         if (addOnly)
         {
-            if (inRange)
+            if (inRange && !this.EntitiesByBlock.Contains(entity))
                 this.AddBlockEntity(entity);
             return UpdateCollidableResult.Added;
         }
