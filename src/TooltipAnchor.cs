@@ -84,9 +84,8 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 			var tipWidget = NGUITools.AddChild(overlay.gameObject, prefab);
 			if (DisplayedTooltip)
 			{
-				// This destroys only the Tooltip component, so the old widget's GameObject stays
-				// under the overlay.
-				Destroy(DisplayedTooltip);
+				// The old widget's whole GameObject is removed from the overlay.
+				Destroy(DisplayedTooltip.gameObject);
 			}
 			DisplayedTooltip = tipWidget.GetComponent<Tooltip>();
 			DisplayedTooltip.IgnoreContextForCTA = IgnoreContextForCTA;
@@ -201,12 +200,12 @@ public class TooltipAnchor : MonoBehaviour, Symbolic
 		case TooltipPosition.RightAndDown:
 			newTipPos.x = srcBounds.max.x + Margin - tipBounds.min.x;
 			break;
-		case TooltipPosition.AboveLeft:
-		case TooltipPosition.AboveRight:
-			newTipPos.y = srcBounds.min.y - Margin - tipBounds.max.y;
-			break;
 		case TooltipPosition.BelowLeft:
 		case TooltipPosition.BelowRight:
+			newTipPos.y = srcBounds.min.y - Margin - tipBounds.max.y;
+			break;
+		case TooltipPosition.AboveLeft:
+		case TooltipPosition.AboveRight:
 			newTipPos.y = srcBounds.max.y + Margin - tipBounds.min.y;
 			break;
 		}
