@@ -222,8 +222,11 @@ public class TroopDetailComponent : MonoBehaviour
         if(Technique)
         {
             GameObjectUtils.SetActiveIfExists(Technique, EntityConfigUtils.GetTechnique(troop) != null);
-            // Reads ownedTroop.techniqueLevel, so a Technique symbol needs an owned troop here.
-            Technique.SetTemplate(EntityConfigUtils.GetTechnique(troop), TroopUtils.GetTemplate(ownedTroop), ownedTroop.techniqueLevel);
+            // Reads ownedTroop.techniqueLevel, so the template is only set when there is an owned troop.
+            if(ownedTroop != null)
+            {
+                Technique.SetTemplate(EntityConfigUtils.GetTechnique(troop), TroopUtils.GetTemplate(ownedTroop), ownedTroop.techniqueLevel);
+            }
         }
     }
 
