@@ -138,9 +138,8 @@ public class TroopDetailPanel : MonoBehaviour
 
                 if(this.chestPromptPortrait)
                 {
-                    // Reads troop without a null check, so locked mode with a chest prompt expects
-                    // a non-null troop.
-                    ClientChestTemplate chestTemplate = troop.troopUpgradePath.troopUnlockSuggestedChest;
+                    // A null troop has no chest suggestion.
+                    ClientChestTemplate chestTemplate = troop != null ? troop.troopUpgradePath.troopUnlockSuggestedChest : null;
                     bool haveChestSuggestion = chestTemplate != null;
                     this.chestPromptPortrait.gameObject.SetActive(haveChestSuggestion);
                     if(haveChestSuggestion)
@@ -266,10 +265,11 @@ public class TroopDetailPanel : MonoBehaviour
     /// <param name="troopLevel">Troop level.</param>
     private void HandleTroopUpgraded(int slotIndex, TroopLevelTO troopLevel)
     {
-        if(this)
+        TroopTemplate upgraded = TroopUtils.GetTemplate(troopLevel);
+        if(this && this.Troop != null && upgraded != null && upgraded.troopUpgradePath_id == this.Troop.troopUpgradePath_id)
         {
             // Refreshes after an upgrade with no list, which hides the position label.
-            this.SetTemplate(TroopUtils.GetTemplate(troopLevel), null, -1, true);
+            this.SetTemplate(upgraded, null, -1, true);
         }
     }
 
