@@ -179,7 +179,12 @@ public class TroopInfoDialog : BaseDialog
 
     private string GetRangeDescriptionText()
     {
-        var rangeDescription = TroopUtils.GetTroopClass(template).rangeDescription.ToString();
+        var troopClass = TroopUtils.GetTroopClass(template);
+        if (troopClass == null)
+        {
+            return string.Empty;
+        }
+        var rangeDescription = troopClass.rangeDescription.ToString();
         // Looks up a translation per range description, falling back to the raw value.
         return Lang.Tran("troop-range-description-" + rangeDescription, rangeDescription);
     }
