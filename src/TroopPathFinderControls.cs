@@ -294,9 +294,9 @@ public class TroopPathFinderControls : PathFinderControls
 				float currentDistToFortress = tile.Y - goal.Y;
 				float currentDistMagni = currentDistToGoal * currentDistToGoal + currentDistToFortress * currentDistToFortress;				// Distance to goal
 				
-				// The closer target is taken only if the scaled squared distance to the goal is no
-				// greater than its squared distance.
-				if (currentDistMagni * GameFeatures.Instance.GamePlay_PathFindShootRangeCost <= bestSqrDist)
+				// The closer target is taken only if its squared distance is no greater than the
+				// scaled squared distance to the goal.
+				if (bestSqrDist <= currentDistMagni * GameFeatures.Instance.GamePlay_PathFindShootRangeCost)
 				{
 					navs.SetTargetEntity(bestEntity, true, false);
 					return true;
