@@ -433,7 +433,7 @@ public class TroopSelectorDialog:BaseDialog
     {
         if (cachedDialog)
         {
-            Destroy(cachedDialog);
+            Destroy(cachedDialog.gameObject);
             cachedDialog = null;
         }
     }
