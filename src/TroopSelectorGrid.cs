@@ -398,6 +398,11 @@ public class TroopSelectorGrid : MonoBehaviour
 		foreach (var sectionDefinition in sectionDefinitions)
 		{
 			var troops = sectionDefinition.Troops;
+			if (troops == null)
+			{
+				continue;
+			}
+
 			var sortedTroops = new List<TroopTemplate>();
 			foreach (var troop in troops)
 			{
