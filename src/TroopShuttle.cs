@@ -49,7 +49,7 @@ using com.torvinex.wolf.config;
     /// removes oldTroop.
     /// </summary>
     public bool SwapIn(TroopTemplate newTroop, int newTroopLevel, TroopTemplate oldTroop) {
-        if (TroopsContains(oldTroop) && !TroopsContains(newTroop)) {
+        if (TroopsContains(oldTroop) && (newTroop == null || !TroopsContains(newTroop))) {
             this.RemoveTroop(oldTroop);
             if (newTroop != null) {
                 this.AddTroop(newTroop, newTroopLevel);
