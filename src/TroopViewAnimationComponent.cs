@@ -102,12 +102,42 @@ public class TroopViewAnimationComponent : MonoBehaviour {
 	{
 		if (entity != null)
 		{
+			if (entity.Abilities != null)
+			{
+				entity.Abilities.AbilityStateAdded -= this.Entity_Abilities_AbilityStateAdded;
+				entity.Abilities.AbilityStateRemoved -= this.Entity_Abilities_AbilityStateRemoved;
+
+				foreach (AbilityState state in entity.Abilities.AbilityStates)
+				{
+					this.DisconnectAbilityState(state);
+				}
+
+				foreach (AbilityState state in entity.Abilities.DefensiveTroopAbilityStates)
+				{
+					this.DisconnectAbilityState(state);
+				}
+
+				if (entity.Abilities.DefensiveTroopRangedAbilityState != null)
+				{
+					this.DisconnectAbilityState(entity.Abilities.DefensiveTroopRangedAbilityState);
+				}
+			}
+
 			entity.OnAnimationEvent -= FireAnimationTrigger;
 			// Assumes Effects is non-null whenever entity is, as ConnectAnimationEvent does;
 			// OnInit guards this case only when replaying effects.
 			entity.Effects.EffectAdded -= HandleEffectAdded;
 			entity.Effects.EffectRemoved -= HandleEffectRemoved;
 		}
+	}
+	
+	private void DisconnectAbilityState(AbilityState state)
+	{
+		state.StateChanged -= this.AbilityStateChanged;
+		state.CastCancelled -= this.AbilityStateCastCancelled;
+		state.PreCastFinish -= this.AbilityStatePreCastFinish;
+		state.PostCastFinished -= this.AbilityStatePostCastFinish;
+		state.CastStarted -= this.AbilityStateCastStarted;
 	}
 	
 	private void ConnectAnimationEvent()
