@@ -146,7 +146,7 @@ public sealed class TroopViewComponent : ViewComponent
             activeSubView.StartVFX();
         }
 
-        MainSubView.SetActiveIfExists(main);
+        MainSubView.SetActiveIfExists(activeSubView == MainSubView);
         AltSubView.SetActiveIfExists(!main);
 
         if (activeSubView != null)
@@ -373,6 +373,12 @@ public sealed class TroopViewComponent : ViewComponent
         if (animationComponent)
         {
             animationComponent.OnRelease();
+        }
+
+        if (troopOverlay != null)
+        {
+            Destroy(troopOverlay);
+            troopOverlay = null;
         }
     }
 
