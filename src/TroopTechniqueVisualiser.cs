@@ -161,9 +161,9 @@ public class TroopTechniqueVisualiser : TroopVisualiser
 	void UpdateRotation ()
 	{
 		if (tech != null) {
-			// Divided by timeScale so the spin keeps real-time speed when the game is sped up or
-			// slowed down; a timeScale of 0 would give an infinite step.
-			techAnimTime += Time.deltaTime / Time.timeScale;
+			// Unscaled time keeps the spin at real-time speed when the game is sped up, slowed
+			// down or paused.
+			techAnimTime += Time.unscaledDeltaTime;
 			// 20 degrees per second, wrapped to 0..360.
 			float degs = (techAnimTime * 20) % 360;
 			tech.transform.localRotation = Quaternion.AngleAxis(degs, Vector3.up);

@@ -61,7 +61,7 @@ public abstract class TroopVisualiser : MonoBehaviour {
 	protected void UpdateArrows()
 	{
 		if (GameFeatures.Instance.Hud_VisualiseArrows && arrows != null) {
-			arrowAnimTime += Time.deltaTime / Time.timeScale;
+			arrowAnimTime += Time.unscaledDeltaTime;
 
 			for (int i = arrows.Count - 1; i >= 0; i--) {
 				GameObject arrow = arrows[i];
@@ -172,6 +172,8 @@ public abstract class TroopVisualiser : MonoBehaviour {
 		// Pooled visualisers go back to their pool instead of being destroyed.
 		PooledObject po = this.GetComponent<PooledObject>();
 		if (po != null) {
+			deployed = false;
+			troop = null;
 			po.Release ();
 		} else {
 			Destroy (this.gameObject);
