@@ -33,8 +33,11 @@ public sealed class TurretViewComponent : ViewComponent
     {
         base.OnInit();
         buildingView = GetComponent<BuildingViewComponent>();
-        buildingView.ActiveSubView.Entity = Entity;
-        buildingView.ActiveSubView.StopAnimation();
+        if (buildingView.ActiveSubView != null)
+        {
+            buildingView.ActiveSubView.Entity = Entity;
+            buildingView.ActiveSubView.StopAnimation();
+        }
         wasArmed = false;
 
         if (Entity != null)
