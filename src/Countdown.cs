@@ -42,7 +42,9 @@ public class Countdown : MonoBehaviour, Symbolic
     {
         if (countdownLabel == null)
         {
-            countdownLabel = GetComponent<UILabel>() ?? GetComponentsInChildren<UILabel>(true).FirstOrDefault();
+            countdownLabel = GetComponent<UILabel>();
+            if (countdownLabel == null)
+                countdownLabel = GetComponentsInChildren<UILabel>(true).FirstOrDefault();
         }
     }
 

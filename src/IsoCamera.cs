@@ -78,7 +78,9 @@ public class IsoCamera : MonoBehaviour
 
 		if (theCamera == null)
 		{
-			theCamera = GetComponent<Camera>() ?? Camera.main;
+			theCamera = GetComponent<Camera>();
+			if (theCamera == null)
+				theCamera = Camera.main;
 		
 			if (theCamera != null)
 				theCamera.backgroundColor = new Color(0.85f, 0.95f, 1.0f);

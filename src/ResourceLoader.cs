@@ -427,8 +427,9 @@ public sealed class ResourceLoader : MonoBehaviour {
             // is not a Texture.
             if (tex && tex is Texture2D && IsJPEG(assetId)) {
                 var tex2d = tex as Texture2D;
-                var autoReleaser = parent.GetComponent<AutoReleaseUITexture>() ??
-                    parent.gameObject.AddComponent<AutoReleaseUITexture>();
+                var autoReleaser = parent.GetComponent<AutoReleaseUITexture>();
+                if (autoReleaser == null)
+                    autoReleaser = parent.gameObject.AddComponent<AutoReleaseUITexture>();
                 autoReleaser.Set(tex2d);
             } else {
                 parent.mainTexture = tex;

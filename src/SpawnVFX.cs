@@ -60,7 +60,9 @@ public class SpawnVFX : StateMachineBehaviour
                 {
                     vfxTransform = vfx.transform;
                     //Get VFX fader
-                    vfxFader = vfx.GetComponent<VFXFadeOut>() ?? vfx.AddComponent<VFXFadeOut>();
+                    vfxFader = vfx.GetComponent<VFXFadeOut>();
+                    if (vfxFader == null)
+                        vfxFader = vfx.AddComponent<VFXFadeOut>();
                     if (vfxFader != null)
                     {
                         vfxFader.DestroyInSecs = releaseTime;

@@ -312,7 +312,11 @@ public class UIScalingSprite : UISprite, ISerializationCallbackReceiver
 
             if (maskTexture)
             {
-                var autoRelease = GetComponent<AutoReleaseTextureSprite>() ?? gameObject.AddComponent<AutoReleaseTextureSprite>();
+                var autoRelease = GetComponent<AutoReleaseTextureSprite>();
+                if (autoRelease == null)
+                {
+                    autoRelease = gameObject.AddComponent<AutoReleaseTextureSprite>();
+                }
 
                 var originalTexture = atlas.texture as Texture2D;
 

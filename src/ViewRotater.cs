@@ -91,7 +91,9 @@ public class ViewRotater : MonoBehaviour
         activeViewTarget = null;
 
         // look for focus object
-        var focusPoint = viewTarget.GetComponent<ViewRotaterFocusPoint>() ?? viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
+        var focusPoint = viewTarget.GetComponent<ViewRotaterFocusPoint>();
+        if (!focusPoint)
+            focusPoint = viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
         if (focusPoint)
         {
             activeViewTarget = focusPoint.Focus.transform;
