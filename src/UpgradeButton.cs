@@ -49,6 +49,7 @@ public class UpgradeButton : MonoBehaviour, Symbolic {
     }
 
     public void SetEmpty (bool animated) {
+        finishTime = DateTime.MinValue;
         MultiButton.SetupCosts (null, MultiCostButton.ButtonUse.Regular);
         MultiButton.SetText (Lang.Tran ("upgrade-maxlevel", "Max level"));
     }
