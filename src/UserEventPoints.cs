@@ -217,7 +217,7 @@ public class UserEventPoints : PlayerComponent
 
 		PointsEvent pointsEvent = Config.LiveHandle.GetCurrentVisiblePointsEvent();
 
-		if (pointsEvent != null)
+		if (pointsEvent != null && pointsEventParticipations != null)
 		{
 			PointsEventParticipationTO currentEvent = GetPointsEventParticipation(pointsEvent.id);
 
