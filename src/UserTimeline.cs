@@ -301,6 +301,10 @@ public class UserTimeline
             break;
         
         case TimelineStatusTO.Status.Finished:
+            if (StepTemplate == null) {
+                waiting = true;
+                break;
+            }
             // If the step id is no longer in the template, FindIndex gives -1 and the index
             // becomes 0, so the timeline restarts at the first step.
             var index = Array.FindIndex(Template.steps, step => step.id == StepTemplate.id) + 1;
