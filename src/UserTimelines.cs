@@ -27,7 +27,7 @@ public class UserTimelines : PlayerComponent {
         var ordered = timelines.Where(t => t.Value.StepStatus == TimelineStatusTO.Status.InProgress && t.Value.Bundle != null).Select(t => t.Value).ToList();
         // Sorts by NextEvent ascending. A timeline with no NextEvent counts as DateTime.MinValue,
         // so condition-ended bundles sort first.
-        ordered.Sort((a, b) => Math.Sign((a.NextEvent.HasValue ? a.NextEvent.Value : DateTime.MinValue).ToFileTime() - (b.NextEvent.HasValue ? b.NextEvent.Value : DateTime.MinValue).ToFileTime()));
+        ordered.Sort((a, b) => Math.Sign((a.NextEvent.HasValue ? a.NextEvent.Value : DateTime.MinValue).Ticks - (b.NextEvent.HasValue ? b.NextEvent.Value : DateTime.MinValue).Ticks));
         return ordered.FirstOrDefault();
     }
 
