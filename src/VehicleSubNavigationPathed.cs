@@ -23,6 +23,7 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 	protected List<Vector2> pathList;
 
 	private PathFinderControls pathFinderControl;
+	private bool pendingPathIsFresh;
 
 	protected float driftFactor;
 	private bool ignoreWalls;
@@ -65,8 +66,8 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		// An unchanged target is ignored, so repeated calls do not reset progress or repath.
 		if (targetPosition != finalTargetPos)
 		{
-			// A new target restarts the route from its beginning; appending keeps progress.
-			timeAlongPath = 0;
+			// A new target restarts the route from its beginning once the new route is processed;
+			// appending keeps progress.
 			finalTargetPos = targetPosition;
 			RecalculatePath(false);
 		}
@@ -161,6 +162,7 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		// route.
 		if (append)
 		{
+			pendingPathIsFresh = pendingPathIsFresh && pathList != null;
 			if (pathList != null)
 			{
 				startPoint = pathList[pathList.Count - 1];
@@ -221,6 +223,7 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		{
 			// A fresh search from the entity's position replaces any pending list.
 			pathList = FindPath(startPoint, end, false);
+			pendingPathIsFresh = true;
 		}
 	}
 
@@ -254,6 +257,11 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		// Smoothing uses path as the previous route, so it must run before path is overwritten.
 		SmoothOutPath(pathList, startPoint);
 		path = pathList.ToArray();
+		if (pendingPathIsFresh)
+		{
+			timeAlongPath = 0;
+		}
+		pendingPathIsFresh = false;
 
 		// Clearing marks the pending route as consumed; Drive only processes a non-null list.
 		pathList = null;
@@ -275,7 +283,7 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		float carryOver = 0f;
 		var start = 1;
 
-		if (path != null)
+		if (path != null && !pendingPathIsFresh)
 		{
 			// Points already on the previous route are copied unresampled so indices up to the
 			// current position stay aligned; only the new tail is resampled.
