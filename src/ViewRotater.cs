@@ -159,8 +159,9 @@ public class ViewRotater : MonoBehaviour
         // if a previous transition was NOT in progress, then capture the current camera and rotation status
         // so that we can match it in the next few frames.  Otherwise, a second quick dragging event will keep 
         // capturing the animated camera and cause jerkiness
-        if (transitionInProgress == 0)
+        if (transitionInProgress == 0 || transitionInProgress >= transitionInDuration)
         {
+            transitionInProgress = 0f;
             transitionInFromPosition = viewCamera.position;
             transitionInFromRotation = viewCamera.rotation;
         }
@@ -208,7 +209,11 @@ public class ViewRotater : MonoBehaviour
             UpdateActiveViewTarget();
             var changedAngularVelocity = UpdateAngularVelocities();
 
-            if (changedAngularVelocity)
+            // A pinch before any drag needs the current camera pose to zoom from.
+            if (currentDistance == 0 && pinchingTouchIds.Count == 2)
+                CaptureCurrentStatus();
+
+            if (changedAngularVelocity || (currentDistance > 0 && !Mathf.Approximately(currentDistance, targetDistance)))
             {
                 ApplyMotion();
             }
