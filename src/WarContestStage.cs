@@ -449,10 +449,10 @@ public abstract class WarContestStage : ContestStageBase {
             int pointsTotal = player.points;
             var strikesForCurrentNode = player.strikes;
             if (strikesForCurrentNode > 0) {
-                var numberCompletedNodes = 0;
+                var numberCompletedNodes = player.wins;
                 var allianceProgress = FindWarProgressOfPlayer(clide);
                 if (allianceProgress != null) {
-                    // The loop only ever reaches the first node, so only node 0's reward is used.
+                    // The loop only reaches the current node, so only that node's reward is used.
                     // Example: cap 3, 1 strike spent, reward 10 gives 20 extra points.
                     for (var i = numberCompletedNodes; i < allianceProgress.nodes.Length; i++) { //calculate how much extra points the player could still get if he doesn't fail the next fight
                         if (i == numberCompletedNodes) {
@@ -557,9 +557,9 @@ public abstract class WarContestStage : ContestStageBase {
             if (playerProgress != null) {
                 var nodeToWin = FindNode(contestNodeId);
                 if (nodeToWin != null) {
-                    // Example: cap 3, 1 strike spent, reward 10 gives (3 + 1 - 1) * 10 = 30. The
-                    // win counts as an extra press on top of the strikes.
-                    playerProgress.points += (GetStrikeCap() + 1 - playerProgress.strikes) * nodeToWin.rewardPoints;
+                    // Example: cap 3, 1 strike spent, reward 10 gives (3 - 1) * 10 = 20. The
+                    // win press itself is not counted as a strike.
+                    playerProgress.points += (GetStrikeCap() - playerProgress.strikes) * nodeToWin.rewardPoints;
                 }
 
                 // find the progress on this node
