@@ -52,6 +52,7 @@ public class Water : MonoBehaviour
 	{
 		if (materialInst == null) {
 			InstantiateMaterial();
+			CopyFromMaterial(material);
 		}
 
 		// Set material properties
