@@ -149,6 +149,8 @@ public class WebService : MonoBehaviour
 				//Feed the handler with the url parameters
 				Dictionary<string, string> parameters = new Dictionary<string, string>();
 				for (int i = 0; i < request.QueryString.Count; i++) {
+					if (request.QueryString.GetKey (i) == null)
+						continue;
 					parameters.Add(request.QueryString.GetKey (i), request.QueryString.Get (i));
 				}
 
@@ -259,10 +261,17 @@ public class WebService : MonoBehaviour
 				listener.Stop();
 			
 			StopAllCoroutines();
-			StartCoroutine(ListenAndProcess());
+			StartCoroutine(RestartNextFrame());
 		}
 
 		return success;
+	}
+
+	//Starts the main loop again one frame later, so a failing restart doesn't recurse.
+	private System.Collections.IEnumerator RestartNextFrame()
+	{
+		yield return null;
+		StartCoroutine(ListenAndProcess());
 	}
 	
 	//Helper method to quickly create a byte array out of a text string.
