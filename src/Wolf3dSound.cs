@@ -40,8 +40,8 @@ public class Wolf3DSound : MonoBehaviour {
     }
 
     /// <summary>
-    /// Called on setting change. Sources that play on awake are left untouched, so disabling
-    /// effects does not stop them.
+    /// Called on setting change. Local sources, including those that play on awake, are started
+    /// or stopped to follow the setting.
     /// </summary>
     public void SfxSettingChanged(bool value)
     {
@@ -59,7 +59,7 @@ public class Wolf3DSound : MonoBehaviour {
         else
         {
             AudioSource audioSource = GetComponent<AudioSource>();
-            if (audioSource && !audioSource.playOnAwake)
+            if (audioSource)
             {
                 if (value)
                 {
