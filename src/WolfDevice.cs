@@ -66,9 +66,9 @@ public class WolfDevice
         IsLowPerformance = DeviceProfile.useLowQualityAssets;
 
         // Quality level 2 is used unless the feature flag allows the per-profile level. The flag
-        // is read from Config.Shared even when the baked config was passed in.
+        // is read from Config.Shared, when it exists, even when the baked config was passed in.
         var perfLevel = 2;
-        if (Config.Shared.featureFlags.useQualitySettingLevels)
+        if (Config.Shared != null && Config.Shared.featureFlags.useQualitySettingLevels)
         {
             perfLevel = DeviceProfile.graphicsQualityLevel;
         }
@@ -397,15 +397,17 @@ public class WolfDevice
                     Logger.Warn("Failed to get android.os.Build.MODEL" + ex);
                 }
 
-                // This assignment always runs, so the android.os.Build.MODEL value read above is
-                // replaced by SystemInfo.deviceModel whenever that read succeeds.
-                try
+                // This fallback runs only when the android.os.Build.MODEL read above gave no value.
+                if (_model == null)
                 {
-                    _model = SystemInfo.deviceModel;
-                }
-                catch (Exception)
-                {
-                    _model = "unknown";
+                    try
+                    {
+                        _model = SystemInfo.deviceModel;
+                    }
+                    catch (Exception)
+                    {
+                        _model = "unknown";
+                    }
                 }
             }
 
