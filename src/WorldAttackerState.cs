@@ -107,10 +107,12 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
         var troopsTO = new List<BattleTroopTO> ();
         TroopShuttle shuttle = World.AttackerState.Shuttle;
         if (shuttle != null) {
+            Dictionary<TroopTemplate, int> levels = shuttle.GetTroopsAndLevels ();
             foreach (TroopTemplate troop in shuttle.GetTroops()) {
                 var troopTO = new BattleTroopTO ();
                 troopTO.troopConfigId = troop.id;
                 troopTO.shuttleId = shuttle.template.id;
+                troopTO.techniqueLevel = levels [troop];
                 troopsTO.Add (troopTO);
             }
         }
