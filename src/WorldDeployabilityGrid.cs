@@ -73,12 +73,12 @@ public class WorldDeployabilityGrid: WorldDependent
     {
         Alpha = 0;
         shown = false;
-        // Destroys the SpriteRenderer components only; their GameObjects stay under this
-        // transform.
+        // Destroys the sprite GameObjects under this transform.
         foreach (int key in spritesMap.Keys) {
-            Destroy(spritesMap[key]);
+            Destroy(spritesMap[key].gameObject);
         }
         spritesMap.Clear ();
+        invalidated = true;
     }
 
     void OnDestroy()
@@ -86,8 +86,8 @@ public class WorldDeployabilityGrid: WorldDependent
         if (editor != null) {
             editor.MovingChanged -= HandleMovingChanged;
         }
-        if (World != null) {
-            World.DefensiveOwner.OwnedEntityRemoved -= HandleOwnedEntityRemoved;
+        if (defensiveOwner != null) {
+            defensiveOwner.OwnedEntityRemoved -= HandleOwnedEntityRemoved;
         }
     }
 
@@ -359,6 +359,7 @@ public class WorldDeployabilityGrid: WorldDependent
                         // rotation aims the edge toward the deployable side.
                         sprite.transform.rotation = Quaternion.Euler (90, rotation, 0);
                         sprite.sprite = tileToRender;
+                        SpriteColor.a = Alpha;
                         sprite.color = SpriteColor;
                         spritesMap [hash] = sprite;
                         // Records tiles drawn this pass so that stale sprites can be removed after
@@ -380,7 +381,7 @@ public class WorldDeployabilityGrid: WorldDependent
         List<int> keys = new List<int> (spritesMap.Keys);
         foreach (int key in keys) {
             if (!addedTilesHashes.Contains (key)) {
-                Destroy (spritesMap [key]);
+                Destroy (spritesMap [key].gameObject);
                 spritesMap.Remove (key);
             }
         }
