@@ -28,6 +28,7 @@ public class WorldDisabler : MonoBehaviour
 	}
 
 	private bool wasWorldActiveLastTime = false;
+	private static bool? worldActiveBeforeHide = null;
 	private bool wasWarMapActiveLastTime = false;
 
 	protected void OnDisable()
@@ -68,12 +69,15 @@ public class WorldDisabler : MonoBehaviour
 			{
 				// Remembers whether the world was active so that showing it again restores that
 				// state rather than forcing it on.
-				wasWorldActiveLastTime = WorldView.Current.gameObject.activeSelf;
+				if (!worldActiveBeforeHide.HasValue)
+					worldActiveBeforeHide = WorldView.Current.gameObject.activeSelf;
+				wasWorldActiveLastTime = worldActiveBeforeHide.Value;
 				WorldView.Current.gameObject.SetActive(false);
 			}
 			else
 			{
-				WorldView.Current.gameObject.SetActive( wasWorldActiveLastTime );
+				WorldView.Current.gameObject.SetActive( worldActiveBeforeHide ?? wasWorldActiveLastTime );
+				worldActiveBeforeHide = null;
 			}
 		}
 	}
