@@ -522,6 +522,14 @@ public class WorldEditor : TileWorldComponent {
         }
         if(moveTos.Count > 0) {
             comms.EditVillageCommand.CreateAndEnqueue(moveTos);
+            // Sent positions are now the ones the server knows, so a later cancel keeps them.
+            foreach(EntitySelectable selectable in MovingItems) {
+                if(BoughtMoreItems.Contains(selectable.Entity)) {
+                    originalPositions[selectable.Entity] = selectable.CenterPosition;
+                } else {
+                    originalPositions.Remove(selectable.Entity);
+                }
+            }
             // MovingItems is cleared only when something was sent. ResetStates clears it anyway
             // when the commit finishes.
             MovingItems.Clear();
