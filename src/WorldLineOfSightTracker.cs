@@ -112,7 +112,7 @@ public class WorldLineOfSightTracker : TileWorldComponent
                 int right = x + range;
                 int top = y + range;
 
-                // A null tile ends that side early, so the part of a ring outside the map is
+                // A null tile is passed over, so the part of a ring outside the map is
                 // skipped.
                 for (int curX = Math.Max(left, 0); curX <= right; curX++)
                 {
@@ -123,7 +123,7 @@ public class WorldLineOfSightTracker : TileWorldComponent
                     }
                     else
                     {
-                        break;
+                        continue;
                     }
                 }
                 for (int curY = top - 1; curY >= bottom; curY--)
@@ -135,7 +135,7 @@ public class WorldLineOfSightTracker : TileWorldComponent
                     }
                     else
                     {
-                        break;
+                        continue;
                     }
                 }
                 for (int curX = right - 1; curX >= left; curX--)
@@ -147,7 +147,7 @@ public class WorldLineOfSightTracker : TileWorldComponent
                     }
                     else
                     {
-                        break;
+                        continue;
                     }
                 }
                 for (int curY = bottom + 1; curY < top; curY++)
@@ -159,7 +159,7 @@ public class WorldLineOfSightTracker : TileWorldComponent
                     }
                     else
                     {
-                        break;
+                        continue;
                     }
                 }
             }
@@ -284,8 +284,8 @@ public class WorldLineOfSightTracker : TileWorldComponent
             // side hold walls, so sight cannot slip through a wall corner.
             if (relXOfEntityCenterToTile != 0 && relYOfEntityCenterToTile != 0)
             {
-                TileContainer tileBetweenTargetAndEntityByXPos = Tiles.Get(tile.X + relXOfEntityCenterToTile, tile.Y);
-                TileContainer tileBetweenTargetAndEntityByYPos = Tiles.Get(tile.X, tile.Y + relYOfEntityCenterToTile);
+                TileContainer tileBetweenTargetAndEntityByXPos = Tiles.Get(tile.X - relXOfEntityCenterToTile, tile.Y);
+                TileContainer tileBetweenTargetAndEntityByYPos = Tiles.Get(tile.X, tile.Y - relYOfEntityCenterToTile);
 
                 if (tileBetweenTargetAndEntityByXPos != null && tileBetweenTargetAndEntityByXPos.GetWallSegment() != null &&
                     tileBetweenTargetAndEntityByYPos != null && tileBetweenTargetAndEntityByYPos.GetWallSegment() != null)
