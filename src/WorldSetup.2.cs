@@ -339,8 +339,8 @@ public abstract class WorldSetup
 			raidableTo = ResourceDistributionUtils.CreateRaided (Raidable, world);
 
 		var defender = Defender;
-		// Defender is read before the null check below, so a setup with no players throws here.
-		var defenderClide = defender.Clide;
+		// A setup with no defender uses an empty Clide.
+		var defenderClide = defender == null ? string.Empty : defender.Clide;
 
 		var retVal = new com.torvinex.wolf.model.BattleResultTO {
 			raidable = raidableTo,
