@@ -184,16 +184,11 @@ public class ValidatorTests
             var stream = client.GetStream();
             byte[] request = File.ReadAllBytes(Data("sample-validator-request.bytes"));
             stream.Write(request, 0, request.Length);
-            // Messages are unframed: the server reads the request to its end and keeps the connection open.
+            // Messages are unframed: the server reads the request to its end, answers and closes the connection.
             client.Client.Shutdown(SocketShutdown.Send);
             var received = new MemoryStream();
-            var buffer = new byte[4096];
             stream.ReadTimeout = 30000;
-            do
-            {
-                received.Write(buffer, 0, stream.Read(buffer, 0, buffer.Length));
-                Thread.Sleep(200);
-            } while (stream.DataAvailable);
+            stream.CopyTo(received);
             var response = ProtoItem.FromBytes<ValidatorResponse>(received.ToArray(), null);
             Assert.NotNull(response.validateBattle.battleResult);
         }
