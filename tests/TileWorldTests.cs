@@ -90,4 +90,17 @@ public class TileWorldTests
         // The tower fell to the staged destruction, so all defensive mana counts as destroyed.
         Assert.Equal(100, result.destruction);
     }
+
+    [Fact]
+    public void AnAbilityWithNoCastTimesFinishesItsPostCastOnce()
+    {
+        var state = new AbilityState(new AbilityTemplate());
+        int postCasts = 0;
+        state.PostCastFinished += (s, castData) => postCasts++;
+
+        state.StartCast(new CastData(null, null, UnityEngine.Vector3.zero));
+        state.Tick(0.1f);
+
+        Assert.Equal(1, postCasts);
+    }
 }
