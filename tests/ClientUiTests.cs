@@ -1,3 +1,5 @@
+using System.Collections;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -31,5 +33,29 @@ public class ClientUiTests
         Assert.True(EngineLoop.RunUntil(() => second.HasAppeared, 20));
         Assert.True(first == null && pinned);
         Assert.Equal(hud.NotificationsToaster.Spacing, second.transform.localPosition);
+    }
+
+    [Fact]
+    public void ImageLoadCoroutineEndsWhenTheDownloadFails()
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "image-loader-" + System.Guid.NewGuid());
+        var waiter = new GameObject("Waiter").AddComponent<ImageWaiter>();
+        waiter.StartCoroutine(waiter.Wait("http://images.example/news/story.png"));
+
+        // The stand-in's WWW fails every download; the waiting coroutine must still end, with nothing cached.
+        Assert.True(EngineLoop.RunUntil(() => waiter.Done, 30));
+        Assert.False(CachedURLImageLoader.Instance.IsLoaded("http://images.example/news/story.png"));
+    }
+
+    class ImageWaiter : MonoBehaviour
+    {
+        public bool Done;
+
+        public IEnumerator Wait(string url)
+        {
+            yield return CachedURLImageLoader.Instance.LoadCoroutine(url);
+            Done = true;
+        }
     }
 }
