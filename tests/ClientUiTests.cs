@@ -48,6 +48,18 @@ public class ClientUiTests
         Assert.False(CachedURLImageLoader.Instance.IsLoaded("http://images.example/news/story.png"));
     }
 
+    [Fact]
+    public void QueuedCallbackWithAnIdAlreadyWaitingIsDroppedWhateverItsPriority()
+    {
+        var queue = new CallbackQueue<System.Action>();
+        queue.Enqueue(() => {}, (int)SessionCallbackQueues.NonBattlePriority.Standard, "reward-dialog");
+        queue.Enqueue(() => {}, (int)SessionCallbackQueues.NonBattlePriority.Standard, "level-up");
+        queue.Enqueue(() => {}, (int)SessionCallbackQueues.NonBattlePriority.Standard, "news");
+        queue.Enqueue(() => {}, (int)SessionCallbackQueues.NonBattlePriority.HeavyDialog, "reward-dialog");
+
+        Assert.Equal(3, queue.Count);
+    }
+
     class ImageWaiter : MonoBehaviour
     {
         public bool Done;
