@@ -74,6 +74,22 @@ public class TileWorldTests
     }
 
     [Fact]
+    public void ADuplicateLayoutIdIsReassignedToAnIdNoOtherEntityHolds()
+    {
+        var replay = SampleReplay();
+        var castle = replay.villageLayout.entities[0];
+        var tower = replay.villageLayout.entities[1];
+        replay.villageLayout.entities = new[] { castle, tower,
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = tower.entityId, x = 8, y = 8, id = tower.id } };
+
+        var world = new TileWorld(new ReplayWorldSetup(replay.villageLayout, replay.battleResult, replay.troopLevels));
+
+        var ids = world.Entities.Entities.FindAll(e => e.TemplateAsBuilding != null).ConvertAll(e => e.Id);
+        Assert.Equal(3, ids.Count);
+        Assert.Equal(3, new System.Collections.Generic.HashSet<int>(ids).Count);
+    }
+
+    [Fact]
     public void DestroyedCastleWinsForTheAttackerAndBringsDownTheRest()
     {
         var replay = SampleReplay();
