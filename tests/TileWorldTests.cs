@@ -90,6 +90,24 @@ public class TileWorldTests
     }
 
     [Fact]
+    public void ATriggeredTimingCastsItsAbilitiesWithoutTheFallback()
+    {
+        var replay = SampleReplay();
+        Config.Shared.abilities = new[] { new AbilityTemplate { id = "timed" }, new AbilityTemplate { id = "fallback" } };
+        var world = new TileWorld(new ReplayWorldSetup(replay.villageLayout, replay.battleResult, replay.troopLevels));
+        var castle = world.Entities.FindCastle();
+        var cast = new System.Collections.Generic.List<string>();
+        castle.Abilities.OnStartCast += (ability, data) => cast.Add(ability.id);
+
+        castle.Effects.AddEffect(new EntityTimedAbilityEffect(new EffectTemplate { timedAbilityEffect = new TimedAbilityEffect {
+            timings = new[] { new TimedAbilityEffectTiming { abilities_id = new[] { "timed" } } },
+            fallbackAbility_id = new[] { "fallback" } } }));
+        world.Tick(0.1f);
+
+        Assert.Equal(new[] { "timed" }, cast);
+    }
+
+    [Fact]
     public void DestroyedCastleWinsForTheAttackerAndBringsDownTheRest()
     {
         var replay = SampleReplay();
