@@ -137,4 +137,22 @@ public class TileWorldTests
 
         Assert.Equal(1, postCasts);
     }
+
+    [Fact]
+    public void PathSearchHeapKeepsEveryOpenNodeWhenALoweredCostIsUpdatedAfterAPop()
+    {
+        var heap = new PathFinder.PathNodeHeap();
+        System.Func<float, PathFinder.PathNode> node = cost => new PathFinder.PathNode(0, 0, null) { totalCostEstimate = cost };
+        PathFinder.PathNode start = node(1f), b = node(5f), c = node(6f), d = node(5f);
+        foreach (var n in new[] { start, b, c, d }) heap.Insert(n);
+
+        Assert.Same(start, heap.Pop());
+        // d, moved to the top by the pop, gets a cheaper route, as the search updates an open node.
+        d.totalCostEstimate = 4f;
+        heap.Update(d);
+
+        Assert.Same(d, heap.Pop());
+        Assert.Same(b, heap.Pop());
+        Assert.Same(c, heap.Pop());
+    }
 }
