@@ -19,6 +19,27 @@ public class ClientStartTests
         Assert.True(TileWorld.Primary.TickNumber > 10);
     }
 
+    [Fact]
+    public void AFeatureOverrideFromThePrototypeConfigKeepsItsDecimalValueOnACommaDecimalDevice()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            // What the developer login's start applies from the chosen prototype config.
+            GameFeatures.Reset();
+            GameFeatures.ProcessProtoConfig(new com.torvinex.wolf.config.PrototypeConfig { extensions = new[] {
+                new com.torvinex.wolf.config.StringKeyStringValuePair { key = "Battle_EndDelay", value = "2.5" } } });
+
+            Assert.Equal(2.5f, GameFeatures.Instance.Battle_EndDelay);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            GameFeatures.Reset();
+        }
+    }
+
     internal static void StartOfflineLogin(string dataFolderPrefix)
     {
         EngineLoop.Reset();
