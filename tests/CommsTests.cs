@@ -3,6 +3,7 @@ using System.IO;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using UnityEngine;
 using Xunit;
 
@@ -43,5 +44,34 @@ public class CommsTests
         SearchAllianceCommand.Request("wolves", resp => reply = resp, null, null);
 
         Assert.Equal(30, reply.findAlliance.allianceSearch.Length);
+    }
+
+    // The instant troop upgrade that UpgradeTroopInstantCommand applies: a troop short of the next
+    // level's XP stays as it is, and the player keeps the resources that level would cost.
+    [Fact]
+    public void RefusedInstantTroopUpgradeSpendsNoResources()
+    {
+        var profile = Session.Instance.Profile = new UserProfile();
+        Config.GameHandle.Set(new GameConfig
+        {
+            globals = new Globals(),
+            troopUpgradePaths = new[] { new TroopUpgradePath { id = "path" } },
+            troops = new[]
+            {
+                new TroopTemplate(Config.Root) { id = "troop-1", level = 1, troopUpgradePath_id = "path" },
+                new TroopTemplate(Config.Root) { id = "troop-2", level = 2, troopUpgradePath_id = "path", xpRequired = 100,
+                    costs = new[] { new Resource { type = ResourceType.Stones, amount = 40 } } }
+            }
+        });
+        profile.Resources.Set(ResourceType.Stones, 100);
+        var troop = new TroopLevelTO { troopId = "troop-1", xp = 60 };
+        profile.Troops.PopulateFromTroopsTO(new TroopLevelsTO { levels = new[] { troop } });
+
+        profile.Troops.ApplyUpgradeTroop(troop);
+
+        Assert.Equal("troop-1", troop.troopId);
+        Assert.Equal(100, profile.Resources.Get(ResourceType.Stones));
+        // The next test loads the shipped config again.
+        Config.DropGameHandle();
     }
 }
