@@ -155,4 +155,22 @@ public class TileWorldTests
         Assert.Same(b, heap.Pop());
         Assert.Same(c, heap.Pop());
     }
+
+    [Fact]
+    public void LootSpreadOverStoragesStopsAtEachStoragesCapacity()
+    {
+        Config.GameHandle.Set(new GameConfig { globals = new Globals(), buildings = new[] {
+            new BuildingTemplate { id = "big-store", resourceStorageType = ResourceType.Stones, resourceStorageAmount = 100 },
+            new BuildingTemplate { id = "small-store", resourceStorageType = ResourceType.Stones, resourceStorageAmount = 10 } } });
+        var layout = new VillageLayout { entities = new[] {
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "big-store", id = 1 },
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "small-store", id = 2 } } };
+
+        // 150 over two: 75 each, the small store takes its 10; the 65 left go to the big store,
+        // which has room for 25 more.
+        var raidable = ResourceDistributionUtils.CreateDistributedRaidable(layout, ResourceType.Stones, 150);
+
+        Assert.Equal(100, Array.Find(raidable.buildings, b => b.buildingId == 1).resource[0].amount);
+        Assert.Equal(10, Array.Find(raidable.buildings, b => b.buildingId == 2).resource[0].amount);
+    }
 }
