@@ -173,4 +173,16 @@ public class TileWorldTests
         Assert.Equal(100, Array.Find(raidable.buildings, b => b.buildingId == 1).resource[0].amount);
         Assert.Equal(10, Array.Find(raidable.buildings, b => b.buildingId == 2).resource[0].amount);
     }
+
+    [Fact]
+    public void ACutoverPathFlatOnOneAxisKeepsItsAuthoredHeightThere()
+    {
+        // Authored x runs 0..10 and rises to 4 midway but ends where it began; start and end are level.
+        var authored = new[] { new Vector3f { x = 0, z = 0 }, new Vector3f { x = 5, z = 4 }, new Vector3f { x = 10, z = 0 } };
+
+        var path = ShuttleNavigation.PrepareCutoverPath(authored, new UnityEngine.Vector3(2, 1, 0), new UnityEngine.Vector3(22, 1, 0));
+
+        Assert.Equal(new UnityEngine.Vector3(12, 1, 4), path[1]);
+        Assert.Equal(new UnityEngine.Vector3(22, 1, 0), path[2]);
+    }
 }
