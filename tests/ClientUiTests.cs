@@ -70,4 +70,16 @@ public class ClientUiTests
             Done = true;
         }
     }
+
+    [Fact]
+    public void AStatBarShowsTheStatsLocalisedValue()
+    {
+        var bar = new GameObject("StatBar").AddComponent<SimpleStatBarSymbol>();
+        bar.InternalValueLabel = new GameObject("Value").AddComponent<UILabel>();
+        var stat = new com.torvinex.wolf.config.EntityStat { name = "stat-damage", value = 3, maxValue = 8 };
+
+        bar.Populate(stat, new com.torvinex.wolf.config.EntityStat { name = "stat-damage", value = 12 });
+
+        Assert.Equal(EntityStatDisplayUtils.GetLocalisedValue(stat), bar.InternalValueLabel.text);
+    }
 }
