@@ -108,6 +108,17 @@ public class TileWorldTests
     }
 
     [Fact]
+    public void ValidatedBattleResultKeepsTheReplayedTroopsTechniqueLevel()
+    {
+        var replay = SampleReplay();
+        replay.battleResult.replay.troops[0].techniqueLevel = 2;
+
+        var result = BattleValidator.RunValidation(replay.villageLayout, replay.battleResult, replay.troopLevels);
+
+        Assert.Equal(2, result.replay.troops[0].techniqueLevel);
+    }
+
+    [Fact]
     public void DestroyedCastleWinsForTheAttackerAndBringsDownTheRest()
     {
         var replay = SampleReplay();
