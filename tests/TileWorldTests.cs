@@ -119,6 +119,26 @@ public class TileWorldTests
     }
 
     [Fact]
+    public void WallsBehindADiagonalTileLeaveItInTheDefencesLineOfSight()
+    {
+        var replay = SampleReplay();
+        Config.Shared.GetBuildingById("castle-1").GetCommon().threat = 1;
+        var wall = Config.Shared.GetBuildingById("tower-1");
+        wall.GetCommon().tags = new[] { BuildingTags.Wall };
+        wall.width = wall.height = 1;
+        // The castle's centre is (22, 22); the one-tile walls stand at (25, 24) and (24, 25), beyond the diagonal tile (24, 24).
+        replay.villageLayout.entities = new[] {
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "castle-1", x = 20, y = 20, id = 1 },
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "tower-1", x = 25, y = 24, id = 2 },
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "tower-1", x = 24, y = 25, id = 3 },
+        };
+        var world = new TileWorld(new ReplayWorldSetup(replay.villageLayout, replay.battleResult, replay.troopLevels)) { Paused = false };
+        world.Tick(0.1f);
+
+        Assert.Contains(world.Entities.FindCastle(), world.Tiles.Get(24, 24).GetEntitiesWithLineOfSight(8));
+    }
+
+    [Fact]
     public void DestroyedCastleWinsForTheAttackerAndBringsDownTheRest()
     {
         var replay = SampleReplay();
