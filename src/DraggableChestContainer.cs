@@ -133,8 +133,6 @@ public class DraggableChestContainer : MonoBehaviour
 			UnityEngine.Object.Destroy(this.DraggableItem.gameObject);
 			this.UpdateInactiveDisplay();
 			this.SetAvailable(false);
-			int num = this.quantity;
-			this.quantity = num;
 			PopulateUtil.Populate(this.quantityLabel, this.quantity);
 		}
 		else

@@ -18,11 +18,10 @@ public class FontReplacementSetLoader : MonoBehaviour
 
     static bool TryApplyCustomFont(UnityAsset customFontAsset, Action completeCallback)
 	{
-		var obj = ResourceLoader.Instance.Load(customFontAsset) as FontReplacementSet;
+		var customFonts = ResourceLoader.Instance.Load(customFontAsset) as FontReplacementSet;
 
-		if(obj != null)
+		if(customFonts != null)
 		{
-			var customFonts = obj;
 			customFonts.Replace();
 
 			completeCallback();
