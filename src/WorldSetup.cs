@@ -323,9 +323,9 @@ public class ReplayWorldSetup : WorldSetup
 			if (!string.IsNullOrEmpty(resultTo.battleZoneId))
 			{
 				// battleType is still its default at this point, since the constructor never
-				// assigns it and CopyTo sets it only after construction, so the event zone branch
-				// is taken only if the enum's default is BTPointEvent.
-				if (battleType == BattleType.BTPointEvent)
+				// assigns it and CopyTo sets it only after construction, so the result's own type
+				// picks the event zone branch.
+				if (resultTo.type == BattleType.BTPointEvent)
 				{
 					EventBattleZoneTemplate eventBattleZoneTemplate = Config.Shared.GetEventBattleZoneConfigById(resultTo.battleZoneId);
 					if (eventBattleZoneTemplate != null)
