@@ -24,7 +24,7 @@ public class WorldTasksRunner : TileWorldComponent
         base.Tick(deltaTime);
         // Tasks removed here are only those whose Tick set Ended, including ones stopped or whose
         // entity was removed.
-        Tasks.ForEach(t => t.Tick());
+        foreach (var t in Tasks.ToArray()) t.Tick();
         Tasks.RemoveAll(t => t.Ended);
     }
 }
