@@ -39,6 +39,8 @@ public class WorldView : BaseSceneView
 
     public TileWorld World { get; private set; }
     WorldDisplayBridgeHandler displayBridge;
+    CanvasDirector visibilityDirector;
+    Action releaseModelTransition;
 
     /// <summary>
     /// Time scale used while the world is paused. At 1 the game keeps running at normal speed even
@@ -280,6 +282,11 @@ public class WorldView : BaseSceneView
         }
 
         var d = World.FindComponent<CanvasDirector>();
+        if (visibilityDirector != null)
+        {
+            OnVisibilityChange -= visibilityDirector.HandleVisibilityChange;
+        }
+        visibilityDirector = d;
         if (d != null)
         {
             OnVisibilityChange += d.HandleVisibilityChange;
@@ -605,6 +612,7 @@ public class WorldView : BaseSceneView
     protected override void OnDestroy()
     {
         this.RevertTickRate();
+        ReleaseModelTransition();
         if (World != null && World.Entities != null)
         {
             World.Entities.Added -= QueueEntityAdded;
@@ -659,14 +667,26 @@ public class WorldView : BaseSceneView
         if (Current)
         {
             Current.StopAllCoroutines();
+            Current.ReleaseModelTransition();
         }
         Current = null;
+    }
+
+    private void ReleaseModelTransition()
+    {
+        if (releaseModelTransition != null)
+        {
+            var release = releaseModelTransition;
+            releaseModelTransition = null;
+            release();
+        }
     }
 
     #region Internals
 
     IEnumerator CreateModelFactory()
     {
+        ReleaseModelTransition();
         if (modelFactory != null)
         {
             GameObject.Destroy(modelFactory.gameObject);
@@ -680,13 +700,14 @@ public class WorldView : BaseSceneView
         if (GameFeatures.Instance.Display_ViewRegisterModels && World.Setup.ShouldViewRegisterModels())
         {
             var transitionLock = Transition.Show(TransitionType.QuickLoad);
+            releaseModelTransition = () => transitionLock.Release();
             yield return modelFactory.RegisterPreBattle(World);
             if (!IsReady())
             {
                 yield return null;
             }
             yield return modelFactory.RegisterBattle(World);
-            transitionLock.Release();
+            ReleaseModelTransition();
         }
         else if (GameFeatures.Instance.Display_ViewRegisterModels)
         {
@@ -821,7 +842,7 @@ public class WorldView : BaseSceneView
                 // For example, a rate of 2 gives 0.2 s.
                 float realDeltaTime = 0.1f * (World.Paused ? pauseTickRate : World.EntityTickRate);
 
-                if (Time.timeScale != realTickRate)
+                if (Time.timeScale != realTickRate || Time.fixedDeltaTime != realDeltaTime)
                 {
                     float scale = LerpWithFinish(Time.timeScale, realTickRate, 0.125f);
                     Time.timeScale = scale;
