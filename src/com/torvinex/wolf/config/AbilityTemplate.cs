@@ -473,9 +473,9 @@ namespace com.torvinex.wolf.config {
       if (projectileHeight != 0) {
         _output.Write(106, projectileHeight);
       }
-      // Compare with the "default" initialiser: an empty id is dropped here and comes back as
-      // "default" on read.
-      if (!string.IsNullOrEmpty(feedbackGroup_id)) {
+      // Compare with the "default" initialiser: an empty id is written too, so it does not come
+      // back as "default" on read.
+      if (feedbackGroup_id != null) {
         _output.Write(107, feedbackGroup_id);
       }
       if (!string.IsNullOrEmpty(castOverlayPool_id)) {

@@ -275,7 +275,7 @@ namespace com.torvinex.wolf.config
         if(defensivePower != 0) _output.Write(17, defensivePower);
         if(requiresBuilder != 1u) _output.Write(18, requiresBuilder);
         if(providesBuilder != 0u) _output.Write(19, providesBuilder);
-        if(!String.IsNullOrEmpty(fxGroup_id)) _output.Write(20, fxGroup_id);
+        if(fxGroup_id != null) _output.Write(20, fxGroup_id);
         if(charges != null) _output.Write(21, charges);
         if(type != BuildingType.UndefinedBuildingType) _output.Write(22, (uint)type);
         if(!String.IsNullOrEmpty(resourcePrefab_id)) _output.Write(23, resourcePrefab_id);

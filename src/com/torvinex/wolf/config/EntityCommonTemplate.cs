@@ -77,9 +77,8 @@ namespace com.torvinex.wolf.config
 			if(description!=string.Empty) _output.Write(5, description);
 			if(threat!=1f) _output.Write(6, threat);
 			if(!string.IsNullOrEmpty(soundKey)) _output.Write(7, soundKey);
-			// An empty id is not written, and on read the field then stays "default" instead of
-			// becoming empty.
-			if(!string.IsNullOrEmpty(feedbackLayer_id)) _output.Write(8, feedbackLayer_id);
+			// An empty id is written too, so a reload does not restore "default".
+			if(feedbackLayer_id != null) _output.Write(8, feedbackLayer_id);
 			if(projectileTargetHeight!=0f) _output.Write(9, projectileTargetHeight);
 			if(targetDistDiff!=0f) _output.Write(10, targetDistDiff);
 			if(targetDistMod!=0f) _output.Write(11, targetDistMod);

@@ -655,9 +655,9 @@ namespace com.torvinex.wolf.config
 				if (!String.IsNullOrEmpty(soundKey)) {
 					_output.Write(105u, soundKey);
 				}
-				// feedbackLayer_id defaults to "default", so it is normally written; if it is set
-				// to empty the key is omitted and a reload restores "default", not empty.
-				if (!String.IsNullOrEmpty(feedbackLayer_id)) {
+				// feedbackLayer_id defaults to "default", so it is written even when empty; an
+				// omitted key would make a reload restore "default".
+				if (feedbackLayer_id != null) {
 					_output.Write(106u, feedbackLayer_id);
 				}
 				if (targetOffsetLinear != 0f) {

@@ -481,9 +481,9 @@ namespace com.torvinex.wolf.config
 			}
 			// abGroups is always written, even when empty.
 			_output.Write(14u, abGroups);
-			// showSwitch_id defaults to "tutorialfinished", so it is written unless cleared;
-			// clearing it to empty does not persist, because a reload restores the default.
-			if (!String.IsNullOrEmpty(showSwitch_id)) {
+			// showSwitch_id defaults to "tutorialfinished", so it is written even when empty;
+			// an omitted value would make a reload restore the default.
+			if (showSwitch_id != null) {
 				_output.Write(15u, showSwitch_id);
 			}
 			if (!String.IsNullOrEmpty(showRequirement_id)) {

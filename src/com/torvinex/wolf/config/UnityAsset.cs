@@ -77,7 +77,7 @@ namespace com.torvinex.wolf.config {
 			if (!string.IsNullOrEmpty(path)) {
 				_output.Write (2, path);
 			}
-			if (!string.IsNullOrEmpty(bundle_id)) {
+			if (bundle_id != null) {
 				_output.Write (3, bundle_id);
 			}
 			if (forceInclude) {
