@@ -487,6 +487,11 @@ namespace com.torvinex.wolf.ui
                 }
             }
 
+            if (nextTroopTemplate != null)
+            {
+                xpCurrent = xpMaxValue;
+            }
+
             if (currentPanel != null && nextTroopTemplate != null)
             {
                 currentPanel.SetNewXP(xpMaxValue, nextTroopTemplate.xpRequired, xpMaxValue);
