@@ -328,6 +328,9 @@ namespace comms
             // Uses the field directly; Disconnected lets Loop try a connect on its next frame.
             status = WolfNetworkStatus.Disconnected;
 
+            if (authenticator == null)
+                authenticator = new Authenticator();
+
             network = SANetwork.Create(AppConfig.Selected().networkConfig);
 
             network.NetworkListener = this;
