@@ -157,6 +157,40 @@ public class TileWorldTests
     }
 
     [Fact]
+    public void ValidatedPointEventBattleKeepsItsEventZone()
+    {
+        var replay = SampleReplay();
+        Config.Shared.eventBattleZoneConfig = new[] { new EventBattleZoneTemplate { id = "event-zone", battleZoneConfig = new BattleZoneTemplate { id = "event-zone" } } };
+        replay.battleResult.type = BattleType.BTPointEvent;
+        replay.battleResult.battleZoneId = "event-zone";
+
+        var result = BattleValidator.RunValidation(replay.villageLayout, replay.battleResult, replay.troopLevels);
+
+        Assert.Equal("event-zone", result.battleZoneId);
+    }
+
+    static System.Collections.IEnumerator Step(Action action)
+    {
+        action();
+        yield break;
+    }
+
+    [Fact]
+    public void ATaskStartedByARunningTasksStepRunsOnALaterTick()
+    {
+        var replay = SampleReplay();
+        var world = new TileWorld(new ReplayWorldSetup(replay.villageLayout, replay.battleResult, replay.troopLevels)) { Paused = false };
+        var castle = world.Entities.FindCastle();
+        bool innerRan = false;
+        world.TaskRunner.Start(castle, Step(() => world.TaskRunner.Start(castle, Step(() => innerRan = true))));
+
+        world.Tick(0.1f);
+        world.Tick(0.1f);
+
+        Assert.True(innerRan);
+    }
+
+    [Fact]
     public void AnAbilityWithNoCastTimesFinishesItsPostCastOnce()
     {
         var state = new AbilityState(new AbilityTemplate());
