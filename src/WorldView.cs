@@ -40,7 +40,7 @@ public class WorldView : BaseSceneView
     public TileWorld World { get; private set; }
     WorldDisplayBridgeHandler displayBridge;
     CanvasDirector visibilityDirector;
-    Action releaseModelTransition;
+    Transition.Lock modelTransitionLock;
 
     /// <summary>
     /// Time scale used while the world is paused. At 1 the game keeps running at normal speed even
@@ -674,11 +674,10 @@ public class WorldView : BaseSceneView
 
     private void ReleaseModelTransition()
     {
-        if (releaseModelTransition != null)
+        if (modelTransitionLock != null)
         {
-            var release = releaseModelTransition;
-            releaseModelTransition = null;
-            release();
+            modelTransitionLock.Release();
+            modelTransitionLock = null;
         }
     }
 
@@ -699,8 +698,7 @@ public class WorldView : BaseSceneView
         // both register steps finish.
         if (GameFeatures.Instance.Display_ViewRegisterModels && World.Setup.ShouldViewRegisterModels())
         {
-            var transitionLock = Transition.Show(TransitionType.QuickLoad);
-            releaseModelTransition = () => transitionLock.Release();
+            modelTransitionLock = Transition.Show(TransitionType.QuickLoad);
             yield return modelFactory.RegisterPreBattle(World);
             if (!IsReady())
             {
