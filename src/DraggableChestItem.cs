@@ -79,8 +79,7 @@ public class DraggableChestItem : UIDragDropItem
 	/// </summary>
 	public void TriggerTapEvent()
 	{
-		bool flag = this.OnClickedDelegate != null;
-		if (flag)
+		if (this.OnClickedDelegate != null)
 		{
 			this.OnClickedDelegate(this);
 		}
@@ -93,8 +92,7 @@ public class DraggableChestItem : UIDragDropItem
 	protected override void OnDragDropRelease(GameObject surface)
 	{
 		base.OnDragDropRelease(surface);
-		bool flag = this.OnDragReleasedDelegate != null;
-		if (flag)
+		if (this.OnDragReleasedDelegate != null)
 		{
 			this.OnDragReleasedDelegate(this, surface != null && surface.GetComponent<DraggableChestCollector>() != null);
 		}
@@ -103,8 +101,7 @@ public class DraggableChestItem : UIDragDropItem
 	protected override void OnDragDropStart()
 	{
 		base.OnDragDropStart();
-		bool flag = this.OnDragStartedDelegate != null;
-		if (flag)
+		if (this.OnDragStartedDelegate != null)
 		{
 			this.OnDragStartedDelegate(this);
 		}
