@@ -103,7 +103,7 @@ public class AbilityViewBeam
 						trackedVfxNode = null;
 						if(vfxNodes != null)
 						{
-							GameObject targetNode = (GameObject)VFXUtils.GetNodeOfType(vfxNodes, nodeType);
+							GameObject targetNode = VFXUtils.GetNodeOfType(vfxNodes, nodeType);
 							if (targetNode != null)
 							{
 								trackedVfxNode = targetNode;

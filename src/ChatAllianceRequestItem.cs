@@ -158,7 +158,7 @@ public class ChatAllianceRequestItem : MonoBehaviour {
 	private void OnClicked() {
 		if (notification != null && notification.membership != null && !string.IsNullOrEmpty(notification.membership.clide) && notification.membership.clide != UserProfile.Current.Clide && contextOverlayPrefab) {
 			var overlay = RootUI.AddPrefab<ChatMessageContextOverlay>(contextOverlayPrefab.gameObject);
-			overlay.Set(hitCollider, (string)notification.membership.clide, notification.SrcNotificationTo);
+			overlay.Set(hitCollider, notification.membership.clide, notification.SrcNotificationTo);
 		}
 	}
 

@@ -271,7 +271,7 @@ public class DeployTechniqueButton : BattleDeployButton, Symbolic
         EntityTechnique technique = null;
         if (this.TroopEntity != null && this.TroopEntity != null && this.TroopEntity.Technique != null)
         {
-            technique = this.TroopEntity.Technique as EntityTechnique;
+            technique = this.TroopEntity.Technique;
         }
 
         GameObjectUtils.SetActiveIfExists(TransformPointLabel, technique != null);
