@@ -21,16 +21,16 @@ public class EntityReflectDmgEffect : EntityEffect {
                 attacker = attacker.ParentEntity;
             }
             if (attacker != null && attacker.Targetable && Owner.IsEnemy(attacker) && (template.maxDistance <= 0f || Position.IsInRange(attacker, template.maxDistance))) {
-                float num = attackData.Damage * template.percentage;
+                float reflectedDamage = attackData.Damage * template.percentage;
                 if (Entity != null && Entity.TemplateAsTroop != null && Entity.TemplateAsTroop.damageMultiplier != 0f) {
                     // The reflected amount is divided by this troop's damage multiplier,
                     // presumably to offset its scaling.
-                    num /= Entity.TemplateAsTroop.damageMultiplier;
+                    reflectedDamage /= Entity.TemplateAsTroop.damageMultiplier;
                 }
                 CastData common = new CastData(Entity, attacker, attacker.CenterPosition);
-                Caster.DoDamage(common, num, attackData.Type, 0f);
+                Caster.DoDamage(common, reflectedDamage, attackData.Type, 0f);
                 TileLogger.Log(this, new TileLogger.TileLogHandler(delegate {
-                    return "Reflect " + num + " dmg back to " + attacker;
+                    return "Reflect " + reflectedDamage + " dmg back to " + attacker;
                 }));
             }
         }
