@@ -123,7 +123,7 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 				{
 					// Only the height of the travel target is raised to the flight height; x and y
 					// stay on the target's centre.
-					tgtPos.z = (technique as TechniqueAir).flightHeight;
+					tgtPos.z = technique.flightHeight;
 				}
 				
 				SetTravelTarget(tgtPos);
@@ -321,7 +321,7 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 
     public override bool ReachedTargetPosition()
     {
-        var targetPos2 = (Vector3) targetPosition;
+        var targetPos2 = targetPosition;
         
         targetPos2.z = Position.CenterPosition.z;
 
