@@ -63,8 +63,7 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 			{
 				// Sound config bundles are named directly from the config id, not through
 				// best-match lookup.
-				string item = factionConfig.sfxConfig.id + ".assetbundle";
-				assetBundleNames.Add(item);
+				assetBundleNames.Add(factionConfig.sfxConfig.id + ".assetbundle");
 			}
 		}
 	}
@@ -195,12 +194,12 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 		TroopTemplate[] spawnTroops = ability.spawnTroops;
 		foreach (TroopTemplate troopTemplate in spawnTroops)
 		{
-			TroopTemplate troopTemplate2 = troopTemplate;
+			TroopTemplate troopToVisit = troopTemplate;
 			if (troopOverrideFaction != null)
 			{
-				troopTemplate2 = EntityConfigUtils.GetEquivalentTroopForFaction(troopTemplate2, troopOverrideFaction);
+				troopToVisit = EntityConfigUtils.GetEquivalentTroopForFaction(troopToVisit, troopOverrideFaction);
 			}
-			Visit(troopTemplate2);
+			Visit(troopToVisit);
 		}
 	}
 
@@ -270,9 +269,9 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 		// identity's faction and a fresh visited set is used, so objects already seen under the
 		// world faction are walked again for the override faction. Both are restored afterwards; a
 		// nested path leaves the outer override in place.
-		HashSet<object> hashSet = visited;
-		bool flag = troopOverrideFaction == null && troopUpgradePath.troopIdentity != null;
-		if (flag)
+		HashSet<object> outerVisited = visited;
+		bool switchesFaction = troopOverrideFaction == null && troopUpgradePath.troopIdentity != null;
+		if (switchesFaction)
 		{
 			troopOverrideFaction = troopUpgradePath.troopIdentity.faction;
 			visited = new HashSet<object>();
@@ -292,10 +291,10 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 		{
 			Visit(technique);
 		}
-		if (flag)
+		if (switchesFaction)
 		{
 			troopOverrideFaction = null;
-			visited = hashSet;
+			visited = outerVisited;
 		}
 	}
 
@@ -313,9 +312,9 @@ public class GetBundlesVisitor : IGetBundlesVisitor<WorldTrigger>, IGetBundlesVi
 		{
 			Visit(technique.abilityToPreCast);
 		}
-		TechniqueLevelTemplate[] array = technique.techniqueLevels;
+		TechniqueLevelTemplate[] techniqueLevels = technique.techniqueLevels;
 		// techniqueLevels must not be null.
-		foreach (TechniqueLevelTemplate techniqueLevelTemplate in array)
+		foreach (TechniqueLevelTemplate techniqueLevelTemplate in techniqueLevels)
 		{
 			if (techniqueLevelTemplate.modifier != null)
 			{
