@@ -188,13 +188,13 @@ public class LocaleKeyMap
 	/// </summary>
 	public static string GetSystemIso6391Key(string fallback)
 	{
-		string text = LocaleKeyMap.GetIso6391Key(Application.systemLanguage, null);
-		text = LocaleKeyMap.ProcessKeyFromIso6391(text);
-		if (string.IsNullOrEmpty(text))
+		string key = LocaleKeyMap.GetIso6391Key(Application.systemLanguage, null);
+		key = LocaleKeyMap.ProcessKeyFromIso6391(key);
+		if (string.IsNullOrEmpty(key))
 		{
-			text = fallback;
+			key = fallback;
 		}
-		return text;
+		return key;
 	}
 
 	/// <summary>
@@ -234,10 +234,10 @@ public class LocaleKeyMap
 		{
 			return string.Empty;
 		}
-		int num = locale.IndexOf('@');
-		if (num > 0)
+		int atIndex = locale.IndexOf('@');
+		if (atIndex > 0)
 		{
-			locale = locale.Substring(0, num);
+			locale = locale.Substring(0, atIndex);
 		}
 		locale = locale.Replace("\"", string.Empty);
 		if (locale.Length != 2)
