@@ -196,29 +196,29 @@ public class ProjectileViewComponent : ViewComponent
     /// </summary>
     private void UpdateSpawnPosition(Vector3 pos)
     {
-        Vector3 vector = new Vector3(pos.x, pos.y, pos.z);
-        if (this.spawnPosition != vector)
+        Vector3 newSpawnPosition = new Vector3(pos.x, pos.y, pos.z);
+        if (this.spawnPosition != newSpawnPosition)
         {
-            this.spawnPosition = vector;
+            this.spawnPosition = newSpawnPosition;
             this.focusHeight = this.projectile.projTemplate.focusHeight;
-            float f = -1f;
+            float distance = -1f;
             float focusHeightDistance = this.projectile.projTemplate.focusHeightDistance;
-            float num3 = this.projectile.projTemplate.targetOffsetDegrees;
-            if (num3 > 0f)
+            float targetOffsetDegrees = this.projectile.projTemplate.targetOffsetDegrees;
+            if (targetOffsetDegrees > 0f)
             {
-                f = Vector3.Distance(this.spawnPosition, this.targetPosition);
+                distance = Vector3.Distance(this.spawnPosition, this.targetPosition);
             }
             if (this.focusHeight > 0f)
             {
-                if (f < 0f)
+                if (distance < 0f)
                 {
-                    f = Vector3.Distance(this.spawnPosition, this.targetPosition);
+                    distance = Vector3.Distance(this.spawnPosition, this.targetPosition);
                 }
                 // Shots shorter than focusHeightDistance get a proportionally lower arc; half the
                 // distance halves the height.
-                if ((f < focusHeightDistance) && (focusHeightDistance > 0f))
+                if ((distance < focusHeightDistance) && (focusHeightDistance > 0f))
                 {
-                    this.focusHeight *= f / focusHeightDistance;
+                    this.focusHeight *= distance / focusHeightDistance;
                 }
             }
         }
@@ -228,21 +228,21 @@ public class ProjectileViewComponent : ViewComponent
     {
         if ((this.projectile != null) && (this.projectile.TargetEntity != null))
         {
-            Vector3 vector = new Vector3(pos.x, pos.y, pos.z);
+            Vector3 newTargetPosition = new Vector3(pos.x, pos.y, pos.z);
             if (!this.tracking)
             {
                 // Non-tracking shots aim at ground level; tracking shots aim at the target's own
                 // height.
-                vector.z = 0f;
+                newTargetPosition.z = 0f;
             }
             else
             {
-                vector.z += EntityTemplateCommonUtils.GetProjectileTargetHeight(this.projectile.TargetEntity.Template);
+                newTargetPosition.z += EntityTemplateCommonUtils.GetProjectileTargetHeight(this.projectile.TargetEntity.Template);
             }
-            this.targetPosition = vector;
+            this.targetPosition = newTargetPosition;
             if (this.projectilePath != null)
             {
-                this.projectilePath.UpdateTargetPosition(vector);
+                this.projectilePath.UpdateTargetPosition(newTargetPosition);
             }
         }
     }
@@ -255,10 +255,10 @@ public class ProjectileViewComponent : ViewComponent
         }
         UnityAsset spawnVfx = this.projectile.projTemplate.spawnVfx;
         // A faction specific effect replaces the template default when one resolves.
-        UnityAsset asset2 = FactionUtils.Resolve(this.projectile.projTemplate.spawnVFXFactionPrefab, base.Entity.Owner.Faction);
-        if (asset2 != null)
+        UnityAsset factionAsset = FactionUtils.Resolve(this.projectile.projTemplate.spawnVFXFactionPrefab, base.Entity.Owner.Faction);
+        if (factionAsset != null)
         {
-            spawnVfx = asset2;
+            spawnVfx = factionAsset;
         }
         return spawnVfx;
     }
@@ -270,10 +270,10 @@ public class ProjectileViewComponent : ViewComponent
             return null;
         }
         UnityAsset hitVfx = this.projectile.projTemplate.hitVfx;
-        UnityAsset asset2 = FactionUtils.Resolve(this.projectile.projTemplate.hitVFXFactionPrefab, base.Entity.Owner.Faction);
-        if (asset2 != null)
+        UnityAsset factionAsset = FactionUtils.Resolve(this.projectile.projTemplate.hitVFXFactionPrefab, base.Entity.Owner.Faction);
+        if (factionAsset != null)
         {
-            hitVfx = asset2;
+            hitVfx = factionAsset;
         }
         return hitVfx;
     }
