@@ -162,9 +162,9 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
         // and only loses its label and icon, so the button itself still shows.
         if (Config.Shared.featureFlags != null && !Config.Shared.featureFlags.battleStones && Type == com.torvinex.wolf.config.ResourceType.Stones)
         {
-            ButtonSymbol component = gameObject.GetComponent<ButtonSymbol>();
+            ButtonSymbol button = gameObject.GetComponent<ButtonSymbol>();
 
-            if (component == null)
+            if (button == null)
             {
                 gameObject.SetActive(value: false);
             }
@@ -296,25 +296,25 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
             cachedResourceType = Type;
         }
 
-        bool flag = IsCapReached();
+        bool capReached = IsCapReached();
 
         // The tooltip call to action is hidden while storage is full.
-        TooltipAnchor.CtaEnabled = TooltipCTAEnabled && !flag;
+        TooltipAnchor.CtaEnabled = TooltipCTAEnabled && !capReached;
 
         // The suffix is added or removed only when the full state flips; adding it every call
         // would stack "-full" repeatedly.
-        if (!cachedCapReached.HasValue || cachedCapReached.Value != flag)
+        if (!cachedCapReached.HasValue || cachedCapReached.Value != capReached)
         {
-            string text = "-full";
-            cachedCapReached = flag;
+            string fullSuffix = "-full";
+            cachedCapReached = capReached;
 
-            if (flag)
+            if (capReached)
             {
-                TooltipAnchor.TooltipKey += text;
+                TooltipAnchor.TooltipKey += fullSuffix;
             }
-            else if (TooltipAnchor.TooltipKey.Contains(text))
+            else if (TooltipAnchor.TooltipKey.Contains(fullSuffix))
             {
-                TooltipAnchor.TooltipKey = TooltipAnchor.TooltipKey.Replace(text, string.Empty);
+                TooltipAnchor.TooltipKey = TooltipAnchor.TooltipKey.Replace(fullSuffix, string.Empty);
             }
         }
     }
@@ -392,40 +392,39 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
             {
                 for (int i = 0; i < InternalCounters.Length; i++)
                 {
-                    UnityEngine.GameObject gameObject = InternalCounters[i];
+                    UnityEngine.GameObject counter = InternalCounters[i];
                     // This uses the unclamped value, not Amount. Counters are animated one by one
                     // only when the value fits in the counter count; otherwise the whole row is
                     // reset through UpdateCounters.
                     if (value <= InternalCounters.Length)
                     {
-                        bool flag = i < value;
-                        if (flag)
+                        if (i < value)
                         {
                             // A counter still mid-tween, for example fading out, is restarted from
                             // scale zero so it pops back in.
-                            if (!gameObject.activeSelf || Holoville.HOTween.HOTween.IsTweening(gameObject))
+                            if (!counter.activeSelf || Holoville.HOTween.HOTween.IsTweening(counter))
                             {
-                                gameObject.transform.localScale = UnityEngine.Vector3.zero;
-                                gameObject.SetActive(value: true);
-                                TweenAlpha.Begin(gameObject, 0.1f, 1f);
-                                TweenScale.Begin(gameObject, 0.25f, UnityEngine.Vector3.one);
+                                counter.transform.localScale = UnityEngine.Vector3.zero;
+                                counter.SetActive(value: true);
+                                TweenAlpha.Begin(counter, 0.1f, 1f);
+                                TweenScale.Begin(counter, 0.25f, UnityEngine.Vector3.one);
                             }
                         }
-                        else if (gameObject.activeSelf)
+                        else if (counter.activeSelf)
                         {
-                            TweenScale tweenScale = TweenScale.Begin(gameObject, 0.5f, new UnityEngine.Vector3(3f, 3f, 1f));
-                            TweenAlpha.Begin(gameObject, 0.5f, 0f);
+                            TweenScale tweenScale = TweenScale.Begin(counter, 0.5f, new UnityEngine.Vector3(3f, 3f, 1f));
+                            TweenAlpha.Begin(counter, 0.5f, 0f);
                             if (CounterSpendTarget != null)
                             {
                                 // A spent counter flies toward CounterSpendTarget, with the target
                                 // converted into the parent's local space because TweenPosition
                                 // moves localPosition.
-                                TweenPosition.Begin(gameObject, 0.5f, gameObject.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(CounterSpendTarget.transform.position));
+                                TweenPosition.Begin(counter, 0.5f, counter.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(CounterSpendTarget.transform.position));
                             }
 
                             tweenScale.AddOnFinished(delegate
                             {
-                                gameObject.SetActive(value: false);
+                                counter.SetActive(value: false);
                             });
                         }
                     }
@@ -532,13 +531,13 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
             return;
         }
 
-        bool flag = true;
+        bool showAllBackgrounds = true;
         // If the value has more units than there are counters, one counter is shown and the label
         // carries the number. The background slots beyond the first are then hidden.
         if (value > InternalCounters.Length && InternalLabel != null)
         {
             value = 1;
-            flag = false;
+            showAllBackgrounds = false;
         }
 
         for (int i = 0; i < InternalCounters.Length; i++)
@@ -549,7 +548,7 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
 
             if (InternalBackgroundCounters != null && i < InternalBackgroundCounters.Length)
             {
-                InternalBackgroundCounters[i].SetActive(flag || i < value);
+                InternalBackgroundCounters[i].SetActive(showAllBackgrounds || i < value);
             }
         }
     }
@@ -738,11 +737,11 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
     {
         if (autoUpdatingProfile != null)
         {
-            int num = autoUpdatingProfile.Resources.GetCap(Type);
-            if (num != Cap)
+            int newCap = autoUpdatingProfile.Resources.GetCap(Type);
+            if (newCap != Cap)
             {
                 // Reapplies the current amount so it is clamped against the new cap.
-                SetAmount(Amount, num);
+                SetAmount(Amount, newCap);
             }
         }
     }
@@ -822,11 +821,11 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
                 }
 
                 // Visibility may have changed, so sibling elements are re-laid out.
-                SpreadElements componentInParent = GetComponentInParent<SpreadElements>();
+                SpreadElements spreadElements = GetComponentInParent<SpreadElements>();
 
-                if ((bool)componentInParent)
+                if ((bool)spreadElements)
                 {
-                    componentInParent.Spread();
+                    spreadElements.Spread();
                 }
             }
         }
@@ -1012,19 +1011,19 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
 
     public void SetChest(com.torvinex.wolf.config.ClientChestTemplate chest)
     {
-        com.torvinex.wolf.config.ChestFactionOverrides val = null;
+        com.torvinex.wolf.config.ChestFactionOverrides chestDetails = null;
 
         if (chest != null)
         {
-            val = FactionUtils.CreateChestDetailsForFaction(chest);
+            chestDetails = FactionUtils.CreateChestDetailsForFaction(chest);
         }
 
         if ((bool)InternalSprite)
         {
-            if (val != null && val.icon != null)
+            if (chestDetails != null && chestDetails.icon != null)
             {
                 InternalSprite.enabled = true;
-                ResourceLoader.Instance.LoadInto(InternalSprite, val.icon);
+                ResourceLoader.Instance.LoadInto(InternalSprite, chestDetails.icon);
             }
             else
             {
@@ -1039,7 +1038,7 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
             Type = com.torvinex.wolf.config.ResourceType.Custom;
             displayedAmount = 0;
             dontShowAmount = true;
-            InternalLabel.text = ((val == null) ? Lang.Tran("chest-none", "No chest") : ((val.name != null) ? Lang.Tran(val.name) : string.Empty));
+            InternalLabel.text = ((chestDetails == null) ? Lang.Tran("chest-none", "No chest") : ((chestDetails.name != null) ? Lang.Tran(chestDetails.name) : string.Empty));
         }
 
         GameObjectUtils.SetActiveIfExists(InternalFullLabel, active: false);
