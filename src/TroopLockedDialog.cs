@@ -62,15 +62,15 @@ public class TroopLockedDialog:BaseDialog
 		{
 			// Shows at most as many source crystals as there are portrait slots; extras are
 			// ignored.
-			int num = Mathf.Min(troop.troopUpgradePath.sourceChests.Length, crystalPortraits.Length);
-			for (int i = 0; i < num; i++){
+			int shownCrystalCount = Mathf.Min(troop.troopUpgradePath.sourceChests.Length, crystalPortraits.Length);
+			for (int i = 0; i < shownCrystalCount; i++){
 				var chest = troop.troopUpgradePath.sourceChests[i];
 				var chestFaction = FactionUtils.CreateChestDetailsForFaction(chest);
 				ResourceLoader.Instance.LoadInto(crystalPortraits[i], chestFaction.uiImage);
 			}
 
 			// The label names only the first source crystal; with no crystals it stays empty.
-			if (num > 0)
+			if (shownCrystalCount > 0)
 			{
 				var chest = troop.troopUpgradePath.sourceChests[0];
 				var chestFaction = FactionUtils.CreateChestDetailsForFaction(chest);
