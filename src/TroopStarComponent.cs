@@ -86,7 +86,7 @@ public class TroopStarComponent : MonoBehaviour
             }
             // The strip is one atlas sprite wide per star, so 3 stars on a 20-pixel sprite gives
             // 60.
-            StarsTile.width = (int) (StarsTile.GetAtlasSprite().width * stars);
+            StarsTile.width = StarsTile.GetAtlasSprite().width * stars;
         }
 
         if (BorderSprite && BorderSprites != null && BorderSprites.Length > 0 && stars > 0)

@@ -101,7 +101,7 @@ return vel;
 
 public bool TargetReached()
 {
-return this.path != null && this.timeAlongPath >= (int)this.path.Length;
+return this.path != null && this.timeAlongPath >= this.path.Length;
 }
 
 protected override PathFinderControls CreatePathfinderControl()

@@ -59,7 +59,7 @@ namespace com.torvinex.wolf.commands
                 case 4:
                     // ReadAndCreate chooses the concrete reward type, which a plain ReadObject by
                     // type could not do.
-                    rewardTemplate = (BaseReward) BaseReward.ReadAndCreate(_input);
+                    rewardTemplate = BaseReward.ReadAndCreate(_input);
                     break;
                 case 5:
                     pvpMapLocation = _input.ReadString();
