@@ -155,82 +155,67 @@ namespace com.torvinex.wolf.model
 		/// </summary>
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = !string.IsNullOrEmpty(this.battleId);
-			if (flag)
+			if (!string.IsNullOrEmpty(this.battleId))
 			{
 				_output.Write(1u, this.battleId);
 			}
 			// Zero is the initial value, so a timestamp of 0 is never sent and the reader leaves
 			// it at 0 anyway.
-			bool flag2 = this.timestamp != 0uL;
-			if (flag2)
+			if (this.timestamp != 0uL)
 			{
 				_output.Write(2u, this.timestamp);
 			}
-			bool flag3 = !string.IsNullOrEmpty(this.defenderClide);
-			if (flag3)
+			if (!string.IsNullOrEmpty(this.defenderClide))
 			{
 				_output.Write(3u, this.defenderClide);
 			}
-			bool flag4 = !string.IsNullOrEmpty(this.defenderName);
-			if (flag4)
+			if (!string.IsNullOrEmpty(this.defenderName))
 			{
 				_output.Write(4u, this.defenderName);
 			}
-			bool flag5 = this.snapshotTimestamp != 0L;
-			if (flag5)
+			if (this.snapshotTimestamp != 0L)
 			{
 				_output.Write(5u, this.snapshotTimestamp);
 			}
-			bool flag6 = this.replay != null;
-			if (flag6)
+			if (this.replay != null)
 			{
 				_output.Write(6u, this.replay);
 			}
-			bool flag7 = !string.IsNullOrEmpty(this.attackerClide);
-			if (flag7)
+			if (!string.IsNullOrEmpty(this.attackerClide))
 			{
 				_output.Write(7u, this.attackerClide);
 			}
-			bool flag8 = !string.IsNullOrEmpty(this.attackerName);
-			if (flag8)
+			if (!string.IsNullOrEmpty(this.attackerName))
 			{
 				_output.Write(8u, this.attackerName);
 			}
 			// Only true is written; false is the initial value and needs no tag.
-			bool flag9 = this.attackerWon;
-			if (flag9)
+			if (this.attackerWon)
 			{
 				_output.Write(9u, this.attackerWon);
 			}
-			bool flag10 = this.raidable != null;
-			if (flag10)
+			if (this.raidable != null)
 			{
 				_output.Write(11u, this.raidable);
 			}
-			bool flag11 = this.reconciled;
-			if (flag11)
+			if (this.reconciled)
 			{
 				_output.Write(12u, this.reconciled);
 			}
-			bool flag12 = this.defenderHonourChange != 0;
-			if (flag12)
+			if (this.defenderHonourChange != 0)
 			{
 				_output.Write(13u, this.defenderHonourChange);
 			}
-			bool flag13 = this.destruction != 0;
-			if (flag13)
+			if (this.destruction != 0)
 			{
 				_output.Write(14u, this.destruction);
 			}
-			bool flag14 = this.attackerHonourChange != 0;
-			if (flag14)
+			if (this.attackerHonourChange != 0)
 			{
 				_output.Write(15u, this.attackerHonourChange);
 			}
 			// Arrays are skipped only when null. An empty array still gets its tag.
-			bool flag15 = this.troopsExperienceEarned != null;
-			if (flag15)
+			if (this.troopsExperienceEarned != null)
 			{
 				_output.Write(16u, this.troopsExperienceEarned);
 			}
@@ -238,110 +223,89 @@ namespace com.torvinex.wolf.model
 			// this record.
 			_output.Write(20u, this.defenderPerkIds);
 			_output.Write(21u, this.attackerPerkIds);
-			bool flag16 = !string.IsNullOrEmpty(this.contestNodeId);
-			if (flag16)
+			if (!string.IsNullOrEmpty(this.contestNodeId))
 			{
 				_output.Write(22u, this.contestNodeId);
 			}
-			bool flag17 = this.attackerAlliance != null;
-			if (flag17)
+			if (this.attackerAlliance != null)
 			{
 				_output.Write(23u, this.attackerAlliance);
 			}
-			bool flag18 = this.defenderAlliance != null;
-			if (flag18)
+			if (this.defenderAlliance != null)
 			{
 				_output.Write(24u, this.defenderAlliance);
 			}
-			bool flag19 = !string.IsNullOrEmpty(this.campaignId);
-			if (flag19)
+			if (!string.IsNullOrEmpty(this.campaignId))
 			{
 				_output.Write(25u, this.campaignId);
 			}
-			bool flag20 = !string.IsNullOrEmpty(this.campaignGroupId);
-			if (flag20)
+			if (!string.IsNullOrEmpty(this.campaignGroupId))
 			{
 				_output.Write(28u, this.campaignGroupId);
 			}
-			bool flag21 = !string.IsNullOrEmpty(this.campaignNodeId);
-			if (flag21)
+			if (!string.IsNullOrEmpty(this.campaignNodeId))
 			{
 				_output.Write(29u, this.campaignNodeId);
 			}
 			// The test is exact float equality with zero, so a tiny nonzero value is still sent.
-			bool flag22 = this.castleDestruction != 0f;
-			if (flag22)
+			if (this.castleDestruction != 0f)
 			{
 				_output.Write(30u, this.castleDestruction);
 			}
-			bool flag23 = this.battleStage != 0;
-			if (flag23)
+			if (this.battleStage != 0)
 			{
 				_output.Write(31u, this.battleStage);
 			}
-			bool flag24 = !string.IsNullOrEmpty(this.debugInfo);
-			if (flag24)
+			if (!string.IsNullOrEmpty(this.debugInfo))
 			{
 				_output.Write(33u, this.debugInfo);
 			}
-			bool flag25 = this.finished;
-			if (flag25)
+			if (this.finished)
 			{
 				_output.Write(34u, this.finished);
 			}
 			// BTPvP is the initial value, so only the other battle types are sent.
-			bool flag26 = this.type != BattleType.BTPvP;
-			if (flag26)
+			if (this.type != BattleType.BTPvP)
 			{
 				_output.Write(35u, (uint)this.type);
 			}
-			bool flag27 = !string.IsNullOrEmpty(this.chestWon);
-			if (flag27)
+			if (!string.IsNullOrEmpty(this.chestWon))
 			{
 				_output.Write(36u, this.chestWon);
 			}
-			bool flag28 = !string.IsNullOrEmpty(this.battleZoneId);
-			if (flag28)
+			if (!string.IsNullOrEmpty(this.battleZoneId))
 			{
 				_output.Write(37u, this.battleZoneId);
 			}
-			bool flag29 = this.raided != null;
-			if (flag29)
+			if (this.raided != null)
 			{
 				_output.Write(38u, this.raided);
 			}
-			bool flag30 = !string.IsNullOrEmpty(this.attackerFaction);
-			if (flag30)
+			if (!string.IsNullOrEmpty(this.attackerFaction))
 			{
 				_output.Write(39u, this.attackerFaction);
 			}
-			bool flag31 = !string.IsNullOrEmpty(this.defenderFaction);
-			if (flag31)
+			if (!string.IsNullOrEmpty(this.defenderFaction))
 			{
 				_output.Write(40u, this.defenderFaction);
 			}
-			bool flag32 = this.troopLastUsedTimes != null;
-			if (flag32)
+			if (this.troopLastUsedTimes != null)
 			{
 				_output.Write(41u, this.troopLastUsedTimes);
 			}
-			bool flag33 = this.beforeEventPointsBalance != 0;
-			if (flag33)
+			if (this.beforeEventPointsBalance != 0)
 			{
 				_output.Write(42u, this.beforeEventPointsBalance);
 			}
-			bool flag34 = this.afterEventPointsBalance != 0;
-			if (flag34)
+			if (this.afterEventPointsBalance != 0)
 			{
 				_output.Write(43u, this.afterEventPointsBalance);
 			}
-			bool flag35 = this.deltaEventPoints != 0;
-			if (flag35)
+			if (this.deltaEventPoints != 0)
 			{
 				_output.Write(44u, this.deltaEventPoints);
 			}
-			bool flag36 = this.attackerAvEContribution != 0;
-			if (flag36)
+			if (this.attackerAvEContribution != 0)
 			{
 				_output.Write(45u, this.attackerAvEContribution);
 			}

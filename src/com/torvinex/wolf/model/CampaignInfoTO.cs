@@ -9,8 +9,7 @@ namespace com.torvinex.wolf.model
 	{
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
-			int key = _key;
-			if (key != 1)
+			if (_key != 1)
 			{
 				_input.Skip();
 			}
@@ -27,8 +26,7 @@ namespace com.torvinex.wolf.model
 		public override void Write(ProtoOutput _output)
 		{
 			// A null array writes nothing. An empty array still writes tag 1.
-			bool flag = this.campaignGroups != null;
-			if (flag)
+			if (this.campaignGroups != null)
 			{
 				_output.Write(1u, this.campaignGroups);
 			}

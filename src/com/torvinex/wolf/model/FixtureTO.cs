@@ -49,8 +49,7 @@ namespace com.torvinex.wolf.model
 			_output.Write(4u, this.score1);
 			_output.Write(5u, this.score2);
 			// Only the contest id is optional; an empty id is left out.
-			bool flag = !string.IsNullOrEmpty(this.contestId);
-			if (flag)
+			if (!string.IsNullOrEmpty(this.contestId))
 			{
 				_output.Write(6u, this.contestId);
 			}
