@@ -24,8 +24,7 @@ public class MyAllianceLeaderboardEntryTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_ENTRY:
             entry = (AllianceLeaderboardEntryTO)_input.ReadObject(typeof(AllianceLeaderboardEntryTO));
             break;

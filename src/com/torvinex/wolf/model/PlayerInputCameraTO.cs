@@ -19,8 +19,7 @@ public class PlayerInputCameraTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_X:
             x = _input.ReadFloat();
             break;
