@@ -57,7 +57,7 @@ public class PayToSkipBuildingWorkCommand : BaseFinishBuildingCommand
 			},
 			timeRemaining = Convert.ToInt64(timeRemainingToFinish.TotalSeconds * 1000.0)
 		};
-		int num = 0;
+		int earnedXp = 0;
 		if (upgradeTarget != null && upgradeTarget.upgradeRewards.Length > 0)
 		{
 			// The rewards are shown without a claim step and applied locally right away. The XP
@@ -70,25 +70,24 @@ public class PayToSkipBuildingWorkCommand : BaseFinishBuildingCommand
 				Session.Instance.Profile.Records.ApplyReward(reward, Session.Instance.Profile.Inventory);
 				if (reward is com.torvinex.wolf.config.PlayerXPReward)
 				{
-					num += ((com.torvinex.wolf.config.PlayerXPReward)reward).xp;
+					earnedXp += ((com.torvinex.wolf.config.PlayerXPReward)reward).xp;
 				}
 			}
 		}
 		if (profile != null && profile.Resources != null)
 		{
-			profile.Resources.RecordEarnedXpForDisplay(num, building);
+			profile.Resources.RecordEarnedXpForDisplay(earnedXp, building);
 		}
 		com.torvinex.wolf.config.BuildingTemplate templateAsBuilding = building.TemplateAsBuilding;
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		Dictionary<string, string> eventParameters = new Dictionary<string, string>();
 
-		dictionary.Add("ig_item", templateAsBuilding.id);
-		dictionary.Add("ig_item_quantity", "1");
-		dictionary.Add("ig_currency_type_spend", com.torvinex.wolf.config.ResourceType.Premium.ToString());
-		dictionary.Add("ig_currency_quantity_spend", skipWorkCost.ToString());
+		eventParameters.Add("ig_item", templateAsBuilding.id);
+		eventParameters.Add("ig_item_quantity", "1");
+		eventParameters.Add("ig_currency_type_spend", com.torvinex.wolf.config.ResourceType.Premium.ToString());
+		eventParameters.Add("ig_currency_quantity_spend", skipWorkCost.ToString());
 		// Analytics takes whole seconds, unlike the request, so 90.5 s is sent as 90 here.
-		dictionary.Add("ig_progress", Convert.ToInt64(timeRemainingToFinish.TotalSeconds).ToString());
-		dictionary.Add("ig_item_group", (upgradeTarget == null) ? "removeObstacle" : "building");
-		Dictionary<string, string> eventParameters = dictionary;
+		eventParameters.Add("ig_progress", Convert.ToInt64(timeRemainingToFinish.TotalSeconds).ToString());
+		eventParameters.Add("ig_item_group", (upgradeTarget == null) ? "removeObstacle" : "building");
 
         if (!string.IsNullOrEmpty(trackingTransactionId))
 		{
