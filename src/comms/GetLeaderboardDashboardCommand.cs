@@ -31,9 +31,9 @@ namespace comms {
             for (int i = 0; i < Count && Offset + Count < 100; i++) {
                 var item = new PlayerLeaderBoardItemTO();
                 int index = Offset + i;
-                item.position = ((int)index) + 1;
+                item.position = index + 1;
                 // Score uses i, not index, so every page restarts at 1000000, 500000, 333333.
-                item.score = (int)(1000000 / (i + 1));
+                item.score = 1000000 / (i + 1);
                 // Mixing in type keeps the same position from getting the same flag on different
                 // boards.
                 int s = seed + index + (int)type;
@@ -45,7 +45,7 @@ namespace comms {
                         faction = Config.Shared.factionConfigs.ElementAtClamped(s*s&1).id
                     },
                     profile = new ProfileTO {
-                        clide = "CLIDE" + (int)index,
+                        clide = "CLIDE" + index,
                         name = NameGen.MakeName(),
                         flag = ConfigUtils.RandomPersonalFlag(index),
                         faction = Config.Shared.factionConfigs.ElementAtClamped(s*s&1).id
@@ -69,10 +69,10 @@ namespace comms {
                     alliance = new AllianceTO {
                         id = index.ToString(),
                         name = "Alliance " + index,
-                        honor = (int)(100000/(i+1)),
+                        honor = 100000/(i+1),
                         level = i,
                         modifyTime = (ulong)ServerTime.Instance.GetCurrentTimeLong(),
-                        warsWon = (int)(87654/(i+1)),
+                        warsWon = 87654/(i+1),
                         flag = ConfigUtils.RandomAllianceFlag(s)
                     }
                 };
