@@ -65,7 +65,7 @@ public class App : MonoBehaviour {
 		
 		Logger.Info("App Initialised...", this, "Version", "1.28.0.13061", "Unity version", Application.unityVersion);
 		
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		DeviceSettings.UpdateCulture();
 	}
