@@ -16,16 +16,16 @@ public class BuildingPredicate : Predicate<BuildingRequirement>
 
     public override bool Evaluate(RequirementContext context)
     {
-        int num = GetNumMatching(context);
+        int count = GetNumMatching(context);
         
         // The object cast compares the reference itself and bypasses any == overload on the range
         // type. With no range, owning one matching entity is enough.
         if((object)template.quantityRequired == null)
         {
-            return (num > 0);
+            return (count > 0);
         }
         
-        return (num >= template.quantityRequired.min && num <= template.quantityRequired.max);
+        return (count >= template.quantityRequired.min && count <= template.quantityRequired.max);
     }
 
     //--------------------------------------------------------------------------------------------------
