@@ -37,9 +37,9 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 		}
 	}
 
-	private void OnDialogOpened(SABaseDialog obj)
+	private void OnDialogOpened(SABaseDialog dialog)
 	{
-		BaseDialog baseDialog = obj as BaseDialog;
+		BaseDialog baseDialog = dialog as BaseDialog;
 		this.UpdateForDialog(baseDialog);
 	}
 
@@ -86,10 +86,10 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 	private void UpdateForDialog(BaseDialog dialog)
 	{
 		// A null dialog, or one that is not a BaseDialog, counts as unblurred.
-		bool flag = (dialog == null ? false : dialog.HasBlurredBackground);
-		if (this.isBlurred != flag)
+		bool shouldBlur = (dialog == null ? false : dialog.HasBlurredBackground);
+		if (this.isBlurred != shouldBlur)
 		{
-			if (flag)
+			if (shouldBlur)
 			{
 				this.BlurOutCamera();
 			}
@@ -97,7 +97,7 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 			{
 				this.RemoveBlur();
 			}
-			this.isBlurred = flag;
+			this.isBlurred = shouldBlur;
 		}
 	}
 
@@ -121,10 +121,10 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 		}
 		if (WolfDevice.IsBlurSupported())
 		{
-			RenderTexture orCreateRenderSource = this.uiBackgroundBlur.GetOrCreateRenderSource();
-			RenderTexture renderTexture = RenderTexture.active;
-			RenderTexture.active = orCreateRenderSource;
-			orCreateRenderSource.DiscardContents();
+			RenderTexture renderSource = this.uiBackgroundBlur.GetOrCreateRenderSource();
+			RenderTexture previousActive = RenderTexture.active;
+			RenderTexture.active = renderSource;
+			renderSource.DiscardContents();
 			// Every camera renders into one shared target, cleared only once above, so they build
 			// up layered in depth order.
 			for (int i = 0; i < this.cameras.Count; i++)
@@ -132,7 +132,7 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 				Camera camera = this.cameras[i];
 				if (camera != null && camera.gameObject.activeInHierarchy)
 				{
-					camera.targetTexture = orCreateRenderSource;
+					camera.targetTexture = renderSource;
 					camera.Render();
 					// Cameras are disabled after their final frame so the scene is not drawn
 					// behind the static blurred image.
@@ -141,8 +141,8 @@ public class CameraBackgroundUIBlur : MonoBehaviour
 				}
 			}
 			this.camerasDisabled = true;
-			RenderTexture.active = renderTexture;
-			this.uiBackgroundBlur.BlurIn(orCreateRenderSource);
+			RenderTexture.active = previousActive;
+			this.uiBackgroundBlur.BlurIn(renderSource);
 		}
 		else if (RootUI.Instance.GenericBackground)
 		{
