@@ -78,9 +78,9 @@ public class CanvasDirector : TileWorldComponent
 						{
 							if(shuttles != null)
 							{
-								foreach (var TileEntity in shuttles)
+								foreach (var shuttle in shuttles)
 								{
-									TileEntity.Remove();
+									shuttle.Remove();
 								}
 
 								shuttles = null;
