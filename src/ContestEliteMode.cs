@@ -146,7 +146,7 @@ public class EliteModeNone : EliteModeStage {
 		Session.Instance.Queues.QueueNonBattle(delegate() {
 			var contest = this.FindAvailableContest();
 			if (contest != null && contest.contestConfig is EliteModeConfig) {
-				var prefab = ((EliteModeConfig)contest.contestConfig).invitationDialog as UnityAsset;
+				var prefab = ((EliteModeConfig)contest.contestConfig).invitationDialog;
 				if (prefab != null) {
 					var dialogPrefab = ResourceLoader.Instance.Load(prefab);
 					if (dialogPrefab) {
