@@ -78,12 +78,12 @@ public class DroneNav : VillagerNav
 	public bool HasValidWork()
 	{
 		// Invalid work is cleared here, which also points the drone back at home.
-		bool flag = this.work != null && !this.work.Entity.IsRemoved && this.work.WorkInProgress;
-		if (!flag && this.work != null)
+		bool isValid = this.work != null && !this.work.Entity.IsRemoved && this.work.WorkInProgress;
+		if (!isValid && this.work != null)
 		{
 			this.SetWork(null);
 		}
-		return flag;
+		return isValid;
 	}
 
 	public void SetWork(EntityBuilding work)
@@ -229,9 +229,9 @@ public class DroneNav : VillagerNav
 		base.SetTargetEntity(value, soft, highPriority);
 		// Half the diagonal of the target's footprint, plus about 0.71 of clearance for the orbit
 		// distance. Example: 2 by 2 tiles gives radius 1.41 and orbit 2.12.
-		float num = value.Position.TileWidth * 0.5f * (value.Position.TileWidth * 0.5f);
-		float num2 = value.Position.TileHeight * 0.5f * (value.Position.TileHeight * 0.5f);
-		this.buildingRadius = Mathf.Sqrt(num + num2);
+		float halfWidthSquared = value.Position.TileWidth * 0.5f * (value.Position.TileWidth * 0.5f);
+		float halfHeightSquared = value.Position.TileHeight * 0.5f * (value.Position.TileHeight * 0.5f);
+		this.buildingRadius = Mathf.Sqrt(halfWidthSquared + halfHeightSquared);
 		this.optimalDistance = this.buildingRadius + Mathf.Sqrt(2f) * 0.5f;
 	}
 
@@ -243,12 +243,12 @@ public class DroneNav : VillagerNav
 		}
 		this.SetState(DroneNav.DroneState.Walking);
 
-		Vector3 vector = this.CreateRandomBuildingOrbitPosition(targetBuilding);
-		this.SetPathTo(vector, 0f);
-		this.path.Add(new Vector3(vector.x, vector.y));
+		Vector3 orbitPosition = this.CreateRandomBuildingOrbitPosition(targetBuilding);
+		this.SetPathTo(orbitPosition, 0f);
+		this.path.Add(new Vector3(orbitPosition.x, orbitPosition.y));
 		Logger.DebugCh("tileworld", new object[]
 		{
-			"Drone target " + vector
+			"Drone target " + orbitPosition
 		});
 
 		yield return this.FollowPathTask();
@@ -271,20 +271,20 @@ public class DroneNav : VillagerNav
 	protected void SetOrbitPathTo(Vector3 targetPos, Vector3 targetCenter)
 	{
 		this.path.Clear();
-		Vector3 vector = this.Position.CenterPosition - targetCenter;
-		Vector3 b = targetPos - targetCenter;
-		Vector3 a = vector;
-		Vector3 vector2 = this.CenterPosition;
+		Vector3 startOffset = this.Position.CenterPosition - targetCenter;
+		Vector3 targetOffset = targetPos - targetCenter;
+		Vector3 offset = startOffset;
+		Vector3 node = this.CenterPosition;
 		// Rotates the offset by up to 0.25 radians per node, so the drone moves along an arc
 		// around the center rather than cutting across.
-		while (!a.Equals(b))
+		while (!offset.Equals(targetOffset))
 		{
-			Vector3 vector3 = Vector3.RotateTowards(a, b, 0.25f, 0f);
-			if (!vector3.Equals(a))
+			Vector3 rotated = Vector3.RotateTowards(offset, targetOffset, 0.25f, 0f);
+			if (!rotated.Equals(offset))
 			{
-				a = vector3;
-				vector2 = targetCenter + a;
-				this.path.Add(new Vector3(vector2.x, vector2.y));
+				offset = rotated;
+				node = targetCenter + offset;
+				this.path.Add(new Vector3(node.x, node.y));
 			}
 			else
 			{
@@ -313,14 +313,14 @@ public class DroneNav : VillagerNav
 
 	private Vector3 CreateRandomBuildingOrbitPosition(EntityBuilding targetBuilding)
 	{
-		Vector3 vector = new Vector3(0f, 0f, 0f);
+		Vector3 offset = new Vector3(0f, 0f, 0f);
 		// Points are built at exactly optimalDistance, so the loop normally ends after one try.
-		while (vector.magnitude < this.buildingRadius || vector.magnitude > this.optimalDistance)
+		while (offset.magnitude < this.buildingRadius || offset.magnitude > this.optimalDistance)
 		{
-			float num = this.World.UnSyncedRandom.Range(0f, 6.2831855f);
-			vector = new Vector3(this.optimalDistance * Mathf.Cos(num), this.optimalDistance * Mathf.Sin(num));
+			float angle = this.World.UnSyncedRandom.Range(0f, 6.2831855f);
+			offset = new Vector3(this.optimalDistance * Mathf.Cos(angle), this.optimalDistance * Mathf.Sin(angle));
 		}
-		return targetBuilding.CenterPosition + vector;
+		return targetBuilding.CenterPosition + offset;
 	}
 
 	public override bool ReachedTargetPosition()
