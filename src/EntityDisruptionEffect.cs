@@ -35,8 +35,7 @@ public class EntityDisruptionEffect : EntityEffect {
         if (abilities != null) {
             // The abilities are cast from the unit at itself, centred on the unit's own position.
             CastData castData = new CastData(Entity, Entity, CenterPosition);
-            AbilityTemplate[] array = abilities;
-            foreach (AbilityTemplate template in array) {
+            foreach (AbilityTemplate template in abilities) {
                 Caster.Cast(template, castData);
             }
         }
