@@ -166,7 +166,7 @@ public class EntityProjectile : EntityNavigation {
 	private void InitTargetting() {
 		haveTrackedOnce = true;
 		startPosition = CenterPosition; // This is the position of the launcher at the moment the projectile is launched.
-		float targetOffsetDegrees = projTemplate.targetOffset;
+		float targetOffsetMagnitude = projTemplate.targetOffset;
 		float targetOffsetRadial = projTemplate.targetOffsetDegrees;
 		float targetOffsetLinear = projTemplate.targetOffsetLinear;
 		if (targetOffsetRadial > 0) {
@@ -190,9 +190,9 @@ public class EntityProjectile : EntityNavigation {
 			var newPos = entityTargetPosition + (tOffsetLin * entityTargetPosition.normalized);
 			offset += newPos - entityTargetPosition;
 		}
-		if(targetOffsetDegrees > 0) {
-			offset += new Vector3(World.Random.Range(-targetOffsetDegrees, targetOffsetDegrees),
-            				World.Random.Range(-targetOffsetDegrees, targetOffsetDegrees));
+		if(targetOffsetMagnitude > 0) {
+			offset += new Vector3(World.Random.Range(-targetOffsetMagnitude, targetOffsetMagnitude),
+            				World.Random.Range(-targetOffsetMagnitude, targetOffsetMagnitude));
 		}
 
 		var targetPos = TargetEntity.CenterPosition + offset + targetOffset;
