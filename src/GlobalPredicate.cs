@@ -25,7 +25,7 @@ class GlobalPredicate : Predicate<GlobalRequirement>
             return string.IsNullOrEmpty(this.template.requiredValue);
         }
 
-        string globalStringValue = ((string) globalValue.ToString()).Trim().ToLower();
+        string globalStringValue = globalValue.ToString().Trim().ToLower();
         string requiredValue = (this.template.requiredValue ?? string.Empty).Trim().ToLower();
         // In tag mode the global is split on whitespace and must contain the required value as a
         // whole word, so "a b" matches "b" but "ab" does not.
