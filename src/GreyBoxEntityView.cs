@@ -13,18 +13,18 @@ public class GreyBoxEntityView : ViewComponent
     /// </summary>
     public override void OnInit()
     {
-        Vector3 one = Vector3.one;
-        Color white = Color.white;
+        Vector3 scale = Vector3.one;
+        Color tint = Color.white;
         if (EntityTemplateCommonUtils.GetPhysicalRadius(base.Entity.Template) > 0f)
         {
             // Scale is 1.2 times the physical radius, never below 0.33; a radius of 0.5 gives 0.6.
-            one *= Mathf.Max((float) 0.33f, (float) (EntityTemplateCommonUtils.GetPhysicalRadius(base.Entity.Template) * 1.2f));
+            scale *= Mathf.Max((float) 0.33f, (float) (EntityTemplateCommonUtils.GetPhysicalRadius(base.Entity.Template) * 1.2f));
         }
         else
         {
             // Entities with no physical radius are drawn half transparent at the minimum size.
-            white.a = 0.5f;
-            one *= 0.33f;
+            tint.a = 0.5f;
+            scale *= 0.33f;
         }
         // Faces the world view camera when one exists, otherwise the main camera.
         Camera c = !WorldView.Current ? Camera.main : WorldView.Current.Camera.theCamera;
@@ -45,53 +45,53 @@ public class GreyBoxEntityView : ViewComponent
                     {
                         // Buildings whose first projectile has destroy abilities get a darker red
                         // than plain shooters.
-                        white = new Color(0.6f, 0f, 0f, white.a);
+                        tint = new Color(0.6f, 0f, 0f, tint.a);
                     }
                     else
                     {
-                        white = new Color(1f, 0f, 0f, white.a);
+                        tint = new Color(1f, 0f, 0f, tint.a);
                     }
                 }
                 else
                 {
-                    white = new Color(1f, 0.75f, 0.75f, white.a);
+                    tint = new Color(1f, 0.75f, 0.75f, tint.a);
                 }
             }
             else if (template.resourceStorageAmount > 0)
             {
-                white = new Color(1f, 1f, 0f, white.a);
+                tint = new Color(1f, 1f, 0f, tint.a);
             }
             else if (template.productionResourcePerSec > 0f)
             {
-                white = new Color(0.8f, 0.5f, 0f, white.a);
+                tint = new Color(0.8f, 0.5f, 0f, tint.a);
             }
             else if (template.mana > 1)
             {
                 // Mana of 5 gives full blue; values above 5 go past 1.
-                float num = ((float) template.mana) / 5f;
-                white = new Color(0f, 0f, num, white.a);
+                float blue = ((float) template.mana) / 5f;
+                tint = new Color(0f, 0f, blue, tint.a);
             }
         }
         else if (this.Entity.Template is TroopTemplate)
         {
             // Speed 1.5 maps to 0, speed 2.5 to 1; blue never drops below 0.25, and troops under
             // speed 2 are drawn 1.5 times larger.
-            float num2 = (TroopUtils.GetSpeed(this.Entity.TemplateAsTroop) - 1.5f) / 1f;
-            white = new Color(0f, 0f, Mathf.Max(0.25f, num2), white.a);
-            if (num2 < 0.5f)
+            float normalisedSpeed = (TroopUtils.GetSpeed(this.Entity.TemplateAsTroop) - 1.5f) / 1f;
+            tint = new Color(0f, 0f, Mathf.Max(0.25f, normalisedSpeed), tint.a);
+            if (normalisedSpeed < 0.5f)
             {
-                one *= 1.5f;
+                scale *= 1.5f;
             }
         }
         else if (this.Entity.Template is ProjectileTemplate)
         {
             Color magenta = Color.magenta;
-            magenta.a = white.a;
-            white = magenta;
+            magenta.a = tint.a;
+            tint = magenta;
         }
         
-        this.sprite.color = white;
-        this.sprite.transform.localScale = one;
+        this.sprite.color = tint;
+        this.sprite.transform.localScale = scale;
         base.transform.position = this.Entity.ViewPosition;
     }
 
