@@ -65,9 +65,9 @@ public class ProductionViewComponent : ViewComponent
             {
                 // ResourceCap of zero makes this a float divide by zero; Clamp01 then pins the
                 // result.
-                float num = Mathf.Clamp01(((float) this.harvestable) / ((float) this.resourceHarvest.ResourceCap));
-                num = 1f - num;
-                state.normalizedTime = num;
+                float normalizedTime = Mathf.Clamp01(((float) this.harvestable) / ((float) this.resourceHarvest.ResourceCap));
+                normalizedTime = 1f - normalizedTime;
+                state.normalizedTime = normalizedTime;
                 this.resourceAnimation.Play(state.name);
             }
         }
@@ -179,14 +179,14 @@ public class ProductionViewComponent : ViewComponent
             if (harvestableAmount != this.harvestable)
             {
                 this.harvestable = harvestableAmount;
-                float num2 = Mathf.Clamp01(((float) this.harvestable) / ((float) this.resourceHarvest.ResourceCap));
+                float fill = Mathf.Clamp01(((float) this.harvestable) / ((float) this.resourceHarvest.ResourceCap));
                 AnimationState state = this.resourceAnimation["Fill_up"];
                 if (state != null)
                 {
                     // Speed zero freezes the clip; time is set directly, so 50 of a cap of 100
                     // shows the midpoint.
                     state.normalizedSpeed = 0f;
-                    state.normalizedTime = num2;
+                    state.normalizedTime = fill;
                     if (!this.resourceAnimation.IsPlaying(state.name))
                     {
                         this.resourceAnimation.Play(state.name);
