@@ -71,7 +71,7 @@ public class RewardInfo : MonoBehaviour
             }
             else if (template is ChestReward)
             {
-                rewardResource.SetChest((ChestReward)template as ChestReward);
+                rewardResource.SetChest((ChestReward)template);
                 // The chest symbol keeps its icon but its number label is cleared, so a chest
                 // shows no amount here.
                 rewardResource.InternalLabel.text = string.Empty;
