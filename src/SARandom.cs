@@ -33,8 +33,7 @@ public class SARandom
     {
         // No arguments seeds with 1, and one argument goes through SetSeed. Two or more set the
         // raw state directly, which skips SetSeed's zero check and its warm-up step.
-        var count = state.Length;
-        switch (count)
+        switch (state.Length)
         {
             case 0:
                 SetSeed(1);
@@ -69,11 +68,11 @@ public class SARandom
     /// <returns>A random int within the min-max range.</returns>
     public int Range(int min, int max)
     {
-        var num = GetNext();
+        var next = GetNext();
         var diff = max - min;
         // diff must be positive, since a zero diff throws DivideByZeroException.
-        num %= diff;
-        return min + num;
+        next %= diff;
+        return min + next;
     }
 
     /// <summary>
