@@ -37,13 +37,13 @@ public class ServerTime
 
 	public void SetCurrentTime(long serverUnixtime)
 	{
-		long num = DateUtils.DateTimeToUnixMSTimestamp(DateTime.UtcNow);
-		long num2 = this.serverTimeMsOffset;
+		long localNowMs = DateUtils.DateTimeToUnixMSTimestamp(DateTime.UtcNow);
+		long previousOffset = this.serverTimeMsOffset;
 		// The offset is server ms minus local UTC ms at the moment of receipt, so any delivery
 		// delay is part of it. For example, server 1,000,500 and local 1,000,000 give +500.
-		this.serverTimeMsOffset = serverUnixtime - num;
+		this.serverTimeMsOffset = serverUnixtime - localNowMs;
 		// Logs only when the offset shifts by more than one second, so regular resyncs stay quiet.
-		if (Mathf.Abs((float)(num2 - this.serverTimeMsOffset)) > 1000f)
+		if (Mathf.Abs((float)(previousOffset - this.serverTimeMsOffset)) > 1000f)
 		{
 			Logger.InfoCh("comms", new object[]
 			{
