@@ -40,8 +40,7 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private void Awake()
 	{
-		bool flag = this.chestRooster != null;
-		if (flag)
+		if (this.chestRooster != null)
 		{
 			this.chestRooster.SetRoosterFormula(new RoosterDelegate(ConfigUtils.GetRoosterCountForChestShopCategory));
 		}
@@ -58,8 +57,7 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private void InventoryUpdated()
 	{
-		bool activeInHierarchy = base.gameObject.activeInHierarchy;
-		if (activeInHierarchy)
+		if (base.gameObject.activeInHierarchy)
 		{
 			this.RefreshCarousel();
 		}
@@ -70,8 +68,7 @@ public class SpaceBridgeDialog : BaseDialog
 		bool result = false;
 		// Only unclaimed chest rewards are taken over; returning false leaves every other reward
 		// to the default handler.
-		bool flag = reward.rewardTemplate is ChestReward && !reward.claimed;
-		if (flag)
+		if (reward.rewardTemplate is ChestReward && !reward.claimed)
 		{
 			StashRewardCommand.CreateAndEnqueue(Session.Instance.Profile, reward);
 			result = true;
@@ -94,8 +91,7 @@ public class SpaceBridgeDialog : BaseDialog
 		DialogBackgroundSceneView<SpaceBridgeView>.Ensure(Config.Shared.uiConfig.spaceBridgeBackground, true);
 		// The director is added once and lives on the background scene object, so it is destroyed
 		// with that object in OnDestroy.
-		bool flag = DialogBackgroundSceneView<SpaceBridgeView>.Instance != null && this.director == null;
-		if (flag)
+		if (DialogBackgroundSceneView<SpaceBridgeView>.Instance != null && this.director == null)
 		{
 			this.director = DialogBackgroundSceneView<SpaceBridgeView>.Instance.gameObject.AddComponent<SpaceBridgeDirector>();
 			this.director.OnSequenceFinished += new Action(this.SequenceFinished);
@@ -105,8 +101,7 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private void Register()
 	{
-		bool exists = Session.Exists;
-		if (exists)
+		if (Session.Exists)
 		{
 			UserProfile profile = Session.Instance.Profile;
 			UserRecords records = profile.Records;
@@ -120,8 +115,7 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private void Unregister()
 	{
-		bool hasProfile = Session.HasProfile;
-		if (hasProfile)
+		if (Session.HasProfile)
 		{
 			Session.Instance.Profile.Records.OnRewardApplied -= new Action<BaseReward>(this.RewardReceived);
 			Session.Instance.Profile.Inventory.InventoryChanged -= new Action(this.InventoryUpdated);
@@ -133,8 +127,7 @@ public class SpaceBridgeDialog : BaseDialog
 		// Starts only for supply-drop rewards while no sequence runs, so a second reward during a
 		// reveal gets no sequence of its own. The leading check catches a destroyed dialog that is
 		// still subscribed.
-		bool flag = this && base.gameObject.activeInHierarchy && reward != null && ConfigUtils.IsFromSupplyDrop(reward) && this.director != null && !this.director.IsRunning;
-		if (flag)
+		if (this && base.gameObject.activeInHierarchy && reward != null && ConfigUtils.IsFromSupplyDrop(reward) && this.director != null && !this.director.IsRunning)
 		{
 			base.StartCoroutine(this.PreloadAndThenStartSequence(reward));
 		}
@@ -142,22 +135,18 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private IEnumerator PreloadAndThenStartSequence(BaseReward reward)
 	{
-		bool flag = reward != null && reward is TroopUnlockReward;
-		if (flag)
+		if (reward != null && reward is TroopUnlockReward)
 		{
 			TroopUnlockReward trTroopUnlockReward = reward as TroopUnlockReward;
 			TroopUpgradePath trTroopUpgradePath = trTroopUnlockReward.troopUpgradePath;
-			bool flag2 = trTroopUpgradePath != null;
-			if (flag2)
+			if (trTroopUpgradePath != null)
 			{
 				TroopTemplate trTemplate = TroopUtils.GetTroopLevel(trTroopUpgradePath, 1);
 				UnityAsset trUiPrefabAsset = TroopUtils.GetUiPrefabAsset(trTemplate, false);
-				bool flag3 = trUiPrefabAsset != null;
-				if (flag3)
+				if (trUiPrefabAsset != null)
 				{
 					string trBundleName = ResourceLoader.Instance.GetBestMatchAssetBundleName(trUiPrefabAsset.id);
-					bool flag4 = !string.IsNullOrEmpty(trBundleName);
-					if (flag4)
+					if (!string.IsNullOrEmpty(trBundleName))
 					{
 						// The UI is hidden before the troop bundle loads so it is not shown during
 						// the wait.
@@ -187,8 +176,7 @@ public class SpaceBridgeDialog : BaseDialog
 	{
 		// Clears any camera offset left by an earlier troop reveal.
 		DialogBackgroundSceneView<SpaceBridgeView>.Instance.Offset = default(Vector3);
-		bool flag = this.director.StartSequence(reward, this.chestRewardDisplayStars);
-		if (flag)
+		if (this.director.StartSequence(reward, this.chestRewardDisplayStars))
 		{
 			this.hiddenDuringSequence.SetActiveIfExists(false);
 		}
@@ -204,25 +192,21 @@ public class SpaceBridgeDialog : BaseDialog
 	{
 		// The most recent entry in RecentRewards is taken as the reward just revealed.
 		List<RewardTO> recentRewards = Session.Instance.Profile.Records.RecentRewards;
-		bool flag = recentRewards.Count > 0;
-		if (flag)
+		if (recentRewards.Count > 0)
 		{
-			bool flag2 = true;
+			bool showGenericDialog = true;
 			RewardTO trRewardTO = recentRewards[recentRewards.Count - 1];
-			bool flag3 = trRewardTO.rewardTemplate != null && trRewardTO.rewardTemplate is TroopUnlockReward;
-			if (flag3)
+			if (trRewardTO.rewardTemplate != null && trRewardTO.rewardTemplate is TroopUnlockReward)
 			{
 				// Troop rewards shift the camera sideways by the configured offset to make room
 				// for the overlay.
 				DialogBackgroundSceneView<SpaceBridgeView>.Instance.Offset = new Vector3(Config.Shared.spaceBridge.cameraOffsetX, 0f, 0f);
-				bool flag4 = this.director != null && this.director.WasDupe();
-				if (flag4)
+				if (this.director != null && this.director.WasDupe())
 				{
 					TroopUnlockReward trTroopUnlockReward = trRewardTO.rewardTemplate as TroopUnlockReward;
 					StoredResources resources = Session.Instance.Profile.Resources;
 					TroopUpgradePath troopUpgradePathById = Config.Shared.GetTroopUpgradePathById(trTroopUnlockReward.troopUpgradePath_id);
-					bool flag5 = troopUpgradePathById != null && this.sparkResource != null;
-					if (flag5)
+					if (troopUpgradePathById != null && this.sparkResource != null)
 					{
 						this.sparkResource.Auto = false;
 						// The spark counter first shows the total minus the duplicate's conversion
@@ -232,17 +216,15 @@ public class SpaceBridgeDialog : BaseDialog
 					}
 					// showInterim is never set in this class, so the duplicate path goes straight
 					// to ShowDuplicateRewards unless another path sets it.
-					bool flag6 = this.showInterim && this.convertToSparkOverlay != null;
-					if (flag6)
+					if (this.showInterim && this.convertToSparkOverlay != null)
 					{
 						this.convertToSparkOverlay.gameObject.SetActive(true);
 						this.convertToSparkOverlay.SetUp((TroopUnlockReward)trRewardTO.rewardTemplate, delegate
 						{
 							this.convertToSparkOverlay.gameObject.SetActive(false);
 							this.ShowDuplicateRewards(trTroopUnlockReward);
-							var gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(trTroopUnlockReward, new Action(this.OnConvertedToSparkClicked));
-							bool flag7 = gameObject == null;
-							if (flag7)
+							var overlay = SpaceBridgeDuplicateRewardsOverlay.Show(trTroopUnlockReward, new Action(this.OnConvertedToSparkClicked));
+							if (overlay == null)
 							{
 								this.hiddenDuringSequence.SetActiveIfExists(true);
 							}
@@ -252,23 +234,21 @@ public class SpaceBridgeDialog : BaseDialog
 					{
 						this.ShowDuplicateRewards(trTroopUnlockReward);
 					}
-					flag2 = false;
+					showGenericDialog = false;
 				}
 				else
 				{
-					bool flag7 = this.troopUnlockedOverlay != null;
-					if (flag7)
+					if (this.troopUnlockedOverlay != null)
 					{
 						this.troopUnlockedOverlay.gameObject.SetActive(true);
 						this.troopUnlockedOverlay.SetUp(trRewardTO.rewardTemplate as TroopUnlockReward, new Action(this.OnTroopShown));
-						flag2 = false;
+						showGenericDialog = false;
 					}
 				}
 			}
 			// Non-troop rewards, and troop unlocks without an overlay, fall back to the generic
 			// reward dialog.
-			bool flag8 = flag2;
-			if (flag8)
+			if (showGenericDialog)
 			{
 				Sound.PostEvent(SpaceBridgeDirector.DUPLICATE_ITEM, null, false);
 				this.director.RemoveReward(false);
@@ -285,9 +265,8 @@ public class SpaceBridgeDialog : BaseDialog
 	private void ShowDuplicateRewards(TroopUnlockReward troopUnlockReward)
 	{
 		this.director.RemoveReward(false);
-		var gameObject = SpaceBridgeDuplicateRewardsOverlay.Show(troopUnlockReward, new Action(this.OnConvertedToSparkClicked));
-		bool flag = gameObject == null;
-		if (flag)
+		var overlay = SpaceBridgeDuplicateRewardsOverlay.Show(troopUnlockReward, new Action(this.OnConvertedToSparkClicked));
+		if (overlay == null)
 		{
 			this.hiddenDuringSequence.SetActiveIfExists(true);
 		}
@@ -307,20 +286,17 @@ public class SpaceBridgeDialog : BaseDialog
 
 	private IEnumerator DoOpenChest(DraggableChestItem chest)
 	{
-		bool flag = chest != null && Session.HasProfile;
-		if (flag)
+		if (chest != null && Session.HasProfile)
 		{
 			ChestReward chestReward = chest.Item as ChestReward;
-			bool flag2 = chestReward != null;
-			if (flag2)
+			if (chestReward != null)
 			{
 				this.chestRewardDisplayStars = chestReward.chestId.displayStarsForSpaceBridge;
 			}
 			// Consuming the chest should cause OnRewardApplied, which starts the real sequence in
 			// RewardReceived; the warmup keyframe runs until StartSequence stops it.
 			ConsumeChestCommand.CreateAndExecute(Session.Instance.Profile, chest.Item, false);
-			bool flag3 = this.director != null;
-			if (flag3)
+			if (this.director != null)
 			{
 				this.hiddenDuringSequence.SetActiveIfExists(false);
 				this.director.WarmupSequence();
@@ -347,8 +323,7 @@ public class SpaceBridgeDialog : BaseDialog
 
 	public void GetMoreClicked()
 	{
-		bool flag = this.director == null || !this.director.IsRunning;
-		if (flag)
+		if (this.director == null || !this.director.IsRunning)
 		{
 			SpaceBridgeDialog.ShowChestShop();
 		}
@@ -362,8 +337,7 @@ public class SpaceBridgeDialog : BaseDialog
 	public static void ShowChestShop()
 	{
 		ShopCategory chestShopCategory = ConfigUtils.GetChestShopCategory(string.Empty);
-		bool flag = chestShopCategory != null;
-		if (flag)
+		if (chestShopCategory != null)
 		{
 			ShopDialog.ShowCategory(chestShopCategory);
 		}
@@ -374,21 +348,19 @@ public class SpaceBridgeDialog : BaseDialog
 	/// </summary>
 	public static int GetNumChestsToShow()
 	{
-		int num = 0;
-		bool flag = Session.HasProfile && Session.Instance.Profile.Inventory != null;
-		if (flag)
+		int count = 0;
+		if (Session.HasProfile && Session.Instance.Profile.Inventory != null)
 		{
 			InventoryItemTO[] supplyDrops = Session.Instance.Profile.Inventory.GetSupplyDrops();
-			bool flag2 = supplyDrops != null;
-			if (flag2)
+			if (supplyDrops != null)
 			{
 				for (int i = 0; i < supplyDrops.Length; i++)
 				{
-					num += supplyDrops[i].count;
+					count += supplyDrops[i].count;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	protected override string GetTrackingAppFunnelPage()
@@ -399,8 +371,7 @@ public class SpaceBridgeDialog : BaseDialog
 	private void OnEnable()
 	{
 		Sound.SwitchMusic(Sound.Music.Spaceship);
-		bool flag = this.chestRooster != null;
-		if (flag)
+		if (this.chestRooster != null)
 		{
 			this.chestRooster.Refresh();
 		}
@@ -410,8 +381,7 @@ public class SpaceBridgeDialog : BaseDialog
 	{
 		RewardNotification.ResetRewardHandler();
 		this.Unregister();
-		bool flag = DialogBackgroundSceneView<SpaceBridgeView>.Instance;
-		if (flag)
+		if (DialogBackgroundSceneView<SpaceBridgeView>.Instance)
 		{
 			UnityEngine.Object.Destroy(DialogBackgroundSceneView<SpaceBridgeView>.Instance.gameObject);
 		}
@@ -421,13 +391,11 @@ public class SpaceBridgeDialog : BaseDialog
 	{
 		this.director.ResetCamera();
 		this.director.RemoveReward(true);
-		bool flag = this.hiddenDuringSequence != null;
-		if (flag)
+		if (this.hiddenDuringSequence != null)
 		{
 			this.hiddenDuringSequence.SetActive(true);
 		}
-		bool flag2 = this.troopUnlockedOverlay != null;
-		if (flag2)
+		if (this.troopUnlockedOverlay != null)
 		{
 			this.troopUnlockedOverlay.gameObject.SetActive(false);
 		}
