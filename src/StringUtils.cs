@@ -50,8 +50,7 @@ public static class StringUtils
 
     public static string AddCommasToNumber(this int num)
     {
-        string formattedNum = num.ToString("n0", SALang.Culture);
-        return formattedNum;
+        return num.ToString("n0", SALang.Culture);
     }
 
     /// <summary>
