@@ -53,11 +53,11 @@ public class TroopSelectorPanel : MonoBehaviour
 				if (Session.HasProfile && Session.Instance.Profile.Faction != null)
 				{
 					FactionConfig playerFaction = Session.Instance.Profile.Faction.Faction;
-					List<TroopUpgradePath> list2 = new List<TroopUpgradePath>(Config.Shared.troopUpgradePaths);
+					List<TroopUpgradePath> upgradePaths = new List<TroopUpgradePath>(Config.Shared.troopUpgradePaths);
 					// Sorted by troopStars from highest to lowest, so the missing section lists
 					// the higher-star troops first.
-					list2.Sort((TroopUpgradePath l, TroopUpgradePath r) => r.troopStars - l.troopStars);
-					foreach (TroopUpgradePath upgradePath in list2)
+					upgradePaths.Sort((TroopUpgradePath l, TroopUpgradePath r) => r.troopStars - l.troopStars);
+					foreach (TroopUpgradePath upgradePath in upgradePaths)
 					{
 						TroopLevelTO troopLevelByUpgradePathId = Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId(upgradePath.id);
 						// Only locked or absent troops that need Spark to unlock and are not
@@ -74,7 +74,7 @@ public class TroopSelectorPanel : MonoBehaviour
 						}
 					}
 				}
-				List<TroopSelectorGrid.SectionDefinition> list3 = new List<TroopSelectorGrid.SectionDefinition>
+				List<TroopSelectorGrid.SectionDefinition> sections = new List<TroopSelectorGrid.SectionDefinition>
 				{
 					new TroopSelectorGrid.SectionDefinition
 					{
@@ -88,7 +88,6 @@ public class TroopSelectorPanel : MonoBehaviour
 						}
 					}
 				};
-				List<TroopSelectorGrid.SectionDefinition> sections = list3;
 				// An empty missing list adds no second section or header.
 				if (list.Count > 0)
 				{
