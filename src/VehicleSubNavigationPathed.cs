@@ -103,8 +103,8 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 		// that point, not a speed.
 		timeAlongPath = timeAlongPath + deltaTime * carSpeed;
 
-		Vector2 vector2 = Spline.CatmullRom(path, this.timeAlongPath);
-		var velocity = new Vector3(vector2.x, vector2.y) - this.entity.CenterPosition;
+		Vector2 splinePoint = Spline.CatmullRom(path, this.timeAlongPath);
+		var velocity = new Vector3(splinePoint.x, splinePoint.y) - this.entity.CenterPosition;
 		entity.Navigation.SetVelocity(velocity);
 
 		bool rotated = false;
@@ -276,7 +276,7 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 
 	private void FillInPath(List<Vector2> pathList)
 	{
-		var path2 = new List<Vector2>();
+		var resampledPath = new List<Vector2>();
 
 		var pathArray = pathList.ToArray();
 
@@ -304,16 +304,16 @@ public class VehicleSubNavigationPathed : VehicleSubNavigation
 			// previous point.
 			for (int i = 1; i < start && i < pathList.Count; ++i)
 			{
-				path2.Add(pathList[i]);
+				resampledPath.Add(pathList[i]);
 			}
 			for (int i = start; i < pathList.Count; ++i)
 			{
-				carryOver = AddPathSteps(path2, pathArray, i, carryOver);
+				carryOver = AddPathSteps(resampledPath, pathArray, i, carryOver);
 			}
 		}
 
 		pathList.Clear();
-		pathList.AddRange(path2);
+		pathList.AddRange(resampledPath);
 	}
 
 	protected virtual float AddPathSteps(List<Vector2> newPath, Vector2[] pathArray, int index, float carryOver)
