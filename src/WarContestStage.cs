@@ -60,8 +60,7 @@ public abstract class WarContestStage : ContestStageBase {
     public IEnumerable<AllianceTO> GetAllianceTOs() {
         if (WarProgresses != null) {
             // Lazy projection over the current array; it is null when there is no progress yet.
-            var allianceTos = WarProgresses.Select(wp => wp.alliance);
-            return allianceTos;
+            return WarProgresses.Select(wp => wp.alliance);
         }
         return null;
     }
@@ -90,8 +89,8 @@ public abstract class WarContestStage : ContestStageBase {
         }
 
         string myallianceid = profile.Alliance.Id;
-        var a = ArrayUtils.Find(WarProgresses, p => (p.alliance.id != myallianceid));
-        return a == null ? null : Session.Instance.Alliances.PopulateFromTO(a.alliance, true);
+        var rivalProgress = ArrayUtils.Find(WarProgresses, p => (p.alliance.id != myallianceid));
+        return rivalProgress == null ? null : Session.Instance.Alliances.PopulateFromTO(rivalProgress.alliance, true);
     }
 
     public Alliance GetWinningAlliance() {
