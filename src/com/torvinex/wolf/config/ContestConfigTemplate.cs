@@ -43,7 +43,7 @@ namespace com.torvinex.wolf.config
       // The checkpoint lets the header scan below consume fields and then rewind, so the chosen
       // instance reads the whole message from the start.
       ProtoInput.CheckpointItem _head = _input.StartCheckPoint();
-      ContestConfigTemplate _impl = (ContestConfigTemplate)null;
+      ContestConfigTemplate _impl = null;
       // Scans field headers until one of keys 4 to 7 names a concrete subclass; the first match
       // wins and later keys are not examined here.
       while (_impl == null)
