@@ -22,8 +22,7 @@ public class InventoryItemTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_REWARD:
             reward = BaseReward.ReadAndCreate(_input);
             break;

@@ -14,9 +14,8 @@ public class PlayedCampaignNodesTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
         // Any key other than KEY_NODES is skipped.
-        if (num != 2) {
+        if (_key != 2) {
             _input.Skip();
             return;
         }

@@ -21,8 +21,7 @@ public class PlayerInputUnitTechniqueTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_TROOP_ID:
             troopId = _input.ReadString();
             break;

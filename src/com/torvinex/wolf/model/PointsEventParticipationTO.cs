@@ -15,8 +15,7 @@ public class PointsEventParticipationTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_EVENT_ID:
             eventId = _input.ReadString();
             break;
