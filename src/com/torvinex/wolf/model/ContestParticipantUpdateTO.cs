@@ -47,13 +47,11 @@ namespace com.torvinex.wolf.model
 			_output.Write(1u, this.contestTemplateId);
 			_output.Write(2u, this.contestId);
 			_output.Write(3u, this.participantId);
-			bool flag = this.ptProgress != null;
-			if (flag)
+			if (this.ptProgress != null)
 			{
 				_output.Write(8u, this.ptProgress);
 			}
-			bool flag2 = this.klProgress != null;
-			if (flag2)
+			if (this.klProgress != null)
 			{
 				_output.Write(9u, this.klProgress);
 			}

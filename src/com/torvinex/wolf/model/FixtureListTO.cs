@@ -31,8 +31,7 @@ namespace com.torvinex.wolf.model
 		{
 			_output.Write(1u, this.round);
 			// Null fixtures writes nothing. An empty array still writes tag 2.
-			bool flag = this.fixtures != null;
-			if (flag)
+			if (this.fixtures != null)
 			{
 				_output.Write(2u, this.fixtures);
 			}

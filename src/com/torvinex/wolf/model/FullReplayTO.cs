@@ -37,13 +37,11 @@ namespace com.torvinex.wolf.model
 
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = this.battleResult != null;
-			if (flag)
+			if (this.battleResult != null)
 			{
 				_output.Write(1u, this.battleResult);
 			}
-			bool flag2 = this.villageLayout != null;
-			if (flag2)
+			if (this.villageLayout != null)
 			{
 				_output.Write(2u, this.villageLayout);
 			}
