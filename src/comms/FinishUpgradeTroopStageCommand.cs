@@ -45,7 +45,7 @@ namespace comms
 
 		protected override void Execute( WolfServiceReq req )
 		{
-			UserProfile inventory = Session.Instance.Profile;
+			UserProfile profile = Session.Instance.Profile;
 			req.finishTroopStage = new ReqFinishTroopStage();
 			// The id is read before the stage is applied to the profile and again after, so the
 			// request carries both the old and the new troop id.
@@ -60,7 +60,7 @@ namespace comms
 				}
 				RewardDialog.EnqueueNoClaim(targetUpgrade.upgradeRewards, targetUpgrade.id, RewardSourceType.SrcTroopUpgrade, false); // Stops this reward being claimed
 			}
-			inventory.Troops.ApplyFinishUpgradeTroopStage( troopLevel );
+			profile.Troops.ApplyFinishUpgradeTroopStage( troopLevel );
 			req.finishTroopStage.troopIdAfter = troopLevel.troopId;
 			Session.Instance.Reminders.Invalidate();
 		}
