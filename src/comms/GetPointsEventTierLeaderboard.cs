@@ -76,12 +76,11 @@ namespace comms
                 rank = 30
             };
 
-            var body = new RespAlliancePointsEventLeaderboard
+            return new RespAlliancePointsEventLeaderboard
             {
                 tiers = tiers,
                 playerEntry = playersRank
 			};
-            return body;
         }
 
         AllianceLeaderboardEntryTO[] CreateMockAlliance(int mockCount, String name)
@@ -96,10 +95,10 @@ namespace comms
                     {
                         id = name + index,
                         name = name + index,
-                        honor = (int)(100000/(i+1)),
+                        honor = 100000/(i+1),
                         level = i,
                         modifyTime = (ulong)ServerTime.Instance.GetCurrentTimeLong(),
-                        warsWon = (int)(87654/(i+1)),
+                        warsWon = 87654/(i+1),
                         flag = ConfigUtils.RandomAllianceFlag(1)
 					},
                     score = (i * 5) + 1
