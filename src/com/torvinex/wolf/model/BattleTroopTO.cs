@@ -34,19 +34,16 @@ namespace com.torvinex.wolf.model
 
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = !string.IsNullOrEmpty(this.troopConfigId);
-			if (flag)
+			if (!string.IsNullOrEmpty(this.troopConfigId))
 			{
 				_output.Write(1u, this.troopConfigId);
 			}
-			bool flag2 = !string.IsNullOrEmpty(this.shuttleId);
-			if (flag2)
+			if (!string.IsNullOrEmpty(this.shuttleId))
 			{
 				_output.Write(2u, this.shuttleId);
 			}
 			// A technique level of 0 is the initial value and is left out.
-			bool flag3 = this.techniqueLevel != 0;
-			if (flag3)
+			if (this.techniqueLevel != 0)
 			{
 				_output.Write(3u, this.techniqueLevel);
 			}

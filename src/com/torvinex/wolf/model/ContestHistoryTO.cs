@@ -45,13 +45,11 @@ namespace com.torvinex.wolf.model
 			// timesPlayed is written even when 0, so the tag is always present.
 			_output.Write(3u, this.timesPlayed);
 			// A best score of 0 is not sent, and a reader gets 0 back from the initial value.
-			bool flag = this.bestScore != 0;
-			if (flag)
+			if (this.bestScore != 0)
 			{
 				_output.Write(4u, this.bestScore);
 			}
-			bool flag2 = this.lastScore != 0;
-			if (flag2)
+			if (this.lastScore != 0)
 			{
 				_output.Write(5u, this.lastScore);
 			}

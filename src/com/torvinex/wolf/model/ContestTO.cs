@@ -71,13 +71,11 @@ namespace com.torvinex.wolf.model
 
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = !string.IsNullOrEmpty(this.id);
-			if (flag)
+			if (!string.IsNullOrEmpty(this.id))
 			{
 				_output.Write(2u, this.id);
 			}
-			bool flag2 = !string.IsNullOrEmpty(this.contestTemplateId);
-			if (flag2)
+			if (!string.IsNullOrEmpty(this.contestTemplateId))
 			{
 				_output.Write(3u, this.contestTemplateId);
 			}
@@ -87,54 +85,44 @@ namespace com.torvinex.wolf.model
 			// Always written, even when 0. The field has no DefaultValue and no explicit
 			// initialiser.
 			_output.Write(5u, this.stageStartTime);
-			bool flag3 = this.declareTime != 0L;
-			if (flag3)
+			if (this.declareTime != 0L)
 			{
 				_output.Write(6u, this.declareTime);
 			}
-			bool flag4 = this.warProgress != null;
-			if (flag4)
+			if (this.warProgress != null)
 			{
 				_output.Write(9u, this.warProgress);
 			}
-			bool flag5 = this.ptProgress != null;
-			if (flag5)
+			if (this.ptProgress != null)
 			{
 				_output.Write(10u, this.ptProgress);
 			}
-			bool flag6 = this.klProgress != null;
-			if (flag6)
+			if (this.klProgress != null)
 			{
 				_output.Write(11u, this.klProgress);
 			}
-			bool flag7 = this.eliteProgress != null;
-			if (flag7)
+			if (this.eliteProgress != null)
 			{
 				_output.Write(12u, this.eliteProgress);
 			}
-			bool flag8 = this.expectedEndTime != 0L;
-			if (flag8)
+			if (this.expectedEndTime != 0L)
 			{
 				_output.Write(13u, this.expectedEndTime);
 			}
-			bool flag9 = this.expectedStageEndTime != 0L;
-			if (flag9)
+			if (this.expectedStageEndTime != 0L)
 			{
 				_output.Write(14u, this.expectedStageEndTime);
 			}
 			// ContestTypeUnknown is the initial value, so only known types are sent.
-			bool flag10 = this.contestType != ContestType.ContestTypeUnknown;
-			if (flag10)
+			if (this.contestType != ContestType.ContestTypeUnknown)
 			{
 				_output.Write(15u, (uint)this.contestType);
 			}
-			bool flag11 = this.rewardsProcessed;
-			if (flag11)
+			if (this.rewardsProcessed)
 			{
 				_output.Write(16u, this.rewardsProcessed);
 			}
-			bool flag12 = this.displayWarChat;
-			if (flag12)
+			if (this.displayWarChat)
 			{
 				_output.Write(17u, this.displayWarChat);
 			}

@@ -10,8 +10,7 @@ namespace com.torvinex.wolf.model
 	{
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
-			int key = _key;
-			if (key != 1)
+			if (_key != 1)
 			{
 				_input.Skip();
 			}
@@ -27,8 +26,7 @@ namespace com.torvinex.wolf.model
 
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = this.currentRound != 0;
-			if (flag)
+			if (this.currentRound != 0)
 			{
 				_output.Write(1u, this.currentRound);
 			}

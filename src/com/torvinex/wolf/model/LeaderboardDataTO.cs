@@ -29,8 +29,7 @@ public class LeaderboardDataTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_TYPE:
             // The enum goes over the wire as an unsigned value. An unknown number still casts to
             // an undefined enum value instead of failing.

@@ -32,8 +32,7 @@ public class PlayedCampaignNodeTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_NODE_ID:
             nodeId = _input.ReadString();
             break;

@@ -39,8 +39,7 @@ public class PlayerInputTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_TYPE:
             // Stored as an unsigned number and cast back. Values past the enum's last member still
             // cast without error.

@@ -52,8 +52,7 @@ public class PlayerTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_PROFILE:
             profile = (ProfileTO)_input.ReadObject(typeof(ProfileTO));
             break;
