@@ -44,16 +44,13 @@ public class SpaceBridgeDirector : MonoBehaviour
 	/// </summary>
 	public void WarmupSequence()
 	{
-		bool flag = this;
-		if (flag)
+		if (this)
 		{
 			SpaceBridgeSequenceTemplate spaceBridgeSequenceTemplate = Config.Shared.spaceBridge.sequences[0];
-			bool flag2 = spaceBridgeSequenceTemplate != null && spaceBridgeSequenceTemplate.keyframes != null && spaceBridgeSequenceTemplate.keyframes.Length > 0;
-			if (flag2)
+			if (spaceBridgeSequenceTemplate != null && spaceBridgeSequenceTemplate.keyframes != null && spaceBridgeSequenceTemplate.keyframes.Length > 0)
 			{
 				SpaceBridgeSequenceKeyframeTemplate keyframe = spaceBridgeSequenceTemplate.keyframes[0];
-				bool flag3 = keyframe != null;
-				if (flag3)
+				if (keyframe != null)
 				{
 					base.StartCoroutine(this.KeyframeUpdate(keyframe, true));
 				}
@@ -70,8 +67,7 @@ public class SpaceBridgeDirector : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(this.spawnedElements.GetChild(i).gameObject);
 		}
-		bool flag = this.spaceBridge != null && this.spaceBridge.TroopContainer != null;
-		if (flag)
+		if (this.spaceBridge != null && this.spaceBridge.TroopContainer != null)
 		{
 			this.spaceBridge.TroopContainer.Setup(null, false, false, false, false, false);
 		}
@@ -79,32 +75,27 @@ public class SpaceBridgeDirector : MonoBehaviour
 		this.troopRewardTemplate = null;
 		SpaceBridgeSequenceTemplate spaceBridgeSequenceTemplate = null;
 		SpaceBridgeSequenceTemplate[] sequences = Config.Shared.spaceBridge.sequences;
-		bool flag3 = sequences.Length > 0;
-		if (flag3)
+		if (sequences.Length > 0)
 		{
-			bool flag4 = reward is TroopUnlockReward;
-			if (flag4)
+			if (reward is TroopUnlockReward)
 			{
 				string troopUpgradePathId = (reward as TroopUnlockReward).troopUpgradePath_id;
 				TroopLevelTO troopLevelByUpgradePathId = Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId(troopUpgradePathId);
-				bool flag5 = Session.Instance.Profile.Troops.HasJustUnlockedTroop(troopUpgradePathId);
-				if (flag5)
+				if (Session.Instance.Profile.Troops.HasJustUnlockedTroop(troopUpgradePathId))
 				{
 					int stars = overrideStars;
-					bool flag6 = overrideStars <= 0;
-					if (flag6)
+					if (overrideStars <= 0)
 					{
 						stars = Config.Shared.GetTroopUpgradePathById(troopUpgradePathId).troopStars;
 					}
-					foreach (SpaceBridgeSequenceTemplate spaceBridgeSequenceTemplate2 in sequences)
+					foreach (SpaceBridgeSequenceTemplate candidate in sequences)
 					{
 						// The loop result is overwritten by the Find below; the chosen sequence is
 						// the first in config order whose maxStarsRequired is at least the star
 						// count. Example: limits 3, 5, 7 and 4 stars pick the 5 sequence.
-						bool flag7 = spaceBridgeSequenceTemplate == null || (spaceBridgeSequenceTemplate.maxStarsRequired < spaceBridgeSequenceTemplate2.maxStarsRequired && stars <= spaceBridgeSequenceTemplate2.maxStarsRequired);
-						if (flag7)
+						if (spaceBridgeSequenceTemplate == null || (spaceBridgeSequenceTemplate.maxStarsRequired < candidate.maxStarsRequired && stars <= candidate.maxStarsRequired))
 						{
-							spaceBridgeSequenceTemplate = spaceBridgeSequenceTemplate2;
+							spaceBridgeSequenceTemplate = candidate;
 						}
 					}
 					spaceBridgeSequenceTemplate = ArrayUtils.Find<SpaceBridgeSequenceTemplate>(sequences, (SpaceBridgeSequenceTemplate sequence) => stars <= sequence.maxStarsRequired);
@@ -114,12 +105,11 @@ public class SpaceBridgeDirector : MonoBehaviour
 					// A troop that was not just unlocked is treated as a duplicate and always uses
 					// the 1-star sequence.
 					int stars = 1;
-					foreach (SpaceBridgeSequenceTemplate spaceBridgeSequenceTemplate3 in sequences)
+					foreach (SpaceBridgeSequenceTemplate candidate in sequences)
 					{
-						bool flag8 = spaceBridgeSequenceTemplate == null || (spaceBridgeSequenceTemplate.maxStarsRequired < spaceBridgeSequenceTemplate3.maxStarsRequired && stars <= spaceBridgeSequenceTemplate3.maxStarsRequired);
-						if (flag8)
+						if (spaceBridgeSequenceTemplate == null || (spaceBridgeSequenceTemplate.maxStarsRequired < candidate.maxStarsRequired && stars <= candidate.maxStarsRequired))
 						{
-							spaceBridgeSequenceTemplate = spaceBridgeSequenceTemplate3;
+							spaceBridgeSequenceTemplate = candidate;
 						}
 					}
 					spaceBridgeSequenceTemplate = ArrayUtils.Find<SpaceBridgeSequenceTemplate>(sequences, (SpaceBridgeSequenceTemplate sequence) => stars <= sequence.maxStarsRequired);
@@ -128,8 +118,7 @@ public class SpaceBridgeDirector : MonoBehaviour
 				// The just-unlocked flag is cleared here, so a later StartSequence for the same
 				// troop counts as a duplicate.
 				Session.Instance.Profile.Troops.ClearJustUnlockedTroop();
-				bool flag9 = troopLevelByUpgradePathId != null;
-				if (flag9)
+				if (troopLevelByUpgradePathId != null)
 				{
 					this.troopRewardTemplate = TroopUtils.GetTemplate(troopLevelByUpgradePathId);
 				}
@@ -140,8 +129,7 @@ public class SpaceBridgeDirector : MonoBehaviour
 				spaceBridgeSequenceTemplate = sequences[0];
 			}
 		}
-		bool flag10 = spaceBridgeSequenceTemplate != null && spaceBridgeSequenceTemplate.keyframes.Length > 0;
-		if (flag10)
+		if (spaceBridgeSequenceTemplate != null && spaceBridgeSequenceTemplate.keyframes.Length > 0)
 		{
 			// The count is set before any coroutine starts so IsRunning is already true when this
 			// returns.
@@ -160,22 +148,18 @@ public class SpaceBridgeDirector : MonoBehaviour
 		// An end time before the start time gives zero delay, not a negative one.
 		float delay = Mathf.Max(0f, keyframe.endTime - keyframe.startTime);
 		GameObject prefabInst = null;
-		bool flag = keyframe.prefab != null;
-		if (flag)
+		if (keyframe.prefab != null)
 		{
 			prefabInst = (UnityEngine.Object.Instantiate(ResourceLoader.Instance.Load(keyframe.prefab) as GameObject) as GameObject);
 			prefabInst.transform.SetParent(this.spawnedElements, true);
 		}
-		bool flag2 = !string.IsNullOrEmpty(keyframe.soundEvent);
-		if (flag2)
+		if (!string.IsNullOrEmpty(keyframe.soundEvent))
 		{
 			Sound.PostEvent(keyframe.soundEvent, null, false);
 		}
-		bool flag3 = this.troopRewardTemplate != null;
-		if (flag3)
+		if (this.troopRewardTemplate != null)
 		{
-			bool showReward = keyframe.showReward;
-			if (showReward)
+			if (keyframe.showReward)
 			{
 				// Clearing first makes the container rebuild even when the same troop is shown
 				// again.
@@ -186,27 +170,23 @@ public class SpaceBridgeDirector : MonoBehaviour
 		}
 		else
 		{
-			bool flag4 = !keyframe.highlightReward;
-			if (flag4)
+			if (!keyframe.highlightReward)
 			{
 				this.spaceBridge.ClearGenericReward();
 			}
 			else
 			{
-				bool showReward = keyframe.showReward;
-				if (showReward)
+				if (keyframe.showReward)
 				{
 					this.spaceBridge.ShowGenericReward();
 				}
 			}
 		}
-		bool flag5 = keyframe.moveCamera != null;
-		if (flag5)
+		if (keyframe.moveCamera != null)
 		{
 			this.spaceBridge.SetCameraPosition(keyframe.moveCamera.position, 1f / keyframe.moveCamera.speed);
 		}
-		bool flag6 = endless;
-		if (flag6)
+		if (endless)
 		{
 			for (;;)
 			{
@@ -214,21 +194,18 @@ public class SpaceBridgeDirector : MonoBehaviour
 			}
 		}
 		yield return new WaitForSeconds(delay);
-		bool flag7 = prefabInst != null;
-		if (flag7)
+		if (prefabInst != null)
 		{
 			UnityEngine.Object.Destroy(prefabInst);
 		}
 		// A zero-length keyframe's sound is left to play out rather than stopped.
-		bool flag8 = !string.IsNullOrEmpty(keyframe.soundEvent) && delay > 0f;
-		if (flag8)
+		if (!string.IsNullOrEmpty(keyframe.soundEvent) && delay > 0f)
 		{
 			Sound.PostStopEvent(keyframe.soundEvent, null);
 		}
 		// Only the last keyframe to finish calls StopSequence, which raises OnSequenceFinished.
 		this.activeKeyframes--;
-		bool flag9 = this.activeKeyframes == 0;
-		if (flag9)
+		if (this.activeKeyframes == 0)
 		{
 			this.StopSequence();
 		}
@@ -240,8 +217,7 @@ public class SpaceBridgeDirector : MonoBehaviour
 		this.troopRewardTemplate = null;
 		base.StopAllCoroutines();
 		this.activeKeyframes = 0;
-		bool flag = this.OnSequenceFinished != null;
-		if (flag)
+		if (this.OnSequenceFinished != null)
 		{
 			this.OnSequenceFinished();
 		}
@@ -254,17 +230,13 @@ public class SpaceBridgeDirector : MonoBehaviour
 
 	public void RemoveReward(bool withVfx = true)
 	{
-		bool flag = this.spaceBridge != null;
-		if (flag)
+		if (this.spaceBridge != null)
 		{
-			bool flag2 = this.spaceBridge.TroopContainer != null && this.spaceBridge.TroopContainer.HasTroop;
-			if (flag2)
+			if (this.spaceBridge.TroopContainer != null && this.spaceBridge.TroopContainer.HasTroop)
 			{
-				bool flag3 = this.spaceBridge.RemoveVfxPrefab != null;
-				if (flag3)
+				if (this.spaceBridge.RemoveVfxPrefab != null)
 				{
-					bool flag4 = withVfx;
-					if (flag4)
+					if (withVfx)
 					{
 						UnityEngine.Object.Instantiate(this.spaceBridge.RemoveVfxPrefab);
 						Sound.PostEvent(TroopUtils.WARP_SFX, null, false);
@@ -288,15 +260,13 @@ public class SpaceBridgeDirector : MonoBehaviour
 	{
 		// Reads the isDuplicate field, not the parameter. The duplicate sting plays once per
 		// Setup.
-		bool flag = !this.isDuplicate;
-		if (flag)
+		if (!this.isDuplicate)
 		{
 			Sound.PostEvent(SpaceBridgeDirector.NEW_ITEM, null, false);
 		}
 		else
 		{
-			bool flag2 = !this.hasPlayedDupeSting;
-			if (flag2)
+			if (!this.hasPlayedDupeSting)
 			{
 				Sound.PostEvent(SpaceBridgeDirector.DUPLICATE_ITEM, null, false);
 				this.hasPlayedDupeSting = true;
