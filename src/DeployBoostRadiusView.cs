@@ -40,7 +40,7 @@ public class DeployBoostRadiusView : DeployRadiusView
                 SetSprite(BigSprite);
         }
 
-        var overlay = GetOrCreateOverlay() as DeployOverlayUI;
+        var overlay = GetOrCreateOverlay();
         if (overlay)
         {
             overlay.SetBoost(boost);
