@@ -1063,7 +1063,7 @@ public class Analytics : MonoBehaviour
             parameters[Params.TIME_LIMITED_BUNDLE_START]       = timeLimitedBundle.startTime.ToString();
             parameters[Params.TIME_LIMITED_BUNDLE_END]         = timeLimitedBundle.endTime.ToString();
             // Remaining time is endTime minus the current server time, sent as an unsigned value.
-            parameters[Params.TIME_LIMITED_BUNDLE_REMAIN]      = ((ulong)(timeLimitedBundle.endTime - toTrack)).ToString();
+            parameters[Params.TIME_LIMITED_BUNDLE_REMAIN]      = (timeLimitedBundle.endTime - toTrack).ToString();
             parameters[Params.IAP_BUNDLE_TYPE]                 = BundleType.TIMELIMITED;
         }
     }

@@ -621,7 +621,7 @@ public static class TileWorldUtils
 				ShuttleNavigation navigation = shuttleEntity.FindComponent<ShuttleNavigation>();
 				if (navigation != null)
 				{
-					return navigation.GetLandingZone((float) position.x, (float) position.y);
+					return navigation.GetLandingZone(position.x, position.y);
 				}
 			}
 		}

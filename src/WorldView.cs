@@ -866,7 +866,7 @@ public class WorldView : BaseSceneView
         }
         else
         {
-            spawnCount = (int)Mathf.Max(1, Mathf.RoundToInt(entitiesPendingView.Count * GameFeatures.Instance.Battle_SpawnThrottleQueueMultiplier));
+            spawnCount = Mathf.Max(1, Mathf.RoundToInt(entitiesPendingView.Count * GameFeatures.Instance.Battle_SpawnThrottleQueueMultiplier));
         }
         for (; entitiesPendingView.Count > 0 && spawnCount >= 0; spawnCount -= 1)
         {

@@ -315,7 +315,7 @@ namespace com.torvinex.wolf.config
     public BaseReward[] enrollRewards = new BaseReward[0];
 
     [DefaultValue(null)]
-    public ContestConfigTemplate contestConfig = (ContestConfigTemplate)null;
+    public ContestConfigTemplate contestConfig = null;
 
     [DefaultValue("")]
     public string mainDialogPrefab_id = string.Empty;
