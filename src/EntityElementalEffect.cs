@@ -42,27 +42,27 @@ public class EntityElementalEffect : EntityEffect, ManaAwareEntity, ManaDisplaya
     public void AbsorbMana(TileEntity giver, int totalManaAmount, List<ManaAwareEntity> shares) {
         // Every absorption adds at least 1 mana, even when the amount given is zero or negative,
         // and the total is capped at MaxMana.
-        int num = Mathf.Max(1, totalManaAmount);
-        int num2 = num + Mana;
-        if (num2 > MaxMana) {
-            num2 = MaxMana;
+        int manaAmount = Mathf.Max(1, totalManaAmount);
+        int newMana = manaAmount + Mana;
+        if (newMana > MaxMana) {
+            newMana = MaxMana;
         }
-        if (num2 != Mana) {
-            int obj = num2 - Mana;
-            Mana = num2;
+        if (newMana != Mana) {
+            int addedMana = newMana - Mana;
+            Mana = newMana;
             // Example: 5 of 10 mana with dmgIncreaseMultiplier 0.4 gives a damage multiplier of
             // 1.2.
-            float num3 = (float)Mana / (float)MaxMana;
-            dmgMultiplier = 1f + elementalEff.dmgIncreaseMultiplier * num3;
-            float num4 = elementalEff.speedIncreaseMultiplier * num3;
+            float manaRatio = (float)Mana / (float)MaxMana;
+            dmgMultiplier = 1f + elementalEff.dmgIncreaseMultiplier * manaRatio;
+            float speedMultiplier = elementalEff.speedIncreaseMultiplier * manaRatio;
             if (Navigation != null) {
                 // Only the change since the last step is applied to the shared walk multiplier, so
                 // other effects' contributions stay intact.
-                Navigation.WalkSpeedMultiplier += num4 - speedMultiplierAdded;
+                Navigation.WalkSpeedMultiplier += speedMultiplier - speedMultiplierAdded;
             }
-            speedMultiplierAdded = num4;
+            speedMultiplierAdded = speedMultiplier;
             TileLogger.Log(this, new TileLogger.TileLogHandler(delegate {
-                return "Absorb mana " + num + " out of " + totalManaAmount + " between " + shares.Count + " (" + Mana + "/" + MaxMana + ") dmgMultiplier " + dmgMultiplier + " speedMultiplierAdded " + speedMultiplierAdded;
+                return "Absorb mana " + manaAmount + " out of " + totalManaAmount + " between " + shares.Count + " (" + Mana + "/" + MaxMana + ") dmgMultiplier " + dmgMultiplier + " speedMultiplierAdded " + speedMultiplierAdded;
             }));
             // The full-mana effects fire once, on the absorption that reaches the cap; later
             // absorptions leave Mana unchanged and skip this block.
@@ -70,7 +70,7 @@ public class EntityElementalEffect : EntityEffect, ManaAwareEntity, ManaDisplaya
                 OnMaxManaReached();
             }
             if (this.ManaAdded != null) {
-                this.ManaAdded(obj, base.Entity);
+                this.ManaAdded(addedMana, base.Entity);
             }
             if (this.ManaChanged != null) {
                 this.ManaChanged();
@@ -112,9 +112,9 @@ public class EntityElementalEffect : EntityEffect, ManaAwareEntity, ManaDisplaya
                 Abilities.CastCustomAbilityImmediately(item, castData);
             }
         } else if (Mana >= MaxMana * 0.33f) {
-            CastData castData2 = CastData.CreateSelfCast(base.Entity);
-            foreach (AbilityTemplate item2 in elementalEff.normalManaDeathAbility) {
-                Abilities.CastCustomAbilityImmediately(item2, castData2);
+            CastData castData = CastData.CreateSelfCast(base.Entity);
+            foreach (AbilityTemplate item in elementalEff.normalManaDeathAbility) {
+                Abilities.CastCustomAbilityImmediately(item, castData);
             }
         }
     }
