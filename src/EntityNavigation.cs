@@ -147,13 +147,13 @@ public class EntityNavigation : EntityComponent {
     }
     
     protected virtual Quaternion GetProjectedViewOrientationInternal(float deltaTime) {
-        Vector3 vector = TileViewUtils.ModelToView(Position.LastFacing);
-        Vector3 vector2 = TileViewUtils.ModelToView(Position.Facing);
+        Vector3 lastFacing = TileViewUtils.ModelToView(Position.LastFacing);
+        Vector3 facing = TileViewUtils.ModelToView(Position.Facing);
         Quaternion result;
-        if (vector != Vector3.zero) {
-            Quaternion a = Quaternion.LookRotation(vector);
-            if (vector2 != Vector3.zero) {
-                Quaternion b = Quaternion.LookRotation(vector2);
+        if (lastFacing != Vector3.zero) {
+            Quaternion a = Quaternion.LookRotation(lastFacing);
+            if (facing != Vector3.zero) {
+                Quaternion b = Quaternion.LookRotation(facing);
                 // The ratio is the fraction of a tick elapsed since the last model frame. A full
                 // tick gives the current facing.
                 result = Quaternion.Slerp(a, b, deltaTime / TileWorld.Primary.TickDeltaTime);
@@ -161,8 +161,8 @@ public class EntityNavigation : EntityComponent {
                 // An all-zero quaternion is returned when there is no usable facing.
                 result = new Quaternion(0, 0, 0, 0);
             }
-        } else if (vector2 != Vector3.zero) {
-            result = Quaternion.LookRotation(vector2);
+        } else if (facing != Vector3.zero) {
+            result = Quaternion.LookRotation(facing);
         } else {
             result = new Quaternion(0, 0, 0, 0);
         }
@@ -187,12 +187,12 @@ public class EntityNavigation : EntityComponent {
             preferAbility = this.Abilities.GetBestAbilityToUseRightNow();
         }
         TileEntity tileEntity = this.FindTargetForAbility(preferAbility, 0f, false, null, null, -1f);
-        AbilityTemplate t2 = preferAbility;
+        AbilityTemplate usedAbility = preferAbility;
         if (tileEntity == null) {
             AbilityTemplate[] abilities = this.Entity.GetAbilities();
             for (int i = 0; this.Entity != null && this.Entity.Template != null && tileEntity == null && i < abilities.Length; i++) {
                 AbilityTemplate abilityTemplate = abilities[i];
-                t2 = abilityTemplate;
+                usedAbility = abilityTemplate;
                 if (abilityTemplate != preferAbility) {
                     tileEntity = this.FindTargetForAbility(abilityTemplate, 0f, false, null, null, -1f);
                 }
@@ -201,7 +201,7 @@ public class EntityNavigation : EntityComponent {
         TileLogger.Log(this, delegate() {
             return string.Concat(new object[] {
                 " EntityNavigation.FindTarget using ability ",
-                (t2 == null) ? "NONE" : t2.id,
+                (usedAbility == null) ? "NONE" : usedAbility.id,
                 "(preferAbility ",
                 (preferAbility == null) ? "NONE" : preferAbility.id,
                 ") target ",
@@ -219,14 +219,14 @@ public class EntityNavigation : EntityComponent {
         if (ability == null) {
             return null;
         }
-        string[] array = ability.preferences;
+        string[] preferences = ability.preferences;
         if (this.Navigation != null && this.Navigation.OverridePreferences != null && this.Navigation.OverridePreferences.Length > 0) {
-            array = this.Navigation.OverridePreferences;
+            preferences = this.Navigation.OverridePreferences;
         }
-        bool flag = array != null && array.Length > 0;
+        bool hasPreferences = preferences != null && preferences.Length > 0;
         TileEntity tileEntity = null;
         // The starting score is float.MaxValue, so any scored candidate beats it.
-        float num = 3.40282347E+38f;
+        float bestScore = 3.40282347E+38f;
         Vector3 position = this.Position.Center;
         if (lookAhead != 0f) {
             position += this.Velocity.normalized * lookAhead;
@@ -234,44 +234,44 @@ public class EntityNavigation : EntityComponent {
         List<TileEntity> entities = this.World.Entities.Entities;
         // Iterates backwards, so on equal scores the entity earliest in the list wins.
         for (int i = entities.Count - 1; i >= 0; i--) {
-            TileEntity tileEntity2 = entities[i];
-            float threat = tileEntity2.Status.Threat;
+            TileEntity candidate = entities[i];
+            float threat = candidate.Status.Threat;
             // Entities with zero threat are never considered.
-            if (threat != 0f && this.Entity.Abilities.CanCastToTarget(tileEntity2, ability)) {
-                if (toExclude == null || !toExclude.Contains(tileEntity2)) {
-                    Vector3 centerPosition = tileEntity2.CenterPosition;
+            if (threat != 0f && this.Entity.Abilities.CanCastToTarget(candidate, ability)) {
+                if (toExclude == null || !toExclude.Contains(candidate)) {
+                    Vector3 centerPosition = candidate.CenterPosition;
                     // The score is squared distance minus a quarter of the threat, and lower is
                     // better. For example, distance 4 and threat 8 give 16 - 2 = 14.
-                    float num2 = (position - centerPosition).sqrMagnitude - threat * 0.25f;
+                    float score = (position - centerPosition).sqrMagnitude - threat * 0.25f;
                     if (focusPosition.HasValue) {
-                        num2 = (focusPosition.Value - centerPosition).sqrMagnitude - threat * 0.25f;
+                        score = (focusPosition.Value - centerPosition).sqrMagnitude - threat * 0.25f;
                     }
                     // The range check uses the score before the preference and self adjustments. A
                     // non-positive overrideRangeSq disables the check.
-                    if (overrideRangeSq <= 0f || num2 <= overrideRangeSq) {
-                        if (flag && this.TargetMatchesPreference(tileEntity2, array)) {
+                    if (overrideRangeSq <= 0f || score <= overrideRangeSq) {
+                        if (hasPreferences && this.TargetMatchesPreference(candidate, preferences)) {
                             // The 100000 bonus makes any preferred target beat every non-preferred
                             // one within normal map distances.
-                            num2 -= 100000f;
+                            score -= 100000f;
                         }
-                        if (deprioritiseSelf && tileEntity2 == this.Entity) {
-                            num2 += 100000f;
+                        if (deprioritiseSelf && candidate == this.Entity) {
+                            score += 100000f;
                         }
                         if (ability.damagedTargetBias > 0f) {
                             // The bias switches the score to square-root space. A negative score
                             // at this point yields NaN, and NaN never wins the comparison below.
-                            num2 = (float) System.Math.Sqrt((double) num2);
-                            float num3 = 1f - tileEntity2.Status.HealthRatio * tileEntity2.Status.HealthRatio;
+                            score = (float) System.Math.Sqrt((double) score);
+                            float damageFactor = 1f - candidate.Status.HealthRatio * candidate.Status.HealthRatio;
                             // Targets at full health are skipped entirely when damagedTargetBias
                             // is set.
-                            if (num3 <= 0f) {
+                            if (damageFactor <= 0f) {
                                 continue;
                             }
-                            num2 -= num3 * ability.damagedTargetBias;
+                            score -= damageFactor * ability.damagedTargetBias;
                         }
-                        if (num2 < num) {
-                            tileEntity = tileEntity2;
-                            num = num2;
+                        if (score < bestScore) {
+                            tileEntity = candidate;
+                            bestScore = score;
                         }
                     }
                 }
