@@ -56,10 +56,10 @@ public class DeployTechniqueRadiusView : DeployRadiusView
 		}
 		// Only a scale strictly between 0 and 1 slows the game; 0 or 1 and above leave the tick
 		// rate alone. Example: 0.25 runs the game at a quarter speed while dragging.
-		float num = Config.WorldConfig.spellDragGameTimeScale;
-		if (num > 0f && num < 1f)
+		float timeScale = Config.WorldConfig.spellDragGameTimeScale;
+		if (timeScale > 0f && timeScale < 1f)
 		{
-			WorldView.Current.AddTickRateMultiplier(TickRateModifier.Deploy, num);
+			WorldView.Current.AddTickRateMultiplier(TickRateModifier.Deploy, timeScale);
 		}
 	}
 
@@ -187,8 +187,8 @@ public class DeployTechniqueRadiusView : DeployRadiusView
 		UnityEngine.GameObject hoveredObject = UICamera.hoveredObject;
 		if (hoveredObject != null)
 		{
-			DeployCancelButton componentInChildren = hoveredObject.GetComponentInChildren<DeployCancelButton>();
-			if (componentInChildren != null)
+			DeployCancelButton cancelButton = hoveredObject.GetComponentInChildren<DeployCancelButton>();
+			if (cancelButton != null)
 			{
 				return false;
 			}
@@ -200,11 +200,11 @@ public class DeployTechniqueRadiusView : DeployRadiusView
 	{
 		if (visualiser == null)
 		{
-			UnityEngine.GameObject original = ResourceLoader.Instance.Load(Config.UIConfig.troopTechniqueVisualiser) as UnityEngine.GameObject;
-			if (original != null)
+			UnityEngine.GameObject prefab = ResourceLoader.Instance.Load(Config.UIConfig.troopTechniqueVisualiser) as UnityEngine.GameObject;
+			if (prefab != null)
 			{
-				UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(original);
-				visualiser = gameObject.GetComponent<TroopTechniqueVisualiser>();
+				UnityEngine.GameObject visualiserObject = UnityEngine.Object.Instantiate(prefab);
+				visualiser = visualiserObject.GetComponent<TroopTechniqueVisualiser>();
 				visualiser.SetTroop(troop);
 				visualiser.SetDeployPosition(pos);
 			}
@@ -246,20 +246,20 @@ public class DeployTechniqueRadiusView : DeployRadiusView
 	/// </summary>
 	private float GetAreaOfEffect(com.torvinex.wolf.config.ProjectileTemplate proj)
 	{
-		float num = 0f;
+		float radius = 0f;
 		if (proj != null)
 		{
 			if (proj.flightPath != null && proj.flightPath is com.torvinex.wolf.config.FlightPathRocket)
 			{
 				com.torvinex.wolf.config.FlightPathRocket flightPathRocket = proj.flightPath as com.torvinex.wolf.config.FlightPathRocket;
-				num += flightPathRocket.variance;
+				radius += flightPathRocket.variance;
 			}
 			if (EntityTemplateCommonUtils.GetAbilitiesOnDestroy(proj).Length > 0)
 			{
 				com.torvinex.wolf.config.AbilityTemplate abilityTemplate = EntityTemplateCommonUtils.GetAbilitiesOnDestroy(proj)[0];
-				num += ((abilityTemplate.areaRange != null) ? UnityEngine.Mathf.Max(abilityTemplate.areaRange.min, abilityTemplate.areaRange.max) : 0f);
+				radius += ((abilityTemplate.areaRange != null) ? UnityEngine.Mathf.Max(abilityTemplate.areaRange.min, abilityTemplate.areaRange.max) : 0f);
 			}
 		}
-		return num;
+		return radius;
 	}
 }
