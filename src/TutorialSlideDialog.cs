@@ -13,17 +13,17 @@ public class TutorialSlideDialog : BaseDialog
 	/// </summary>
 	public static void ShowDialog(string slideId)
 	{
-		TutorialSlide tutorialSlideById = Config.Shared.GetTutorialSlideById(slideId);
-		if (tutorialSlideById != null)
+		TutorialSlide slide = Config.Shared.GetTutorialSlideById(slideId);
+		if (slide != null)
 		{
-			TutorialSlideDialog.ShowDialog(tutorialSlideById);
+			TutorialSlideDialog.ShowDialog(slide);
 		}
 	}
 
 	public static BaseDialog ShowDialog(TutorialSlide slide)
 	{
-		GameObject original = (GameObject)ResourceLoader.Instance.Load(slide.dialogPrefab);
-		TutorialSlideDialog tutorialSlideDialog = RootUI.AddDialogPrefab<TutorialSlideDialog>(original);
+		GameObject prefab = (GameObject)ResourceLoader.Instance.Load(slide.dialogPrefab);
+		TutorialSlideDialog tutorialSlideDialog = RootUI.AddDialogPrefab<TutorialSlideDialog>(prefab);
 		tutorialSlideDialog.Setup(slide);
 		return tutorialSlideDialog;
 	}
@@ -34,12 +34,12 @@ public class TutorialSlideDialog : BaseDialog
 		this.button.SetText(Lang.Tran(slide.cta, null), 0);
 		// A visibleItems of 0 means every item is visible; e.g. 5 items with visibleItems 3 turns
 		// on the drag collider.
-		int num = (slide.visibleItems == 0) ? slide.items.Length : slide.visibleItems;
+		int visibleCount = (slide.visibleItems == 0) ? slide.items.Length : slide.visibleItems;
 		if (this.table != null)
 		{
-			this.table.CreateDragCollider = (slide.items.Length > num);
-			GameObject gameObject = (GameObject)ResourceLoader.Instance.Load(slide.panelPrefab);
-			TutorialSlidePanel prefab = gameObject.GetComponent<TutorialSlidePanel>();
+			this.table.CreateDragCollider = (slide.items.Length > visibleCount);
+			GameObject panelPrefab = (GameObject)ResourceLoader.Instance.Load(slide.panelPrefab);
+			TutorialSlidePanel prefab = panelPrefab.GetComponent<TutorialSlidePanel>();
 			this.table.Populate<TutorialSlidePanel, TutorialSlideItem>(prefab, slide.items, delegate(TutorialSlidePanel panel, TutorialSlideItem item)
 			{
 				panel.Setup(item);
@@ -48,12 +48,12 @@ public class TutorialSlideDialog : BaseDialog
 		// Fixed panels are filled in order; any panel past the item count is hidden.
 		if (this.panels != null)
 		{
-			int num2 = 0;
+			int index = 0;
 			foreach (TutorialSlidePanel tutorialSlidePanel in this.panels)
 			{
-				if (slide != null && slide.items != null && num2 < slide.items.Length)
+				if (slide != null && slide.items != null && index < slide.items.Length)
 				{
-					TutorialSlideItem item = slide.items[num2];
+					TutorialSlideItem item = slide.items[index];
 					tutorialSlidePanel.Setup(item);
 					tutorialSlidePanel.gameObject.SetActive(true);
 				}
@@ -61,7 +61,7 @@ public class TutorialSlideDialog : BaseDialog
 				{
 					tutorialSlidePanel.gameObject.SetActive(false);
 				}
-				num2++;
+				index++;
 			}
 		}
 	}
