@@ -93,16 +93,16 @@ public class DevLoginDialog : BasicDialog
 
     private void DoProtoButtons()
     {
-        int num = 0;
-        IOrderedEnumerable<PrototypeConfig> orderedEnumerable = Enumerable.OrderBy<PrototypeConfig, string>(this.prototypes, (PrototypeConfig cfg) => cfg.prototypeName);
+        int buttonIndex = 0;
+        IOrderedEnumerable<PrototypeConfig> orderedPrototypes = Enumerable.OrderBy<PrototypeConfig, string>(this.prototypes, (PrototypeConfig cfg) => cfg.prototypeName);
         // Pages past the prototypes start at an index beyond the list, so no button gets a
         // prototype and all are hidden below.
-        for (int i = this.pageNumber * 4; i < Enumerable.Count<PrototypeConfig>(orderedEnumerable) && i >= 0; i++)
+        for (int i = this.pageNumber * 4; i < Enumerable.Count<PrototypeConfig>(orderedPrototypes) && i >= 0; i++)
         {
-            PrototypeConfig prototypeConfig = Enumerable.ElementAt<PrototypeConfig>(orderedEnumerable, i);
-            if (num < this.ProtoButtons.Count)
+            PrototypeConfig prototypeConfig = Enumerable.ElementAt<PrototypeConfig>(orderedPrototypes, i);
+            if (buttonIndex < this.ProtoButtons.Count)
             {
-                ButtonSymbol buttonSymbol = this.ProtoButtons[num];
+                ButtonSymbol buttonSymbol = this.ProtoButtons[buttonIndex];
                 if (buttonSymbol != null)
                 {
                     buttonSymbol.gameObject.SetActive(true);
@@ -113,15 +113,15 @@ public class DevLoginDialog : BasicDialog
                     {
                         this.StartPrototype(pConfig);
                     });
-                    LabelSymbol component = buttonSymbol.gameObject.GetComponent<LabelSymbol>();
-                    component.SetText(prototypeConfig.prototypeName, 0);
+                    LabelSymbol labelSymbol = buttonSymbol.gameObject.GetComponent<LabelSymbol>();
+                    labelSymbol.SetText(prototypeConfig.prototypeName, 0);
                 }
             }
             // Counts every prototype from the page start, so once the buttons run out the hide
             // loop below starts past them.
-            num++;
+            buttonIndex++;
         }
-        for (int j = num; j < this.ProtoButtons.Count; j++)
+        for (int j = buttonIndex; j < this.ProtoButtons.Count; j++)
         {
             if (this.ProtoButtons[j] != null)
             {
@@ -216,9 +216,9 @@ public class DevLoginDialog : BasicDialog
         GameConfig sharedBaked = Config.SharedBaked;
         this.prototypes = new List<PrototypeConfig>();
         this.prototypes.AddRange(sharedBaked.prototypeConfig);
-        int num = Mathf.CeilToInt((float)this.prototypes.Count / 4f) + 2;
+        int numPages = Mathf.CeilToInt((float)this.prototypes.Count / 4f) + 2;
         // Opens on the basic page, the first page after the prototype pages.
-        this.pageNumber = num - 2;
+        this.pageNumber = numPages - 2;
         this.DevStuff.SetActive(true);
         this.BasicStuff.SetActive(true);
         this.AdvancedStuff.SetActive(false);
@@ -250,7 +250,7 @@ public class DevLoginDialog : BasicDialog
         this.langList.items.AddRange(
             Enumerable.Select<LanguageConfig, string>(
                 Config.LangConfig.languages, 
-                (Func<LanguageConfig, string>)(l => l.id + ":" + l.nativeName)
+                l => l.id + ":" + l.nativeName
             )
         );
         LanguageConfig languageConfig = Enumerable.FirstOrDefault<LanguageConfig>(Config.LangConfig.languages, (LanguageConfig l) => l.id == DeviceSettings.Language);
@@ -290,9 +290,9 @@ public class DevLoginDialog : BasicDialog
         {
             string value = this.username.value;
             this.recentUsernamesList.Clear();
-            foreach (string current in DeviceSettings.GetRecentUsernames())
+            foreach (string recentUsername in DeviceSettings.GetRecentUsernames())
             {
-                this.recentUsernamesList.AddItem(current);
+                this.recentUsernamesList.AddItem(recentUsername);
             }
             this.recentUsernamesList.value = value;
         }
@@ -329,12 +329,12 @@ public class DevLoginDialog : BasicDialog
             {
                 if (env == "custom")
                 {
-                    string @string = PlayerPrefs.GetString("customHostName");
-                    if (!string.IsNullOrEmpty(@string))
+                    string customHost = PlayerPrefs.GetString("customHostName");
+                    if (!string.IsNullOrEmpty(customHost))
                     {
                         // A saved custom host overwrites the shared config entry in place, not
                         // just this field.
-                        envConfig.networkConfig.host = @string;
+                        envConfig.networkConfig.host = customHost;
                     }
                 }
                 this.hostnameField.value = envConfig.networkConfig.host;
@@ -395,7 +395,7 @@ public class DevLoginDialog : BasicDialog
             return;
         }
         EnvironmentPrefs.environment = environment;
-        Transition.Lock @lock = Transition.Show(TransitionType.Wolf);
+        Transition.Lock transitionLock = Transition.Show(TransitionType.Wolf);
         // Saves the typed name to the auth settings only if it differs.
         if (this.authSettings.Username != this.username.value)
         {
@@ -461,7 +461,7 @@ public class DevLoginDialog : BasicDialog
         {
             Session.Instance.StartPlayingOnline(environment, group, false, null);
         }
-        @lock.Release();
+        transitionLock.Release();
     }
 
     public void AutoModeClicked()
