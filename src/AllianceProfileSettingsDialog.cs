@@ -85,14 +85,14 @@ public class AllianceProfileSettingsDialog : BaseDialog
 
     public static AllianceProfileSettingsDialog Show(Alliance alliance)
     {
-        Object @object = ResourceLoader.Instance.Load(Config.Shared.uiConfig.allianceSettingsDialog);
-        if (@object == null)
+        Object prefab = ResourceLoader.Instance.Load(Config.Shared.uiConfig.allianceSettingsDialog);
+        if (prefab == null)
         {
-            @object = ResourceLoader.Instance.Load(Config.SharedBaked.uiConfig.allianceSettingsDialog);
+            prefab = ResourceLoader.Instance.Load(Config.SharedBaked.uiConfig.allianceSettingsDialog);
         }
-        if (@object != null)
+        if (prefab != null)
         {
-            AllianceProfileSettingsDialog allianceProfileDialog = RootUI.AddDialogPrefab<AllianceProfileSettingsDialog>(@object);
+            AllianceProfileSettingsDialog allianceProfileDialog = RootUI.AddDialogPrefab<AllianceProfileSettingsDialog>(prefab);
             if (allianceProfileDialog != null)
             {
                 allianceProfileDialog.ShowingAlliance = alliance;

@@ -21,9 +21,9 @@ public class EntityResistEffect : EntityEffect {
                     List<EntityEffect> effects = Effects.List;
                     // The list is walked backwards and each index is rechecked because removing an
                     // effect can shrink it.
-                    for (int num = effects.Count - 1; num >= 0; num--) {
-                        if (num < effects.Count) {
-                            EntityEffect entityEffect = effects[num];
+                    for (int i = effects.Count - 1; i >= 0; i--) {
+                        if (i < effects.Count) {
+                            EntityEffect entityEffect = effects[i];
                             if (entityEffect.StackKey == stackKey) {
                                 Effects.RemoveEffect(entityEffect);
                             }

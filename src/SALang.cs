@@ -43,15 +43,15 @@ public static class SALang
 	/// </summary>
 	public static string ReplaceString(string text, Dictionary<string, string> replacements)
 	{
-		string text2 = text;
+		string result = text;
 		using (Dictionary<string, string>.Enumerator enumerator = replacements.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<string, string> current = enumerator.Current;
-				text2 = text2.Replace("[" + current.Key + "]", current.Value);
+				result = result.Replace("[" + current.Key + "]", current.Value);
 			}
 		}
-		return text2;
+		return result;
 	}
 }

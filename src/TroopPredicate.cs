@@ -18,18 +18,18 @@ public class TroopPredicate : Predicate<TroopRequirement> {
     /// inside min..max inclusive.
     /// </summary>
     public override bool Evaluate(RequirementContext context) {
-        int num = GetNumMatching(context);
+        int count = GetNumMatching(context);
 
         if (template.quantityRequired == null) {
-            return num > 0;
+            return count > 0;
         }
 
-        return num >= template.quantityRequired.min &&
-              num <= template.quantityRequired.max;
+        return count >= template.quantityRequired.min &&
+              count <= template.quantityRequired.max;
     }
 
     private int GetNumMatching(RequirementContext context) {
-        int num = 0;
+        int count = 0;
 
         if (context != null &&
             context.Profile != null &&
@@ -91,11 +91,11 @@ public class TroopPredicate : Predicate<TroopRequirement> {
                     }
                 }
 
-                num++;
+                count++;
             }
         }
 
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -147,7 +147,7 @@ public class TroopPredicate : Predicate<TroopRequirement> {
             return Lang.Tran(
                 "own-troop-description",
                 new Dictionary<string, string> {
-                    {"Troop", Lang.Tran(identity.name, (string)null)}
+                    {"Troop", Lang.Tran(identity.name, null)}
                 },
                 "Own [Troop]"
             );
