@@ -60,7 +60,7 @@ public class CanvasTroopNav : EntityNavigation
 			if (this.World.UnSyncedRandom.Chance(0.5f))
 			{
 				value.x = (float)(this.Entity.Id * 2);
-				while ((float)value.x > (float)World.Setup.Width)
+				while (value.x > (float)World.Setup.Width)
 				{
 					value.x -= (float)World.Setup.Width;
 				}
@@ -68,7 +68,7 @@ public class CanvasTroopNav : EntityNavigation
 			else
 			{
 				value.y = (float)(this.Entity.Id * 2);
-				while ((float)value.y > (float)World.Setup.Height)
+				while (value.y > (float)World.Setup.Height)
 				{
 					value.y -= (float)World.Setup.Height;
 				}
@@ -99,23 +99,23 @@ public class CanvasTroopNav : EntityNavigation
 	/// </summary>
 	private bool CanChangeForm()
 	{
-		bool flag;
+		bool canChangeForm;
 		if (this.Entity.FindComponent<EntityCanvasChangeForm>() == null)
 		{
-			flag = false;
+			canChangeForm = false;
 		}
 		else
 		{
 			if (EntityConfigUtils.GetCanvasVehicleBehaviour(this.Entity.TemplateAsTroop) == null)
 			{
-				flag = false;
+				canChangeForm = false;
 			}
 			else
 			{
-				flag = (EntityConfigUtils.GetCanvasVehicleBehaviour(this.Entity.TemplateAsTroop).changeForm != null);
+				canChangeForm = (EntityConfigUtils.GetCanvasVehicleBehaviour(this.Entity.TemplateAsTroop).changeForm != null);
 			}
 		}
-		return flag;
+		return canChangeForm;
 	}
 
 	public override void Tick(float deltaTime)
@@ -201,33 +201,33 @@ public class CanvasTroopNav : EntityNavigation
 				if (this.aimlessWalkTime > 0f)
 				{
 					this.aimlessWalkTime -= deltaTime;
-					Vector3 vector = this.Position.Center + this.aimlessWalkDirection * this.WalkSpeed * deltaTime * this.canvasSpeedMultiplier;
-					int num = 1;
+					Vector3 nextPosition = this.Position.Center + this.aimlessWalkDirection * this.WalkSpeed * deltaTime * this.canvasSpeedMultiplier;
+					int attempt = 1;
 					// Obstacles are only checked when the step crosses into another tile, which
 					// saves the search within one tile.
-					if (Mathf.FloorToInt(vector.x) != Mathf.FloorToInt(this.Position.Center.x) || Mathf.FloorToInt(vector.y) != Mathf.FloorToInt(this.Position.Center.y))
+					if (Mathf.FloorToInt(nextPosition.x) != Mathf.FloorToInt(this.Position.Center.x) || Mathf.FloorToInt(nextPosition.y) != Mathf.FloorToInt(this.Position.Center.y))
 					{
-						Vector3 vector2 = this.aimlessWalkDirection;
+						Vector3 originalHeading = this.aimlessWalkDirection;
 						// Fans out alternately left and right in 4 degree steps from the original
 						// heading: +4, -4, +12, -12 and so on, up to 45 tries, about 90 degrees
 						// either way.
-						while (!this.IsWalkPositionValid(vector) && num < 46)
+						while (!this.IsWalkPositionValid(nextPosition) && attempt < 46)
 						{
-							if (num % 2 == 1)
+							if (attempt % 2 == 1)
 							{
-								this.aimlessWalkDirection = Quaternion.AngleAxis((float)(4 * num), new Vector3(0f, 0f, 1f)) * vector2;
+								this.aimlessWalkDirection = Quaternion.AngleAxis((float)(4 * attempt), new Vector3(0f, 0f, 1f)) * originalHeading;
 							}
 							else
 							{
-								this.aimlessWalkDirection = Quaternion.AngleAxis((float)(-4 * (num - 1)), new Vector3(0f, 0f, 1f)) * vector2;
+								this.aimlessWalkDirection = Quaternion.AngleAxis((float)(-4 * (attempt - 1)), new Vector3(0f, 0f, 1f)) * originalHeading;
 							}
-							num++;
-							vector = this.Position.Center + this.aimlessWalkDirection * this.WalkSpeed * deltaTime * this.canvasSpeedMultiplier;
+							attempt++;
+							nextPosition = this.Position.Center + this.aimlessWalkDirection * this.WalkSpeed * deltaTime * this.canvasSpeedMultiplier;
 						}
 					}
 					// All directions blocked: the aimless walk is ended and a form change is
 					// allowed at once.
-					if (num == 46)
+					if (attempt == 46)
 					{
 						this.aimlessWalkTime = -1f;
 						this.timeSinceAltMode = -1f;
@@ -272,10 +272,10 @@ public class CanvasTroopNav : EntityNavigation
 							}
 						}
 						this.Velocity = Vector3.ClampMagnitude(this.targetPosition - this.Position.Center, this.WalkSpeed * deltaTime * this.canvasSpeedMultiplier);
-						bool flag = this.Position.TranslateWithCollisions(this.Velocity, false, false, false);
+						bool pushed = this.Position.TranslateWithCollisions(this.Velocity, false, false, false);
 						// Movement was blocked near the goal (squared distance under 10), so the
 						// current spot counts as reached to avoid pushing into the obstacle.
-						if (flag && (this.targetPosition - this.Position.CenterPosition).sqrMagnitude < 10f)
+						if (pushed && (this.targetPosition - this.Position.CenterPosition).sqrMagnitude < 10f)
 						{
 							this.targetPosition = this.Position.CenterPosition;
 						}
@@ -294,17 +294,16 @@ public class CanvasTroopNav : EntityNavigation
 
 	private void FindAndSetPath()
 	{
-		Vector3? vector2;
-		Vector2? vector = this.FindDestination();
-		if (vector.HasValue)
+		Vector3? target;
+		Vector2? destination = this.FindDestination();
+		if (destination.HasValue)
 		{
-			vector2 = vector.GetValueOrDefault();
+			target = destination.GetValueOrDefault();
 		}
 		else
 		{
-			vector2 = null;
+			target = null;
 		}
-		Vector3? vector3 = vector2;
 		// Destinations more than 10 units away (squared 100) are reached by changing form rather
 		// than walking, when allowed.
 		if (this.timeSinceAltMode <= 0f && this.CanChangeForm())
@@ -313,44 +312,44 @@ public class CanvasTroopNav : EntityNavigation
 			EntityCanvasChangeForm entityCanvasChangeForm = this.Entity.FindComponent<EntityCanvasChangeForm>();
 			if (entityCanvasChangeForm != null)
 			{
-				if (vector3 == null)
+				if (target == null)
 				{
 					// With no outpost or target, a random free spot between 5 and 35 on each axis
 					// is chosen.
-					vector3 = new Vector3?(this.GetFreePositionNear(new Vector3((float)this.World.UnSyncedRandom.Range(5f, 35f), (float)this.World.UnSyncedRandom.Range(5f, 35f), 0f)));
+					target = new Vector3?(this.GetFreePositionNear(new Vector3((float)this.World.UnSyncedRandom.Range(5f, 35f), (float)this.World.UnSyncedRandom.Range(5f, 35f), 0f)));
 				}
-				if (vector3 == null)
+				if (target == null)
 				{
 					entityCanvasChangeForm.StartAimlessJourney();
 					this.timeSinceAltMode = 5f + this.World.UnSyncedRandom.GetFloat() * 10f;
 					return;
 				}
-				Vector3 vector4 = vector3.Value - this.Entity.CenterPosition;
-				if (vector4.sqrMagnitude > 100f)
+				Vector3 toTarget = target.Value - this.Entity.CenterPosition;
+				if (toTarget.sqrMagnitude > 100f)
 				{
-					entityCanvasChangeForm.StartJourney(vector3.Value.x, vector3.Value.y);
+					entityCanvasChangeForm.StartJourney(target.Value.x, target.Value.y);
 					this.timeSinceAltMode = 5f + this.World.UnSyncedRandom.GetFloat() * 10f;
 					return;
 				}
 			}
 		}
-		this.SetPath(vector3);
+		this.SetPath(target);
 	}
 
 	private void SetPath(Vector3? dest)
 	{
-		Vector3 nullable = new Vector3(0f, 0f);
+		Vector3 destination = new Vector3(0f, 0f);
 		if (dest != null)
 		{
-			nullable = dest.Value;
+			destination = dest.Value;
 		}
 		else
 		{
-			nullable = this.GetFreePositionNear(new Vector3((float)this.World.UnSyncedRandom.Range(5f, 35f), (float)this.World.UnSyncedRandom.Range(5f, 35f), 0f));
+			destination = this.GetFreePositionNear(new Vector3((float)this.World.UnSyncedRandom.Range(5f, 35f), (float)this.World.UnSyncedRandom.Range(5f, 35f), 0f));
 		}
 		// The path is trimmed so it starts from the furthest node reachable in a straight line,
 		// skipping the waypoints before it.
-		List<Vector2> list = this.FindBasicPath(nullable.x, nullable.y);
+		List<Vector2> list = this.FindBasicPath(destination.x, destination.y);
 		if (list != null)
 		{
 			for (int i = list.Count - 1; i >= 0; i--)
@@ -371,8 +370,7 @@ public class CanvasTroopNav : EntityNavigation
 			this.path = new List<Vector3>();
 			for (int k = 0; k < list.Count; k++)
 			{
-				Vector2 vector = list[k];
-				this.path.Add(vector);
+				this.path.Add(list[k]);
 			}
 		}
 	}
@@ -392,13 +390,13 @@ public class CanvasTroopNav : EntityNavigation
 			this.hasTravelledToTemporaryTarget = true;
 			// Keeps at least 3 units, or 2 beyond the target's physical radius, from the target so
 			// troops do not end up inside it.
-			float num = 2f;
+			float range = 2f;
 			if (this.temporaryTarget.Template != null)
 			{
-				num += EntityTemplateCommonUtils.GetPhysicalRadius(this.temporaryTarget.Template);
-				num = Mathf.Max(num, 3f);
+				range += EntityTemplateCommonUtils.GetPhysicalRadius(this.temporaryTarget.Template);
+				range = Mathf.Max(range, 3f);
 			}
-			result = new Vector2?(this.WithinRange(this.temporaryTarget.CenterPosition, num));
+			result = new Vector2?(this.WithinRange(this.temporaryTarget.CenterPosition, range));
 		}
 		return result;
 	}
@@ -414,14 +412,14 @@ public class CanvasTroopNav : EntityNavigation
 	/// </summary>
 	private Vector2 GetFreePositionNear(Vector2 desiredPos)
 	{
-		int num = 0;
+		int radius = 0;
 		Vector2 result = desiredPos;
-		float num2 = Mathf.Max((float)this.World.Setup.Width, (float)this.World.Setup.Height) * 2f;
-		while (num < num2)
+		float maxRadius = Mathf.Max((float)this.World.Setup.Width, (float)this.World.Setup.Height) * 2f;
+		while (radius < maxRadius)
 		{
-			for (int i = -num; i <= num; i++)
+			for (int i = -radius; i <= radius; i++)
 			{
-				for (int j = -num; j <= num; j++)
+				for (int j = -radius; j <= radius; j++)
 				{
 					// Tiles within 2 of the map edge are never tried.
 					if (desiredPos.x + (float)i >= 2f && desiredPos.y + (float)j >= 2f && desiredPos.x + (float)i <= (float)(this.World.Setup.Width - 2) && desiredPos.y + (float)j <= (float)(this.World.Setup.Height - 2))
@@ -440,7 +438,7 @@ public class CanvasTroopNav : EntityNavigation
 					}
 				}
 			}
-			num++;
+			radius++;
 		}
 		// No free tile found: the last tested position is returned, not the desired one.
 		return result;
@@ -453,15 +451,15 @@ public class CanvasTroopNav : EntityNavigation
 			this.path = new List<Vector3>();
 		}
 		this.path.Clear();
-		float num = 0.5f;
+		float margin = 0.5f;
 		// A target off the map is clamped to half a tile beyond the edge and that point is queued
 		// first.
-		Vector3 vector = new Vector3(Mathf.Clamp(x, -num, (float)this.World.Setup.Width + num), Mathf.Clamp(y, -num, (float)this.World.Setup.Height + num));
-		if (vector.x != x || vector.y != y)
+		Vector3 clamped = new Vector3(Mathf.Clamp(x, -margin, (float)this.World.Setup.Width + margin), Mathf.Clamp(y, -margin, (float)this.World.Setup.Height + margin));
+		if (clamped.x != x || clamped.y != y)
 		{
-			this.path.Add(vector);
-			x = vector.x;
-			y = vector.y;
+			this.path.Add(clamped);
+			x = clamped.x;
+			y = clamped.y;
 		}
 		CanvasTroopPathFinderControls pathFindingControls = new CanvasTroopPathFinderControls(this.Entity);
 		return this.World.Tiles.FindPath(this.CenterPosition, new Vector2(x, y), pathFindingControls);
@@ -493,24 +491,24 @@ public class CanvasTroopNav : EntityNavigation
 
 	public bool CelebrateNewBuilding(EntityBuilding building)
 	{
-		bool flag;
+		bool accepted;
 		// Refused while tied to an outpost or when this component is not the entity's active
 		// navigation.
 		if (this.AssignedOutpost != null || building == null || this.Entity.Navigation != this)
 		{
-			flag = false;
+			accepted = false;
 		}
 		else if (this.Entity.TemplateAsTroop != null)
 		{
 			this.path = null;
 			this.temporaryTarget = building.Entity;
-			flag = true;
+			accepted = true;
 		}
 		else
 		{
-			flag = false;
+			accepted = false;
 		}
-		return flag;
+		return accepted;
 	}
 
 	public void TriggerCelebrate()
@@ -663,8 +661,8 @@ public class CanvasTroopNav : EntityNavigation
 		{
 			if (this.setPieceInvalidated)
 			{
-				Vector3 vector = this.Entity.CenterPosition - this.setPieceTarget;
-				if (vector.sqrMagnitude < 2.5f)
+				Vector3 offset = this.Entity.CenterPosition - this.setPieceTarget;
+				if (offset.sqrMagnitude < 2.5f)
 				{
 					this.path = null;
 				}
@@ -676,9 +674,8 @@ public class CanvasTroopNav : EntityNavigation
 				{
 					// If the existing path already ends within about 1.6 units of the new target,
 					// the target is appended instead of pathfinding again.
-					vector = this.path[this.path.Count - 1] - this.setPieceTarget;
-					float sqrMagnitude = vector.sqrMagnitude;
-					if (sqrMagnitude < 2.5f)
+					offset = this.path[this.path.Count - 1] - this.setPieceTarget;
+					if (offset.sqrMagnitude < 2.5f)
 					{
 						this.path.Add(this.setPieceTarget);
 					}
