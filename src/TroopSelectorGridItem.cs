@@ -102,7 +102,7 @@ public class TroopSelectorGridItem : MonoBehaviour
 		GameObjectUtils.SetActiveIfExists(this.ResearchComplete, false);
 		// Reference comparison: a null item matches a null SelectedTroop and counts as selected.
 		this.Selected = item == parameters.SelectedTroop;
-		bool flag = false;
+		bool locked = false;
 		this.isNotOwned = false;
 		// Default tap: refresh the badge, then report the troop; the branches below may replace
 		// this.
@@ -121,13 +121,13 @@ public class TroopSelectorGridItem : MonoBehaviour
 			{
 				// A troop with no level record counts as locked too, so a missing troop opens the
 				// locked dialog instead of being selected.
-				flag = (troopLevelByTroopId == null || TroopUtils.IsLocked(troopLevelByTroopId));
-				if (flag)
+				locked = (troopLevelByTroopId == null || TroopUtils.IsLocked(troopLevelByTroopId));
+				if (locked)
 				{
 					this.isNotOwned = true;
 					action = ((ButtonSymbol sym) => TroopLockedDialog.Show(item, TroopLockedDialog.Reason.MissingInAction));
 				}
-				this.Upgradable = (TroopUtils.IsStageUpgradeAvailable(item) && !flag);
+				this.Upgradable = (TroopUtils.IsStageUpgradeAvailable(item) && !locked);
 			}
 			else
 			{
@@ -137,30 +137,30 @@ public class TroopSelectorGridItem : MonoBehaviour
 		}
 		// Keeps the ownership lock apart from the later busy locks; the details panels follow only
 		// this one.
-		bool flag2 = flag;
+		bool ownershipLocked = locked;
 		// Reads Session.Instance.Profile without checking Session.HasProfile, so this runs only
 		// when a profile exists or the cell is display-only.
-		if (!flag && !parameters.ForDisplayOnly)
+		if (!locked && !parameters.ForDisplayOnly)
 		{
 			PlayerTroops troops = Session.Instance.Profile.Troops;
 			if (item != null && item.troopUpgradePath != null && item.troopUpgradePath.troopIdentity != null && parameters.unselectableIdenities != null && parameters.unselectableIdenities.Contains(item.troopUpgradePath.troopIdentity))
 			{
 				// Unselectable identities get a null action, so the tap does nothing at all.
 				action = null;
-				flag = true;
+				locked = true;
 			}
 			else
 			{
 				if (parameters.LockUnavailableForBattle && item != null && !TroopReturnTimeUtil.CanTroopBeUsed(item.troopUpgradePath))
 				{
-					DateTime dateTime = TroopReturnTimeUtil.EndTimeForTroop(item);
+					DateTime returnTime = TroopReturnTimeUtil.EndTimeForTroop(item);
 					// No countdown is started when the return time has already passed, yet the
 					// cell still stays locked.
-					if (dateTime > ServerTime.Instance.GetCurrentTime())
+					if (returnTime > ServerTime.Instance.GetCurrentTime())
 					{
-						this.SetCountdownTime(dateTime);
+						this.SetCountdownTime(returnTime);
 					}
-					flag = true;
+					locked = true;
 					action = delegate(ButtonSymbol sym)
 					{
 						SkipTroopReturnTimeDialog.Show(item, delegate
@@ -195,14 +195,14 @@ public class TroopSelectorGridItem : MonoBehaviour
 				if (parameters.LockUnavailableForOutpost && !troops.IsAvailableForOutpost(item))
 				{
 					action = ((ButtonSymbol sym) => TroopLockedDialog.Show(item, TroopLockedDialog.Reason.UsedElsewhere));
-					flag = true;
+					locked = true;
 				}
 				if (!parameters.IgnoreResearch && item != null)
 				{
 					TroopLevelTO troopLevelByUpgradePathId = troops.GetTroopLevelByUpgradePathId(item.troopUpgradePath_id);
 					if (troopLevelByUpgradePathId != null && TroopUtils.IsUpgrading(troopLevelByUpgradePathId))
 					{
-						flag = true;
+						locked = true;
 						this.SetCountdownTime(TroopUtils.GetUpgradingFinishTime(troopLevelByUpgradePathId));
 						action = ((ButtonSymbol sym) => SkipTroopUpgradeDialog.Show(troopLevelByUpgradePathId));
 					}
@@ -211,14 +211,14 @@ public class TroopSelectorGridItem : MonoBehaviour
 		}
 		// Portraits are redrawn only when the item or its lock state changes, which skips repeat
 		// work on every countdown refresh.
-		if (this.Portraits != null && (item != this.prevItem || flag != this.prevLocked))
+		if (this.Portraits != null && (item != this.prevItem || locked != this.prevLocked))
 		{
 			this.prevItem = item;
-			this.prevLocked = flag;
+			this.prevLocked = locked;
 			PortraitPanelSymbol[] portraits = this.Portraits;
 			for (int i = 0; i < portraits.Length; i++)
 			{
-				portraits[i].SetTemplate(item, flag);
+				portraits[i].SetTemplate(item, locked);
 			}
 		}
 		if (this.Button)
@@ -229,12 +229,12 @@ public class TroopSelectorGridItem : MonoBehaviour
 		if (!parameters.ForDisplayOnly)
 		{
 			this.RefreshRooster();
-			GameObjectUtils.SetActiveIfExists(this.UnlockedRooster, !flag);
+			GameObjectUtils.SetActiveIfExists(this.UnlockedRooster, !locked);
 			GameObjectUtils.SetActiveIfExists(this.SelectedRooster, this.Selected);
-			GameObjectUtils.SetActiveIfExists(this.LockedRooster, flag);
-			GameObjectUtils.SetActiveIfExists(this.TroopInfo, !flag);
-			GameObjectUtils.SetActiveIfExists(this.LockedDetails, flag2);
-			GameObjectUtils.SetActiveIfExists(this.UnlockedDetails, !flag2);
+			GameObjectUtils.SetActiveIfExists(this.LockedRooster, locked);
+			GameObjectUtils.SetActiveIfExists(this.TroopInfo, !locked);
+			GameObjectUtils.SetActiveIfExists(this.LockedDetails, ownershipLocked);
+			GameObjectUtils.SetActiveIfExists(this.UnlockedDetails, !ownershipLocked);
 		}
 		else
 		{
@@ -276,8 +276,8 @@ public class TroopSelectorGridItem : MonoBehaviour
 				{
 					// The next level is the current one plus one, e.g. techniqueLevel 3 looks up
 					// level 4.
-					int num = troopLevelByTroopId.techniqueLevel + 1;
-					TechniqueLevelTemplate techniqueLevelTemplate = EntityConfigUtils.GetTechniqueLevelTemplate(technique, num);
+					int nextLevel = troopLevelByTroopId.techniqueLevel + 1;
+					TechniqueLevelTemplate techniqueLevelTemplate = EntityConfigUtils.GetTechniqueLevelTemplate(technique, nextLevel);
 					if (techniqueLevelTemplate != null)
 					{
 						Resource[] costsPerStep = techniqueLevelTemplate.costsPerStep;
@@ -303,11 +303,11 @@ public class TroopSelectorGridItem : MonoBehaviour
 	{
 		this.countdownTime = new DateTime?(time);
 		TimeSpan timeSpan = time - ServerTime.Instance.GetCurrentTime();
-		bool flag = timeSpan > TimeSpan.Zero;
-		GameObjectUtils.SetActiveIfExists(this.CountdownContainer, flag);
-		GameObjectUtils.SetActiveIfExists(this.CountdownLabel, flag);
+		bool running = timeSpan > TimeSpan.Zero;
+		GameObjectUtils.SetActiveIfExists(this.CountdownContainer, running);
+		GameObjectUtils.SetActiveIfExists(this.CountdownLabel, running);
 		GameObjectUtils.SetActiveIfExists(this.AtMaxLevel, false);
-		GameObjectUtils.SetActiveIfExists(this.ResearchComplete, !flag);
+		GameObjectUtils.SetActiveIfExists(this.ResearchComplete, !running);
 	}
 
 	/// <summary>
@@ -318,8 +318,7 @@ public class TroopSelectorGridItem : MonoBehaviour
 	{
 		if (this.CountdownLabel != null && this.CountdownLabel.gameObject.activeInHierarchy)
 		{
-			DateTime? dateTime = this.countdownTime;
-			if (!dateTime.HasValue)
+			if (!this.countdownTime.HasValue)
 			{
 				this.CountdownLabel.gameObject.SetActive(false);
 				if (this.CountdownContainer != null)
