@@ -41,7 +41,7 @@ public class EntityAbilityView : ViewComponent
 
 	private void HandleOnStartCastAbility(com.torvinex.wolf.config.AbilityTemplate ability, CastData castData)
 	{
-		bool flag = false;
+		bool soundPosted = false;
 		// A looping key starts a burst only if the sound filter allows it; an existing burst is
 		// still advanced below even when the filter blocks.
 		if (WorldViewFilter.CanTrigger(WorldVFXType.CastedSound))
@@ -56,7 +56,7 @@ public class EntityAbilityView : ViewComponent
 			}
 			else
 			{
-				flag = Sound.PostPrefixed(ability.soundKey, "_start");
+				soundPosted = Sound.PostPrefixed(ability.soundKey, "_start");
 			}
 		}
 		if (burstByEvent.ContainsKey(ability.soundKey))
@@ -66,30 +66,30 @@ public class EntityAbilityView : ViewComponent
 			// it.
 			if (!abilityViewBurst.ShotsFired() && !string.IsNullOrEmpty(ability.soundKey))
 			{
-				flag = Sound.PostEvent(ability.soundKey, base.gameObject, false);
+				soundPosted = Sound.PostEvent(ability.soundKey, base.gameObject, false);
 			}
 			abilityViewBurst.ShotFired();
 		}
-		if (flag)
+		if (soundPosted)
 		{
 			// Only sounds that actually posted count against the sound filter.
 			WorldViewFilter.Triggered(WorldVFXType.CastedSound, 10);
 		}
 		if (ability.castOverlayAtCaster && castData.Producer != null)
 		{
-			TroopViewComponent component = GetComponent<TroopViewComponent>();
-			bool flag2 = false;
-			if (component != null)
+			TroopViewComponent troopView = GetComponent<TroopViewComponent>();
+			bool spawnedOnNode = false;
+			if (troopView != null)
 			{
-				System.Collections.Generic.ICollection<UnityEngine.GameObject> icollection = null;
+				System.Collections.Generic.ICollection<UnityEngine.GameObject> fxNodes = null;
 				VFXNodeHolder vFXNodeHolder = null;
-				if (component != null && component.activeSubView.VFXNodeHolder != null)
+				if (troopView != null && troopView.activeSubView.VFXNodeHolder != null)
 				{
-					vFXNodeHolder = component.activeSubView.VFXNodeHolder;
+					vFXNodeHolder = troopView.activeSubView.VFXNodeHolder;
 				}
 				if (vFXNodeHolder != null)
 				{
-					icollection = vFXNodeHolder.FxNodes;
+					fxNodes = vFXNodeHolder.FxNodes;
 				}
 				com.torvinex.wolf.config.VFXNodeType vFXNodeType = com.torvinex.wolf.config.VFXNodeType.ProjectileSpawn;
 				// A vfxNode of 0 means none is set, so the projectile-spawn node is used.
@@ -97,17 +97,17 @@ public class EntityAbilityView : ViewComponent
 				{
 					vFXNodeType = ability.vfxNode;
 				}
-				UnityEngine.GameObject nodeOfType = VFXUtils.GetNodeOfType(icollection, vFXNodeType, 0);
+				UnityEngine.GameObject nodeOfType = VFXUtils.GetNodeOfType(fxNodes, vFXNodeType, 0);
 				if (nodeOfType != null)
 				{
 					trackedNode = nodeOfType;
 					// The overlay spawns at the origin and is moved onto the tracked node each
 					// OnUpdate.
 					trackingEffect = TrySpawnEffect(castData, ability.castOverlay, UnityEngine.Vector3.zero);
-					flag2 = true;
+					spawnedOnNode = true;
 				}
 			}
-			if (!flag2)
+			if (!spawnedOnNode)
 			{
 				// With no troop view or matching node, the overlay is placed once at the caster's
 				// center and does not follow it.
@@ -158,24 +158,24 @@ public class EntityAbilityView : ViewComponent
 					EntityView entityView = WorldView.Current.FindView(base.Entity);
 					if (entityView != null)
 					{
-						System.Collections.Generic.ICollection<UnityEngine.GameObject> icollection = null;
+						System.Collections.Generic.ICollection<UnityEngine.GameObject> fxNodes = null;
 						if (base.Entity.TemplateAsTroop != null)
 						{
 							TroopViewComponent troopViewComponent = entityView.FindViewComponent<TroopViewComponent>();
 							if (troopViewComponent != null && troopViewComponent.activeSubView.VFXNodeHolder != null)
 							{
-								icollection = troopViewComponent.activeSubView.VFXNodeHolder.FxNodes;
+								fxNodes = troopViewComponent.activeSubView.VFXNodeHolder.FxNodes;
 							}
 						}
-						UnityEngine.GameObject nodeOfType = VFXUtils.GetNodeOfType(icollection, com.torvinex.wolf.config.VFXNodeType.VehicleRam, 0);
+						UnityEngine.GameObject nodeOfType = VFXUtils.GetNodeOfType(fxNodes, com.torvinex.wolf.config.VFXNodeType.VehicleRam, 0);
 						if (nodeOfType != null)
 						{
-							(modelForAsset as UnityEngine.Component).transform.position = nodeOfType.transform.position;
-							(modelForAsset as UnityEngine.Component).transform.rotation = nodeOfType.transform.rotation;
+							modelForAsset.transform.position = nodeOfType.transform.position;
+							modelForAsset.transform.rotation = nodeOfType.transform.rotation;
 						}
 					}
 				}
-				return (modelForAsset as UnityEngine.Component).gameObject;
+				return modelForAsset.gameObject;
 			}
 		}
 		return null;
@@ -202,28 +202,28 @@ public class EntityAbilityView : ViewComponent
 		{
 			return;
 		}
-		float num = 0f;
-		float num2 = 0f;
+		float intensity = 0f;
+		float time = 0f;
 		switch (ability.screenShake)
 		{
 		case com.torvinex.wolf.config.ScreenShakeScale.HighShake:
-			num = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityHigh;
-			num2 = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityHigh;
+			intensity = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityHigh;
+			time = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityHigh;
 			break;
 		case com.torvinex.wolf.config.ScreenShakeScale.MidShake:
-			num = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityMed;
-			num2 = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityMed;
+			intensity = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityMed;
+			time = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityMed;
 			break;
 		case com.torvinex.wolf.config.ScreenShakeScale.LowShake:
-			num = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityLow;
+			intensity = GameFeatures.Instance.Battle_AbilityScreenShakeIntensityLow;
 			// Low shake uses a separate time value; high and medium pass the intensity setting as
 			// both arguments.
-			num2 = GameFeatures.Instance.Battle_AbilityScreenShakeTimeLow;
+			time = GameFeatures.Instance.Battle_AbilityScreenShakeTimeLow;
 			break;
 		}
-		if (num > 0f && num2 > 0f && WorldView.Current && WorldView.Current && WorldView.Current.Camera)
+		if (intensity > 0f && time > 0f && WorldView.Current && WorldView.Current && WorldView.Current.Camera)
 		{
-			WorldView.Current.Camera.Shake(num, num2);
+			WorldView.Current.Camera.Shake(intensity, time);
 		}
 	}
 
