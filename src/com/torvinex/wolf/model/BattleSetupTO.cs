@@ -31,14 +31,12 @@ namespace com.torvinex.wolf.model
 
 		public override void Write(ProtoOutput _output)
 		{
-			bool flag = this.troops != null;
-			if (flag)
+			if (this.troops != null)
 			{
 				_output.Write(2u, this.troops);
 			}
 			// An empty boost id is treated the same as no boost and is not sent.
-			bool flag2 = !string.IsNullOrEmpty(this.selectedBattleBoostId);
-			if (flag2)
+			if (!string.IsNullOrEmpty(this.selectedBattleBoostId))
 			{
 				_output.Write(3u, this.selectedBattleBoostId);
 			}

@@ -35,8 +35,7 @@ namespace com.torvinex.wolf.model
 		public override void Write(ProtoOutput _output)
 		{
 			_output.Write(1u, this.id);
-			bool flag = this.completedTime != 0L;
-			if (flag)
+			if (this.completedTime != 0L)
 			{
 				_output.Write(2u, this.completedTime);
 			}
