@@ -20,8 +20,7 @@ public class KLProgressTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_KLPROGRESSITEMS:
             klProgressItems = (KLProgressItemTO[])_input.ReadObjects(typeof(KLProgressItemTO));
             break;

@@ -16,8 +16,7 @@ public class PlayedCampaignGroupTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_GROUP_ID:
             groupId = _input.ReadString();
             break;

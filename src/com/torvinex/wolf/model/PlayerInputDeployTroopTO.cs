@@ -23,8 +23,7 @@ public class PlayerInputDeployTroopTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_X:
             x = _input.ReadFloat();
             break;

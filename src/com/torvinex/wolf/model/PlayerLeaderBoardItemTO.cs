@@ -33,8 +33,7 @@ public class PlayerLeaderBoardItemTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_CLIDE:
             clide = _input.ReadString();
             break;
