@@ -47,12 +47,12 @@ public class FallOverEffect : EntityEffect {
             }
 
             Position.Translate(knockForce * deltaTime);
-            float num = knockForce.magnitude;
+            float magnitude = knockForce.magnitude;
             // The force magnitude drops by 10 per second, so an initial force of 5 stops after
             // 0.5s.
-            num -= 10f * deltaTime;
-            if (num > 0f) {
-                knockForce = knockForce.normalized * num;
+            magnitude -= 10f * deltaTime;
+            if (magnitude > 0f) {
+                knockForce = knockForce.normalized * magnitude;
             } else {
                 doneFalling = true;
                 // After falling, the stored force becomes a unit vector; only its direction is

@@ -27,8 +27,8 @@ public class ResourceStealableEffect : EntityEffect {
         if (storage != null) {
             // The share is damage divided by current health, clamped to 0..1, e.g. 30 damage
             // against 120 health moves 25%.
-            float num = Mathf.Clamp(attackData.Damage / (float)Status.Health, 0f, 1f);
-            storage.TransferResourcePercent(num, World.OffensiveOwner);
+            float share = Mathf.Clamp(attackData.Damage / (float)Status.Health, 0f, 1f);
+            storage.TransferResourcePercent(share, World.OffensiveOwner);
         }
     }
 
