@@ -69,8 +69,8 @@ public class BackgroundUIBlur : MonoBehaviour
 		if (this.inOutDirection > 0)
 		{
 			// A fade time of at least 0.25 seconds avoids a zero or tiny divisor below.
-			float single = Mathf.Max(0.25f, RootUI.Instance.BackgroundFadeIn);
-			if (this.blurInTime < single)
+			float fadeInTime = Mathf.Max(0.25f, RootUI.Instance.BackgroundFadeIn);
+			if (this.blurInTime < fadeInTime)
 			{
 				// Except on high LOD, each fade-in frame blurs the texture again, so the blur
 				// builds up frame by frame.
@@ -79,24 +79,24 @@ public class BackgroundUIBlur : MonoBehaviour
 					this.DoBlurPass(GameFeatures.Instance.UI_BlurSpread);
 				}
 				this.blurInTime += Time.deltaTime;
-				if (this.blurInTime >= single)
+				if (this.blurInTime >= fadeInTime)
 				{
-					this.blurInTime = single;
+					this.blurInTime = fadeInTime;
 					this.inOutDirection = 0;
 				}
-				float single1 = BackgroundUIAcclerometer.EaseInOut(0f, 1f, Mathf.Clamp(this.blurInTime / single, 0f, 1f));
-				this.accelBackground.SetMultiplier(single1);
+				float multiplier = BackgroundUIAcclerometer.EaseInOut(0f, 1f, Mathf.Clamp(this.blurInTime / fadeInTime, 0f, 1f));
+				this.accelBackground.SetMultiplier(multiplier);
 			}
-			this.uiTexture.color = Color.Lerp(Color.white, this.Tint, this.blurInTime / single);
+			this.uiTexture.color = Color.Lerp(Color.white, this.Tint, this.blurInTime / fadeInTime);
 		}
 		else if (this.inOutDirection < 0)
 		{
 			if (this.uiTexture && this.uiTexture.alpha > 0f)
 			{
 				// Alpha drops by 3 per second, so a full fade-out takes about a third of a second.
-				float green = this.uiTexture.alpha - Time.deltaTime * 3f;
-				Color color = Color.Lerp(this.Tint, Color.white, green);
-				color.a = green;
+				float alpha = this.uiTexture.alpha - Time.deltaTime * 3f;
+				Color color = Color.Lerp(this.Tint, Color.white, alpha);
+				color.a = alpha;
 				this.uiTexture.color = color;
 				// Parallax shrinks to zero while alpha falls from 1 to 0.5.
 				this.accelBackground.SetMultiplier(Mathf.InverseLerp(0.5f, 1f, this.uiTexture.alpha));
@@ -114,7 +114,7 @@ public class BackgroundUIBlur : MonoBehaviour
 		{
 			RenderTexture renderTexture = (RenderTexture)this.texture;
 			this.material.SetFloat("Spread", spread);
-			RenderTexture renderTexture1 = RenderTexture.active;
+			RenderTexture previousActive = RenderTexture.active;
 			RenderTexture.active = renderTexture;
 			// Blurred into a half-size temporary and copied back, which downsamples the result as
 			// well as blurring it.
@@ -125,7 +125,7 @@ public class BackgroundUIBlur : MonoBehaviour
 			renderTexture.DiscardContents();
 			Graphics.Blit(temporary, renderTexture);
 			RenderTexture.ReleaseTemporary(temporary);
-			RenderTexture.active = renderTexture1;
+			RenderTexture.active = previousActive;
 		}
 	}
 
