@@ -42,7 +42,7 @@ public class AndroidIdentity : MonoBehaviour
 
         if ( instance == null )
         {
-            Logger.ErrorCh ( LogChannels.Analytics, (int)ErrorCodes.AnalyticsError, "Instance of android identity not available." );
+            Logger.ErrorCh ( LogChannels.Analytics, ErrorCodes.AnalyticsError, "Instance of android identity not available." );
         }
 
         return instance;
@@ -63,7 +63,7 @@ public class AndroidIdentity : MonoBehaviour
             }
             catch (AndroidJavaException e) 
             {
-                Logger.ErrorCh ( LogChannels.Analytics, (int)ErrorCodes.AnalyticsError, "Couldn't get the AndroidJNI interface for Android-Identity. Exception was: " + e.Message);            
+                Logger.ErrorCh ( LogChannels.Analytics, ErrorCodes.AnalyticsError, "Couldn't get the AndroidJNI interface for Android-Identity. Exception was: " + e.Message);            
             }
         }
 
@@ -77,7 +77,7 @@ public class AndroidIdentity : MonoBehaviour
             }
             catch (AndroidJavaException e)
             {
-                Logger.ErrorCh ( LogChannels.Analytics, (int)ErrorCodes.AnalyticsError, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + e.Message);
+                Logger.ErrorCh ( LogChannels.Analytics, ErrorCodes.AnalyticsError, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + e.Message);
             }
         }
     }
