@@ -314,7 +314,7 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
                 if (withVisualisation && !WolfDevice.IsLowPerformance && Config.UIConfig.troopEntranceVisualiser != null)
                 {
                     Model deploymentVis = EntityModelFactory.Instance.GetModelForAsset(Config.UIConfig.troopEntranceVisualiser);
-                    TroopEntranceVisualiser vis = deploymentVis.GetComponent<TroopEntranceVisualiser>() as TroopEntranceVisualiser;
+                    TroopEntranceVisualiser vis = deploymentVis.GetComponent<TroopEntranceVisualiser>();
                     vis.SetTroopTemplate(TroopTemplate);
                     vis.SetDeployPosition(new Vector3(testPosition.Value.x, testPosition.Value.y, 0));
                     vis.Regenerate();

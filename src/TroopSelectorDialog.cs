@@ -71,7 +71,7 @@ public class TroopSelectorDialog:BaseDialog
             {
                 var dialog = RootUI.AddDialogPrefab(prefab).GetComponent<TroopSelectorDialog>();
                 dialog.onTroopSelected = troopSelectedAction;
-                string desc = !string.IsNullOrEmpty(gridParams.dialogDescriptionId) ? Lang.Tran(gridParams.dialogDescriptionId) as string : null;
+                string desc = !string.IsNullOrEmpty(gridParams.dialogDescriptionId) ? Lang.Tran(gridParams.dialogDescriptionId) : null;
                 // The description goes to the dedicated label when present, otherwise to the
                 // dialog frame, never both.
                 if(dialog.descLabel)

@@ -84,7 +84,7 @@ public class TileTask
                 // Numbers become waits in seconds, enumerators become nested child tasks, and null
                 // resumes on the next tick. Unsupported types are logged and the step is treated
                 // like null.
-                object cur = Enumerator.Current as object;
+                object cur = Enumerator.Current;
                 if (cur != null)
                 {
                     if (cur is float)
