@@ -53,7 +53,7 @@ public class EntityTimedAbilityEffect : EntityEffect
                 }
                 else
                 {
-                    nextTimingTime = (float)timing.minTime;
+                    nextTimingTime = timing.minTime;
                 }
             } else
             {
