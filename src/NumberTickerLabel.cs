@@ -61,7 +61,7 @@ public class NumberTickerLabel : MonoBehaviour
 	{
 		if (currentValueRounded != targetValue)
 		{
-			int updatedValue = currentValueRounded;
+			int previousValue = currentValueRounded;
 
 			// Advances by a fixed rate set in SetValue, so any delta takes tickingUpTime seconds;
 			// e.g. 0 to 500 over 2s moves 250 per second.
@@ -80,7 +80,7 @@ public class NumberTickerLabel : MonoBehaviour
 			}
 
 			// The label is only rewritten when the rounded number changes, not every frame.
-			if (currentValueRounded != updatedValue)
+			if (currentValueRounded != previousValue)
 			{
 				UpdateNumber();
 			}
