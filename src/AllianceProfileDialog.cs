@@ -394,10 +394,10 @@ public class AllianceProfileDialog : BaseDialog
 	/// </summary>
 	public static AllianceProfileDialog Show(Alliance alliance)
 	{
-		Object @object = ResourceLoader.Instance.Load(Config.UIConfig.allianceProfileDialog);
-		if (@object != null)
+		Object prefab = ResourceLoader.Instance.Load(Config.UIConfig.allianceProfileDialog);
+		if (prefab != null)
 		{
-			AllianceProfileDialog allianceProfileDialog = RootUI.AddDialogPrefab<AllianceProfileDialog>(@object);
+			AllianceProfileDialog allianceProfileDialog = RootUI.AddDialogPrefab<AllianceProfileDialog>(prefab);
 			if (allianceProfileDialog != null)
 			{
 				allianceProfileDialog.ShowingAlliance = alliance;
