@@ -50,31 +50,31 @@ public class AnimatorStateSaver : MonoBehaviour
 			{
 				this.parameterStates = new AnimatorStateSaver.ParameterState[this.animator.parameterCount];
 			}
-			int num = 0;
+			int parameterIndex = 0;
 			AnimatorControllerParameter[] animatorControllerParameterArray = this.animator.parameters;
-			for (int j = 0; j < animatorControllerParameterArray.Length; num++, j++)
+			for (int j = 0; j < animatorControllerParameterArray.Length; parameterIndex++, j++)
 			{
 				AnimatorControllerParameter animatorControllerParameter = animatorControllerParameterArray[j];
-				this.parameterStates[num].type = animatorControllerParameter.type;
-				this.parameterStates[num].nameHash = animatorControllerParameter.nameHash;
+				this.parameterStates[parameterIndex].type = animatorControllerParameter.type;
+				this.parameterStates[parameterIndex].nameHash = animatorControllerParameter.nameHash;
 				AnimatorControllerParameterType type = animatorControllerParameter.type;
 				if (type == AnimatorControllerParameterType.Trigger)
 				{
 					// Triggers are read and written back through GetBool and SetBool, so a pending
 					// trigger stays set.
-					this.parameterStates[num].boolValue = this.animator.GetBool(animatorControllerParameter.nameHash);
+					this.parameterStates[parameterIndex].boolValue = this.animator.GetBool(animatorControllerParameter.nameHash);
 				}
 				else if (type == AnimatorControllerParameterType.Float)
 				{
-					this.parameterStates[num].floatValue = this.animator.GetFloat(animatorControllerParameter.nameHash);
+					this.parameterStates[parameterIndex].floatValue = this.animator.GetFloat(animatorControllerParameter.nameHash);
 				}
 				else if (type == AnimatorControllerParameterType.Int)
 				{
-					this.parameterStates[num].intValue = this.animator.GetInteger(animatorControllerParameter.nameHash);
+					this.parameterStates[parameterIndex].intValue = this.animator.GetInteger(animatorControllerParameter.nameHash);
 				}
 				else if (type == AnimatorControllerParameterType.Bool)
 				{
-					this.parameterStates[num].boolValue = this.animator.GetBool(animatorControllerParameter.nameHash);
+					this.parameterStates[parameterIndex].boolValue = this.animator.GetBool(animatorControllerParameter.nameHash);
 				}
 			}
 		}
