@@ -88,38 +88,38 @@ public class BackgroundUIAcclerometer : MonoBehaviour
     private void UpdatePosition()
     {
         Vector3 localPosition = widget.transform.localPosition;
-        Vector3 vector2 = UpdateAcceleration(true) * accelSensitivity;
-        accelRatio.x = Mathf.Clamp(accelRatio.x + vector2.x, -1f, 1f);
+        Vector3 accelChange = UpdateAcceleration(true) * accelSensitivity;
+        accelRatio.x = Mathf.Clamp(accelRatio.x + accelChange.x, -1f, 1f);
         // Device z tilt drives vertical motion and is subtracted so the image moves against the
         // tilt.
-        accelRatio.y = Mathf.Clamp(accelRatio.y - vector2.z, -1f, 1f);
+        accelRatio.y = Mathf.Clamp(accelRatio.y - accelChange.z, -1f, 1f);
         // The smaller bound is used on both axes so the offset never exceeds either margin.
-        float num = Mathf.Min(boundSize.x, boundSize.y);
+        float bound = Mathf.Min(boundSize.x, boundSize.y);
         
-        // A ratio from -1 to 1 maps to 0..1, eased from +num to -num. Example: ratio 0 gives
+        // A ratio from -1 to 1 maps to 0..1, eased from +bound to -bound. Example: ratio 0 gives
         // offset 0.
-        localPosition.x = EaseInOut(num, -num, accelRatio.x * 0.5f + 0.5f) * multiplier;
-        localPosition.y = EaseInOut(num, -num, accelRatio.y * 0.5f + 0.5f) * multiplier;
+        localPosition.x = EaseInOut(bound, -bound, accelRatio.x * 0.5f + 0.5f) * multiplier;
+        localPosition.y = EaseInOut(bound, -bound, accelRatio.y * 0.5f + 0.5f) * multiplier;
         widget.transform.localPosition = localPosition;
     }
 
     private Vector3 UpdateAcceleration(bool lerp)
     {
-        Vector3 vector = Input.acceleration;
-        Vector3 vector2;
+        Vector3 acceleration = Input.acceleration;
+        Vector3 smoothed;
         if (lerp)
         {
             // Smoothed toward the raw reading at a rate of deltaTime*2; only the change since last
             // frame is returned, so the offset follows tilt changes rather than the absolute
             // angle.
-            vector2 = Vector3.Lerp(avgAccelInput, vector, Time.deltaTime * 2f);
+            smoothed = Vector3.Lerp(avgAccelInput, acceleration, Time.deltaTime * 2f);
         }
         else
         {
-            vector2 = vector;
+            smoothed = acceleration;
         }
-        Vector3 result = vector2 - avgAccelInput;
-        avgAccelInput = vector2;
+        Vector3 result = smoothed - avgAccelInput;
+        avgAccelInput = smoothed;
         return result;
     }
 
