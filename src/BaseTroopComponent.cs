@@ -75,7 +75,7 @@ public abstract class BaseTroopComponent : MonoBehaviour
 		TroopDetailDialog dialog;
 		if ( troopDetailDialogPrefab )
 		{
-			dialog = RootUI.AddDialogPrefab<TroopDetailDialog>( (UnityEngine.Object)troopDetailDialogPrefab );
+			dialog = RootUI.AddDialogPrefab<TroopDetailDialog>( troopDetailDialogPrefab );
 		}
 		else
 		{
