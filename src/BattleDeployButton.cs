@@ -37,7 +37,7 @@ public abstract class BattleDeployButton : MonoBehaviour, Symbolic {
 
 	public abstract DeployRadiusView CreateRadiusView();
 
-	public abstract bool TryDeploy(Vector2 vector2, bool withVisualisation);
+	public abstract bool TryDeploy(Vector2 tile, bool withVisualisation);
 
 	public void HandleOnPress(ButtonSymbol arg1, bool pressed) {
 		if (OnPress != null) {
