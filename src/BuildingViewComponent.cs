@@ -245,7 +245,7 @@ public class BuildingViewComponent : ViewComponent
 			}
 		}
 
-		ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>() as ParticleSystem[];
+		ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>();
 		foreach (var particleSystem in particleSystems) {
 			particleSystem.GetComponent<Renderer>().enabled = false;
 		}
