@@ -196,12 +196,12 @@ public static class DateUtils
 		{
 			return fallbackString;
 		}
-		int num = (int)timespan.TotalDays;
-		if (num > 0)
+		int days = (int)timespan.TotalDays;
+		if (days > 0)
 		{
 			string key = "day";
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("day", num.ToString());
+			dictionary.Add("day", days.ToString());
 			return SALang.Tran(key, dictionary, "[day]d");
 		}
 		int hours = timespan.Hours;
@@ -237,25 +237,25 @@ public static class DateUtils
 		{
 			return fallbackString;
 		}
-		int num = (int)timespan.TotalDays;
+		int days = (int)timespan.TotalDays;
 		int hours = timespan.Hours;
 		int minutes = timespan.Minutes;
-		if (num > 0)
+		if (days > 0)
 		{
 			if (hours > 0 || minutes > 0)
 			{
 				DateUtils.CreateShortTimeSpanString(timespan, fallbackString);
 			}
-			if (num > 1)
+			if (days > 1)
 			{
 				string key = "day-long-plural";
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				dictionary.Add("day", num.ToString());
+				dictionary.Add("day", days.ToString());
 				return SALang.Tran(key, dictionary, "[day] days");
 			}
 			string key2 = "day-long-singular";
 			Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-			dictionary2.Add("day", num.ToString());
+			dictionary2.Add("day", days.ToString());
 			return SALang.Tran(key2, dictionary2, "[day] day");
 		}
 		if (hours > 0)
@@ -306,7 +306,7 @@ public static class DateUtils
 	public static long DaysToMillis(int days)
 	{
 		// The value needs long: 30 days is 2,592,000,000 ms, which is more than int.MaxValue.
-		long num = (long)days * 24 * 60 * 60;
-		return num * 1000L;
+		long seconds = (long)days * 24 * 60 * 60;
+		return seconds * 1000L;
 	}
 }
