@@ -37,23 +37,23 @@ public class DeployTroopRadiusView : DeployRadiusView
 		{
 			return;
 		}
-		UnityEngine.Vector3 vector = worldPoint;
+		UnityEngine.Vector3 previewPoint = worldPoint;
 		// The pointer is truncated to whole tile coordinates before the nearest deployable
 		// position is looked up; with none found the spot is invalid.
-		System.Nullable<UnityEngine.Vector2> deployablePositionNear = TileWorld.Primary.Inputs.GetDeployablePositionNear((float)(int)vector.x, (float)(int)vector.y, troop);
+		System.Nullable<UnityEngine.Vector2> deployablePositionNear = TileWorld.Primary.Inputs.GetDeployablePositionNear((float)(int)previewPoint.x, (float)(int)previewPoint.y, troop);
 		valid &= deployablePositionNear.HasValue;
 		if (deployablePositionNear.HasValue)
 		{
 			UnityEngine.Vector2 value = deployablePositionNear.Value;
-			vector.x = value.x;
-			vector.y = deployablePositionNear.Value.y;
+			previewPoint.x = value.x;
+			previewPoint.y = deployablePositionNear.Value.y;
 		}
 		// The base view gets the raw pointer, while the preview uses the snapped position.
 		base.UpdatePosition(worldPoint, valid);
 		SetColor((!valid) ? new UnityEngine.Color(0.5f, 0.5f, 0.5f, 0.6f) : UnityEngine.Color.white);
-		if (lastPoint != vector)
+		if (lastPoint != previewPoint)
 		{
-			lastPoint = vector;
+			lastPoint = previewPoint;
 			// The preview is moved only to valid positions, so it stays at the last valid spot
 			// when the pointer goes invalid.
 			if (valid)
@@ -74,8 +74,8 @@ public class DeployTroopRadiusView : DeployRadiusView
 				UnityEngine.GameObject original = ResourceLoader.Instance.Load(Config.UIConfig.troopEntranceVisualiser) as UnityEngine.GameObject;
 				if (original != null)
 				{
-					UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(original);
-					visualiser = gameObject.GetComponent<TroopEntranceVisualiser>();
+					UnityEngine.GameObject instance = UnityEngine.Object.Instantiate(original);
+					visualiser = instance.GetComponent<TroopEntranceVisualiser>();
 					visualiser.SetTroopTemplate(troop);
 					visualiser.SetDeployPosition(pos);
 				}
@@ -108,8 +108,8 @@ public class DeployTroopRadiusView : DeployRadiusView
 
 	public static DeployTroopRadiusView Create(com.torvinex.wolf.config.TroopTemplate troopTemplate)
 	{
-		UnityEngine.GameObject gameObject = ResourceLoader.Instance.LoadInto(WorldView.Current.transform, Config.WorldConfig.deployTroopRadius, UnityEngine.Vector3.zero);
-		DeployTroopRadiusView deployTroopRadiusView = (!gameObject) ? null : gameObject.GetComponent<DeployTroopRadiusView>();
+		UnityEngine.GameObject radiusObject = ResourceLoader.Instance.LoadInto(WorldView.Current.transform, Config.WorldConfig.deployTroopRadius, UnityEngine.Vector3.zero);
+		DeployTroopRadiusView deployTroopRadiusView = (!radiusObject) ? null : radiusObject.GetComponent<DeployTroopRadiusView>();
 		if ((bool)deployTroopRadiusView && troopTemplate != null)
 		{
 			deployTroopRadiusView.SetTroop(troopTemplate);
