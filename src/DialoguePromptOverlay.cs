@@ -31,8 +31,7 @@ public class DialoguePromptOverlay : MonoBehaviour, IActionPrompt {
 
 	public void Set(ActionSequence sequence) {
 		this.sequence = sequence;
-		DialogueAction dialogueAction = sequence.Current as DialogueAction;
-		action = dialogueAction;
+		action = sequence.Current as DialogueAction;
 	}
 
 	public void Set(DialogScript script) {
