@@ -44,58 +44,50 @@ public class DraggableChestContainer : MonoBehaviour
 	public void Setup(BaseReward chestReward, int quantity)
 	{
 		this.chest = null;
-		bool flag = chestReward != null && chestReward is ChestReward;
-		if (flag)
+		if (chestReward != null && chestReward is ChestReward)
 		{
 			this.chest = (chestReward as ChestReward);
 		}
 		{
-			bool flag2 = this.emptyContainer != null;
-			if (flag2)
+			if (this.emptyContainer != null)
 			{
 				this.emptyContainer.SetActive(this.chest == null);
 			}
 		}
 		{
-			bool flag3 = this.fullContainer != null;
-			if (flag3)
+			if (this.fullContainer != null)
 			{
 				this.fullContainer.SetActive(this.chest != null);
 			}
 		}
-		bool flag4 = this.chest != null;
-		if (flag4)
+		if (this.chest != null)
 		{
 			// The count is stored only for chests; with no chest the previous count stays.
 			this.quantity = quantity;
-			bool flag5 = this.fullContainer != null;
-			if (flag5)
+			if (this.fullContainer != null)
 			{
-				bool flag6 = this.DraggableItem != null;
-				if (flag6)
+				if (this.DraggableItem != null)
 				{
 					UnityEngine.Object.Destroy(this.DraggableItem.gameObject);
 				}
-				GameObject gameObject = this.draggableItemPrefab.gameObject;
-				GameObject gameObject2 = NGUITools.AddChild(this.fullContainer, gameObject);
-				this.DraggableItem = gameObject2.GetComponent<DraggableChestItem>();
+				GameObject itemPrefab = this.draggableItemPrefab.gameObject;
+				GameObject itemObject = NGUITools.AddChild(this.fullContainer, itemPrefab);
+				this.DraggableItem = itemObject.GetComponent<DraggableChestItem>();
 				this.DraggableItem.Setup(chestReward, quantity);
 				this.DraggableItem.OnClicked += new Action<DraggableChestItem>(this.ItemClicked);
 				this.DraggableItem.OnDragStarted += new Action<DraggableChestItem>(this.ItemDragStarted);
 				this.DraggableItem.OnDragReleased += new Action<DraggableChestItem, bool>(this.ItemDragReleased);
 				// Unity object truthiness: a destroyed symbol counts as missing as well as a null
 				// one.
-				bool flag7 = this.inactiveDisplay;
-				if (flag7)
+				if (this.inactiveDisplay)
 				{
 					this.inactiveDisplay.SetTemplate(chestReward, quantity, true);
 				}
-				bool flag8 = this.chest != null;
-				if (flag8)
+				if (this.chest != null)
 				{
 					// Highlights are keyed by the chest id so a highlight for that chest type
 					// lands on the new item.
-					HighlightsManager.SetHighlightKeyForObject(gameObject2, this.chest.chestId_id);
+					HighlightsManager.SetHighlightKeyForObject(itemObject, this.chest.chestId_id);
 				}
 				this.UpdateInactiveDisplay();
 				PopulateUtil.Populate(this.quantityLabel, quantity);
@@ -109,8 +101,7 @@ public class DraggableChestContainer : MonoBehaviour
 	/// </summary>
 	private void ItemDragStarted(DraggableChestItem obj)
 	{
-		int num = this.quantity;
-		this.quantity = num - 1;
+		this.quantity--;
 		PopulateUtil.Populate(this.quantityLabel, this.quantity);
 	}
 
@@ -120,11 +111,9 @@ public class DraggableChestContainer : MonoBehaviour
 	/// </summary>
 	private void ItemDragReleased(DraggableChestItem item, bool collected)
 	{
-		bool flag = collected;
-		if (flag)
+		if (collected)
 		{
-			bool flag2 = this.OnConfirmed != null;
-			if (flag2)
+			if (this.OnConfirmed != null)
 			{
 				this.OnConfirmed(item);
 			}
@@ -144,16 +133,13 @@ public class DraggableChestContainer : MonoBehaviour
 	private void ItemClicked(DraggableChestItem item)
 	{
 		// With no CanOpen callback, a tap opens only while no blocking dialog is on screen.
-		bool flag = ((this.CanOpen != null) ? this.CanOpen() : (!RootUI.Instance.HasBlockingDialog()));
-		if (flag)
+		if ((this.CanOpen != null) ? this.CanOpen() : (!RootUI.Instance.HasBlockingDialog()))
 		{
-			bool flag2 = this.OnConfirmed != null;
-			if (flag2)
+			if (this.OnConfirmed != null)
 			{
 				this.OnConfirmed(item);
 			}
-			int num = this.quantity;
-			this.quantity = num - 1;
+			this.quantity--;
 			PopulateUtil.Populate(this.quantityLabel, this.quantity);
 		}
 	}
@@ -164,14 +150,12 @@ public class DraggableChestContainer : MonoBehaviour
 	/// </summary>
 	private void UpdateInactiveDisplay()
 	{
-		bool flag = this.inactiveDisplay;
-		if (flag)
+		if (this.inactiveDisplay)
 		{
-			bool flag2 = !this.IsDraggableActive();
-			bool flag3 = flag2 != this.inactiveDisplay.gameObject.activeSelf;
-			if (flag3)
+			bool showPlaceholder = !this.IsDraggableActive();
+			if (showPlaceholder != this.inactiveDisplay.gameObject.activeSelf)
 			{
-				this.inactiveDisplay.gameObject.SetActive(flag2);
+				this.inactiveDisplay.gameObject.SetActive(showPlaceholder);
 			}
 		}
 	}
@@ -193,8 +177,7 @@ public class DraggableChestContainer : MonoBehaviour
 	/// </summary>
 	private void Reclaim()
 	{
-		int num = this.quantity;
-		this.quantity = num + 1;
+		this.quantity++;
 		PopulateUtil.Populate(this.quantityLabel, this.quantity);
 		this.DraggableItem.gameObject.SetActive(true);
 		this.DraggableItem.transform.parent = base.transform;
@@ -208,30 +191,25 @@ public class DraggableChestContainer : MonoBehaviour
 	/// </summary>
 	public void InfoClicked()
 	{
-		bool flag = this.chest != null;
-		if (flag)
+		if (this.chest != null)
 		{
 			ClientChestTemplate clientChestById = Config.Shared.GetClientChestById(this.chest.chestId_id);
-			bool flag2 = clientChestById == null;
-			if (flag2)
+			if (clientChestById == null)
 			{
 				ClientChestTemplate[] clientChests = Config.Shared.clientChests;
 				for (int i = 0; i < clientChests.Length; i++)
 				{
 					ClientChestTemplate clientChestTemplate = clientChests[i];
-					bool flag3 = clientChestTemplate.chest == this.chest.chestId_id;
-					if (flag3)
+					if (clientChestTemplate.chest == this.chest.chestId_id)
 					{
 						clientChestById = clientChestTemplate;
 						break;
 					}
 				}
 			}
-			bool flag4 = clientChestById != null;
-			if (flag4)
+			if (clientChestById != null)
 			{
-				bool flag5 = clientChestById.promotedTroopUpgradePaths != null && clientChestById.promotedTroopUpgradePaths.Length > 0;
-				if (flag5)
+				if (clientChestById.promotedTroopUpgradePaths != null && clientChestById.promotedTroopUpgradePaths.Length > 0)
 				{
 					CrystalContentsDialog.Show(clientChestById);
 				}
