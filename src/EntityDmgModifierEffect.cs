@@ -43,13 +43,13 @@ public class EntityDmgModifierEffect : EntityEffect {
                 if (MatchesTargetType(modifier, attackData)) {
                     // Additive example: 10 damage with value -15 gives -5, which is then clamped
                     // to 0 so that a hit never turns into a heal.
-                    float num = ((!modifier.additive) ? (attackData.Damage * modifier.value) : (attackData.Damage + modifier.value));
+                    float damage = ((!modifier.additive) ? (attackData.Damage * modifier.value) : (attackData.Damage + modifier.value));
                     if (modifier.additive) {
                         // Clamping follows the sign of RawDamage, so an additive value cannot flip
                         // damage into healing or healing into damage.
-                        num = ((!(attackData.RawDamage > 0f)) ? Mathf.Min(0f, num) : Mathf.Max(0f, num));
+                        damage = ((!(attackData.RawDamage > 0f)) ? Mathf.Min(0f, damage) : Mathf.Max(0f, damage));
                     }
-                    attackData.Damage = num;
+                    attackData.Damage = damage;
                     // Inherited attacks never trigger abilities, which keeps one hit from firing
                     // them twice.
                     if (modifier.triggerAbilities.Length > 0 && !attackData.Inherited) {
