@@ -20,17 +20,17 @@ public class EntityStunEffect : EntityEffect {
         base.SetParent(parent);
         if (Position.Weight > 0f) {
             knockFromPoint = CastData.Producer.CenterPosition;
-            Vector3 vector = CenterPosition - knockFromPoint;
+            Vector3 offset = CenterPosition - knockFromPoint;
             // When the producer is almost on top of the unit, its parent's position is used
             // instead, so the push has a clear direction.
-            if (vector.sqrMagnitude < 0.2f && CastData.Producer.ParentEntity != null) {
+            if (offset.sqrMagnitude < 0.2f && CastData.Producer.ParentEntity != null) {
                 knockFromPoint = CastData.Producer.ParentEntity.CenterPosition;
             }
             CalculateKnockback(parent);
             if (knockbackDistance != 0f) {
                 // Example: a knockback of 2 over 0.5s gives a speed of 4 per second.
-                float num = knockbackDistance / timeLeft;
-                knockbackForce = (CenterPosition - knockFromPoint).normalized * num;
+                float speed = knockbackDistance / timeLeft;
+                knockbackForce = (CenterPosition - knockFromPoint).normalized * speed;
             }
         }
         Status.AddBusyLocker(this);
