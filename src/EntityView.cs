@@ -264,6 +264,6 @@ public class EntityView : MonoBehaviour
 			}
 		}
 		// Returns the first component assignable to T, in component order.
-		return null as T;
+		return null;
 	}
 }
