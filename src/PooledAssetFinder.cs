@@ -68,7 +68,7 @@ public static class PooledAssetFinder
 	{
 		foreach ( TroopTemplate troopTemplate in troopTemplates )
 		{
-			FindNestedTroopPooledAssets( (EntityTemplate)troopTemplate, poolsByAsset, new HashSet<object>() );
+			FindNestedTroopPooledAssets( troopTemplate, poolsByAsset, new HashSet<object>() );
 		}
 	}
 
