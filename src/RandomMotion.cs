@@ -87,14 +87,14 @@ public class RandomMotion : MonoBehaviour
         }
         else
         {
-            Vector3 a = (this.targetOffsetPosition - this.position) * this.positionVelocityScale;
-            Vector3 b = a - this.velocity;
+            Vector3 desiredVelocity = (this.targetOffsetPosition - this.position) * this.positionVelocityScale;
+            Vector3 steering = desiredVelocity - this.velocity;
             this.acceleration.x += UnityEngine.Random.Range(-this.accelerationJitterRange.x, this.accelerationJitterRange.x);
             this.acceleration.y += UnityEngine.Random.Range(-this.accelerationJitterRange.y, this.accelerationJitterRange.y);
             this.acceleration.z += UnityEngine.Random.Range(-this.accelerationJitterRange.z, this.accelerationJitterRange.z);
             // Jitter is added first and then blended toward the steering force, so noise stays
             // small against it.
-            this.acceleration = Vector3.Lerp(this.acceleration, b, Mathf.Clamp01(Time.deltaTime / this.accelerationTime));
+            this.acceleration = Vector3.Lerp(this.acceleration, steering, Mathf.Clamp01(Time.deltaTime / this.accelerationTime));
             float sqrMagnitude = this.acceleration.sqrMagnitude;
             if (sqrMagnitude > (this.maxAcceleration * this.maxAcceleration))
             {
@@ -105,8 +105,8 @@ public class RandomMotion : MonoBehaviour
             this.position += this.velocity * Time.deltaTime;
             // Forward speed tips about x and sideways speed about z; the negative scale leans
             // against the motion.
-            Vector3 vector2 = new Vector3(this.velocity.z * this.velocityRotationScale, 0f, this.velocity.x * this.velocityRotationScale);
-            this.currentRotation = Vector3.SmoothDamp(this.currentRotation, vector2, ref this.rotationVelocity, this.rotationSmoothTime);
+            Vector3 targetRotation = new Vector3(this.velocity.z * this.velocityRotationScale, 0f, this.velocity.x * this.velocityRotationScale);
+            this.currentRotation = Vector3.SmoothDamp(this.currentRotation, targetRotation, ref this.rotationVelocity, this.rotationSmoothTime);
         }
         base.transform.localPosition = this.centralPosition + this.position;
         base.transform.localRotation = this.centralRotation * Quaternion.Euler(this.currentRotation);
