@@ -18,22 +18,22 @@ public class ShieldExpirySymbol : UnityEngine.MonoBehaviour, Symbolic
         {
             System.DateTime shieldExpiryTime = current.Records.ShieldExpiryTime;
             System.TimeSpan timeSpan = shieldExpiryTime - ServerTime.Instance.GetCurrentTime();
-            long num;
+            long seconds;
 
             // From one hour up, the value is rounded to the minute, so the label redraws about
             // once a minute. Example: 1 h 30 m 20 s gives 60 × 90 = 5400.
             if (timeSpan.TotalHours >= 1.0)
             {
-                num = 60 * (long)timeSpan.TotalMinutes;
+                seconds = 60 * (long)timeSpan.TotalMinutes;
             }
             else
             {
-                num = (long)timeSpan.TotalSeconds;
+                seconds = (long)timeSpan.TotalSeconds;
             }
 
-            if (num != lastSeconds)
+            if (seconds != lastSeconds)
             {
-                lastSeconds = num;
+                lastSeconds = seconds;
 
                 // A year of 2000 or earlier is read as "no shield", which hides the display.
                 if (shieldExpiryTime.Year > 2000)
