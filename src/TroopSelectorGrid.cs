@@ -52,8 +52,7 @@ public class TroopSelectorGrid : MonoBehaviour
 	{
 		// Subscriptions only exist when a profile was present at Start; OnDestroy repeats the
 		// check before unsubscribing.
-		var session = Session.HasProfile;
-		if (session)
+		if (Session.HasProfile)
 		{
 			UserProfile profile = Session.Instance.Profile;
 			profile.Troops.UpgradeStarted += TroopUpgradeEvent;
@@ -64,8 +63,7 @@ public class TroopSelectorGrid : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		var session = Session.HasProfile;
-		if (session)
+		if (Session.HasProfile)
 		{
 			UserProfile profile = Session.Instance.Profile;
 			profile.Troops.UpgradeStarted -= TroopUpgradeEvent;
@@ -78,7 +76,7 @@ public class TroopSelectorGrid : MonoBehaviour
 	{
 		// Power is accumulated across all sections and never reset, so each section's
 		// CombinedPower label shows the running total up to that section.
-		var integer = 0;
+		var combinedPower = 0;
 		int totalTroops = 0;
 		// totalTroops must be known before any header populator runs, because every header shows
 		// its own count against the grand total.
@@ -189,10 +187,9 @@ public class TroopSelectorGrid : MonoBehaviour
 							}
 							else
 							{
-								var obj = rowItems[index];
-								if (obj != null)
+								var troop = rowItems[index];
+								if (troop != null)
 								{
-									var troop = obj as TroopTemplate;
 									var troopUi = section.GetItem(itemPrefab, index);
 									SetupGridItemForTroop(troopUi, troop, () => HandleTroopSelected(troop),
 										new TroopSelectorGridItemParameters()
@@ -251,7 +248,7 @@ public class TroopSelectorGrid : MonoBehaviour
 
 				foreach (var troop in troops)
 				{
-					integer += TroopUtils.GetTroopPower(troop);
+					combinedPower += TroopUtils.GetTroopPower(troop);
 				}
 
 				if (sectionDefinition.BotTotal != null)
@@ -261,7 +258,7 @@ public class TroopSelectorGrid : MonoBehaviour
 
 				if (sectionDefinition.CombinedPower != null)
 				{
-					sectionDefinition.CombinedPower.text = integer.ToString();
+					sectionDefinition.CombinedPower.text = combinedPower.ToString();
 				}
 			}
 
@@ -410,8 +407,8 @@ public class TroopSelectorGrid : MonoBehaviour
 					Session.Instance.Profile.Troops.GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
 				if (troopLevel != null)
 				{
-					TroopTemplate chrTro = TroopUtils.GetTemplate(troopLevel);
-					sortedTroops.Add(chrTro);
+					TroopTemplate currentTemplate = TroopUtils.GetTemplate(troopLevel);
+					sortedTroops.Add(currentTemplate);
 				}
 				else
 				{
