@@ -113,7 +113,7 @@ public class VehicleSubNavigationAir : VehicleSubNavigationPathed
     {
         // Air counts the target reached one index before the end; the canvas version waits for the
         // full length.
-        return this.path != null && this.timeAlongPath >= (int)this.path.Length - 1;
+        return this.path != null && this.timeAlongPath >= this.path.Length - 1;
     }
 
     private float height;
