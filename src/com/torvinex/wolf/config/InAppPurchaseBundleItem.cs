@@ -32,7 +32,7 @@ namespace com.torvinex.wolf.config
             case 10:
                 // The reward is created through the polymorphic factory instead of a plain
                 // ReadObject, so the subtype stored in the data is preserved.
-                reward = (BaseReward)BaseReward.ReadAndCreate(_input);
+                reward = BaseReward.ReadAndCreate(_input);
                 break;
             case 100:
                 extensions = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair));
