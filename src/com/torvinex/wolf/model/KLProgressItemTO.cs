@@ -33,8 +33,7 @@ public class KLProgressItemTO : ProtoItem {
     /// </summary>
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_ALLIANCE:
             alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
             break;

@@ -17,8 +17,7 @@ public class PlayerInputDeployBattleBoostTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
-        switch (num) {
+        switch (_key) {
         case KEY_X:
             x = _input.ReadInt();
             break;
