@@ -70,38 +70,31 @@ namespace com.torvinex.wolf.model
 			_output.Write(2u, (uint)this.scope);
 			_output.Write(3u, this.senderClide);
 			_output.Write(4u, this.senderName);
-			bool flag = this.timestamp != 0L;
-			if (flag)
+			if (this.timestamp != 0L)
 			{
 				_output.Write(5u, this.timestamp);
 			}
-			bool flag2 = !string.IsNullOrEmpty(this.contestTemplateId);
-			if (flag2)
+			if (!string.IsNullOrEmpty(this.contestTemplateId))
 			{
 				_output.Write(6u, this.contestTemplateId);
 			}
-			bool flag3 = !string.IsNullOrEmpty(this.contestId);
-			if (flag3)
+			if (!string.IsNullOrEmpty(this.contestId))
 			{
 				_output.Write(7u, this.contestId);
 			}
-			bool flag4 = !string.IsNullOrEmpty(this.targetClide);
-			if (flag4)
+			if (!string.IsNullOrEmpty(this.targetClide))
 			{
 				_output.Write(8u, this.targetClide);
 			}
-			bool flag5 = !string.IsNullOrEmpty(this.targetName);
-			if (flag5)
+			if (!string.IsNullOrEmpty(this.targetName))
 			{
 				_output.Write(9u, this.targetName);
 			}
-			bool flag6 = this.flag != null;
-			if (flag6)
+			if (this.flag != null)
 			{
 				_output.Write(10u, this.flag);
 			}
-			bool flag7 = this.actions != null;
-			if (flag7)
+			if (this.actions != null)
 			{
 				_output.Write(11u, this.actions);
 			}

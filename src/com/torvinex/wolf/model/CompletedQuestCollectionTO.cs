@@ -9,8 +9,7 @@ namespace com.torvinex.wolf.model
 	{
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
-			int key = _key;
-			if (key != 1)
+			if (_key != 1)
 			{
 				_input.Skip();
 			}
@@ -27,8 +26,7 @@ namespace com.torvinex.wolf.model
 		public override void Write(ProtoOutput _output)
 		{
 			// Null writes nothing. An empty array still writes the tag.
-			bool flag = this.quests != null;
-			if (flag)
+			if (this.quests != null)
 			{
 				_output.Write(1u, this.quests);
 			}

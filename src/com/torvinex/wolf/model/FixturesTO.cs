@@ -32,13 +32,11 @@ namespace com.torvinex.wolf.model
 		public override void Write(ProtoOutput _output)
 		{
 			// A null list writes nothing. An empty list still writes tag 1.
-			bool flag = this.fixtureList != null;
-			if (flag)
+			if (this.fixtureList != null)
 			{
 				_output.Write(1u, this.fixtureList);
 			}
-			bool flag2 = this.currentRound != 0;
-			if (flag2)
+			if (this.currentRound != 0)
 			{
 				_output.Write(2u, this.currentRound);
 			}
