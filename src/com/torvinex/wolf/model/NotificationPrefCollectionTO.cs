@@ -14,18 +14,17 @@ public class NotificationPrefCollectionTO : ProtoItem {
 
     protected override void ReadKey(int _key, ProtoInput _input)
     {
-        int num = _key;
         // Key 1 is KEY_NOTIFICATIONS. Everything else is skipped.
-        if (num != 1) {
+        if (_key != 1) {
             _input.Skip();
             return;
         }
-        uint[] num2 = _input.ReadUints();
-        notifications = new NotificationPref[num2.Length];
+        uint[] values = _input.ReadUints();
+        notifications = new NotificationPref[values.Length];
         // The array is built from the read values in the same index order. The reverse loop does
         // not change the order.
         for (int i = notifications.Length - 1; i >= 0; i--) {
-            notifications[i] = (NotificationPref)(int)num2[i];
+            notifications[i] = (NotificationPref)(int)values[i];
         }
     }
 
@@ -34,8 +33,8 @@ public class NotificationPrefCollectionTO : ProtoItem {
         // One Write per value under the same key. An empty or null array writes nothing.
         if (notifications != null && notifications.Length > 0) {
             int j = 0;
-            int num = notifications.Length;
-            while (j < num) {
+            int count = notifications.Length;
+            while (j < count) {
                 _output.Write((uint)KEY_NOTIFICATIONS, (uint)(int)notifications[j]);
                 j++;
             }
