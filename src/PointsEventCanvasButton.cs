@@ -260,17 +260,17 @@ public class PointsEventCanvasButton : MonoBehaviour
 		return minTime;
 	}
 
-	private bool AreEventsDifferent(PointsEvent b1, PointsEvent b2)
+	private bool AreEventsDifferent(PointsEvent current, PointsEvent shown)
 	{
-		if (b1 == null && b2 == null) return false;
-		if (b1 == null && b2 != null) return true;
-		if (b1 != null && b2 == null) return true;
+		if (current == null && shown == null) return false;
+		if (current == null && shown != null) return true;
+		if (current != null && shown == null) return true;
 
-		bool isDifferent = b1.id != b2.id ||
-			b1.visibleStartTime != b2.visibleStartTime ||
-			b1.visibleEndTime != b2.visibleEndTime ||
-			b1.eventStartTime != b2.eventStartTime ||
-			b1.eventEndTime != b2.eventEndTime;
+		bool isDifferent = current.id != shown.id ||
+			current.visibleStartTime != shown.visibleStartTime ||
+			current.visibleEndTime != shown.visibleEndTime ||
+			current.eventStartTime != shown.eventStartTime ||
+			current.eventEndTime != shown.eventEndTime;
 		return isDifferent;
 	}
 
