@@ -7,10 +7,6 @@ public class BuildingSubViewComponent : MonoBehaviour
 
     private const string DAMAGE_RECEIVED_TRIGGER = "DamageReceived";
     private const string HEALTH_RATIO_PARAMETER = "HealthRatio";
-    /// <summary>
-    /// 176: A ratio of stored to capacity, clamped to 0..1; e.g. 750 of 1000 gives 0.75, and more
-    /// than capacity gives 1.
-    /// </summary>
     private const float MAX_WAIT_IN_SECONDS = 5f;
 
     public Transform TurretNode;
@@ -45,6 +41,10 @@ public class BuildingSubViewComponent : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A ratio of stored to capacity, clamped to 0..1; e.g. 750 of 1000 gives 0.75, and more
+    /// than capacity gives 1.
+    /// </summary>
     void HandleResourceChanged(ResourceType type, int total, int delta)
     {
         var ratio = Mathf.Clamp01((float)total / (float)resourceCap);
