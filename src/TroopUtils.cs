@@ -689,7 +689,7 @@ public static class TroopUtils
 		return prefab;
 	}
 
-	public static bool IsTechniqueUpgradeable(this TroopLevelTO troopLevel)
+	public static bool IsTechniqueAtMax(this TroopLevelTO troopLevel)
 	{
 		if(troopLevel ==null) return false;
 		TroopTemplate currentTemplate = troopLevel.GetTemplate();
@@ -717,7 +717,7 @@ public static class TroopUtils
 		return false;
 	}
 
-	public static bool IsTechniqueAtMax(this TroopLevelTO troopLevel)
+	public static bool IsTechniqueUpgradeable(this TroopLevelTO troopLevel)
 	{
 		if(troopLevel ==null) return false;
 		TroopTemplate currentTemplate = troopLevel.GetTemplate();
