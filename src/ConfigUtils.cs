@@ -803,9 +803,9 @@ public static class ConfigUtils
             var combinator = (perk.requirement as RequirementCombinator);
             foreach (var combinedRequirementId in combinator.requirements_id)
             {
-              var szRequirement = Config.Shared.GetRequirementById(combinedRequirementId) as AllianceRoleRequirement;
-              if (szRequirement != null)
-                requirements.Add(szRequirement);
+              var roleRequirement = Config.Shared.GetRequirementById(combinedRequirementId) as AllianceRoleRequirement;
+              if (roleRequirement != null)
+                requirements.Add(roleRequirement);
             }
           }
 

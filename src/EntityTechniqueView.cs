@@ -16,7 +16,7 @@ public sealed class EntityTechniqueView : ViewComponent
     /// Seconds accumulated since the view started updating; the flag is held back until this
     /// reaches 0.1.
     /// </summary>
-    private float hasUpdatedFlag;
+    private float flagDelayElapsed;
     private bool isListening;
 
     public override void OnInit()
@@ -128,9 +128,9 @@ public sealed class EntityTechniqueView : ViewComponent
     private void UpdateTargetFlag()
     {
         // Don't show the target flag right when you deploy the troop
-        if (hasUpdatedFlag < .1f)
+        if (flagDelayElapsed < .1f)
         {
-            hasUpdatedFlag += Time.deltaTime;
+            flagDelayElapsed += Time.deltaTime;
             return;
         }
 
@@ -141,8 +141,8 @@ public sealed class EntityTechniqueView : ViewComponent
             var navigation = Entity.Navigation as TechniqueNavigation;
             if (navigation != null)
             {
-                var technique = navigation.GetTechniqueTarget();
-                if (technique != null)
+                var techniqueTarget = navigation.GetTechniqueTarget();
+                if (techniqueTarget != null)
                 {
                     shouldShowFlag = true;
 
@@ -161,7 +161,7 @@ public sealed class EntityTechniqueView : ViewComponent
 
                     if (TargetPositionFlag != null)
                     {
-                        TargetPositionFlag.UpdatePosition(technique.Value , true);
+                        TargetPositionFlag.UpdatePosition(techniqueTarget.Value , true);
                     }
                 }
             }
