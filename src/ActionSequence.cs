@@ -38,7 +38,7 @@ public class ActionSequence
         else
         {
           // With no handler the sequence stalls here without setting Ended.
-          Logger.ErrorCh("actions", 27, "Failed to find action runner for ", action);
+          Logger.ErrorCh("actions", ErrorCodes.Actions, "Failed to find action runner for ", action);
         }
       }
     }

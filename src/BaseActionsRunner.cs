@@ -22,7 +22,7 @@ public class BaseActionsRunner
         }
         else
         {
-          Logger.ErrorCh("actions", 27, "Action run sequence out of sync... Not expecting: " + action + " from handler: " + typeof(T));
+          Logger.ErrorCh("actions", ErrorCodes.Actions, "Action run sequence out of sync... Not expecting: " + action + " from handler: " + typeof(T));
         }
       };
 

@@ -237,7 +237,7 @@ public class DialoguePromptOverlay : MonoBehaviour, IActionPrompt {
 	void RunPromptSequence(ActionSequence seq) {
 		PromptAction promptAction = ActionPromptOverlay.GetPromptAction(seq);
 		if (promptAction == null) {
-			Logger.ErrorCh("actions", 27, "RunPromptSequence is not expecting: " + this.sequence.Current);
+			Logger.ErrorCh("actions", ErrorCodes.Actions, "RunPromptSequence is not expecting: " + this.sequence.Current);
 			return;
 		}
 

@@ -245,7 +245,7 @@ public class WorldActions  {
         if(state != null) {
             // The action is accepted but only logs an error, and only while an attacker state
             // exists.
-            Logger.ErrorCh("actions", 27, "Using boost action no longer supported");
+            Logger.ErrorCh("actions", ErrorCodes.Actions, "Using boost action no longer supported");
         }
     }
 
