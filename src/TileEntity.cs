@@ -552,7 +552,7 @@ public class TileEntity {
                     World.WorldSession.RecordLog("REMOVE IMMEDIATE " + DeterministicString());
                 }
             } else {
-                Logger.ErrorCh("tileworld", 20, "You can not use entity.RemoveImmediately from within Tick().");
+                Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, "You can not use entity.RemoveImmediately from within Tick().");
             }
         }
     }

@@ -214,7 +214,7 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
             }
 
         } else {
-            Logger.ErrorCh ("tileworld", 20, "Trying to change squad after battle is started");
+            Logger.ErrorCh ("tileworld", ErrorCodes.TileWorld, "Trying to change squad after battle is started");
         }
     }
 

@@ -109,7 +109,7 @@ public class TileTask
                     }
                     else
                     {
-                        Logger.ErrorCh("tileworld", 20, "Unsupported TileTask yield return type " + cur + " (" + cur.GetType().Name + ")");
+                        Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, "Unsupported TileTask yield return type " + cur + " (" + cur.GetType().Name + ")");
                     }
                 }
             }
