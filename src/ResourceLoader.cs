@@ -338,7 +338,7 @@ public sealed class ResourceLoader : MonoBehaviour {
                             spriteName = link.SpriteName;
                             found = atlas.GetSprite(spriteName) != null;
                         } else {
-                            Logger.ErrorCh("resource", 13, "Atlas component missing: " + assetId);
+                            Logger.ErrorCh("resource", ErrorCodes.ResourceMissing, "Atlas component missing: " + assetId);
                         }
                         if (found) {
                             sprite.atlas = atlas;
@@ -410,7 +410,7 @@ public sealed class ResourceLoader : MonoBehaviour {
         if (go) {
             instance = go.GetComponent<T>();
             if (instance == null) {
-                Logger.ErrorCh("resource", 13, "Instantiated a prefab resource, but it does not have the expected component attached: " + typeof(T));
+                Logger.ErrorCh("resource", ErrorCodes.ResourceMissing, "Instantiated a prefab resource, but it does not have the expected component attached: " + typeof(T));
             }
         }
         return instance;
@@ -466,7 +466,7 @@ public sealed class ResourceLoader : MonoBehaviour {
         if (uiInstance) {
             ui = uiInstance.GetComponent<T>();
             if (ui == null) {
-                Logger.ErrorCh("resource", 13, "Instantiated a ui prefab resource, but it does not have the expected component attached: " + typeof(T));
+                Logger.ErrorCh("resource", ErrorCodes.ResourceMissing, "Instantiated a ui prefab resource, but it does not have the expected component attached: " + typeof(T));
             }
         }
         return ui;
@@ -652,7 +652,7 @@ public sealed class ResourceLoader : MonoBehaviour {
                 string resPath = TryGetResPath(id);
                 Logger.ErrorCh(
                     "resource",
-                    13,
+                    ErrorCodes.ResourceMissing,
                     string.Format("Resource link '{0}' contains no data at {1}", id, resPath),
                     new Dictionary<string, string> {
                         { "assetId", id },
@@ -690,7 +690,7 @@ public sealed class ResourceLoader : MonoBehaviour {
                 if (slowLoadsThisTick <= 0) { ++slowLoadsThisTick; }
                 res = TextureUtils.CreateTexture2D(link, TryGetResPath(assetId) ?? assetId ?? link.name);
                 if (res == null) {
-                    Logger.ErrorCh("resource", 13, string.Format("Jpeg data in resource link '{0}' is corrupted", assetId));
+                    Logger.ErrorCh("resource", ErrorCodes.ResourceMissing, string.Format("Jpeg data in resource link '{0}' is corrupted", assetId));
                 }
             }
             this.Pool.Retain(assetId, res);
@@ -754,7 +754,7 @@ public sealed class ResourceLoader : MonoBehaviour {
             resourceLink = Resources.Load<ResourceLink>(MANAGED_PATH + "/" + assetId);
             if (!resourceLink) {
                 if (IncrementAndCheckLoadFailCount()) {
-                    Logger.ErrorCh("resource", 13, string.Format("Resource '{0}' is missing from core!", TryGetResPath(assetId)));
+                    Logger.ErrorCh("resource", ErrorCodes.ResourceMissing, string.Format("Resource '{0}' is missing from core!", TryGetResPath(assetId)));
                 }
             }
         } else {

@@ -28,7 +28,7 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 			    }
 			    else
 			    {
-				    Logger.Error(13, "Not SpaceBridgeOverlay.");
+				    Logger.Error(ErrorCodes.ResourceMissing, "Not SpaceBridgeOverlay.");
 			    }
 			    return obj;
 		    }

@@ -147,7 +147,7 @@ public class TroopOutpostOverlay : CanvasBuildingOverlayUI
 			}
 			else
 			{
-				Logger.Error(13, "No TroopOutpostOverlay");
+				Logger.Error(ErrorCodes.ResourceMissing, "No TroopOutpostOverlay");
 			}
 			return obj;
 		}

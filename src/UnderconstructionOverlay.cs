@@ -94,7 +94,7 @@ public class UnderconstructionOverlay : WorldCanvasOverlayUI
 			}
 			else
 			{
-				Logger.Error(13, "Not UnderconstructionOverlayUI.");
+				Logger.Error(ErrorCodes.ResourceMissing, "Not UnderconstructionOverlayUI.");
 			}
 			return obj;
 		}

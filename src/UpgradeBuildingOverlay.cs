@@ -85,7 +85,7 @@ public class UpgradeBuildingOverlay : CanvasBuildingOverlayUI
             }
             else
             {
-                Logger.Error(13, "Not UpgradeBuildingOverlay.");
+                Logger.Error(ErrorCodes.ResourceMissing, "Not UpgradeBuildingOverlay.");
             }
             return obj;
         }
