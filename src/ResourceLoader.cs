@@ -344,7 +344,7 @@ public sealed class ResourceLoader : MonoBehaviour {
                             sprite.atlas = atlas;
                             sprite.spriteName = spriteName;
                         } else {
-                            Logger.ErrorCh("resource", 14, "Sprite missing: " + assetId);
+                            Logger.ErrorCh("resource", ErrorCodes.SpriteMissing, "Sprite missing: " + assetId);
                         }
                     }
                 } else if (resource is Texture2D) {
