@@ -544,7 +544,7 @@ public sealed class ResourceLoader : MonoBehaviour {
         } else if (onError != null) {
             onError("Failed to Application.LoadLevelAsync " + sceneName);
         } else {
-            Logger.ErrorCh("asset", 88, "Failed to Application.LoadLevelAsync ", sceneName);
+            Logger.ErrorCh("asset", ErrorCodes.SceneLoadFail, "Failed to Application.LoadLevelAsync ", sceneName);
         }
         yield break;
     }
