@@ -648,7 +648,7 @@ public sealed class BundleLoader : MonoBehaviour
 			{
 				var bundlesNames = GetAssetBundleNames (assetId);
 				var assetPath = ResourceLoader.TryGetResPath(assetId);
-				Logger.ErrorCh("asset", 31, "Error loading asset " + assetId + " " + assetPath + 
+				Logger.ErrorCh("asset", ErrorCodes.AssetBundleError, "Error loading asset " + assetId + " " + assetPath + 
 					" from bundle: " + bundleStatus.Name, new Dictionary<string, string> {
 						{ "bundleName", bundleStatus.Name },
 						{ "bundleNames", string.Join(",", bundlesNames) },
@@ -661,7 +661,7 @@ public sealed class BundleLoader : MonoBehaviour
 		{
 			var bundlesNames = GetAssetBundleNames (assetId);
 			var assetPath = ResourceLoader.TryGetResPath(assetId);
-			Logger.ErrorCh("asset", 31, "Error loading asset " + assetId + " " + assetPath + 
+			Logger.ErrorCh("asset", ErrorCodes.AssetBundleError, "Error loading asset " + assetId + " " + assetPath + 
 				" - no bundles loaded: " + string.Join(",", bundlesNames ?? new string[0]), new Dictionary<string, string> {
 					{ "bundleNames", string.Join(",", bundlesNames ?? new string[0]) },
 					{ "assetId", assetId },
@@ -685,7 +685,7 @@ public sealed class BundleLoader : MonoBehaviour
 	static void LogFatalBundleError (string errorMessage)
 	{
 		App.Instance.Errors.Throw (
-			new ErrorIncident (31, Lang.Tran("bundle-failed", "Failed to download required assets"), errorMessage));
+			new ErrorIncident (ErrorCodes.AssetBundleError, Lang.Tran("bundle-failed", "Failed to download required assets"), errorMessage));
 	}
 #endregion
 
