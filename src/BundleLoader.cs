@@ -679,7 +679,7 @@ public sealed class BundleLoader : MonoBehaviour
 
 	static void LogBundleError (string errorMessage)
 	{
-		Logger.Warn (26, errorMessage);
+		Logger.Warn (ErrorCodes.AssetError, errorMessage);
 	}
 
 	static void LogFatalBundleError (string errorMessage)
