@@ -438,7 +438,7 @@ public static class BattleValidator
         message += "\nIn debugInfo\t" + battleResult.debugInfo + "\nSim debugInfo\t" + validatedResult.debugInfo;
         if (battleResult.attackerWon != validatedResult.attackerWon || raidedMatches || !WorldSession.StripNonDeterministicLog(battleResult.debugInfo).Equals(WorldSession.StripNonDeterministicLog(validatedResult.debugInfo)))
         {
-            Logger.ErrorCh("batval", 56, message);
+            Logger.ErrorCh("batval", ErrorCodes.BattleValidatorFail, message);
         }
         else
         {
