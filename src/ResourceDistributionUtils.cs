@@ -66,7 +66,7 @@ public static class ResourceDistributionUtils  {
         }
 
         if (amount > 0)
-            Logger.WarnCh("tileworld", 18, "Failed to distribute resource, " + amount + " left over.");
+            Logger.WarnCh("tileworld", ErrorCodes.ResourceDistribution, "Failed to distribute resource, " + amount + " left over.");
 
         foreach (var storage in valueSet.Keys)
         {
@@ -145,7 +145,7 @@ public static class ResourceDistributionUtils  {
         r.buildings = allBuildingsTo.ToArray();
 
         if (amount > 0)
-            Logger.WarnCh("tileworld", 18, "Failed to distribute raidable resource, " + amount + " left over.");
+            Logger.WarnCh("tileworld", ErrorCodes.ResourceDistribution, "Failed to distribute raidable resource, " + amount + " left over.");
 
         return r;
     }
