@@ -35,7 +35,7 @@ public class UserTimelines : PlayerComponent {
         if (!string.IsNullOrEmpty(id) && timelines.ContainsKey(id))
             return timelines[id];
         if (!string.IsNullOrEmpty(id))
-            Logger.ErrorCh("timeline", 74, "Time line with id " + id + " does not exist");
+            Logger.ErrorCh("timeline", ErrorCodes.TimelineError, "Time line with id " + id + " does not exist");
         return null;
     }
 
