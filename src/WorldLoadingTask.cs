@@ -62,7 +62,7 @@ public class WorldLoadingTask : LoadingTask
 					world = AttackPlayerCommand.RestorePreviousFindPlayerToAttack(activeAttack);
 					break;
 				default:
-					Logger.ErrorCh("load", 89, "Don't know battle type " + activeAttack.battleType);
+					Logger.ErrorCh("load", ErrorCodes.UnknownBattleType, "Don't know battle type " + activeAttack.battleType);
 					break;
 			}
 		}
