@@ -33,7 +33,7 @@ public static class CmsConverter
 		}
 		catch (Exception)
 		{
-			Logger.ErrorCh("config", 46, "Could not parse colour string " + colourStr);
+			Logger.ErrorCh("config", ErrorCodes.ConfigParse, "Could not parse colour string " + colourStr);
 			return Color.clear;
 		}
 	}
