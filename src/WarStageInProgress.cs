@@ -113,7 +113,7 @@ public class WarStageInProgress : WarContestStage
         WarNodeTO node = null;
         if(config==null)
         {
-            Logger.ErrorCh("contests", 87, "Invalid config for war " + ContestTemplate.id);
+            Logger.ErrorCh("contests", ErrorCodes.InvalidContestConfig, "Invalid config for war " + ContestTemplate.id);
         }
         else if(IsExpired())
         {
