@@ -41,7 +41,7 @@ public class UserRoosterData : PlayerComponent
 				}
 				catch (Exception e)
 				{
-					Logger.ErrorCh("UI", 35,
+					Logger.ErrorCh("UI", ErrorCodes.RoosterError,
 						"Error trying to parse rooster " + ud.roosterId + ": " + e);
 				}
 			}
