@@ -60,7 +60,7 @@ public class PluginListener : MonoBehaviour
 		}
 		catch ( Exception e )
 		{
-			Logger.ErrorCh( "plugins", 30, "GetCountryCode failed " + e.Message + "\n" + e.StackTrace );
+			Logger.ErrorCh( "plugins", ErrorCodes.PluginError, "GetCountryCode failed " + e.Message + "\n" + e.StackTrace );
 			return null;
 		}
 	}
@@ -77,7 +77,7 @@ public class PluginListener : MonoBehaviour
 		}
 		catch ( Exception e )
 		{
-			Logger.ErrorCh( "plugins", 30, "Register push failed " + e.Message + "\n" + e.StackTrace );
+			Logger.ErrorCh( "plugins", ErrorCodes.PluginError, "Register push failed " + e.Message + "\n" + e.StackTrace );
 		}
 	}
 
@@ -132,7 +132,7 @@ public class PluginListener : MonoBehaviour
 		}
 		catch ( Exception ex )
 		{
-			Logger.ErrorCh( "plugins", 30, "failed getting start params", ex.Message );
+			Logger.ErrorCh( "plugins", ErrorCodes.PluginError, "failed getting start params", ex.Message );
 		}
 		return result;
 	}
