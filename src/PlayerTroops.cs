@@ -702,7 +702,7 @@ public class PlayerTroops : PlayerComponent
         var targetTroopTemplate = TroopUtils.GetTroopLevel(upgradePath, sourceTroopTemplate.level + 1);
         if (targetTroopTemplate == null)
         {
-            Logger.ErrorCh("config",0x3f, "Missing troop template level " + (sourceTroopTemplate.level + 1) + " for upgrade path " +
+            Logger.ErrorCh("config",ErrorCodes.TroopMissing, "Missing troop template level " + (sourceTroopTemplate.level + 1) + " for upgrade path " +
                       sourceTroopTemplate.troopUpgradePath_id);
         }
 
@@ -968,7 +968,7 @@ public class PlayerTroops : PlayerComponent
             var targetTroopTemplate = TroopUtils.GetTroopLevel(upgradePath, 1);
             if (targetTroopTemplate == null)
             {
-                Logger.ErrorCh("config",0x3f, "Missing troop " + upgradePath.id + " level 1");
+                Logger.ErrorCh("config",ErrorCodes.TroopMissing, "Missing troop " + upgradePath.id + " level 1");
             }
             else
             {
@@ -1369,7 +1369,7 @@ public class PlayerTroops : PlayerComponent
             return true;
         }
 
-        Logger.ErrorCh("config",0x3f, "Can't add spark for " + troopUnlockReward.troopUpgradePath +
+        Logger.ErrorCh("config",ErrorCodes.TroopMissing, "Can't add spark for " + troopUnlockReward.troopUpgradePath +
                   ", troopLevel object not found and not creatable");
         return false;
     }

@@ -160,7 +160,7 @@ public class SpaceBridgeDialog : BaseDialog
 			}
 			else
 			{
-				Logger.ErrorCh("config", 63, new object[]
+				Logger.ErrorCh("config", ErrorCodes.TroopMissing, new object[]
 				{
 					"Troop upgrade path not found " + trTroopUnlockReward.troopUpgradePath_id
 				});
