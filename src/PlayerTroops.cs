@@ -723,7 +723,7 @@ public class PlayerTroops : PlayerComponent
         }
         else
         {
-            Logger.Error(0x40, "Not enough XP (" + troopLevel.xp + ")  to level up from " + sourceTroopTemplate.id + " to " +
+            Logger.Error(ErrorCodes.NotEnoughXpAndSpark, "Not enough XP (" + troopLevel.xp + ")  to level up from " + sourceTroopTemplate.id + " to " +
                       targetTroopTemplate.id);
         }
 
