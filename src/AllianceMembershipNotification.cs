@@ -47,7 +47,7 @@ public class AllianceMembershipNotification : NotificationBase, IChatItem {
                 }
                 else if (Profile.Alliance.Id != membership.allianceId) {
                     // Something gone strange with approve while already in alliance.
-                    Logger.ErrorCh("alliance", 23, "Received approve notification from " + membership.allianceName + " (" + membership.allianceId + ") while we are already in an alliance " + Profile.Alliance.Name + " (" + Profile.Alliance.Id + ")");
+                    Logger.ErrorCh("alliance", ErrorCodes.AllianceRoleChange, "Received approve notification from " + membership.allianceName + " (" + membership.allianceId + ") while we are already in an alliance " + Profile.Alliance.Name + " (" + Profile.Alliance.Id + ")");
                     ClaimMembershipCommand.CreateAndEnqueue(membership.allianceId);
                 }
                 else if (Profile.Alliance.Id == membership.allianceId) {

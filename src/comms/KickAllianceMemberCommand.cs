@@ -106,7 +106,7 @@ public class KickAllianceMemberCommand : WolfServiceCommand
 			{
 				// On a non-Ok status the base response handling is skipped entirely, not just the
 				// analytics.
-				App.Instance.Errors.Throw(new ErrorIncident(23, null, "Error kicking " + member.Name));
+				App.Instance.Errors.Throw(new ErrorIncident(ErrorCodes.AllianceRoleChange, null, "Error kicking " + member.Name));
 				return;
 			}
 		}
