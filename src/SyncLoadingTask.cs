@@ -191,11 +191,11 @@ public class SyncLoadingTask : LoadingTask
 			}
 			else if (syncResult.Response.status != RespStatus.OK)
 			{
-				App.Instance.Errors.Throw(new ErrorIncident(28, null, "Sync.status was not ok: " + syncResult.Response.status));
+				App.Instance.Errors.Throw(new ErrorIncident(ErrorCodes.LoadProfile, null, "Sync.status was not ok: " + syncResult.Response.status));
 			}
 			else if (syncResult.Response.respSync == null || syncResult.Response.respSync.player == null)
 			{
-				App.Instance.Errors.Throw(new ErrorIncident(28, null, "Sync had null values."));
+				App.Instance.Errors.Throw(new ErrorIncident(ErrorCodes.LoadProfile, null, "Sync had null values."));
 			}
 			else
 			{
