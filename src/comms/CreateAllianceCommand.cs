@@ -108,7 +108,7 @@ namespace comms
 				}
 				else
 				{
-					App.Instance.Errors.Throw( new ErrorIncident( 11, null, "Failed to create alliance" ) );
+					App.Instance.Errors.Throw( new ErrorIncident( ErrorCodes.RpcError, null, "Failed to create alliance" ) );
 				}
 			}
 		}
