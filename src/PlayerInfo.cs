@@ -55,7 +55,7 @@ public class PlayerInfo : PlayerComponent
         }
 
         if (CurrentLevel == null) {
-            Logger.Error(33, "Unable to find PlayerLevel for level '" + Level + "' in the config.");
+            Logger.Error(ErrorCodes.Profile, "Unable to find PlayerLevel for level '" + Level + "' in the config.");
         }
 
         if (Profile is UserProfile)
