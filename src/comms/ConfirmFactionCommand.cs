@@ -19,7 +19,7 @@ namespace comms {
             UserProfile profile = Session.Instance.Profile;
             PlayerFaction playerFaction = profile.Faction;
             if (!playerFaction.HasFaction()) {
-                Logger.Error(62, "Cannot confirm faction, user has no faction");
+                Logger.Error(ErrorCodes.NoFaction, "Cannot confirm faction, user has no faction");
                 return null;
             }
 
