@@ -47,7 +47,7 @@ public class ErrorIncidents
 	public void ThrowNonCritical(string localString, string buttonText = null)
 	{
 		// Non-critical incidents carry error code 0 and are logged as warnings.
-		var errorIncident = new ErrorIncident(0x0, localString, null);
+		var errorIncident = new ErrorIncident(ErrorCodes.NotError, localString, null);
 		errorIncident.FriendlyButtonText = buttonText;
 		errorIncident.LogAsError = false;
 		Throw(errorIncident);
