@@ -201,7 +201,7 @@ public static class Logger
 		if (UnityLogsToLogger)
 		{
 			if (UnityDebugProhibited) {
-				Error(20001, "UnityEngine.Debug logging prohibited here!", type, logString);
+				Error(SharedErrorCodes.LOGGING_ERROR, "UnityEngine.Debug logging prohibited here!", type, logString);
 			}
 			string  result = CreateUnityLogString( logString, stackTrace, type);
 			// Errors and exceptions are both reported under error code -1.
