@@ -303,7 +303,7 @@ public static class StringUtils
         }
         catch (Exception e)
         {
-            Logger.Error(20000, "Failed to get string from \"" + str +"\" Exc: " + e);
+            Logger.Error(SharedErrorCodes.BASE_64_CONVERSION, "Failed to get string from \"" + str +"\" Exc: " + e);
             return string.Empty;
         }
     }
