@@ -259,7 +259,7 @@ namespace comms
                     else
                     {
                         // Error code 1033 is handled the same way as PLAYING_ON_ANOTHER_DEVICE.
-                        if (response.status == RespStatus.PLAYING_ON_ANOTHER_DEVICE || response.errorCode == 1033)
+                        if (response.status == RespStatus.PLAYING_ON_ANOTHER_DEVICE || response.errorCode == ErrorCodes.PLAYING_ON_ANOTHER_DEVICE)
                         {
                             App.Instance.Errors.ThrowNonCritical(Lang.Tran("logged-in-another", "You have logged in on another device. Please reload."), Lang.Tran("logged-in-another-reload", "Reload"));
                         }
