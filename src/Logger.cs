@@ -206,7 +206,7 @@ public static class Logger
 			string  result = CreateUnityLogString( logString, stackTrace, type);
 			// Errors and exceptions are both reported under error code -1.
 			if (type == UnityEngine.LogType.Error || type == UnityEngine.LogType.Exception) {
-				Error(-1, result);
+				Error(ErrorCodes.UnityError, result);
 			} else if (type == UnityEngine.LogType.Warning) {
 				Warn(result);
 			} else {
