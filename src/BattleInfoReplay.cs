@@ -61,6 +61,6 @@ public class BattleInfoReplay : BaseBattleLogInfo
 	/// </summary>
 	public bool CanShowReplay()
 	{
-		return battleResult.replay != null && battleResult.replay.inputs != null && battleResult.replay.configVersion == Config.WorldConfig.battleConfigVersion && battleResult.replay.engineVersion == 12;
+		return battleResult.replay != null && battleResult.replay.inputs != null && battleResult.replay.configVersion == Config.WorldConfig.battleConfigVersion && battleResult.replay.engineVersion == Constants.BATTLE_ENGINE_VERSION;
 	}
 }

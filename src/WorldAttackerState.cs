@@ -102,7 +102,7 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
         // The engine version is a fixed number written into every replay, next to the config
         // version taken from the world config.
         replay.configVersion = Config.WorldConfig.battleConfigVersion;
-        replay.engineVersion = 12;
+        replay.engineVersion = Constants.BATTLE_ENGINE_VERSION;
 
         var troopsTO = new List<BattleTroopTO> ();
         TroopShuttle shuttle = World.AttackerState.Shuttle;

@@ -405,9 +405,9 @@ namespace comms
                             });
                         }
                     }
-                    else if(replay.battleResult.replay.engineVersion != 12)
+                    else if(replay.battleResult.replay.engineVersion != Constants.BATTLE_ENGINE_VERSION)
                     {
-                        Logger.Info("Replay: config version mismatch " + replay.battleResult.replay.engineVersion + " vs " + 12);
+                        Logger.Info("Replay: config version mismatch " + replay.battleResult.replay.engineVersion + " vs " + Constants.BATTLE_ENGINE_VERSION);
                         if(isUserBeingAttackedReplay)
                         {
                             if(onFinishedReplay != null)
