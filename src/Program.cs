@@ -393,7 +393,7 @@ public static class BattleValidator
                     world.WorldSession.RecordInteractionLog("RC:" + runningWorldsCount + " PRC:" + lastRunningWorlds);
                     lastRunningWorlds = runningWorldsCount;
                 }
-                world.Tick(0.1f);
+                world.Tick(Constants.WORLD_DELTA_TIME);
             }
             result = setup.PopulateToBattleResult(world);
         } finally {

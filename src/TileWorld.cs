@@ -86,7 +86,7 @@ public class TileWorld
 	{
 		Setup = setup;
 		EntityTickRate = 1f;
-		TickDeltaTime = 0.1f;
+		TickDeltaTime = Constants.WORLD_DELTA_TIME;
 		// Draws belong to the tick; outside it they are reported.
 		Random.Allowed = false;
 

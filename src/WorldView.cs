@@ -838,7 +838,7 @@ public class WorldView : BaseSceneView
                 float realTickRate = (World.Paused) ? pauseTickRate : tickRate * World.EntityTickRate;
                 // The fixed step is 0.1 s times the rate, matching the 0.1 passed to World.Tick.
                 // For example, a rate of 2 gives 0.2 s.
-                float realDeltaTime = 0.1f * (World.Paused ? pauseTickRate : World.EntityTickRate);
+                float realDeltaTime = Constants.WORLD_DELTA_TIME * (World.Paused ? pauseTickRate : World.EntityTickRate);
 
                 if (Time.timeScale != realTickRate || Time.fixedDeltaTime != realDeltaTime)
                 {
@@ -931,7 +931,7 @@ public class WorldView : BaseSceneView
         WorldViewFilter.Tick();
 
         World.ActionFocused = (!RootUI.Instance.HasDialog);
-        World.Tick(0.1f);
+        World.Tick(Constants.WORLD_DELTA_TIME);
     }
 
     #region Tick Rate related

@@ -365,7 +365,7 @@ namespace comms
                 while (world.TickNumber <= maxTick && !world.Paused)
                 {
                     // Fixed 0.1 steps so the replay does not depend on frame time.
-                    world.Tick(0.1f);
+                    world.Tick(Constants.WORLD_DELTA_TIME);
                 }
 
                 // Reset only after catching up, so the replayed ticks run in restore mode.

@@ -168,7 +168,7 @@ namespace comms {
                     // Ticks 0.1 at a time until past the last input tick. It stops early if the
                     // world becomes paused.
                     while (world.TickNumber <= lastTick && !world.Paused) {
-                        world.Tick( 0.1f );
+                        world.Tick( Constants.WORLD_DELTA_TIME );
                     }
 
                     // The restoring flag is cleared only after catch-up finishes.
