@@ -44,7 +44,7 @@ public class App : MonoBehaviour {
 
 		// Ten fixed steps per second; a slow frame counts as at most 0.2 s, so at most two fixed
 		// steps run to catch up.
-		Time.fixedDeltaTime = 0.1f;
+		Time.fixedDeltaTime = Constants.WORLD_DELTA_TIME;
 		Time.maximumDeltaTime = 0.2f;
 		
 		// Read the previous version before overwriting it; swapping these two lines would make
