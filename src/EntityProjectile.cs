@@ -217,7 +217,7 @@ public class EntityProjectile : EntityNavigation {
 	private void SetStartVelocity() {
 		Travelling = (targetPosition != startPosition);
 		// The start step assumes a 0.1 s tick.
-		this.Velocity = Vector3.ClampMagnitude(targetPosition - startPosition, ApeMath.Round((WalkSpeed * 0.1f), 3));
+		this.Velocity = Vector3.ClampMagnitude(targetPosition - startPosition, ApeMath.Round((WalkSpeed * Constants.WORLD_DELTA_TIME), 3));
 		Entity.Position.FaceVector(Velocity, true);
 
 		var distance = Vector3.Distance(targetPosition, startPosition);
