@@ -28,7 +28,7 @@ public class EntityNavigation : EntityComponent {
         get {
             // Velocity holds the displacement for one tick. Multiplying by 10 gives units per
             // second, which assumes ten ticks per second.
-            return Velocity * 10f;
+            return Velocity * Constants.ONE_OVER_DELTA_TIME;
         }
     }
     
