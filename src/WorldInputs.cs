@@ -82,7 +82,7 @@ public class WorldInputs : TileWorldComponent
 
     private bool WithinEdge(int x, int y)
     {
-        int edge = 8;
+        int edge = Constants.TROOP_DEPLOY_BOUND_BOUND;
         return x >= -edge
             && x <= Setup.Width + edge
             && y >= -edge
@@ -107,7 +107,7 @@ public class WorldInputs : TileWorldComponent
 
         Vector3 rawPosition = view.GetGroundPointFromScreen(screenPosition);
         Vector3 limitedPosition = rawPosition;
-        int edge = 8;
+        int edge = Constants.TROOP_DEPLOY_BOUND_BOUND;
         if (limitedPosition.x < -edge)
         {
             if (limitedPosition.x < -edge - 3)
