@@ -43,14 +43,14 @@ public class FallOverEffect : EntityEffect {
                 Entity.Position.FaceVector(knockForceNormal, includeZ: true);
                 firstUpdate = false;
             } else {
-                Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, new Vector3(knockForceNormal.x, knockForceNormal.y, -5f), deltaTime * 12f, deltaTime), includeZ: true);
+                Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, new Vector3(knockForceNormal.x, knockForceNormal.y, -5f), deltaTime * fallRate, deltaTime), includeZ: true);
             }
 
             Position.Translate(knockForce * deltaTime);
             float magnitude = knockForce.magnitude;
             // The force magnitude drops by 10 per second, so an initial force of 5 stops after
             // 0.5s.
-            magnitude -= 10f * deltaTime;
+            magnitude -= retardationRate * deltaTime;
             if (magnitude > 0f) {
                 knockForce = knockForce.normalized * magnitude;
             } else {
@@ -59,11 +59,11 @@ public class FallOverEffect : EntityEffect {
                 // used from here on.
                 knockForce = knockForce.normalized;
             }
-        } else if (lieTimeSoFar < 2f) {
+        } else if (lieTimeSoFar < lieTime) {
             lieTimeSoFar += deltaTime;
-        } else if (getUpTimeSoFar < 0.2f) {
+        } else if (getUpTimeSoFar < getUpTime) {
             getUpTimeSoFar += deltaTime;
-            Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, knockForceNormal, deltaTime * 10f, deltaTime), includeZ: true);
+            Entity.Position.FaceVector(Vector3.RotateTowards(Entity.Position.Facing, knockForceNormal, deltaTime * getUpRate, deltaTime), includeZ: true);
         } else {
             Remove();
         }
