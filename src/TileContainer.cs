@@ -139,13 +139,13 @@ public class TileContainer
             if (this.xPos == entity.Position.TopLeft.x)
             {
                 this.doesBuildingBlockPath = false;
-                this.xOffset = -0.3f;
+                this.xOffset = -edgeOffset;
             }
 
             if (this.yPos == entity.Position.TopLeft.y)
             {
                 this.doesBuildingBlockPath = false;
-                this.yOffset = -0.3f;
+                this.yOffset = -edgeOffset;
             }
 
             // The right column is at TopLeft.x + width - 1. For width 3 at x=10 that is 12. When
@@ -154,13 +154,13 @@ public class TileContainer
             if (this.xPos == entity.Position.TopLeft.x + entity.TemplateAsBuilding.width - 1.0)
             {
                 this.doesBuildingBlockPath = false;
-                this.xOffset = 0.3f;
+                this.xOffset = edgeOffset;
             }
 
             if (this.yPos == entity.Position.TopLeft.y + entity.TemplateAsBuilding.height - 1.0)
             {
                 this.doesBuildingBlockPath = false;
-                this.yOffset = 0.3f;
+                this.yOffset = edgeOffset;
             }
         }
     }
