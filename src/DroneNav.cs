@@ -317,7 +317,7 @@ public class DroneNav : VillagerNav
 		// Points are built at exactly optimalDistance, so the loop normally ends after one try.
 		while (offset.magnitude < this.buildingRadius || offset.magnitude > this.optimalDistance)
 		{
-			float angle = this.World.UnSyncedRandom.Range(0f, 6.2831855f);
+			float angle = this.World.UnSyncedRandom.Range(0f, TWO_PI);
 			offset = new Vector3(this.optimalDistance * Mathf.Cos(angle), this.optimalDistance * Mathf.Sin(angle));
 		}
 		return targetBuilding.CenterPosition + offset;
