@@ -493,7 +493,7 @@ public class ResourceAmountSymbol : UnityEngine.MonoBehaviour, Symbolic
             totalTime += UnityEngine.Time.deltaTime;
             totalTime %= 6f;
 
-            if (totalTime < 3f)
+            if (totalTime < fullToggleSecs)
             {
                 InternalFullLabel.text = StringUtils.AddCommasToNumber(Amount);
             }
