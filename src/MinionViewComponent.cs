@@ -54,7 +54,7 @@ public class MinionViewComponent : ViewComponent
             this.path.Tick(this.minion.TravelTime, this.travelTimeLeft, this.Entity);
             this.travelTimeLeft -= Time.deltaTime;
             // Fires the landing animation once, half a second before arrival, matching LAND_TIME.
-            if (!this.isLanding && (this.travelTimeLeft < 0.5f))
+            if (!this.isLanding && (this.travelTimeLeft < LAND_TIME))
             {
                 this.Entity.TriggerAnimationEvent("MinionLand");
                 this.isLanding = true;
