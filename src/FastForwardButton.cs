@@ -54,7 +54,7 @@ public class FastForwardButton : MonoBehaviour, Symbolic
     {
         get
         {
-            return WorldView.Current ? WorldView.Current.GetTickRate() : 1.0f;
+            return WorldView.Current ? WorldView.Current.GetTickRate() : SPEED_NORMAL;
         }
 
         set
@@ -132,7 +132,7 @@ public class FastForwardButton : MonoBehaviour, Symbolic
     {
         if (InternalFasterObj && world != null)
         {
-            if (TickRate > 1.0f)
+            if (TickRate > SPEED_NORMAL)
             {
                 InternalFasterObj.SetActive(true);
             }
