@@ -121,7 +121,7 @@ public class DeployManaOverlay : DeployRadiusView, IManaParticleAnimator
     {
         base.Update();
         // Four path points per loop, so Progress grows by 4 each loopTime seconds.
-        Progress += Time.deltaTime * 4.0f / loopTime;
+        Progress += Time.deltaTime * ROTATION_POINTS / loopTime;
 
         // if deploying, decrease the ring size
         if (isDeploying)
