@@ -33,7 +33,7 @@ public abstract class WorldSetup
 		if (players == null) {
 			for (int i = 0; i < 2; i++) {
 				WorldPlayerInfo p = new WorldPlayerInfo (i, null, null);
-				p.Color = i == 0 ? new UnityEngine.Color (0.8f, 0.33f, 0.33f) : new UnityEngine.Color (0.33f, 0.33f, 0.8f);
+				p.Color = i == DEFENDER_IDX ? new UnityEngine.Color (0.8f, 0.33f, 0.33f) : new UnityEngine.Color (0.33f, 0.33f, 0.8f);
 				this.Players.Add (p);
 			}
 		} else {

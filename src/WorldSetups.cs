@@ -101,10 +101,10 @@ public class PVPWorldSetup : BattleWorldSetup
 			fromProf.Name = NameGen.MakeName(false);
 		}
 
-		WorldPlayerInfo fromInfo = new WorldPlayerInfo(0, fromProf);
+		WorldPlayerInfo fromInfo = new WorldPlayerInfo(DEFENDER_IDX, fromProf);
 		fromInfo.Perks = new PerksCollection(battle.defenderPerkIds);
 
-		WorldPlayerInfo toInfo = new WorldPlayerInfo(1, toProfile);
+		WorldPlayerInfo toInfo = new WorldPlayerInfo(ATTACKER_IDX, toProfile);
 		if (string.IsNullOrEmpty(toInfo.Name))
 		{
 			toInfo.Name = Lang.Tran("myname-placeholder", "You");
@@ -295,7 +295,7 @@ public class ReplayWorldSetup : WorldSetup
 				for (int i = 0; i < 2; i++)
 				{
 					PlayerFaction playerFaction = new PlayerFaction();
-					if (i == 0)
+					if (i == DEFENDER_IDX)
 					{
 						playerFaction.SetFaction(Config.Shared.GetFactionConfigById(resultTo.defenderFaction));
 					}
@@ -305,9 +305,9 @@ public class ReplayWorldSetup : WorldSetup
 					}
 
 					WorldPlayerInfo npcInfo = new WorldPlayerInfo(i, null, playerFaction);
-					npcInfo.Color = (i == 0) ? new UnityEngine.Color(0.8f, 0.33f, 0.33f) : new UnityEngine.Color(0.33f, 0.33f, 0.8f);
+					npcInfo.Color = (i == DEFENDER_IDX) ? new UnityEngine.Color(0.8f, 0.33f, 0.33f) : new UnityEngine.Color(0.33f, 0.33f, 0.8f);
 
-					if (i == 0)
+					if (i == DEFENDER_IDX)
 					{
 						npcInfo.Clide = resultTo.defenderClide;
 					}
@@ -473,9 +473,9 @@ public class ReplayWorldSetup : WorldSetup
 		FactionConfig attackerFaction = null;
 
 		// The attacker is the second player, so fewer than two players means no attacker faction.
-		if (1 < Players.Count && Players[1] != null)
+		if (ATTACKER_IDX < Players.Count && Players[ATTACKER_IDX] != null)
 		{
-			attackerFaction = Players[1].Faction.Faction;
+			attackerFaction = Players[ATTACKER_IDX].Faction.Faction;
 		}
 
 		if (Shuttle != null)

@@ -225,9 +225,9 @@ namespace comms
                 defenderProfile.Name = NameGen.MakeName (false);
             }
             // Player index 0 is the defender and 1 the attacker.
-            WorldPlayerInfo defender = new WorldPlayerInfo (0, defenderProfile);
+            WorldPlayerInfo defender = new WorldPlayerInfo (WorldSetup.DEFENDER_IDX, defenderProfile);
 
-            WorldPlayerInfo attacker = new WorldPlayerInfo(1, myProfile);
+            WorldPlayerInfo attacker = new WorldPlayerInfo(WorldSetup.ATTACKER_IDX, myProfile);
             if (string.IsNullOrEmpty (attacker.Name))
             {
                 attacker.Name = Lang.Tran("myname-placeholder", "You");
