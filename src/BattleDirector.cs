@@ -93,11 +93,11 @@ public class BattleDirector : TileWorldComponent
 			{
 				// Owner 0 is the loser when the attacker wins, and GetWinnerEntityOwner mirrors
 				// this, so owner 1 is the attacker side here.
-				result = Owners.GetOwner(0);
+				result = Owners.GetOwner(WorldSetup.DEFENDER_IDX);
 			}
 			else
 			{
-				result = Owners.GetOwner(1);
+				result = Owners.GetOwner(WorldSetup.ATTACKER_IDX);
 			}
 		}
 
@@ -111,11 +111,11 @@ public class BattleDirector : TileWorldComponent
 		{
 			if(AttackerWon)
 			{
-				result = Owners.GetOwner(1);
+				result = Owners.GetOwner(WorldSetup.ATTACKER_IDX);
 			}
 			else
 			{
-				result = Owners.GetOwner(0);
+				result = Owners.GetOwner(WorldSetup.DEFENDER_IDX);
 			}
 		}
 
