@@ -41,7 +41,7 @@ public class WorldEntityOwners : TileWorldComponent
 
             // Only player 0 gets the defensive HP perk; the multiplier is applied on top of the
             // owner's current one, and only values other than 1 are logged.
-            if (info.Perks != null && info.Index == 0)
+            if (info.Perks != null && info.Index == WorldSetup.DEFENDER_IDX)
             {
                 float multi = info.Perks.GetMultipliedValue(PerkModifierType.DefensiveHpMultiplier, owner.MaxHealthMultiplier);
                 owner.MaxHealthMultiplier = multi;
