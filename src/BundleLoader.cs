@@ -27,7 +27,7 @@ public sealed class BundleLoader : MonoBehaviour
 	public const string ASSET_BUNDLE_VARIANT_LOW = "low";
 	public const string ASSET_BUNDLE_VARIANT_HIGH = "high";
 
-	public const string S3_ASSETS_ROOT = "http://assets.bundles.example";
+	public const string S3_ASSETS_ROOT = "https://assets.bundles.example";
 
 	public static string[] AUTO_DOWNLOAD_BUNDLE_NAMES = {"home_autobot-lod.assetbundle",
 														 "home_decepticon-lod.assetbundle",
