@@ -61,9 +61,9 @@ public class EntityScoutNavigation : TechniqueNavigation {
 			        if (wall == null) {
 				        t = Entity.World.Tiles.Get(startTile.X, newTile.Y);
 				        wall = t.GetWallSegment();
-				        if (wall != null) {
-					        blockedByWall = true;
-				        }
+			        }
+			        if (wall != null) {
+				        blockedByWall = true;
 			        }
 		        }
 	        }

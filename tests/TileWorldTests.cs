@@ -118,14 +118,20 @@ public class TileWorldTests
         Assert.Equal(2, result.replay.troops[0].techniqueLevel);
     }
 
-    [Fact]
-    public void WallsBehindADiagonalTileLeaveItInTheDefencesLineOfSight()
+    // The castle gets the default threat of 1, and tower-1 becomes a one-tile wall.
+    static void MakeTowerAOneTileWall()
     {
-        var replay = SampleReplay();
         Config.Shared.GetBuildingById("castle-1").GetCommon().threat = 1;
         var wall = Config.Shared.GetBuildingById("tower-1");
         wall.GetCommon().tags = new[] { BuildingTags.Wall };
         wall.width = wall.height = 1;
+    }
+
+    [Fact]
+    public void WallsBehindADiagonalTileLeaveItInTheDefencesLineOfSight()
+    {
+        var replay = SampleReplay();
+        MakeTowerAOneTileWall();
         // The castle's centre is (22, 22); the one-tile walls stand at (25, 24) and (24, 25), beyond the diagonal tile (24, 24).
         replay.villageLayout.entities = new[] {
             new LayoutEntity { type = LayoutEntityType.Building, entityId = "castle-1", x = 20, y = 20, id = 1 },
@@ -136,6 +142,30 @@ public class TileWorldTests
         world.Tick(0.1f);
 
         Assert.Contains(world.Entities.FindCastle(), world.Tiles.Get(24, 24).GetEntitiesWithLineOfSight(8));
+    }
+
+    [Fact]
+    public void AScoutCuttingPastAWallOnTheCornersFirstSideIsBlockedAndCasts()
+    {
+        var replay = SampleReplay();
+        MakeTowerAOneTileWall();
+        // The ability has no range, so the scout casts it only when a wall blocks its way.
+        Config.Shared.abilities = new[] { new AbilityTemplate { id = "dash", damage = new DamageInfo { min = 100 } } };
+        Config.Shared.techniques = new TechniqueTemplate[] { new TechniqueScout { id = "scout", moveSpeed = 4, abilityToCast_id = "dash" } };
+        Config.Shared.troopUpgradePaths[0].technique_id = "scout";
+        // The scout rounds the castle's corner from tile (23, 19) to (24, 20), past the wall at (24, 19).
+        replay.villageLayout.entities = new[] {
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "castle-1", x = 20, y = 20, id = 1 },
+            new LayoutEntity { type = LayoutEntityType.Building, entityId = "tower-1", x = 24, y = 19, id = 2 },
+        };
+        replay.battleResult.replay.inputs = new[] { replay.battleResult.replay.inputs[0],
+            new PlayerInputTO { type = PlayerInputTO.Type.UnitTechnique, tickNumber = 41, unitTechnique = new PlayerInputUnitTechniqueTO { troopId = "trooper-1", x = 22, y = 22 } },
+            new PlayerInputTO { type = PlayerInputTO.Type.Ended, tickNumber = 120 } };
+
+        var result = BattleValidator.RunValidation(replay.villageLayout, replay.battleResult, replay.troopLevels);
+
+        // The cast took 100 of the castle's 2000 HP.
+        Assert.Equal(0.05f, result.castleDestruction, 3);
     }
 
     [Fact]
