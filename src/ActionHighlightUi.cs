@@ -46,12 +46,6 @@ public class ActionHighlightUi : MonoBehaviour {
         }
         started = true;
 
-        // Registration happens before the key below is defaulted. The highlight may therefore be
-        // registered with an empty key until SetHighlightKey is called.
-        if (Session.Exists) {
-            Session.Instance.Highlights.RegisterHighlight(this);
-        }
-        
         // If no highlight name specified, use our GameObject name
         if (string.IsNullOrEmpty(HighlightKey)) {
             HighlightKey = gameObject.name;
@@ -60,6 +54,10 @@ public class ActionHighlightUi : MonoBehaviour {
                 // A default key looks like "Parent/Child", for example "Hud/AttackButton".
                 HighlightKey = parent.gameObject.name + "/" + HighlightKey;
             }
+        }
+        
+        if (Session.Exists) {
+            Session.Instance.Highlights.RegisterHighlight(this);
         }
         
         UpdateHighlight();

@@ -60,6 +60,21 @@ public class ClientUiTests
         Assert.Equal(3, queue.Count);
     }
 
+    [Fact]
+    public void AHighlightWithNoKeyIsFoundUnderItsParentAndObjectName()
+    {
+        EngineLoop.Reset();
+        // The client never runs headless as the validator's tests do, so its Session exists.
+        typeof(Session).GetProperty("IsHeadless").SetValue(null, false);
+        var highlights = Session.Instance.Highlights;
+        var button = new GameObject("AttackButton");
+        button.transform.SetParent(new GameObject("Hud").transform);
+        var highlight = button.AddComponent<ActionHighlightUi>();
+        EngineLoop.Frame();
+
+        Assert.Same(highlight, highlights.GetHighlightNamed("Hud/AttackButton"));
+    }
+
     class ImageWaiter : MonoBehaviour
     {
         public bool Done;
