@@ -32,8 +32,8 @@ public class ChannelHider: MonoBehaviour
                     if (!shouldHide || foundMatching)
                     {
                         Destroy(ch);
-                        foundMatching = true;
                     }
+                    foundMatching = true;
                 }
             }
         }

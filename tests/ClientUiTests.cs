@@ -75,6 +75,18 @@ public class ClientUiTests
         Assert.Same(highlight, highlights.GetHighlightNamed("Hud/AttackButton"));
     }
 
+    [Fact]
+    public void HidingAChannelTwiceOnOneObjectKeepsASingleHider()
+    {
+        EngineLoop.Reset();
+        var hud = new GameObject("Hud");
+        ChannelHider.Set(hud, "battle-end", true);
+        ChannelHider.Set(hud, "battle-end", true);
+        EngineLoop.Frame();
+
+        Assert.Single(hud.GetComponents<ChannelHider>());
+    }
+
     class ImageWaiter : MonoBehaviour
     {
         public bool Done;
