@@ -8,18 +8,16 @@ public class LocaliseLabel : MonoBehaviour {
 	public bool ADAMise;
 
 	/// <summary>
-	/// Applies the text immediately when language data exists or in the editor, otherwise waits for
-	/// the language config to change.
+	/// Applies the text immediately when language data exists or in the editor, then removes the
+	/// component; otherwise it stays and waits for the language config to change.
 	/// </summary>
 	private void Awake() {
 		if (Config.LangHandle.HasData || Application.isEditor) {
 			ApplyText();
+			Destroy(this);
 		} else { 
 			ConnectLanguageListener();
 		}
-
-		// The component removes itself right after Awake.
-		Destroy(this);
 	}
 
 	private void OnDestroy() {

@@ -87,6 +87,25 @@ public class ClientUiTests
         Assert.Single(hud.GetComponents<ChannelHider>());
     }
 
+    [Fact]
+    public void ALabelWokenBeforeTheLanguageConfigIsLocalisedWhenTheConfigArrives()
+    {
+        EngineLoop.Reset();
+        SALang.Translator = Config.LangHandle;
+        Config.LangHandle.Set(null);
+        var labelObject = new GameObject("Title");
+        labelObject.SetActive(false);
+        labelObject.AddComponent<LocaliseLabel>().Key = "title";
+        labelObject.SetActive(true);
+        EngineLoop.Frame();
+
+        Config.LangHandle.Set(new com.torvinex.wolf.langconfig.LangConfig { translations = new[] {
+            new com.torvinex.wolf.langconfig.Translation { id = "title", text = "Welcome" } } });
+        Config.LangHandle.Set(null);
+
+        Assert.Equal("Welcome", labelObject.GetComponent<UILabel>().text);
+    }
+
     class ImageWaiter : MonoBehaviour
     {
         public bool Done;
