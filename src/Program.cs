@@ -364,7 +364,7 @@ public static class BattleValidator
     }
 
     private static int GetRunningWorldsCount() {
-        runningWorldsLock.AcquireReaderLock(0);
+        runningWorldsLock.AcquireReaderLock(-1);
         int c;
         try {
             c = runningWorlds.Count;
