@@ -67,7 +67,15 @@ public class BattleValidatorServer
 				ValidatorResponse response = new ValidatorResponse();
 				if (request.type == ValidatorReqRepType.ValidateBattle)
 				{
-					response.validateBattle = BattleValidator.Validate(request.validateBattle);
+					try
+					{
+						response.validateBattle = BattleValidator.Validate(request.validateBattle);
+					}
+					catch (Exception e)
+					{
+						Logger.Error(-1, "Error validating request: ", e);
+						break;
+					}
 					response.ToStream(clientStream, 128);
 				}
 				else

@@ -262,13 +262,24 @@ public static class BattleValidator
                 Thread loader;
                 lock (configLoaders) {
                     if (!(configLoaders.TryGetValue(configUrl, out loader) && loader.IsAlive)) {
-                        loader = new Thread(DoConfigDownload);
+                        loader = new Thread(url => {
+                            try {
+                                DoConfigDownload(url);
+                            } catch (Exception e) {
+                                SystemLog("Config load failed for " + url + ": " + e.Message);
+                            }
+                        });
                         loader.Start(configUrl);
                         configLoaders[configUrl] = loader;
                     }
                 }
                 SystemLog("Waiting for load " + configUrl);
                 loader.Join();
+                lock (configCache) {
+                    if (!configCache.ContainsKey(configUrl)) {
+                        throw new ValidatorException(502, "Could not load config from " + configUrl, null);
+                    }
+                }
             }
         }
         SystemLog("Cached config version " + cfg.version);

@@ -169,6 +169,22 @@ public class ValidatorTests
     }
 
     [Fact]
+    public void HttpAnswers502ForAConfigUrlThatCannotBeLoadedAndServesTheNextRequest()
+    {
+        Thread thread;
+        string prefix = StartHttp(out thread, "-t", "8", "-w", "100", "-a", "5000");
+        string json = File.ReadAllText(Data("sample-request.json"));
+        // Nothing listens on a port just freed, so the config download fails.
+        string unreachable = "{\"configUrl\":\"http://127.0.0.1:" + FreePort() + "/gameconfig.bytes\"," + json.Substring(1);
+        string text;
+
+        Assert.Equal(HttpStatusCode.BadGateway, Http(prefix + "validate.json", unreachable, out text));
+        Assert.Equal(HttpStatusCode.OK, Http(prefix + "validate.json", json, out text));
+
+        StopHttp(prefix, thread);
+    }
+
+    [Fact]
     public void TcpServerAnswersAValidatorRequest()
     {
         int port = FreePort();
