@@ -87,7 +87,7 @@ public class DateTimePredicate : Predicate<DateTimeRequirement>
             // One extra second makes sure the recheck runs after the start time, not just before
             // it. No timer is set for the end time, so passing it is not noticed until something
             // else rechecks.
-            float startSeconds = (template.startTime - currentServerTime) + 1; 
+            float startSeconds = (template.startTime - currentServerTime) / 1000f + 1; 
             startedCoroutine = DelayedRecheckCoroutine(startSeconds);
             Session.Instance.StartCoroutine(startedCoroutine);
         }

@@ -33,4 +33,17 @@ public class RequirementTests
 
         Assert.False(predicate.Evaluate(new RequirementContext()));
     }
+
+    [Fact]
+    public void ADateRequirementAttachedBeforeItsStartIsRecheckedJustAfterTheStart()
+    {
+        var predicate = BasePredicate.Create(new DateTimeRequirement { startTime = (ulong)ServerTime.Instance.GetCurrentTimeLong() + 2000 });
+        bool rechecked = false;
+        predicate.AttachUserRecheck(() => rechecked = true);
+
+        // 120 frames are about 4 s, past the start and its extra second.
+        UnityEngine.EngineLoop.Run(120);
+
+        Assert.True(rechecked);
+    }
 }
