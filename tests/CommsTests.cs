@@ -74,4 +74,20 @@ public class CommsTests
         // The next test loads the shipped config again.
         Config.DropGameHandle();
     }
+
+    // The free refill that the stones dialog offers adds what is missing up to the stone cap.
+    [Fact]
+    public void AFreeTopupFillsStonesUpToTheCapAndNotAboveIt()
+    {
+        ClientStartTests.StartOfflineLogin("comms-");
+        EngineLoop.Run(60);
+        Config.Shared.globals.stonesCap = 10;
+        var stones = Session.Instance.Profile.Resources;
+        stones.Set(ResourceType.Stones, 7);
+
+        typeof(Session).Assembly.GetType("comms.FreeTopupCommand").GetMethod("CreateAndEnqueue").Invoke(null, null);
+
+        Assert.Equal(10, stones.Get(ResourceType.Stones));
+        Config.DropGameHandle();
+    }
 }

@@ -14,9 +14,9 @@ namespace comms
         protected override void Execute(WolfServiceReq req)
         {
 			req.freeTopup = new ReqFreeTopup();
-			// Tops up by the full stone cap, not the difference to it, so stones can go above the
-			// cap. The counter below is decremented without a check for zero.
-			req.freeTopup.amount = (int)Config.Shared.globals.stonesCap;
+			// Tops up by the difference to the hard stone cap, the amount the stones dialog offers.
+			// The counter below is decremented without a check for zero.
+			req.freeTopup.amount = Session.Instance.Profile.Resources.GetCap(ResourceType.Stones, true) - Session.Instance.Profile.Resources.Get(ResourceType.Stones);
 			req.freeTopup.resource = ResourceType.Stones;
 			UserProfile profile = Session.Instance.Profile;
 			profile.profileExtraTo.freeBattleStoneTopups--;
