@@ -18,7 +18,7 @@ public class AllianceProjectStatus
 	public AllianceProjectStatus(string templateId)
 	{
 		this.Template = Config.Shared.GetAllianceProjectById(templateId);
-		this.Predicate = BasePredicate.Create(this.Template.requirement);
+		this.Predicate = BasePredicate.Create(this.Template == null ? null : this.Template.requirement);
 	}
 
 	public bool Complete { get; private set; }

@@ -90,4 +90,16 @@ public class CommsTests
         Assert.Equal(10, stones.Get(ResourceType.Stones));
         Config.DropGameHandle();
     }
+
+    // A project status from the server whose template the config does not know is dropped.
+    [Fact]
+    public void AProjectStatusWithATemplateUnknownToTheConfigIsDropped()
+    {
+        Resources.Root = AppDomain.CurrentDomain.BaseDirectory;
+        var projects = new Alliance("alliance-1", "Wolves").Projects;
+
+        projects.PopulateFromTO(new[] { new AllianceProjectStatusTO { projectTemplateId = "no-such-project" } });
+
+        Assert.Empty(projects.States);
+    }
 }
