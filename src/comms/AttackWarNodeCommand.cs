@@ -62,7 +62,7 @@ namespace comms {
             var resp = result.Response;
             // A non-Ok status is kept for OnFailed to choose its message, and returning null means
             // no opponent is fought.
-            if (resp.attackContestNode != null && resp.attackContestNode.status != RespAttackContestNode.AttackContestNodeStatus.OK) {
+            if (resp != null && resp.attackContestNode != null && resp.attackContestNode.status != RespAttackContestNode.AttackContestNodeStatus.OK) {
                 respStatus = resp.attackContestNode.status;
                 return null;
             }
