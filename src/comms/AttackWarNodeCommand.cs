@@ -53,7 +53,7 @@ namespace comms {
 		    if (config.featureFlags == null || config.featureFlags.battleStones) {
 			    Alliance alliance = Session.Instance.MyAlliance;
 			    LeagueLevelConfig leagueLevelConfig = alliance.Info.GetLeagueLevelConfig();
-			    Resource battleStoneCost = leagueLevelConfig.battleCost;
+			    Resource battleStoneCost = leagueLevelConfig == null ? null : leagueLevelConfig.battleCost;
 			    PayForBattleCommand.EnqueueForWarNode(setup.battleId, battleStoneCost);
 		    }
 	    }
