@@ -76,7 +76,7 @@ public class AllianceLeagueRaidDialog : BaseDialog
 
 		// Battle needs no stones when the battleStones flag is off; otherwise the player must
 		// afford the league's battle cost.
-		bool canBattle = ((Config.Shared.featureFlags != null && !Config.Shared.featureFlags.battleStones) || profile.Resources.CanAfford(leagueLevelConfig.battleCost));
+		bool canBattle = ((Config.Shared.featureFlags != null && !Config.Shared.featureFlags.battleStones) || profile.Resources.CanAfford(leagueLevelConfig == null ? null : leagueLevelConfig.battleCost));
 		GameObjectUtils.SetActiveIfExists(battleButton, canBattle);
 		GameObjectUtils.SetActiveIfExists(battleRequireStonesButton, !canBattle);
 
