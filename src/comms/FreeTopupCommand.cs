@@ -14,11 +14,11 @@ namespace comms
         protected override void Execute(WolfServiceReq req)
         {
 			req.freeTopup = new ReqFreeTopup();
+			UserProfile profile = Session.Instance.Profile;
 			// Tops up by the difference to the hard stone cap, the amount the stones dialog offers.
 			// The counter below is decremented without a check for zero.
-			req.freeTopup.amount = Session.Instance.Profile.Resources.GetCap(ResourceType.Stones, true) - Session.Instance.Profile.Resources.Get(ResourceType.Stones);
+			req.freeTopup.amount = profile.Resources.GetCap(ResourceType.Stones, true) - profile.Resources.Get(ResourceType.Stones);
 			req.freeTopup.resource = ResourceType.Stones;
-			UserProfile profile = Session.Instance.Profile;
 			profile.profileExtraTo.freeBattleStoneTopups--;
 			profile.Resources.Add(req.freeTopup.resource, req.freeTopup.amount);
 		}
